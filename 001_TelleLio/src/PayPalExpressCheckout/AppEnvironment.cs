@@ -1,0 +1,8 @@
+namespace PayPalExpressCheckout
+{
+    public enum AppEnvironment
+    {
+        Development,
+        Production
+    }
+}

@@ -1,0 +1,8 @@
+namespace SharedCore.Domain
+{
+    public enum PackageTypes
+    {
+        Service = 1,
+        Class = 2
+    }
+}

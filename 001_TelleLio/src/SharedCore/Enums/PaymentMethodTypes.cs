@@ -1,0 +1,8 @@
+namespace SharedCore.Enums
+{
+    public enum PaymentMethodTypes
+    {
+        Card = 0,
+        PaypalExpressCheckout = 1
+    }
+}

@@ -1,0 +1,10 @@
+namespace SharedCore.Enums
+{
+    public enum ClientFilterTypes : long
+    {
+        ByService = 1,
+        ByLoyalty,
+        ByInactivity,
+        ByRegistrationDate
+    }                           
+}

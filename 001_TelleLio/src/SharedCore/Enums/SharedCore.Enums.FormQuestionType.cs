@@ -1,0 +1,10 @@
+namespace SharedCore.Enums
+{
+    public enum FormQuestionType :  long
+    {
+        Title = 1,
+        Text,
+        Question,
+        FollowUpQuestion
+    }
+}

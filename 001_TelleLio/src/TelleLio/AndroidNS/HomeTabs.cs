@@ -1,0 +1,7 @@
+namespace TelleLio.AndroidNS
+{
+    public enum HomeTabs
+    {
+        Home, Appointments, Services, Chat, Classes
+    }
+}

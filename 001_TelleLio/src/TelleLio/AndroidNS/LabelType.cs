@@ -1,0 +1,7 @@
+namespace TelleLio.AndroidNS
+{
+    public enum LabelType
+    {
+        Title, Subtitle, Text, TitleText, SubtitleText, PrimaryText
+    }
+}

@@ -1,0 +1,7 @@
+namespace TelleLio.AndroidNS.Listeners
+{
+    public enum MaskedTextFieldTypes
+    {
+        Currency, Custom
+    }
+}

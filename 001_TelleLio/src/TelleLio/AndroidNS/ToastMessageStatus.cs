@@ -1,0 +1,11 @@
+namespace TelleLio.AndroidNS
+{
+    public enum ToastMessageStatus
+    {
+        Warning,
+        Success,
+        Error,
+        Info,
+        Default
+    }
+}

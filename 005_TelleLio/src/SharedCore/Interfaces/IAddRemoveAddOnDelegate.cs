@@ -1,0 +1,9 @@
+using TelleLio.Models.Models;
+
+namespace SharedCore.Interfaces
+{
+    public interface IAddRemoveAddOnDelegate
+    {
+        void AddRemoveAddOn(BIAddOn pItem, bool pAdd);
+    }
+}

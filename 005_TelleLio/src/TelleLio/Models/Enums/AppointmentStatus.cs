@@ -1,0 +1,15 @@
+namespace TelleLio.Models.Enums
+{
+    /// <summary>
+    /// Appointment state codes as constants, usable in switch cases.
+    /// </summary>
+    public class AppointmentStatus
+    {
+        public const long Requested = 1;
+        public const long Booked = 2;
+        public const long InProgress_C = 3;
+        public const long InProgress_E = 4;
+        public const long Cancelled = 5;
+        public const long Complete = 6;
+    }
+}

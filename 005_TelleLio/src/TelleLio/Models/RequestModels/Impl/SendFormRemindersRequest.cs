@@ -1,0 +1,30 @@
+using System.Collections.Generic;
+
+namespace TelleLio.Models.RequestModels.Impl
+{
+	public class SendFormRemindersRequest : CoreRequestModel
+	{
+
+		public SendFormRemindersRequest()
+		{
+		}
+
+		public long TrackingId { get; set; }
+
+		/// <summary>
+		/// TrackingId is sent but is not among the signed fields.
+		/// </summary>
+		public override void BuildSigningString(string pApiKey)
+		{
+			Dictionary<string, string> values = this.GetDictionary();
+			this.GenerateSigningString(pApiKey, values);
+		}
+
+		public bool Validate()
+		{
+			bool retVal = base.Validate();
+
+			return retVal;
+		}
+	}
+}
