@@ -48,9 +48,9 @@ namespace TelleLio.Models.Converters
         /// <returns>The object value.</returns>
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
         {
-            // Truncates the existing value to its date. A null existing value yields null.
-            if (existingValue == null) return null;
-            DateTime rDateTimeValue = (DateTime)existingValue;
+            // Truncates the value read to its date. A JSON null yields null.
+            if (reader.Value == null) return null;
+            DateTime rDateTimeValue = (DateTime)reader.Value;
             return new DateTime(rDateTimeValue.Year, rDateTimeValue.Month, rDateTimeValue.Day);
         }
 

@@ -24,5 +24,9 @@ namespace TelleLio.Models.RequestModels.Impl
         /// Gets or sets the PostData
         /// </summary>
         public string PostData { get; set; }
+
+        public override void BuildSigningString(string pApiKey)
+        {
+        }
     }
 }

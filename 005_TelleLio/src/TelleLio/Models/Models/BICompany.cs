@@ -1,0 +1,129 @@
+using System;
+using System.Collections.Generic;
+
+namespace TelleLio.Models.Models
+{
+	public class BICompany : BaseModel
+	{
+		public BICompany()
+		{
+			Locations = new List<BICompanyLocation>();
+		}
+		public BIAddress Address { get; set; }
+		public List<BICompanyLocation> Locations { get; set; }
+	}
+
+	public class BICompanyLocation : BaseModel
+	{
+		public long LocationId { get; set; }
+		public string LocationName { get; set; }
+		public BIAddress Address { get; set; }
+	}
+
+	/// <summary>
+	/// Staff member as offered for booking, with the locations they work at.
+	/// </summary>
+	public class BIEmployee : BaseModel
+	{
+		public BIEmployee()
+		{
+			EmployeeLocations = new List<BICompanyLocation>();
+		}
+		public long EmployeeId { get; set; }
+		public string FirstName { get; set; }
+		public string LastName { get; set; }
+		public string Position { get; set; }
+		public byte[] Photo { get; set; }
+		public bool HasProfilePhoto { get; set; }
+		public DateTime LastUpdate { get; set; }
+		public BIAddress Address { get; set; }
+		public bool CanDoMobile { get; set; }
+		public decimal ServicePrice { get; set; }
+		public long ServiceLength { get; set; }
+		public bool HidePrice { get; set; }
+		public List<BICompanyLocation> EmployeeLocations { get; set; }
+	}
+
+	public class BICountry
+	{
+		public string Code { get; set; }
+		public List<string> CallingCodes { get; set; }
+		public string PhoneMask { get; set; }
+	}
+
+	public class BIGender
+	{
+	}
+
+	public class BIAppLink
+	{
+		public int LinkTypeId { get; set; }
+		public string AppLink { get; set; }
+	}
+
+	/// <summary>
+	/// A client-list filter choice: its filter type, text and value.
+	/// </summary>
+	public class BIFilterOption
+	{
+		public long OptionType { get; set; }
+		public string Text { get; set; }
+		public long Value { get; set; }
+	}
+
+	public class BIGenericCount
+	{
+		public long CompanyId { get; set; }
+		public long OpenAppointmentCount { get; set; }
+		public long UnreadChatCount { get; set; }
+	}
+
+	public class BILoyaltyTier
+	{
+	}
+
+	public class BIServicePoints
+	{
+		public long ServiceId { get; set; }
+		public string ServiceName { get; set; }
+		public long ServicePoints { get; set; }
+	}
+
+	public class BIGlobalTierPlan
+	{
+	}
+
+	public class BIGlobalTierPrice
+	{
+		public bool Active { get; set; }
+		public string AppCode { get; set; }
+	}
+
+	public class BIAllergy
+	{
+	}
+
+	public class BICustomerNote
+	{
+	}
+
+	public class BIUserPreference
+	{
+	}
+
+	public class BIActivityHistory
+	{
+	}
+
+	public class BIMessagePrompt
+	{
+	}
+
+	public class JobAdmin
+	{
+	}
+
+	public class BIIntegrationItem
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace TelleLio.Models.Models
+{
+	/// <summary>
+	/// Base of the server entity models.
+	/// </summary>
+	public class BaseModel
+	{
+	}
+}
