@@ -1,0 +1,49 @@
+// Stand-in for the booking server (BookItSvc.svc), written from the apps' calls in SharedCore/WebServices.
+// Run: dotnet run --project stubs/BookItSvc -- --urls http://127.0.0.1:PORT [--MinAppVersion 2.0]
+// Test logins (business id 1) are listed in README.md.
+using System;
+using System.IO;
+using System.Linq;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace BookItSvc
+{
+    public class Call
+    {
+        public JObject Req;
+        public HttpContext Http;
+
+        public T Read<T>() => Req.ToObject<T>(Json.Reader);
+        public string Header(string pName) => Http.Request.Headers[pName].ToString();
+    }
+
+    public static class Program
+    {
+        public static void Main(string[] args)
+        {
+            var app = WebApplication.CreateBuilder(args).Build();
+            var store = Store.Load(Path.Combine(AppContext.BaseDirectory, "seed.json"), app.Configuration["MinAppVersion"]);
+            var handlers = new Handlers(store);
+
+            // The apps post {"<Wrapper>": {...}} to <ServiceEndpoint><Method>/; the wrapper's name varies by method.
+            app.MapPost("/BookItSvc.svc/{method}", async (HttpContext ctx, string method) =>
+            {
+                if (!handlers.Methods.TryGetValue(method, out var handler))
+                    return Results.NotFound();
+                var body = await new StreamReader(ctx.Request.Body).ReadToEndAsync();
+                var wrapper = string.IsNullOrWhiteSpace(body) ? new JObject() : JObject.Parse(body);
+                var call = new Call { Req = wrapper.Properties().FirstOrDefault()?.Value as JObject ?? new JObject(), Http = ctx };
+                object reply;
+                lock (store)
+                {
+                    reply = handler(call);
+                }
+                return Results.Content(JsonConvert.SerializeObject(reply, Json.Reply), "application/json; charset=utf-8");
+            });
+            app.Run();
+        }
+    }
+}

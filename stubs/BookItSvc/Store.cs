@@ -1,0 +1,283 @@
+// Stand-in for the booking server (BookItSvc.svc), written from the apps' calls: the in-memory store,
+// loaded from seed.json. Entities are the apps' own models; seed dates are days from today plus a time.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using TelleLio.Models.Models;
+
+namespace BookItSvc
+{
+    public static class Json
+    {
+        /// <summary>Requests: Microsoft dates, TimeSpans as ISO durations (as the client's IsoTimeSpanConverter writes them).</summary>
+        public static readonly JsonSerializer Reader = JsonSerializer.Create(new JsonSerializerSettings
+        {
+            DateFormatHandling = DateFormatHandling.MicrosoftDateFormat,
+            Converters = { new IsoTimeSpanReader() }
+        });
+
+        /// <summary>Replies: the client parses them with default settings, which read Microsoft dates and "hh:mm:ss" TimeSpans.</summary>
+        public static readonly JsonSerializerSettings Reply = new JsonSerializerSettings
+        {
+            DateFormatHandling = DateFormatHandling.MicrosoftDateFormat
+        };
+
+        public static T Clone<T>(T pValue) => JsonConvert.DeserializeObject<T>(JsonConvert.SerializeObject(pValue, Reply));
+    }
+
+    public class IsoTimeSpanReader : JsonConverter
+    {
+        public override bool CanWrite => false;
+        public override bool CanConvert(Type objectType) => objectType == typeof(TimeSpan) || objectType == typeof(TimeSpan?);
+
+        public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+        {
+            if (reader.TokenType == JsonToken.Null)
+                return objectType == typeof(TimeSpan?) ? null : TimeSpan.Zero;
+            var s = reader.Value.ToString();
+            return s.TrimStart('-').StartsWith("P") ? XmlConvert.ToTimeSpan(s) : TimeSpan.Parse(s);
+        }
+
+        public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) => throw new NotSupportedException();
+    }
+
+    /// <summary>A user (staff or client) with what the server keeps beside the BIUser it sends.</summary>
+    public class Account
+    {
+        [JsonIgnore] public BIUser User;
+        public string Password;
+        public bool Activated;
+        public long ActivationCode;
+        public string Position;
+        public bool CanChat;
+        public bool CanPush;
+        public List<long> LocationIds = new List<long>();
+        [JsonIgnore] public string Token;
+        [JsonIgnore] public string Device;
+        public bool IsStaff => User.RoleId != TelleLio.Models.Enums.Roles.CustomerUser;
+        public string Name => User.FirstName + " " + User.LastName;
+    }
+
+    public class HistoryEntry
+    {
+        public long CustomerId;
+        public BIActivityHistory Item;
+    }
+
+    public class CustomerForm
+    {
+        public long CustomerId;
+        public long AppointmentId;
+        public BIFormExt Form;
+    }
+
+    public class Store
+    {
+        public long CompanyId;
+        public string CurrencySymbol;
+        public decimal TaxPercent;
+        public string StoreLink;
+        public long ReferralPoints;
+        public string MinAppVersion;
+        public JObject Company;
+        public BITheme Theme;
+        public List<BICompanyLocation> Locations;
+        public List<Account> Accounts;
+        public List<BIService> Services;
+        public List<BIAppointment> Appointments;
+        public List<BIClass> Classes;
+        public List<BIServiceConsultation> Consultations;
+        public List<BIFormExt> Forms;
+        public List<CustomerForm> CustomerForms;
+        public List<BIPackage> Packages;
+        public List<BILoyaltyTier> LoyaltyTiers;
+        public List<HistoryEntry> History = new List<HistoryEntry>();
+
+        public static Store Load(string pPath, string pMinAppVersion)
+        {
+            var seed = JObject.Parse(File.ReadAllText(pPath));
+            var today = DateTime.Today;
+            DateTime When(JObject o) => today.AddDays((int?)o["DayOffset"] ?? 0) + TimeSpan.Parse((string)o["Time"] ?? "00:00");
+            List<JObject> Items(string key) => (seed[key] as JArray ?? new JArray()).Cast<JObject>().ToList();
+
+            var s = new Store
+            {
+                CompanyId = (long)seed["CompanyId"],
+                CurrencySymbol = (string)seed["CurrencySymbol"],
+                TaxPercent = (decimal?)seed["TaxPercent"] ?? 0,
+                StoreLink = (string)seed["StoreLink"],
+                ReferralPoints = (long?)seed["ReferralPoints"] ?? 0,
+                MinAppVersion = pMinAppVersion,
+                Company = (JObject)seed["Company"],
+                Theme = seed["Theme"].ToObject<BITheme>(),
+                Locations = Items("Locations").Select(o => o.ToObject<BICompanyLocation>()).ToList(),
+                Services = Items("Services").Select(o => o.ToObject<BIService>()).ToList(),
+                Forms = Items("Forms").Select(o => o.ToObject<BIFormExt>()).ToList(),
+                Packages = Items("Packages").Select(o => o.ToObject<BIPackage>()).ToList(),
+                LoyaltyTiers = Items("LoyaltyTiers").Select(o => o.ToObject<BILoyaltyTier>()).ToList(),
+            };
+
+            s.Accounts = Items("Users").Select(o =>
+            {
+                var acc = o.ToObject<Account>();
+                acc.User = o.ToObject<BIUser>();
+                acc.User.CompanyId = s.CompanyId;
+                acc.User.Active = acc.Activated;
+                acc.User.LastUpdate = today;
+                if (acc.IsStaff)
+                    acc.User.EmployeeLocations = s.Locations.Where(l => acc.LocationIds.Contains(l.LocationId)).ToList();
+                return acc;
+            }).ToList();
+
+            foreach (var svc in s.Services)
+            {
+                svc.CompanyId = s.CompanyId;
+                svc.Locations = s.Locations.Where(l => svc.LocationIds.Contains(l.LocationId)).ToList();
+            }
+            foreach (var p in s.Packages)
+                p.CompanyId = s.CompanyId;
+
+            s.CustomerForms = Items("CustomerForms").Select(o =>
+            {
+                var f = o.ToObject<BIFormExt>();
+                f.FormDescription = s.Forms.First(x => x.FormId == f.FormId).FormDescription;
+                if (o["CompletedDayOffset"] != null)
+                    f.CompletedOn = today.AddDays((int)o["CompletedDayOffset"]);
+                f.CanViewForm = f.Status == TelleLio.Models.Enums.FormExtAnswerStatus.Submitted;
+                return new CustomerForm { CustomerId = (long)o["CustomerId"], AppointmentId = (long?)o["AppointmentId"] ?? 0, Form = f };
+            }).ToList();
+
+            s.Appointments = Items("Appointments").Select(o =>
+            {
+                var a = o.ToObject<BIAppointment>();
+                var start = When(o);
+                a.CompanyId = s.CompanyId;
+                a.AppointmentDate = start.Date;
+                a.StartTime = start.TimeOfDay;
+                a.CreatedOn = start.Date.AddDays(-7);
+                var svc = s.Service(a.ServiceId);
+                a.PurchasedAddOns = (o["AddOnIds"]?.ToObject<List<long>>() ?? new List<long>())
+                    .Select(id => Json.Clone(svc.AddOns.First(x => x.AddOnId == id))).ToList();
+                foreach (var addOn in a.PurchasedAddOns)
+                {
+                    addOn.AppointmentAddOnId = a.AppointmentId * 10 + addOn.AddOnId % 10;
+                    addOn.IsPurchased = true;
+                    addOn.QuantityPurchased = 1;
+                }
+                s.Fill(a);
+                return a;
+            }).ToList();
+
+            s.Classes = Items("Classes").Select(o =>
+            {
+                var c = o.ToObject<BIClass>();
+                c.CompanyId = s.CompanyId;
+                var schedules = ((JArray)o["Schedules"]).Cast<JObject>().ToList();
+                for (var i = 0; i < schedules.Count; i++)
+                {
+                    var sched = c.Schedules[i];
+                    var staff = s.Account(sched.StaffId);
+                    sched.StartTime = When(schedules[i]);
+                    sched.LocationName = s.Location(sched.LocationId)?.LocationName;
+                    sched.StaffName = staff?.Name;
+                    sched.Participants = schedules[i]["ParticipantIds"].ToObject<List<long>>().Select(id => s.Account(id)).Select(p => new BIClassParticipant
+                    {
+                        CustomerId = p.User.UserId,
+                        FirstName = p.User.FirstName,
+                        LastName = p.User.LastName,
+                        Balance = c.Price,
+                    }).ToList();
+                    sched.WaitingList = new List<BIClassParticipant>();
+                    sched.NumberOfParticipants = sched.Participants.Count;
+                    sched.IsFull = sched.NumberOfParticipants >= c.MaxParticipants;
+                    sched.IsWaitlistAllowed = c.IsWaitlistAvailable;
+                }
+                c.StaffName = c.Schedules.Select(x => x.StaffName).FirstOrDefault();
+                return c;
+            }).ToList();
+
+            s.Consultations = Items("Consultations").Select(o =>
+            {
+                var c = o.ToObject<BIServiceConsultation>();
+                c.CompanyId = s.CompanyId;
+                c.CreatedOn = When(o);
+                c.Customer = s.Account((long)o["CustomerId"]).User;
+                c.SelectedEmployee = s.Employee(s.Account((long)o["EmployeeId"]));
+                c.Service = s.Service((long)o["ServiceId"]);
+                c.Location = s.Location((long)o["LocationId"]);
+                return c;
+            }).ToList();
+
+            return s;
+        }
+
+        public Account Account(long pUserId) => Accounts.FirstOrDefault(x => x.User.UserId == pUserId);
+        public BIService Service(long pServiceId) => Services.FirstOrDefault(x => x.ServiceId == pServiceId);
+        public BICompanyLocation Location(long pLocationId) => Locations.FirstOrDefault(x => x.LocationId == pLocationId);
+        public BIAppointment Appointment(long pAppointmentId) => Appointments.FirstOrDefault(x => x.AppointmentId == pAppointmentId);
+
+        public Account FindUser(long pCompanyId, string pUserName) =>
+            pCompanyId != CompanyId ? null : Accounts.FirstOrDefault(x => string.Equals(x.User.UserName, pUserName, StringComparison.OrdinalIgnoreCase));
+
+        public BIEmployee Employee(Account pAcc) => new BIEmployee
+        {
+            EmployeeId = pAcc.User.UserId,
+            FirstName = pAcc.User.FirstName,
+            LastName = pAcc.User.LastName,
+            Position = pAcc.Position,
+            LastUpdate = pAcc.User.LastUpdate,
+            EmployeeLocations = pAcc.User.EmployeeLocations ?? new List<BICompanyLocation>(),
+        };
+
+        /// <summary>Sets the names, times, prices and flags an appointment carries from its service, client, staff and status.</summary>
+        public void Fill(BIAppointment a)
+        {
+            var svc = Service(a.ServiceId);
+            var customer = Account(a.CustomerId).User;
+            var employee = Account(a.EmployeeId).User;
+            a.ServiceName = svc.ServiceName;
+            a.Colour = svc.Colour;
+            a.IsServiceAppointment = true;
+            a.IsConfirmationRequiredForService = svc.IsConfirmationRequried;
+            a.AvailableAddOns = svc.AddOns.Where(x => x.Active && !a.PurchasedAddOns.Any(p => p.AddOnId == x.AddOnId)).ToList();
+            a.EndTime = a.StartTime + TimeSpan.FromMinutes(svc.LengthMins + a.PurchasedAddOns.Sum(x => x.TimeInMinutes * Math.Max(1, x.QuantityPurchased)));
+            a.Location = Location(a.LocationId);
+            a.LocationName = a.Location.LocationName;
+            a.CustomerFirstName = customer.FirstName;
+            a.CustomerLastName = customer.LastName;
+            a.CustomerLastChangedOn = customer.LastUpdate;
+            a.EmployeeFirstName = employee.FirstName;
+            a.EmployeeLastName = employee.LastName;
+            a.EmployeeLastChangedOn = employee.LastUpdate;
+            a.Price = svc.Price + a.PurchasedAddOns.Sum(x => x.Price * Math.Max(1, x.QuantityPurchased));
+            a.CompanyTaxPercent = TaxPercent;
+            a.Balance = a.Paid ? 0 : Math.Round(a.Price * (1 + TaxPercent / 100), 2) - a.PaidAmount;
+            a.Status = new BIAppointmentStatus { StatusId = a.StatusId ?? 0 };
+            a.CanApprove = a.StatusId == TelleLio.Models.Enums.AppointmentStatus.Requested;
+            a.CanCancel = a.StatusId == TelleLio.Models.Enums.AppointmentStatus.Requested || a.StatusId == TelleLio.Models.Enums.AppointmentStatus.Booked;
+            a.CanReschedule = a.CanCancel;
+            a.Forms = CustomerForms.Where(x => x.AppointmentId == a.AppointmentId).Select(x => x.Form).ToList();
+        }
+
+        public void Log(Account pBy, string pReferenceType, BIAppointment pAppt, string pDescription)
+        {
+            History.Add(new HistoryEntry
+            {
+                CustomerId = pAppt.CustomerId,
+                Item = new BIActivityHistory
+                {
+                    ActivityHistoryId = History.Count + 1,
+                    ReferenceType = pReferenceType,
+                    ReferenceId = pAppt.AppointmentId,
+                    Date = DateTime.Now,
+                    Name = pAppt.CustomerFirstName + " " + pAppt.CustomerLastName,
+                    Description = pDescription + " by " + pBy.Name,
+                },
+            });
+        }
+    }
+}

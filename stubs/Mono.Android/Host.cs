@@ -1,0 +1,357 @@
+// Stand-in for the Android host's Mono.Android API: the host side. AndroidHost is what the device program
+// drives: it holds the app's generated Resource type and folders, owns the single UI thread, starts the
+// Application and its launcher activity, keeps the activity stack, and records toasts, dialogs and
+// notifications so they can be shown. The device calls Run/Post to act on the UI thread and WaitForIdle
+// after each command, then reads CurrentActivity, TopDialog, TakeToasts() and LayoutViews().
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Android.App;
+using Android.Content;
+using Android.Views;
+using Android.Widget;
+
+namespace Android.App
+{
+    public static class AndroidHost
+    {
+        static readonly UiLoop ui = new UiLoop();
+        internal static readonly List<Activity> stack = new List<Activity>();
+        internal static readonly List<Dialog> dialogs = new List<Dialog>();
+        static readonly List<string> toasts = new List<string>();
+
+        /// <summary>The app's generated Resource class (nested Id, Layout, String, ... classes of int fields).</summary>
+        public static Type ResourceType { get; set; }
+        /// <summary>The folder holding the app's res/ files (layout/, values/, ...).</summary>
+        public static string ResourcesDir { get; set; }
+        /// <summary>The folder holding the app's assets (Assets.Open reads here).</summary>
+        public static string AssetsDir { get; set; }
+        /// <summary>The app's private data folder (files, cache, shared preferences, databases).</summary>
+        public static string DataDir { get; set; } = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "android-data");
+        public static string PackageName { get; set; } = "com.tellelio.app";
+        public static string VersionName { get; set; } = "1.0";
+
+        public static Application Application { get; private set; }
+        /// <summary>Activities from bottom to top.</summary>
+        public static IReadOnlyList<Activity> Activities { get { lock (stack) return stack.ToList(); } }
+        public static Activity CurrentActivity { get { lock (stack) return stack.LastOrDefault(a => !a.IsFinishing) ?? stack.LastOrDefault(); } }
+        /// <summary>Dialogs now showing, oldest first.</summary>
+        public static IReadOnlyList<Dialog> Dialogs { get { lock (dialogs) return dialogs.ToList(); } }
+        public static Dialog TopDialog { get { lock (dialogs) return dialogs.LastOrDefault(); } }
+        public static List<Notification> Notifications { get; } = new List<Notification>();
+        /// <summary>Exceptions thrown by work on the UI thread (on a phone these would crash the app).</summary>
+        public static List<Exception> Errors { get; } = new List<Exception>();
+        public static Thread UiThread => ui.Thread;
+        public static bool IsUiThread => Thread.CurrentThread == ui.Thread;
+        internal static SynchronizationContext UiContext => ui;
+
+        /// <summary>Creates the app's Application class through the constructor Android uses.</summary>
+        public static Application CreateApplication(Type applicationType)
+        {
+            var ctor = applicationType.GetConstructor(new[] { typeof(IntPtr), typeof(Android.Runtime.JniHandleOwnership) });
+            return ctor != null
+                ? (Application)ctor.Invoke(new object[] { IntPtr.Zero, Android.Runtime.JniHandleOwnership.DoNotTransfer })
+                : (Application)Activator.CreateInstance(applicationType);
+        }
+
+        /// <summary>The activity marked MainLauncher = true in an app assembly.</summary>
+        public static Type FindLauncher(Assembly appAssembly) =>
+            appAssembly.GetTypes().FirstOrDefault(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
+
+        /// <summary>Runs Application.OnCreate, then starts the launcher activity, all on the UI thread.</summary>
+        public static void Start(Application app, Type launcherActivity)
+        {
+            Application = app;
+            Application.Context = app;
+            System.IO.Directory.CreateDirectory(DataDir);
+            Run(() =>
+            {
+                app.OnCreate();
+                var intent = new Intent(app, launcherActivity);
+                intent.SetAction(Intent.ActionMain);
+                Launch(null, intent, -1, null);
+            });
+        }
+
+        /// <summary>Queues work on the UI thread.</summary>
+        public static void Post(Action action, long delayMillis = 0) => ui.Enqueue(action, delayMillis);
+
+        /// <summary>Runs work on the UI thread and waits for it; exceptions are passed on to the caller.</summary>
+        public static void Run(Action action)
+        {
+            if (IsUiThread) { action(); return; }
+            Exception error = null;
+            using var done = new ManualResetEventSlim();
+            ui.Enqueue(() =>
+            {
+                try { action(); }
+                catch (Exception e) { error = e; }
+                finally { done.Set(); }
+            }, 0, false);
+            done.Wait();
+            if (error != null) System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(error).Throw();
+        }
+
+        public static T Run<T>(Func<T> func)
+        {
+            T result = default;
+            Run(() => { result = func(); });
+            return result;
+        }
+
+        /// <summary>
+        /// Waits until the UI thread has had nothing to run (and no timer due within timerHorizon) for a
+        /// whole quietPeriod, so work that comes back from background threads is included. False on timeout.
+        /// </summary>
+        public static bool WaitForIdle(TimeSpan timeout, TimeSpan quietPeriod, TimeSpan timerHorizon)
+        {
+            var end = DateTime.UtcNow + timeout;
+            var quietSince = DateTime.UtcNow;
+            while (DateTime.UtcNow < end)
+            {
+                if (!ui.IsIdle(timerHorizon)) quietSince = DateTime.UtcNow;
+                else if (DateTime.UtcNow - quietSince >= quietPeriod) return true;
+                Thread.Sleep(20);
+            }
+            return false;
+        }
+
+        public static bool WaitForIdle() => WaitForIdle(TimeSpan.FromSeconds(15), TimeSpan.FromMilliseconds(300), TimeSpan.FromMilliseconds(500));
+
+        /// <summary>Returns the toasts shown since the last call.</summary>
+        public static List<string> TakeToasts()
+        {
+            lock (toasts) { var list = toasts.ToList(); toasts.Clear(); return list; }
+        }
+
+        internal static void AddToast(string text) { lock (toasts) toasts.Add(text); }
+        internal static void AddDialog(Dialog dialog) { lock (dialogs) if (!dialogs.Contains(dialog)) dialogs.Add(dialog); }
+        internal static void RemoveDialog(Dialog dialog) { lock (dialogs) dialogs.Remove(dialog); }
+
+        /// <summary>The view tree on top: the top dialog's content if one is open, else the current activity's.</summary>
+        public static View TopView => (View)TopDialog?.ContentView ?? CurrentActivity?.ContentRoot;
+
+        /// <summary>
+        /// Lays out the views on screen as Android would before drawing: lists ask their adapters for their rows,
+        /// pagers build their current page, spinners report a new selection. Call on the UI thread or not.
+        /// </summary>
+        public static void LayoutViews()
+        {
+            Run(() =>
+            {
+                for (int pass = 0; pass < 5; pass++)
+                {
+                    bool changed = false;
+                    foreach (var root in new View[] { CurrentActivity?.ContentRoot }.Concat(Dialogs.Select(d => d.ContentView)))
+                        if (root != null) changed |= LayoutTree(root);
+                    if (!changed) break;
+                }
+            });
+        }
+
+        static bool LayoutTree(View view)
+        {
+            bool changed = view.OnHostLayout();
+            if (view is ViewGroup group)
+                foreach (var child in group.Children.ToList())
+                    changed |= LayoutTree(child);
+            return changed;
+        }
+
+        /// <summary>Taps a view as a user would (click handlers run on the UI thread).</summary>
+        public static void Tap(View view) => Run(() => view.PerformClick());
+
+        /// <summary>Types text into a view, replacing its text (text-changed handlers run).</summary>
+        public static void Type(TextView view, string text) => Run(() => view.Text = text);
+
+        /// <summary>Picks item n of a list, grid, spinner, tab bar or pager.</summary>
+        public static void PickItem(View view, int n)
+        {
+            LayoutViews();
+            Run(() =>
+            {
+                switch (view)
+                {
+                    case Spinner spinner: spinner.SetSelection(n); break;
+                    case AbsListView list: list.ClickRow(n); break;
+                    case Android.Support.V7.Widget.RecyclerView recycler: recycler.ClickRow(n); break;
+                    case Android.Support.Design.Widget.TabLayout tabs: tabs.GetTabAt(n)?.Select(); break;
+                    case Android.Support.V4.View.ViewPager pager: pager.CurrentItem = n; break;
+                    default: throw new ArgumentException(view.GetType().Name + " has no items");
+                }
+            });
+            LayoutViews();
+        }
+
+        /// <summary>Presses a button (or list item) of the top dialog by its text.</summary>
+        public static bool PressDialogButton(string text) => Run(() => TopDialog?.PressButton(text) ?? false);
+
+        /// <summary>The back key: closes the top dialog if one is open, else goes to the activity's OnBackPressed.</summary>
+        public static void Back() => Run(() =>
+        {
+            var dialog = TopDialog;
+            if (dialog != null) { if (dialog.Cancelable) dialog.Cancel(); return; }
+            CurrentActivity?.OnBackPressed();
+        });
+
+        /// <summary>Hands a push message to the app's FirebaseMessagingService, as Firebase would.</summary>
+        public static void DeliverPush(Assembly appAssembly, IDictionary<string, string> data)
+        {
+            var type = appAssembly.GetTypes().FirstOrDefault(t => typeof(Firebase.Messaging.FirebaseMessagingService).IsAssignableFrom(t) && !t.IsAbstract);
+            if (type == null) return;
+            var service = (Firebase.Messaging.FirebaseMessagingService)Activator.CreateInstance(type);
+            service.OnCreate();
+            service.OnMessageReceived(new Firebase.Messaging.RemoteMessage(data));
+        }
+
+        internal static void ReportError(Exception e)
+        {
+            lock (Errors) Errors.Add(e);
+            Console.Error.WriteLine("UI thread error: " + e);
+        }
+
+        // ----- activity stack -----
+
+        internal static void Launch(Context from, Intent intent, int requestCode, object resultTarget)
+        {
+            Post(() => LaunchNow(intent, requestCode, resultTarget));
+        }
+
+        static void LaunchNow(Intent intent, int requestCode, object resultTarget)
+        {
+            var type = intent.ComponentType;
+            if (type == null) return;
+            Activity previous = CurrentActivity;
+            if ((intent.Flags & ActivityFlags.ClearTask) != 0)
+            {
+                foreach (var a in Activities.AsEnumerable().Reverse()) Destroy(a, a == previous);
+                previous = null;
+            }
+            else if ((intent.Flags & ActivityFlags.ClearTop) != 0)
+            {
+                var existing = Activities.LastOrDefault(a => a.GetType() == type);
+                if (existing != null)
+                {
+                    foreach (var a in Activities.SkipWhile(a => a != existing).Reverse()) Destroy(a, a == previous);
+                    previous = null;
+                }
+            }
+            if (previous != null && !previous.IsFinishing) previous.DispatchPause();
+
+            var activity = (Activity)Activator.CreateInstance(type);
+            activity.Intent = intent;
+            activity.RequestCode = requestCode;
+            activity.ResultTarget = resultTarget;
+            lock (stack) stack.Add(activity);
+            activity.DispatchCreate();
+            if (activity.IsFinishing) { Destroy(activity, false); ResumeTop(previous); return; }
+            activity.DispatchStart();
+            activity.DispatchResume();
+            if (previous != null && stack.Contains(previous))
+            {
+                previous.DispatchStop();
+                if (previous.NoHistory) Destroy(previous, false);
+            }
+        }
+
+        internal static void FinishActivity(Activity activity) => Post(() =>
+        {
+            if (!stack.Contains(activity)) return;
+            bool wasTop = stack.LastOrDefault() == activity;
+            Destroy(activity, wasTop);
+            if (activity.ResultTarget != null)
+                activity.DeliverResult();
+            if (wasTop) ResumeTop(null);
+        });
+
+        static void ResumeTop(Activity alreadyResumed)
+        {
+            var top = stack.LastOrDefault();
+            if (top == null || top == alreadyResumed || top.IsFinishing) return;
+            top.DispatchRestart();
+            top.DispatchResume();
+        }
+
+        static void Destroy(Activity activity, bool resumed)
+        {
+            if (resumed) activity.DispatchPause();
+            if (activity.Started) activity.DispatchStop();
+            activity.DispatchDestroy();
+            lock (stack) stack.Remove(activity);
+            foreach (var d in Dialogs.Where(d => d.OwnerActivity == activity)) RemoveDialog(d);
+        }
+
+        /// <summary>The single UI thread: runs queued work in order, delayed work when due.</summary>
+        sealed class UiLoop : SynchronizationContext
+        {
+            readonly List<(long seq, DateTime due, Action action, bool guard)> queue = new List<(long, DateTime, Action, bool)>();
+            long seq;
+            bool running;
+            public Thread Thread { get; }
+
+            public UiLoop()
+            {
+                Thread = new Thread(Loop) { IsBackground = true, Name = "UI thread" };
+                Thread.Start();
+            }
+
+            public void Enqueue(Action action, long delayMillis, bool guard = true)
+            {
+                lock (queue)
+                {
+                    queue.Add((seq++, DateTime.UtcNow.AddMilliseconds(delayMillis), action, guard));
+                    Monitor.PulseAll(queue);
+                }
+            }
+
+            public bool IsIdle(TimeSpan horizon)
+            {
+                lock (queue)
+                {
+                    var limit = DateTime.UtcNow + horizon;
+                    return !running && !queue.Any(q => q.due <= limit);
+                }
+            }
+
+            public override void Post(SendOrPostCallback d, object state) => Enqueue(() => d(state), 0);
+            public override void Send(SendOrPostCallback d, object state) => AndroidHost.Run(() => d(state));
+            public override SynchronizationContext CreateCopy() => this;
+
+            void Loop()
+            {
+                SetSynchronizationContext(this);
+                while (true)
+                {
+                    (long seq, DateTime due, Action action, bool guard) next;
+                    lock (queue)
+                    {
+                        while (true)
+                        {
+                            var now = DateTime.UtcNow;
+                            var ready = queue.Where(q => q.due <= now).OrderBy(q => q.due).ThenBy(q => q.seq).ToList();
+                            if (ready.Count > 0) { next = ready[0]; queue.Remove(next); running = true; break; }
+                            var wait = queue.Count == 0 ? Timeout.InfiniteTimeSpan : queue.Min(q => q.due) - now;
+                            Monitor.Wait(queue, wait < TimeSpan.Zero ? TimeSpan.Zero : wait);
+                        }
+                    }
+                    try
+                    {
+                        if (next.guard)
+                        {
+                            try { next.action(); }
+                            catch (Exception e) { ReportError(e); }
+                        }
+                        else next.action();
+                    }
+                    finally
+                    {
+                        SetSynchronizationContext(this);
+                        lock (queue) running = false;
+                    }
+                }
+            }
+        }
+    }
+}
