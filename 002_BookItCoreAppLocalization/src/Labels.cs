@@ -1673,6 +1673,24 @@ namespace BookItCore.AppLocalization {
             }
         }
         
+        public static string substatus_arrived {
+            get {
+                return ResourceManager.GetString("substatus_arrived", resourceCulture);
+            }
+        }
+        
+        public static string substatus_confirmed {
+            get {
+                return ResourceManager.GetString("substatus_confirmed", resourceCulture);
+            }
+        }
+        
+        public static string substatus_notConfirmed {
+            get {
+                return ResourceManager.GetString("substatus_notConfirmed", resourceCulture);
+            }
+        }
+        
         public static string substatus_youHaveClientsCheckIn {
             get {
                 return ResourceManager.GetString("substatus_youHaveClientsCheckIn", resourceCulture);

@@ -140,7 +140,7 @@ namespace BookItSvc
                             TrackingId = S.CustomerForms.Max(x => x.Form.TrackingId) + 1,
                             FormDescription = template.FormDescription,
                             Status = FormExtAnswerStatus.Created,
-                            LastReminderOn = req.NotifyByEmail || req.NotifyBySMS ? DateTime.Now : (DateTime?)null,
+                            LastReminderOn = DateTime.Now,
                         },
                     });
                 }

@@ -28,11 +28,8 @@ namespace Android.App
         public bool NoHistory { get; set; }
         public bool Exported { get; set; }
         public string Name { get; set; }
-        public string ParentActivity { get; set; }
-        public Type ParentActivityType { get; set; }
         public LaunchMode LaunchMode { get; set; }
         public Android.Content.PM.ScreenOrientation ScreenOrientation { get; set; }
-        public Android.Content.PM.ConfigChanges ConfigurationChanges { get; set; }
         public SoftInput WindowSoftInputMode { get; set; }
     }
 
@@ -43,8 +40,6 @@ namespace Android.App
         public string Label { get; set; }
         public string Icon { get; set; }
         public string Theme { get; set; }
-        public bool AllowBackup { get; set; }
-        public bool Debuggable { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
@@ -62,27 +57,7 @@ namespace Android.App
         public IntentFilterAttribute(string[] actions) { Actions = actions; }
         public string[] Actions { get; }
         public string[] Categories { get; set; }
-        public string DataScheme { get; set; }
-        public string DataHost { get; set; }
-        public string DataPathPrefix { get; set; }
-        public string DataMimeType { get; set; }
         public int Priority { get; set; }
-    }
-
-    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Assembly, AllowMultiple = true)]
-    public sealed class MetaDataAttribute : Attribute
-    {
-        public MetaDataAttribute(string name) { Name = name; }
-        public string Name { get; }
-        public string Value { get; set; }
-        public string Resource { get; set; }
-    }
-
-    [AttributeUsage(AttributeTargets.Assembly | AttributeTargets.Class, AllowMultiple = true)]
-    public sealed class UsesPermissionAttribute : Attribute
-    {
-        public UsesPermissionAttribute(string name) { Name = name; }
-        public string Name { get; }
     }
 
     public class Application : ContextWrapper
@@ -95,11 +70,7 @@ namespace Android.App
         public override Context ApplicationContext => this;
 
         public virtual void OnCreate() { }
-        public virtual void OnTerminate() { }
         public virtual void OnLowMemory() { }
-        public void RegisterActivityLifecycleCallbacks(IActivityLifecycleCallbacks callback) { }
-
-        public interface IActivityLifecycleCallbacks : Android.Runtime.IJavaObject { }
     }
 
     /// <summary>An activity: its lifecycle is run by AndroidHost; its content is a tree of views.</summary>
@@ -126,7 +97,7 @@ namespace Android.App
         public bool IsDestroyed { get; private set; }
         public bool Started { get; private set; }
         public bool Resumed { get; private set; }
-        internal bool NoHistory { get; }
+        internal bool NoHistory { get; set; }
         internal int RequestCode { get; set; } = -1;
         internal object ResultTarget { get; set; }
 
@@ -138,15 +109,10 @@ namespace Android.App
         public LayoutInflater LayoutInflater => LayoutInflater.From(this);
         public View CurrentFocus => content.FindFocus();
         public Android.App.FragmentManager FragmentManager => fragmentManager ??= new Android.App.FragmentManager();
-        public IWindowManager WindowManager => new WindowManagerImpl();
-        public virtual bool IsChangingConfigurations => false;
-        public ComponentName ComponentName => new ComponentName(this, GetType());
         public Activity Parent => null;
         public Application Application => AndroidHost.Application;
-        public ActionBar ActionBar => null;
 
         protected virtual void OnCreate(Bundle savedInstanceState) { }
-        protected virtual void OnPostCreate(Bundle savedInstanceState) { }
         protected virtual void OnStart() { }
         protected virtual void OnRestart() { }
         protected virtual void OnResume() { }
@@ -156,14 +122,9 @@ namespace Android.App
         protected virtual void OnDestroy() { }
         protected virtual void OnNewIntent(Intent intent) { }
         protected virtual void OnSaveInstanceState(Bundle outState) { }
-        protected virtual void OnRestoreInstanceState(Bundle savedInstanceState) { }
         protected virtual void OnActivityResult(int requestCode, [Android.Runtime.GeneratedEnum] Result resultCode, Intent data) { }
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, [Android.Runtime.GeneratedEnum] Android.Content.PM.Permission[] grantResults) { }
-        public virtual bool OnCreateOptionsMenu(IMenu menu) => false;
-        public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
         public virtual void OnConfigurationChanged(Android.Content.Res.Configuration newConfig) { }
-        public virtual void OnWindowFocusChanged(bool hasFocus) { }
-        public virtual void OnUserInteraction() { }
         public virtual bool OnKeyDown([Android.Runtime.GeneratedEnum] Keycode keyCode, KeyEvent e)
         {
             if (keyCode == Keycode.Back) { OnBackPressed(); return true; }
@@ -205,7 +166,6 @@ namespace Android.App
         }
 
         public virtual void SetContentView(View view, ViewGroup.LayoutParams @params) => SetContentView(view);
-        public void AddContentView(View view, ViewGroup.LayoutParams @params) => content.AddView(view, @params);
 
         public View FindViewById(int id) => content.FindViewById(id);
         public T FindViewById<T>(int id) where T : View => content.FindViewById<T>(id);
@@ -218,8 +178,8 @@ namespace Android.App
 
         public void RunOnUiThread(Java.Lang.IRunnable action) => RunOnUiThread(action.Run);
 
-        public override void StartActivity(Intent intent) => AndroidHost.Launch(this, intent, -1, null);
-        public virtual void StartActivityForResult(Intent intent, int requestCode) => AndroidHost.Launch(this, intent, requestCode, requestCode >= 0 ? this : null);
+        public override void StartActivity(Intent intent) => AndroidHost.Launch(intent, -1, null);
+        public virtual void StartActivityForResult(Intent intent, int requestCode) => AndroidHost.Launch(intent, requestCode, requestCode >= 0 ? this : null);
         public void StartActivityForResult(Type activityType, int requestCode) => StartActivityForResult(new Intent(this, activityType), requestCode);
 
         public void SetResult(Result resultCode) { this.resultCode = resultCode; resultData = null; }
@@ -233,39 +193,13 @@ namespace Android.App
         }
 
         public void FinishAffinity() { foreach (var a in AndroidHost.Activities) a.Finish(); }
-        public void FinishAndRemoveTask() => Finish();
-        public void MoveTaskToBack(bool nonRoot) { }
-        public void Recreate() { }
-        public void OverridePendingTransition(int enterAnim, int exitAnim) { }
-        public void InvalidateOptionsMenu() { }
-        public MenuInflater MenuInflater => new MenuInflater();
         public void RequestPermissions(string[] permissions, int requestCode) =>
             AndroidHost.Post(() => OnRequestPermissionsResult(requestCode, permissions, permissions.Select(_ => Android.Content.PM.Permission.Granted).ToArray()));
         public bool ShouldShowRequestPermissionRationale(string permission) => false;
         public bool RequestWindowFeature(WindowFeatures featureId) => true;
         public void SetTheme(Java.Lang.Object theme) { }
         public Java.Lang.Object GetSystemService(Type type) => null;
-
-        class WindowManagerImpl : Java.Lang.Object, IWindowManager
-        {
-            public Display DefaultDisplay => new Display();
-        }
     }
-
-    public class ActionBar : Java.Lang.Object
-    {
-        public string Title { get; set; }
-        public void Hide() { }
-        public void Show() { }
-        public void SetDisplayHomeAsUpEnabled(bool showHomeAsUp) { }
-    }
-
-    public class MenuInflater : Java.Lang.Object
-    {
-        public void Inflate(int menuRes, IMenu menu) { }
-    }
-
-    public class ListActivity : Activity { }
 
     /// <summary>The legacy (non-support) fragment manager: the app adds no fragments to it, so its back stack is empty.</summary>
     public class FragmentManager : Java.Lang.Object
@@ -295,10 +229,6 @@ namespace Android.App
         public virtual void OnCreate() { }
         public virtual StartCommandResult OnStartCommand(Intent intent, StartCommandFlags flags, int startId) => StartCommandResult.Sticky;
         public virtual void OnDestroy() { }
-        public virtual IBinder OnBind(Intent intent) => null;
-        public void StopSelf() { }
-        public void StartForeground(int id, Notification notification) { }
-        public void StopForeground(bool removeNotification) { }
         public Application Application => AndroidHost.Application;
 
         internal virtual void Start(Intent intent)
@@ -366,12 +296,10 @@ namespace Android.App
         public void SetTitle(int titleId) => Title = Context.GetString(titleId);
         public void SetTitle(Java.Lang.ICharSequence title) => Title = title?.ToString();
         public void SetCancelable(bool flag) => Cancelable = flag;
-        public void SetCanceledOnTouchOutside(bool cancel) { }
         public bool RequestWindowFeature(int featureId) => true;
         public bool RequestWindowFeature(WindowFeatures featureId) => true;
         public void SetOnDismissListener(IDialogInterfaceOnDismissListener listener) => dismissListener = listener;
         public void SetOnCancelListener(IDialogInterfaceOnCancelListener listener) => cancelListener = listener;
-        public void SetOnShowListener(Java.Lang.Object listener) { }
         public void SetOnKeyListener(IDialogInterfaceOnKeyListener listener) { }
 
         public void SetContentView(int layoutResID)
@@ -466,7 +394,6 @@ namespace Android.App
         public void SetButton2(string text, EventHandler<DialogClickEventArgs> handler) => buttons[DialogButtonType.Negative] = (text, handler);
         public void SetButton3(string text, EventHandler<DialogClickEventArgs> handler) => buttons[DialogButtonType.Neutral] = (text, handler);
         public void SetButton(int whichButton, string text, IDialogInterfaceOnClickListener listener) => SetButton(whichButton, text, (s, e) => listener?.OnClick(this, e.Which));
-        public Button GetButton(int whichButton) => new Button(Context) { Text = buttons.TryGetValue((DialogButtonType)whichButton, out var b) ? b.text : "" };
         public ListView ListView => null;
 
         internal override bool PressButton(string text)
@@ -509,7 +436,6 @@ namespace Android.App
             public Builder SetView(View view) { dialog.SetView(view); return this; }
             public Builder SetView(int layoutResId) { dialog.SetContentView(layoutResId); return this; }
             public Builder SetCancelable(bool cancelable) { dialog.SetCancelable(cancelable); return this; }
-            public Builder SetCustomTitle(View customTitleView) => this;
             public Builder SetOnCancelListener(IDialogInterfaceOnCancelListener listener) { dialog.SetOnCancelListener(listener); return this; }
             public Builder SetOnDismissListener(IDialogInterfaceOnDismissListener listener) { dialog.SetOnDismissListener(listener); return this; }
             public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) => Button(DialogButtonType.Positive, text, handler);
@@ -524,7 +450,6 @@ namespace Android.App
             public Builder SetItems(Java.Lang.ICharSequence[] items, EventHandler<DialogClickEventArgs> handler) => SetItems(items.Select(i => i.ToString()).ToArray(), handler);
             public Builder SetItems(int itemsId, EventHandler<DialogClickEventArgs> handler) => SetItems(Context.Resources.GetStringArray(itemsId), handler);
             public Builder SetItems(string[] items, IDialogInterfaceOnClickListener listener) => SetItems(items, Listen(listener));
-            public Builder SetSingleChoiceItems(string[] items, int checkedItem, EventHandler<DialogClickEventArgs> handler) => SetItems(items, handler);
             public Builder SetMultiChoiceItems(string[] items, bool[] checkedItems, EventHandler<DialogMultiChoiceClickEventArgs> handler)
             {
                 dialog.items = items;
@@ -548,8 +473,6 @@ namespace Android.App
         }
     }
 
-    public enum ProgressDialogStyle { Spinner = 0, Horizontal = 1 }
-
     public class ProgressDialog : AlertDialog
     {
         public ProgressDialog(Context context) : base(context) { }
@@ -557,8 +480,6 @@ namespace Android.App
         public bool Indeterminate { get; set; } = true;
         public int Progress { get; set; }
         public int Max { get; set; } = 100;
-        public void SetProgressStyle(ProgressDialogStyle style) { }
-        public void SetIndeterminate(bool indeterminate) => Indeterminate = indeterminate;
         public static ProgressDialog Show(Context context, string title, string message) => Show(context, title, message, true);
         public static ProgressDialog Show(Context context, string title, string message, bool indeterminate) => Show(context, title, message, indeterminate, false);
         public static ProgressDialog Show(Context context, string title, string message, bool indeterminate, bool cancelable)
@@ -609,7 +530,6 @@ namespace Android.App
 
         public int Hour { get; set; }
         public int Minute { get; set; }
-        public void UpdateTime(int hourOfDay, int minuteOfHour) { Hour = hourOfDay; Minute = minuteOfHour; }
 
         public class TimeSetEventArgs : EventArgs
         {
@@ -624,8 +544,6 @@ namespace Android.App
     [Flags]
     public enum NotificationDefaults { Sound = 1, Vibrate = 2, Lights = 4, All = -1 }
     public enum NotificationImportance { None = 0, Min = 1, Low = 2, Default = 3, High = 4, Max = 5 }
-    public enum NotificationPriority { Min = -2, Low = -1, Default = 0, High = 1, Max = 2 }
-    public enum NotificationVisibility { Secret = -1, Private = 0, Public = 1 }
 
     [Flags]
     public enum PendingIntentFlags { OneShot = 1073741824, NoCreate = 536870912, CancelCurrent = 268435456, UpdateCurrent = 134217728, Immutable = 67108864 }
@@ -666,7 +584,6 @@ namespace Android.App
             public Builder SetChannelId(string channelId) => this;
             public Builder SetSound(Android.Net.Uri sound) => this;
             public Builder SetVibrate(long[] pattern) => this;
-            public Builder SetOngoing(bool ongoing) => this;
             public Builder SetWhen(long when) => this;
             public Builder SetColor(int argb) => this;
             public Notification Build() => n;
@@ -680,11 +597,7 @@ namespace Android.App
         public string Id { get; }
         public string Name { get; }
         public string Description { get; set; }
-        public void EnableLights(bool lights) { }
-        public void EnableVibration(bool vibration) { }
-        public void SetShowBadge(bool showBadge) { }
         public void SetSound(Android.Net.Uri sound, Java.Lang.Object audioAttributes) { }
-        public NotificationVisibility LockscreenVisibility { get; set; }
     }
 
     /// <summary>Posted notifications are recorded in AndroidHost.Notifications.</summary>
@@ -707,9 +620,7 @@ namespace Android.App
         }
 
         public void Cancel(int id) { lock (AndroidHost.Notifications) AndroidHost.Notifications.RemoveAll(n => n.Id == id); }
-        public void CancelAll() { lock (AndroidHost.Notifications) AndroidHost.Notifications.Clear(); }
         public void CreateNotificationChannel(NotificationChannel channel) { }
-        public bool AreNotificationsEnabled() => true;
     }
 
     /// <summary>An intent to run later (when a notification is tapped): Send starts it.</summary>
@@ -722,7 +633,6 @@ namespace Android.App
         public Intent Intent { get; }
         public static PendingIntent GetActivity(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(intent, Kind.Activity);
         public static PendingIntent GetService(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(intent, Kind.Service);
-        public static PendingIntent GetBroadcast(Context context, int requestCode, Intent intent, PendingIntentFlags flags) => new PendingIntent(intent, Kind.Broadcast);
 
         public void Send()
         {
@@ -735,13 +645,4 @@ namespace Android.App
             }
         }
     }
-
-    public class AlarmManager : Java.Lang.Object
-    {
-        public void Set(AlarmType type, long triggerAtMillis, PendingIntent operation) { }
-        public void SetExact(AlarmType type, long triggerAtMillis, PendingIntent operation) { }
-        public void Cancel(PendingIntent operation) { }
-    }
-
-    public enum AlarmType { RtcWakeup = 0, Rtc = 1, ElapsedRealtimeWakeup = 2, ElapsedRealtime = 3 }
 }

@@ -17,13 +17,6 @@ namespace Android.Content
         public const string InputMethodService = "input_method";
         public const string NotificationService = "notification";
         public const string TelephonyService = "phone";
-        public const string ConnectivityService = "connectivity";
-        public const string LocationService = "location";
-        public const string AlarmService = "alarm";
-        public const string WindowService = "window";
-        public const string ClipboardService = "clipboard";
-        public const string VibratorService = "vibrator";
-        public const string DownloadService = "download";
 
         protected Context() { }
         protected Context(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) { }
@@ -34,12 +27,6 @@ namespace Android.Content
         public virtual string PackageName => AndroidHost.PackageName;
         public virtual Android.Content.PM.PackageManager PackageManager => Android.Content.PM.PackageManager.Instance;
         public virtual ContentResolver ContentResolver => ContentResolver.Instance;
-        public virtual Android.Content.Res.Resources.Theme Theme => new Android.Content.Res.Resources.Theme();
-        public virtual Java.IO.File FilesDir => Dir("files");
-        public virtual Java.IO.File CacheDir => Dir("cache");
-        public virtual Java.IO.File ExternalCacheDir => Dir("external_cache");
-        public virtual Java.IO.File GetExternalFilesDir(string type) => Dir(Path.Combine("external_files", type ?? ""));
-        public virtual Java.IO.File GetDatabasePath(string name) => new Java.IO.File(Dir("databases").Path, name);
 
         static Java.IO.File Dir(string name)
         {
@@ -60,11 +47,10 @@ namespace Android.Content
             InputMethodService => new Android.Views.InputMethods.InputMethodManager(),
             NotificationService => Android.App.NotificationManager.Instance,
             TelephonyService => new Android.Telephony.TelephonyManager(),
-            ConnectivityService => new Android.Net.ConnectivityManager(),
             _ => null,
         };
 
-        public virtual void StartActivity(Intent intent) => AndroidHost.Launch(this, intent, -1, null);
+        public virtual void StartActivity(Intent intent) => AndroidHost.Launch(intent, -1, null);
         public void StartActivity(Type type) => StartActivity(new Intent(this, type));
 
         public virtual ComponentName StartService(Intent intent)
@@ -75,8 +61,6 @@ namespace Android.Content
             service.Start(intent);
             return new ComponentName(PackageName, type.FullName);
         }
-
-        public virtual bool StopService(Intent intent) => true;
 
         public virtual void SendBroadcast(Intent intent) => BroadcastRegistry.Send(this, intent);
         public virtual Intent RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter) { BroadcastRegistry.Register(receiver, filter); return null; }
@@ -99,7 +83,6 @@ namespace Android.Content
     public class ComponentName : Java.Lang.Object
     {
         public ComponentName(string package, string className) { PackageName = package; ClassName = className; }
-        public ComponentName(Context context, Type type) : this(context.PackageName, type.FullName) { }
         public string PackageName { get; }
         public string ClassName { get; }
     }
@@ -117,26 +100,15 @@ namespace Android.Content
         public const string ActionMain = "android.intent.action.MAIN";
         public const string ActionView = "android.intent.action.VIEW";
         public const string ActionSend = "android.intent.action.SEND";
-        public const string ActionSendto = "android.intent.action.SENDTO";
-        public const string ActionDial = "android.intent.action.DIAL";
-        public const string ActionCall = "android.intent.action.CALL";
-        public const string ActionPick = "android.intent.action.PICK";
         public const string ActionGetContent = "android.intent.action.GET_CONTENT";
         public const string ActionCreateDocument = "android.intent.action.CREATE_DOCUMENT";
-        public const string ActionOpenDocument = "android.intent.action.OPEN_DOCUMENT";
         public const string ActionBootCompleted = "android.intent.action.BOOT_COMPLETED";
-        public const string ActionInsert = "android.intent.action.INSERT";
-        public const string ActionEdit = "android.intent.action.EDIT";
         public const string CategoryOpenable = "android.intent.category.OPENABLE";
-        public const string CategoryLauncher = "android.intent.category.LAUNCHER";
-        public const string CategoryDefault = "android.intent.category.DEFAULT";
         public const string ExtraEmail = "android.intent.extra.EMAIL";
         public const string ExtraStream = "android.intent.extra.STREAM";
         public const string ExtraSubject = "android.intent.extra.SUBJECT";
         public const string ExtraText = "android.intent.extra.TEXT";
         public const string ExtraTitle = "android.intent.extra.TITLE";
-        public const string ExtraAllowMultiple = "android.intent.extra.ALLOW_MULTIPLE";
-        public const string ExtraMimeTypes = "android.intent.extra.MIME_TYPES";
 
         Bundle extras;
 
@@ -163,12 +135,9 @@ namespace Android.Content
         public Intent SetAction(string action) { Action = action; return this; }
         public Intent SetData(Android.Net.Uri data) { Data = data; return this; }
         public Intent SetType(string type) { Type = type; return this; }
-        public Intent SetDataAndType(Android.Net.Uri data, string type) { Data = data; Type = type; return this; }
         public Intent SetFlags(ActivityFlags flags) { Flags = flags; return this; }
         public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
         public Intent AddCategory(string category) { Categories.Add(category); return this; }
-        public Intent SetClass(Context context, Type type) { ComponentType = type; return this; }
-        public Intent SetPackage(string package) => this;
         public ComponentName ResolveActivity(Android.Content.PM.PackageManager pm) => ComponentType == null ? null : new ComponentName(AndroidHost.PackageName, ComponentType.FullName);
 
         public static Intent CreateChooser(Intent target, string title) => target;
@@ -185,24 +154,11 @@ namespace Android.Content
         public Intent PutExtra(string name, long[] value) { Ensure().PutLongArray(name, value); return this; }
         public Intent PutExtra(string name, Bundle value) { Ensure().PutBundle(name, value); return this; }
         public Intent PutExtra(string name, IParcelable value) { Ensure().PutParcelable(name, value); return this; }
-        public Intent PutExtras(Bundle extras) { Ensure().PutAll(extras); return this; }
-        public Intent PutStringArrayListExtra(string name, IList<string> value) { Ensure().PutStringArrayList(name, value); return this; }
-        public Intent PutParcelableArrayListExtra(string name, IList<IParcelable> value) { Ensure().Put(name, value); return this; }
 
-        public bool HasExtra(string name) => extras?.ContainsKey(name) == true;
         public string GetStringExtra(string name) => extras?.GetString(name);
         public int GetIntExtra(string name, int defaultValue) => extras == null ? defaultValue : extras.GetInt(name, defaultValue);
         public long GetLongExtra(string name, long defaultValue) => extras == null ? defaultValue : extras.GetLong(name, defaultValue);
         public bool GetBooleanExtra(string name, bool defaultValue) => extras == null ? defaultValue : extras.GetBoolean(name, defaultValue);
-        public double GetDoubleExtra(string name, double defaultValue) => extras == null ? defaultValue : extras.GetDouble(name, defaultValue);
-        public float GetFloatExtra(string name, float defaultValue) => extras == null ? defaultValue : extras.GetFloat(name, defaultValue);
-        public string[] GetStringArrayExtra(string name) => extras?.GetStringArray(name);
-        public int[] GetIntArrayExtra(string name) => extras?.GetIntArray(name);
-        public long[] GetLongArrayExtra(string name) => extras?.GetLongArray(name);
-        public IList<string> GetStringArrayListExtra(string name) => extras?.GetStringArrayList(name);
-        public Bundle GetBundleExtra(string name) => extras?.GetBundle(name);
-        public Java.Lang.Object GetParcelableExtra(string name) => extras?.GetParcelable(name) as Java.Lang.Object;
-        public void RemoveExtra(string name) => extras?.Remove(name);
     }
 
     public interface IParcelable : Android.Runtime.IJavaObject { }
@@ -232,10 +188,12 @@ namespace Android.Content
         protected BroadcastReceiver() { }
         protected BroadcastReceiver(IntPtr handle, Android.Runtime.JniHandleOwnership transfer) { }
         public abstract void OnReceive(Context context, Intent intent);
-        public void AbortBroadcast() { }
     }
 
-    /// <summary>Receivers registered at run time; a broadcast reaches each whose filter names its action, on the UI thread.</summary>
+    /// <summary>
+    /// Receivers registered at run time; a broadcast reaches each whose filter names its action (or the receiver
+    /// class the intent names), on the UI thread.
+    /// </summary>
     static class BroadcastRegistry
     {
         static readonly List<(BroadcastReceiver receiver, IntentFilter filter)> receivers = new List<(BroadcastReceiver, IntentFilter)>();
@@ -247,6 +205,8 @@ namespace Android.Content
         {
             List<BroadcastReceiver> targets;
             lock (receivers) targets = receivers.Where(r => r.filter == null || r.filter.HasAction(intent.Action)).Select(r => r.receiver).ToList();
+            if (intent.ComponentType != null && typeof(BroadcastReceiver).IsAssignableFrom(intent.ComponentType))
+                targets.Add((BroadcastReceiver)Activator.CreateInstance(intent.ComponentType));
             foreach (var receiver in targets)
                 AndroidHost.Post(() => receiver.OnReceive(context, intent));
         }
@@ -432,7 +392,6 @@ namespace Android.Content
     public static class ContentUris
     {
         public static Android.Net.Uri WithAppendedId(Android.Net.Uri contentUri, long id) => Android.Net.Uri.Parse(contentUri + "/" + id);
-        public static long ParseId(Android.Net.Uri uri) => long.TryParse(uri.LastPathSegment, out var id) ? id : -1;
     }
 }
 
@@ -444,9 +403,6 @@ namespace Android.Content.PM
     public enum PackageInfoFlags { Activities = 1, MatchDefaultOnly = 65536, MetaData = 128 }
 
     public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1, Sensor = 4, Locked = 14 }
-
-    [Flags]
-    public enum ConfigChanges { Orientation = 128, ScreenSize = 1024, KeyboardHidden = 32, Keyboard = 16, Locale = 4 }
 
     public class PackageInfo : Java.Lang.Object
     {
@@ -473,6 +429,5 @@ namespace Android.Content.PM
             new PackageInfo { PackageName = packageName, VersionName = AndroidHost.VersionName, VersionCode = 1 };
         public PackageInfo GetPackageInfo(string packageName, int flags) => GetPackageInfo(packageName, (PackageInfoFlags)flags);
         public IList<ResolveInfo> QueryIntentActivities(Intent intent, PackageInfoFlags flags) => new List<ResolveInfo>();
-        public bool HasSystemFeature(string name) => true;
     }
 }

@@ -30,34 +30,21 @@ namespace Android.Support.V4.App
         public string Tag { get; internal set; }
         public int Id { get; internal set; }
         public FragmentManager FragmentManager { get; internal set; }
-        public FragmentManager FragmentManagerOrNull => FragmentManager;
         public FragmentManager ChildFragmentManager => childManager ??= new FragmentManager(Activity, this);
-        public Fragment ParentFragment => FragmentManager?.parentFragment;
         public bool IsAdded { get; internal set; }
         public bool IsHidden { get; internal set; }
         public bool IsDetached { get; internal set; }
         public bool IsRemoving { get; internal set; }
-        public bool IsResumed => state == Resumed;
-        public bool IsVisible => IsAdded && !IsHidden && View != null;
-        public bool IsInLayout => false;
         public bool IsStateSaved => false;
-        public virtual bool UserVisibleHint { get; set; } = true;
-        public bool RetainInstance { get; set; }
-        public bool HasOptionsMenu { get; private set; }
-        public void SetHasOptionsMenu(bool hasMenu) => HasOptionsMenu = hasMenu;
         public Android.Content.Res.Resources Resources => Android.Content.Res.Resources.Instance;
         public LayoutInflater LayoutInflater => LayoutInflater.From(Activity);
-        public FragmentActivity RequireActivity() => Activity ?? throw new InvalidOperationException("Fragment " + this + " not attached to an activity.");
-        public Context RequireContext() => RequireActivity();
-        public Bundle RequireArguments() => Arguments;
-        public View RequireView() => View;
 
         public string GetString(int resId) => Resources.GetString(resId);
         public string GetString(int resId, params Java.Lang.Object[] formatArgs) => Resources.GetString(resId, formatArgs);
 
         public void StartActivity(Intent intent) => Activity.StartActivity(intent);
         public void StartActivityForResult(Intent intent, int requestCode) =>
-            AndroidHost.Launch(Activity, intent, requestCode, new Action<int, Result, Intent>((code, result, data) => OnActivityResult(code, (int)result, data)));
+            AndroidHost.Launch(intent, requestCode, new Action<int, Result, Intent>((code, result, data) => OnActivityResult(code, (int)result, data)));
         public void RequestPermissions(string[] permissions, int requestCode) =>
             AndroidHost.Post(() => OnRequestPermissionsResult(requestCode, permissions, permissions.Select(_ => Android.Content.PM.Permission.Granted).ToArray()));
 
@@ -79,8 +66,6 @@ namespace Android.Support.V4.App
         public virtual void OnSaveInstanceState(Bundle outState) { }
         public virtual void OnActivityResult(int requestCode, int resultCode, Intent data) { }
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, [Android.Runtime.GeneratedEnum] Android.Content.PM.Permission[] grantResults) { }
-        public virtual void OnCreateOptionsMenu(IMenu menu, MenuInflater inflater) { }
-        public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
         public virtual void OnConfigurationChanged(Android.Content.Res.Configuration newConfig) { }
         public virtual void OnLowMemory() { }
 
@@ -156,9 +141,7 @@ namespace Android.Support.V4.App
         protected FragmentActivity(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public FragmentManager SupportFragmentManager => supportManager ??= new FragmentManager(this, null);
-        public Android.Support.V4.App.LoaderManager SupportLoaderManager => null;
         public virtual void OnAttachFragment(Fragment fragment) { }
-        public void SupportInvalidateOptionsMenu() { }
 
         /// <summary>Back pops the fragment back stack first, as FragmentActivity does.</summary>
         public override void OnBackPressed()
@@ -184,9 +167,6 @@ namespace Android.Support.V4.App
         protected override void OnDestroy() { supportManager?.MoveAll(Fragment.Initial); base.OnDestroy(); }
     }
 
-    public interface ILoaderManager { }
-    public abstract class LoaderManager : Java.Lang.Object { }
-
     public class FragmentManager : Java.Lang.Object
     {
         readonly FragmentActivity activity;
@@ -201,15 +181,10 @@ namespace Android.Support.V4.App
         public bool IsDestroyed => activity.IsDestroyed;
         public bool IsStateSaved => false;
         public event EventHandler BackStackChanged;
-        readonly List<IOnBackStackChangedListener> backStackListeners = new List<IOnBackStackChangedListener>();
-        public void AddOnBackStackChangedListener(IOnBackStackChangedListener listener) => backStackListeners.Add(listener);
-        public void RemoveOnBackStackChangedListener(IOnBackStackChangedListener listener) => backStackListeners.Remove(listener);
 
         public FragmentTransaction BeginTransaction() => new FragmentTransaction(this);
         public Fragment FindFragmentByTag(string tag) => added.LastOrDefault(f => f.Tag == tag);
-        public Fragment FindFragmentById(int id) => added.LastOrDefault(f => f.Id == id);
         public bool ExecutePendingTransactions() { pending.ForEach(Execute); bool any = pending.Count > 0; pending.Clear(); return any; }
-        public IBackStackEntry GetBackStackEntryAt(int index) => new BackStackEntry(backStack[index].name, index);
 
         public void PopBackStack() => AndroidHost.Post(() => PopBackStackImmediate());
         public void PopBackStack(string name, int flags) => AndroidHost.Post(() => PopBackStackImmediate(name, flags));
@@ -248,7 +223,6 @@ namespace Android.Support.V4.App
         void NotifyBackStack()
         {
             BackStackChanged?.Invoke(this, EventArgs.Empty);
-            foreach (var l in backStackListeners.ToList()) l.OnBackStackChanged();
         }
 
         internal enum OpKind { Add, Remove, Hide, Show, Detach, Attach }
@@ -373,20 +347,6 @@ namespace Android.Support.V4.App
             return (parentFragment != null ? parentFragment.View?.FindViewById(id) : activity.FindViewById(id)) as ViewGroup;
         }
 
-        public interface IBackStackEntry : Android.Runtime.IJavaObject
-        {
-            string Name { get; }
-            int Id { get; }
-        }
-
-        class BackStackEntry : Java.Lang.Object, IBackStackEntry
-        {
-            public BackStackEntry(string name, int id) { Name = name; Id = id; }
-            public string Name { get; }
-            public int Id { get; }
-        }
-
-        public interface IOnBackStackChangedListener : Android.Runtime.IJavaObject { void OnBackStackChanged(); }
     }
 
     public class FragmentTransaction : Java.Lang.Object
@@ -418,15 +378,11 @@ namespace Android.Support.V4.App
         public FragmentTransaction AddToBackStack(string name) { addToBackStack = true; backStackName = name; return this; }
         public FragmentTransaction SetCustomAnimations(int enter, int exit) => this;
         public FragmentTransaction SetCustomAnimations(int enter, int exit, int popEnter, int popExit) => this;
-        public FragmentTransaction SetTransition(int transit) => this;
-        public FragmentTransaction SetReorderingAllowed(bool reorderingAllowed) => this;
-        public FragmentTransaction DisallowAddToBackStack() => this;
         public bool IsEmpty => ops.Count == 0;
 
         public int Commit() => manager.Commit(this);
         public int CommitAllowingStateLoss() => manager.Commit(this);
         public void CommitNow() => manager.CommitNow(this);
-        public void CommitNowAllowingStateLoss() => manager.CommitNow(this);
 
         public const int TransitFragmentOpen = 4097, TransitFragmentClose = 8194, TransitFragmentFade = 4099;
     }
@@ -455,7 +411,6 @@ namespace Android.Support.V4.App
 
         public virtual void Show(FragmentManager manager, string tag) => manager.BeginTransaction().Add(this, tag).Commit();
         public int Show(FragmentTransaction transaction, string tag) => transaction.Add(this, tag).Commit();
-        public void ShowNow(FragmentManager manager, string tag) => manager.BeginTransaction().Add(this, tag).CommitNow();
 
         public virtual void Dismiss()
         {
@@ -465,8 +420,6 @@ namespace Android.Support.V4.App
             if (IsAdded) FragmentManager.BeginTransaction().Remove(this).CommitNow();
             dismissing = false;
         }
-
-        public void DismissAllowingStateLoss() => Dismiss();
 
         protected override void CreateView(ViewGroup container)
         {
@@ -544,11 +497,5 @@ namespace Android.Support.V4.App
             manager.BeginTransaction().Remove((Fragment)@object).CommitNow();
 
         public override bool IsViewFromObject(View view, Java.Lang.Object @object) => ((Fragment)@object).View == view;
-    }
-
-    public class ListFragment : Fragment
-    {
-        public Android.Widget.IListAdapter ListAdapter { get; set; }
-        public Android.Widget.ListView ListView { get; internal set; }
     }
 }

@@ -18,9 +18,10 @@ namespace Android.App
     public static class AndroidHost
     {
         static readonly UiLoop ui = new UiLoop();
-        internal static readonly List<Activity> stack = new List<Activity>();
-        internal static readonly List<Dialog> dialogs = new List<Dialog>();
+        static readonly List<Activity> stack = new List<Activity>();
+        static readonly List<Dialog> dialogs = new List<Dialog>();
         static readonly List<string> toasts = new List<string>();
+        internal static int requestsUnderWay;
 
         /// <summary>The app's generated Resource class (nested Id, Layout, String, ... classes of int fields).</summary>
         public static Type ResourceType { get; set; }
@@ -45,7 +46,6 @@ namespace Android.App
         public static List<Exception> Errors { get; } = new List<Exception>();
         public static Thread UiThread => ui.Thread;
         public static bool IsUiThread => Thread.CurrentThread == ui.Thread;
-        internal static SynchronizationContext UiContext => ui;
 
         /// <summary>Creates the app's Application class through the constructor Android uses.</summary>
         public static Application CreateApplication(Type applicationType)
@@ -71,7 +71,7 @@ namespace Android.App
                 app.OnCreate();
                 var intent = new Intent(app, launcherActivity);
                 intent.SetAction(Intent.ActionMain);
-                Launch(null, intent, -1, null);
+                Launch(intent, -1, null);
             });
         }
 
@@ -102,8 +102,9 @@ namespace Android.App
         }
 
         /// <summary>
-        /// Waits until the UI thread has had nothing to run (and no timer due within timerHorizon) for a
-        /// whole quietPeriod, so work that comes back from background threads is included. False on timeout.
+        /// Waits until the UI thread has had nothing to run (and no timer due within timerHorizon) and no web
+        /// request made through AndroidClientHandler was under way, for a whole quietPeriod, so work that comes
+        /// back from background threads is included. False on timeout.
         /// </summary>
         public static bool WaitForIdle(TimeSpan timeout, TimeSpan quietPeriod, TimeSpan timerHorizon)
         {
@@ -111,7 +112,7 @@ namespace Android.App
             var quietSince = DateTime.UtcNow;
             while (DateTime.UtcNow < end)
             {
-                if (!ui.IsIdle(timerHorizon)) quietSince = DateTime.UtcNow;
+                if (!ui.IsIdle(timerHorizon) || Volatile.Read(ref requestsUnderWay) > 0) quietSince = DateTime.UtcNow;
                 else if (DateTime.UtcNow - quietSince >= quietPeriod) return true;
                 Thread.Sleep(20);
             }
@@ -160,17 +161,57 @@ namespace Android.App
             return changed;
         }
 
-        /// <summary>Taps a view as a user would (click handlers run on the UI thread).</summary>
-        public static void Tap(View view) => Run(() => view.PerformClick());
+        /// <summary>The name of a resource id in the app's Resource class (e.g. "btnLogin"), or null.</summary>
+        public static string ResourceName(int id) => Android.Content.Res.ResourceTable.Name(id);
+
+        /// <summary>The id of a name in the app's Resource.Id class, or 0.</summary>
+        public static int IdOf(string name) => Android.Content.Res.ResourceTable.Id("id", name);
+
+        /// <summary>Finds a view by its id name: in the top dialog first, then in the current activity.</summary>
+        public static View FindView(string idName)
+        {
+            int id = IdOf(idName);
+            if (id == 0) return null;
+            return Run(() => Dialogs.Reverse().Select(d => d.ContentView.FindViewById(id)).FirstOrDefault(v => v != null)
+                ?? CurrentActivity?.ContentRoot.FindViewById(id));
+        }
+
+        /// <summary>
+        /// Runs a user's action on the UI thread. An exception from the app's handlers is recorded in Errors
+        /// (on a phone it would end the app) instead of being thrown at the caller.
+        /// </summary>
+        static void Act(Action action) => Run(() =>
+        {
+            try { action(); }
+            catch (Exception e) { ReportError(e); }
+        });
+
+        /// <summary>
+        /// Taps a view as a user would: a click (checkboxes toggle), a pull on a refresh layout, the navigation
+        /// button of a toolbar.
+        /// </summary>
+        public static void Tap(View view) => Act(() =>
+        {
+            switch (view)
+            {
+                case Android.Support.V4.Widget.SwipeRefreshLayout refresh: refresh.PerformRefresh(); break;
+                case Android.Support.V7.Widget.Toolbar toolbar: toolbar.PerformNavigationClick(); break;
+                default: view.PerformClick(); break;
+            }
+        });
 
         /// <summary>Types text into a view, replacing its text (text-changed handlers run).</summary>
-        public static void Type(TextView view, string text) => Run(() => view.Text = text);
+        public static void Type(TextView view, string text) => Act(() =>
+        {
+            view.RequestFocus();
+            view.Text = text;
+        });
 
         /// <summary>Picks item n of a list, grid, spinner, tab bar or pager.</summary>
         public static void PickItem(View view, int n)
         {
             LayoutViews();
-            Run(() =>
+            Act(() =>
             {
                 switch (view)
                 {
@@ -186,18 +227,32 @@ namespace Android.App
         }
 
         /// <summary>Presses a button (or list item) of the top dialog by its text.</summary>
-        public static bool PressDialogButton(string text) => Run(() => TopDialog?.PressButton(text) ?? false);
+        public static bool PressDialogButton(string text)
+        {
+            bool pressed = false;
+            Act(() => pressed = TopDialog?.PressButton(text) ?? false);
+            return pressed;
+        }
 
         /// <summary>The back key: closes the top dialog if one is open, else goes to the activity's OnBackPressed.</summary>
-        public static void Back() => Run(() =>
+        public static void Back() => Act(() =>
         {
             var dialog = TopDialog;
             if (dialog != null) { if (dialog.Cancelable) dialog.Cancel(); return; }
             CurrentActivity?.OnBackPressed();
         });
 
-        /// <summary>Hands a push message to the app's FirebaseMessagingService, as Firebase would.</summary>
-        public static void DeliverPush(Assembly appAssembly, IDictionary<string, string> data)
+        /// <summary>
+        /// Hands a push message to the app's FirebaseMessagingService on a worker thread, as Firebase does, and
+        /// waits until the service has handled it.
+        /// </summary>
+        public static void DeliverPush(Assembly appAssembly, IDictionary<string, string> data) => System.Threading.Tasks.Task.Run(() =>
+        {
+            try { Push(appAssembly, data); }
+            catch (Exception e) { ReportError(e); }
+        }).Wait();
+
+        static void Push(Assembly appAssembly, IDictionary<string, string> data)
         {
             var type = appAssembly.GetTypes().FirstOrDefault(t => typeof(Firebase.Messaging.FirebaseMessagingService).IsAssignableFrom(t) && !t.IsAbstract);
             if (type == null) return;
@@ -214,10 +269,9 @@ namespace Android.App
 
         // ----- activity stack -----
 
-        internal static void Launch(Context from, Intent intent, int requestCode, object resultTarget)
-        {
+        /// <summary>Starts an activity once the current work is done, as Android does.</summary>
+        internal static void Launch(Intent intent, int requestCode, object resultTarget) =>
             Post(() => LaunchNow(intent, requestCode, resultTarget));
-        }
 
         static void LaunchNow(Intent intent, int requestCode, object resultTarget)
         {
@@ -242,6 +296,7 @@ namespace Android.App
 
             var activity = (Activity)Activator.CreateInstance(type);
             activity.Intent = intent;
+            activity.NoHistory |= (intent.Flags & ActivityFlags.NoHistory) != 0;
             activity.RequestCode = requestCode;
             activity.ResultTarget = resultTarget;
             lock (stack) stack.Add(activity);

@@ -14,9 +14,6 @@ namespace Java.Lang
 
         public IntPtr Handle => IntPtr.Zero;
         public virtual Java.Interop.JniPeerMembers JniPeerMembers => null;
-        protected virtual IntPtr ThresholdClass => IntPtr.Zero;
-        protected virtual Type ThresholdType => GetType();
-        protected void SetHandle(IntPtr value, JniHandleOwnership transfer) { }
 
         public static T GetObject<T>(IntPtr handle, JniHandleOwnership transfer) where T : class => null;
 
@@ -79,20 +76,12 @@ namespace Java.Lang
     {
         public Integer(int value) { Value = value; }
         public int Value { get; }
-        public int IntValue() => Value;
         public override string ToString() => Value.ToString();
     }
 
     public interface IRunnable : IJavaObject, IDisposable
     {
         void Run();
-    }
-
-    public class Runnable : Object, IRunnable
-    {
-        readonly Action action;
-        public Runnable(Action action) { this.action = action; }
-        public void Run() => action?.Invoke();
     }
 
     public class Thread : Object
@@ -109,17 +98,6 @@ namespace Java.Lang
         public Exception() { }
         public Exception(string message) : base(message) { }
     }
-
-    public class Throwable : Exception
-    {
-        public Throwable() { }
-        public Throwable(string message) : base(message) { }
-    }
-
-    public class JavaSystem
-    {
-        public static long CurrentTimeMillis() => DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
-    }
 }
 
 namespace Java.IO
@@ -134,11 +112,9 @@ namespace Java.IO
         public string AbsolutePath => System.IO.Path.GetFullPath(Path);
         public string Name => System.IO.Path.GetFileName(Path);
         public bool Exists() => System.IO.File.Exists(Path) || System.IO.Directory.Exists(Path);
-        public bool IsDirectory => System.IO.Directory.Exists(Path);
         public long Length() => System.IO.File.Exists(Path) ? new System.IO.FileInfo(Path).Length : 0;
 
         public bool Mkdir() { System.IO.Directory.CreateDirectory(Path); return true; }
-        public bool Mkdirs() => Mkdir();
 
         public bool CreateNewFile()
         {
@@ -154,16 +130,6 @@ namespace Java.IO
             return false;
         }
 
-        public File[] ListFiles() =>
-            System.IO.Directory.Exists(Path) ? System.IO.Directory.GetFileSystemEntries(Path).Select(p => new File(p)).ToArray() : null;
-
-        public static File CreateTempFile(string prefix, string suffix, File directory)
-        {
-            var file = new File(directory.Path, prefix + Guid.NewGuid().ToString("N") + suffix);
-            file.CreateNewFile();
-            return file;
-        }
-
         public override string ToString() => Path;
     }
 
@@ -176,12 +142,6 @@ namespace Java.IO
         public void Write(string text) => writer.Write(text);
         public void Flush() => writer.Flush();
         public void Close() => writer.Dispose();
-    }
-
-    public class IOException : Java.Lang.Exception
-    {
-        public IOException() { }
-        public IOException(string message) : base(message) { }
     }
 }
 
@@ -275,7 +235,6 @@ namespace Java.Util
         public Locale(string language) { culture = new System.Globalization.CultureInfo(language); }
         Locale(System.Globalization.CultureInfo culture) { this.culture = culture; }
         public static Locale Default => new Locale(System.Globalization.CultureInfo.CurrentCulture);
-        public static Locale Us => new Locale("en-US");
         public string Language => culture.TwoLetterISOLanguageName;
         public string Country => culture.Name.Contains('-') ? culture.Name.Split('-')[1] : "";
         public override string ToString() => culture.Name.Replace('-', '_');
@@ -287,28 +246,6 @@ namespace Java.Util
         public static TimeZone GetTimeZone(string id) => new TimeZone { ID = id };
         public string ID { get; set; }
         public string DisplayName => ID;
-        public int RawOffset => (int)TimeZoneInfo.Local.BaseUtcOffset.TotalMilliseconds;
-    }
-
-    public class Timer : Java.Lang.Object
-    {
-        readonly List<System.Threading.Timer> timers = new List<System.Threading.Timer>();
-        public void Schedule(TimerTask task, long delay, long period) =>
-            timers.Add(new System.Threading.Timer(_ => task.Run(), null, delay, period));
-        public void Schedule(TimerTask task, long delay) =>
-            timers.Add(new System.Threading.Timer(_ => task.Run(), null, delay, System.Threading.Timeout.Infinite));
-        public void Cancel()
-        {
-            foreach (var t in timers) t.Dispose();
-            timers.Clear();
-        }
-        public int Purge() => 0;
-    }
-
-    public abstract class TimerTask : Java.Lang.Object, Java.Lang.IRunnable
-    {
-        public abstract void Run();
-        public bool Cancel() => true;
     }
 }
 
@@ -333,20 +270,9 @@ namespace Java.Interop
         public string Name { get; set; }
     }
 
-    [AttributeUsage(AttributeTargets.All)]
-    public sealed class JavaTypeParametersAttribute : Attribute
-    {
-        public JavaTypeParametersAttribute(string[] typeParameters) { }
-    }
-
     public class JniPeerMembers
     {
         public JniPeerMembers(string jniPeerTypeName, Type managedPeerType) { ManagedPeerType = managedPeerType; }
         public Type ManagedPeerType { get; }
-    }
-
-    public static class JavaObjectExtensions
-    {
-        public static TResult JavaCast<TResult>(this IJavaPeerable instance) where TResult : class => instance as TResult;
     }
 }

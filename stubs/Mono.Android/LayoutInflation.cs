@@ -55,8 +55,9 @@ namespace Android.Views
             var name = ResourceTable.Name(resource) ?? throw new Resources.NotFoundException("Resource ID #0x" + resource.ToString("x"));
             var path = Path.Combine(AndroidHost.ResourcesDir ?? "Resources", "layout", name + ".xml");
             if (!File.Exists(path))
-                path = Directory.GetFiles(Path.GetDirectoryName(path)).FirstOrDefault(f => Path.GetFileNameWithoutExtension(f).Equals(name, StringComparison.OrdinalIgnoreCase))
-                    ?? throw new Resources.NotFoundException("layout/" + name + ".xml");
+                path = (Directory.Exists(Path.GetDirectoryName(path)) ? Directory.GetFiles(Path.GetDirectoryName(path)) : new string[0])
+                    .FirstOrDefault(f => Path.GetFileNameWithoutExtension(f).Equals(name, StringComparison.OrdinalIgnoreCase))
+                    ?? throw new Resources.NotFoundException(path + " not found");
             return XDocument.Load(path).Root;
         }
 
@@ -174,6 +175,20 @@ namespace Android.Views
         static Type FindType(string name)
         {
             if (name == null) return null;
+            var type = Lookup(name);
+            if (type == null)
+            {
+                foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies().ToList())
+                    foreach (var reference in assembly.GetReferencedAssemblies())
+                        try { Assembly.Load(reference); } catch (Exception) { }
+                viewTypes = null;
+                type = Lookup(name);
+            }
+            return type;
+        }
+
+        static Type Lookup(string name)
+        {
             if (viewTypes == null)
             {
                 var map = new Dictionary<string, Type>();
@@ -218,10 +233,6 @@ namespace Android.Views
         public string GetAttributeValue(int index) => attributes[index].Value;
         public string GetAttributeValue(string namespaceUri, string name) =>
             attributes.FirstOrDefault(a => a.Name.LocalName == name && (namespaceUri == null || a.Name.NamespaceName == namespaceUri))?.Value;
-        public bool GetAttributeBooleanValue(string namespaceUri, string attribute, bool defaultValue) =>
-            bool.TryParse(GetAttributeValue(namespaceUri, attribute), out var v) ? v : defaultValue;
-        public int GetAttributeIntValue(string namespaceUri, string attribute, int defaultValue) =>
-            int.TryParse(GetAttributeValue(namespaceUri, attribute), out var v) ? v : defaultValue;
 
         /// <summary>An android: attribute by name.</summary>
         public string this[string name] => attributes.FirstOrDefault(a => a.Name.LocalName == name)?.Value;
@@ -249,10 +260,24 @@ namespace Android.Views
             if (this["contentDescription"] != null) view.ContentDescription = ResourceTable.Text(this["contentDescription"]);
         }
 
+        static Android.Text.InputTypes ParseInputType(string value) => value.Split('|').Aggregate(Android.Text.InputTypes.Null, (all, part) => all | part switch
+        {
+            "text" => Android.Text.InputTypes.ClassText,
+            "textPassword" => Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationPassword,
+            "textEmailAddress" => Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationEmailAddress,
+            "number" => Android.Text.InputTypes.ClassNumber,
+            "numberDecimal" => Android.Text.InputTypes.ClassNumber | Android.Text.InputTypes.NumberFlagDecimal,
+            "numberPassword" => Android.Text.InputTypes.ClassNumber | Android.Text.InputTypes.NumberVariationPassword,
+            "phone" => Android.Text.InputTypes.ClassPhone,
+            "textMultiLine" => Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextFlagMultiLine,
+            _ => Android.Text.InputTypes.ClassText,
+        });
+
         internal void ApplyTo(TextView view)
         {
             if (this["text"] != null) view.SetTextSilently(ResourceTable.Text(this["text"]));
             if (this["hint"] != null) view.Hint = ResourceTable.Text(this["hint"]);
+            if (this["inputType"] != null) view.InputType = ParseInputType(this["inputType"]);
             if (view is CompoundButton button && this["checked"] == "true") button.SetCheckedSilently(true);
         }
     }

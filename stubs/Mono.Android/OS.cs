@@ -49,10 +49,8 @@ namespace Android.OS
         public void PutStringArray(string key, string[] value) => map[key] = value;
         public void PutIntArray(string key, int[] value) => map[key] = value;
         public void PutLongArray(string key, long[] value) => map[key] = value;
-        public void PutStringArrayList(string key, IList<string> value) => map[key] = value;
         public void PutBundle(string key, Bundle value) => map[key] = value;
         public void PutParcelable(string key, IParcelable value) => map[key] = value;
-        public void PutSerializable(string key, Java.IO.ISerializable value) => map[key] = value;
 
         public string GetString(string key) => Read<string>(key, null);
         public string GetString(string key, string defaultValue) => Read(key, defaultValue);
@@ -67,19 +65,11 @@ namespace Android.OS
         public float GetFloat(string key) => Read(key, 0f);
         public float GetFloat(string key, float defaultValue) => Read(key, defaultValue);
         public string[] GetStringArray(string key) => Read<string[]>(key, null);
-        public int[] GetIntArray(string key) => Read<int[]>(key, null);
-        public long[] GetLongArray(string key) => Read<long[]>(key, null);
-        public IList<string> GetStringArrayList(string key) => Read<IList<string>>(key, null);
-        public Bundle GetBundle(string key) => Read<Bundle>(key, null);
-        public IParcelable GetParcelable(string key) => Read<IParcelable>(key, null);
-        public Java.IO.ISerializable GetSerializable(string key) => Read<Java.IO.ISerializable>(key, null);
     }
 
     public sealed class Looper : Java.Lang.Object
     {
         public static Looper MainLooper { get; } = new Looper();
-        public static Looper MyLooper() => AndroidHost.IsUiThread ? MainLooper : null;
-        public static void Prepare() { }
         public Java.Lang.Thread Thread => null;
     }
 
@@ -121,12 +111,7 @@ namespace Android.OS
 
         public void RemoveCallbacks(Action action) { lock (cancelled) cancelled.Add(action); }
         public void RemoveCallbacks(Java.Lang.IRunnable runnable) { lock (cancelled) cancelled.Add(runnable); }
-        public void RemoveCallbacksAndMessages(Java.Lang.Object token) { }
 
-        public virtual void HandleMessage(Message msg) => handle?.Invoke(msg);
-        public bool SendMessage(Message msg) { AndroidHost.Post(() => HandleMessage(msg)); return true; }
-        public bool SendEmptyMessage(int what) => SendMessage(new Message { What = what });
-        public Message ObtainMessage() => new Message();
     }
 
     public enum BuildVersionCodes { Base = 1, Kitkat = 19, Lollipop = 21, M = 23, N = 24, NMr1 = 25, O = 26, OMr1 = 27, P = 28, Q = 29 }
@@ -134,32 +119,19 @@ namespace Android.OS
     public static class Build
     {
         public static string Model => "Device";
-        public static string Manufacturer => "Stand-in";
         public static string Brand => "Stand-in";
         public static string Device => "device";
-        public static string Product => "device";
-        public static string Serial => "0";
 
         public static class VERSION
         {
             public static BuildVersionCodes SdkInt => BuildVersionCodes.P;
-            public static string Release => "9";
-            public static int Sdk => 28;
         }
     }
 
     public static class Environment
     {
-        public static string DirectoryPictures => "Pictures";
-        public static string DirectoryDownloads => "Download";
-        public static string DirectoryDocuments => "Documents";
-        public static string DirectoryDcim => "DCIM";
-        public static string MediaMounted => "mounted";
-        public static string ExternalStorageState => MediaMounted;
 
         public static Java.IO.File ExternalStorageDirectory => Dir("sdcard");
-        public static Java.IO.File DataDirectory => Dir("");
-        public static Java.IO.File GetExternalStoragePublicDirectory(string type) => Dir(Path.Combine("sdcard", type ?? ""));
 
         static Java.IO.File Dir(string name)
         {
@@ -168,18 +140,6 @@ namespace Android.OS
             return new Java.IO.File(path);
         }
     }
-
-    public class Vibrator : Java.Lang.Object
-    {
-        public void Vibrate(long milliseconds) { }
-    }
-}
-
-
-
-namespace Java.IO
-{
-    public interface ISerializable : Android.Runtime.IJavaObject { }
 }
 
 namespace Android.Net
@@ -200,16 +160,6 @@ namespace Android.Net
         public string Path => Parsed != null ? System.Uri.UnescapeDataString(Parsed.AbsolutePath) : text;
         public string Query => Parsed?.Query.TrimStart('?');
         public string LastPathSegment => Path?.TrimEnd('/').Split('/').LastOrDefault();
-        public IList<string> PathSegments => Path?.Split('/', StringSplitOptions.RemoveEmptyEntries).ToList() ?? new List<string>();
-        public string GetQueryParameter(string key)
-        {
-            foreach (var part in (Query ?? "").Split('&'))
-            {
-                var kv = part.Split('=', 2);
-                if (kv[0] == key) return kv.Length > 1 ? System.Uri.UnescapeDataString(kv[1]) : "";
-            }
-            return null;
-        }
 
         public Builder BuildUpon() => new Builder(text);
         public override string ToString() => text;
@@ -219,7 +169,6 @@ namespace Android.Net
             string text;
             public Builder() { text = ""; }
             internal Builder(string text) { this.text = text; }
-            public Builder AppendPath(string segment) { text = text.TrimEnd('/') + "/" + segment; return this; }
             public Builder AppendQueryParameter(string key, string value)
             {
                 text += (text.Contains('?') ? "&" : "?") + key + "=" + System.Uri.EscapeDataString(value ?? "");
@@ -227,17 +176,6 @@ namespace Android.Net
             }
             public Uri Build() => new Uri(text);
         }
-    }
-
-    public class NetworkInfo : Java.Lang.Object
-    {
-        public bool IsConnected => true;
-        public bool IsConnectedOrConnecting => true;
-    }
-
-    public class ConnectivityManager : Java.Lang.Object
-    {
-        public NetworkInfo ActiveNetworkInfo => new NetworkInfo();
     }
 }
 
@@ -255,10 +193,7 @@ namespace Android.Util
     {
         public static int Debug(string tag, string msg) => 0;
         public static int Info(string tag, string msg) => 0;
-        public static int Warn(string tag, string msg) => 0;
         public static int Error(string tag, string msg) => 0;
-        public static int Verbose(string tag, string msg) => 0;
-        public static int Wtf(string tag, string msg) => 0;
     }
 
     [Flags]
@@ -277,11 +212,8 @@ namespace Android.Util
     {
         public float Density { get; set; } = 2f;
         public float ScaledDensity { get; set; } = 2f;
-        public int DensityDpi { get; set; } = 320;
         public int WidthPixels { get; set; } = 1080;
         public int HeightPixels { get; set; } = 1920;
-        public float Xdpi { get; set; } = 320;
-        public float Ydpi { get; set; } = 320;
     }
 
     public class TypedValue : Java.Lang.Object
@@ -295,14 +227,6 @@ namespace Android.Util
             ComplexUnitType.Sp => value * metrics.ScaledDensity,
             _ => value,
         };
-    }
-
-    public class SparseArray : Java.Lang.Object
-    {
-        readonly Dictionary<int, Java.Lang.Object> map = new Dictionary<int, Java.Lang.Object>();
-        public void Put(int key, Java.Lang.Object value) => map[key] = value;
-        public Java.Lang.Object Get(int key) => map.TryGetValue(key, out var v) ? v : null;
-        public int Size() => map.Count;
     }
 }
 
@@ -352,17 +276,12 @@ namespace Android.Telephony
     public class TelephonyManager : Java.Lang.Object
     {
         public SimState SimState => SimState.Ready;
-        public string Line1Number => "";
-        public string NetworkCountryIso => "us";
-        public string SimCountryIso => "us";
         public string DeviceId => "000000000000000";
     }
 
     public class SmsMessage : Java.Lang.Object
     {
         public string DisplayMessageBody { get; set; }
-        public string MessageBody => DisplayMessageBody;
-        public string OriginatingAddress { get; set; }
     }
 }
 
@@ -371,11 +290,9 @@ namespace Android.Provider
     public static class Settings
     {
         public const string ActionApplicationDetailsSettings = "android.settings.APPLICATION_DETAILS_SETTINGS";
-        public const string ActionSettings = "android.settings.SETTINGS";
 
         public static class Secure
         {
-            public const string AndroidId = "android_id";
             public static string GetString(ContentResolver resolver, string name) => "0123456789abcdef";
         }
     }
@@ -386,7 +303,6 @@ namespace Android.Provider
         {
             public static class Intents
             {
-                public const string SmsReceivedAction = "android.provider.Telephony.SMS_RECEIVED";
                 public static Android.Telephony.SmsMessage[] GetMessagesFromIntent(Intent intent) =>
                     new[] { new Android.Telephony.SmsMessage { DisplayMessageBody = intent.GetStringExtra("body") } };
             }
@@ -398,7 +314,6 @@ namespace Android.Provider
     public static class MediaStore
     {
         public const string ActionImageCapture = "android.media.action.IMAGE_CAPTURE";
-        public const string ActionVideoCapture = "android.media.action.VIDEO_CAPTURE";
         public const string ExtraOutput = "output";
 
         public static class Images
@@ -469,11 +384,9 @@ namespace Android.Provider
                 public const string Name = "name";
                 public const string CalendarDisplayName = "calendar_displayName";
                 public const string CalendarColor = "calendar_color";
-                public const string CalendarAccessLevel = "calendar_access_level";
                 public const string OwnerAccount = "ownerAccount";
                 public const string Visible = "visible";
                 public const string SyncEvents = "sync_events";
-                public const string CalendarTimeZone = "calendar_timezone";
             }
         }
 
@@ -491,8 +404,6 @@ namespace Android.Provider
                 public const string EventTimezone = "eventTimezone";
                 public const string EventLocation = "eventLocation";
                 public const string EventEndTimezone = "eventEndTimezone";
-                public const string AllDay = "allDay";
-                public const string HasAlarm = "hasAlarm";
             }
         }
     }
@@ -503,13 +414,6 @@ namespace Android.Media
     public static class ThumbnailUtils
     {
         public static Android.Graphics.Bitmap CreateVideoThumbnail(string filePath, Android.Provider.ThumbnailKind kind) => new Android.Graphics.Bitmap(96, 96);
-    }
-
-    public class ExifInterface : Java.Lang.Object
-    {
-        public const string TagOrientation = "Orientation";
-        public ExifInterface(string filename) { }
-        public int GetAttributeInt(string tag, int defaultValue) => defaultValue;
     }
 }
 
@@ -541,27 +445,12 @@ namespace Android.Icu.Util
     }
 }
 
-
-
 namespace Android.Locations
 {
     public class Location : Java.Lang.Object
     {
         public double Latitude { get; set; }
         public double Longitude { get; set; }
-    }
-
-    public class LocationManager : Java.Lang.Object
-    {
-        public const string GpsProvider = "gps";
-        public const string NetworkProvider = "network";
-        public bool IsProviderEnabled(string provider) => false;
-        public Location GetLastKnownLocation(string provider) => null;
-    }
-
-    public class Geocoder : Java.Lang.Object
-    {
-        public Geocoder(Context context) { }
     }
 }
 
@@ -576,19 +465,9 @@ namespace Android
             public const string WriteExternalStorage = "android.permission.WRITE_EXTERNAL_STORAGE";
             public const string ReadCalendar = "android.permission.READ_CALENDAR";
             public const string WriteCalendar = "android.permission.WRITE_CALENDAR";
-            public const string AccessFineLocation = "android.permission.ACCESS_FINE_LOCATION";
-            public const string AccessCoarseLocation = "android.permission.ACCESS_COARSE_LOCATION";
-            public const string ReadPhoneState = "android.permission.READ_PHONE_STATE";
-            public const string CallPhone = "android.permission.CALL_PHONE";
-            public const string ReceiveSms = "android.permission.RECEIVE_SMS";
-            public const string ReadSms = "android.permission.READ_SMS";
-            public const string RecordAudio = "android.permission.RECORD_AUDIO";
-            public const string Internet = "android.permission.INTERNET";
         }
     }
 }
-
-
 
 namespace Android.Animation
 {
@@ -597,12 +476,6 @@ namespace Android.Animation
         public long Duration { get; set; }
         public void Start() { }
         public void Cancel() { }
-    }
-    public class ValueAnimator : Animator { }
-    public class ObjectAnimator : ValueAnimator
-    {
-        public static ObjectAnimator OfFloat(Java.Lang.Object target, string propertyName, params float[] values) => new ObjectAnimator();
-        public ObjectAnimator SetDuration(long duration) { Duration = duration; return this; }
     }
 }
 

@@ -26,20 +26,10 @@ namespace Android.Content.Res
         public string[] GetStringArray(int id) => ResourceTable.Array(id);
         public Java.Lang.ICharSequence GetText(int id) => new Java.Lang.String(GetString(id));
         public bool GetBoolean(int id) => ResourceTable.Value("bool", id) == "true";
-        public int GetInteger(int id) => int.TryParse(ResourceTable.Value("integer", id), out var v) ? v : 0;
-        public float GetDimension(int id) => ResourceTable.Dimension(id);
-        public int GetDimensionPixelSize(int id) => (int)ResourceTable.Dimension(id);
-        public int GetDimensionPixelOffset(int id) => (int)ResourceTable.Dimension(id);
         public Android.Graphics.Color GetColor(int id) => ResourceTable.Color(id);
-        public Android.Graphics.Color GetColor(int id, Theme theme) => ResourceTable.Color(id);
         public ColorStateList GetColorStateList(int id) => ColorStateList.ValueOf(ResourceTable.Color(id));
         public Android.Graphics.Drawables.Drawable GetDrawable(int id) => new Android.Graphics.Drawables.Drawable { ResourceId = id };
-        public Android.Graphics.Drawables.Drawable GetDrawable(int id, Theme theme) => GetDrawable(id);
         public int GetIdentifier(string name, string defType, string defPackage) => ResourceTable.Id(defType, name);
-        public string GetResourceEntryName(int id) => ResourceTable.Name(id);
-        public string GetResourceName(int id) => AndroidHost.PackageName + ":" + ResourceTable.Name(id);
-
-        public Stream OpenRawResource(int id) => File.OpenRead(ResourceTable.FilePath("raw", id));
 
         /// <summary>Java's String.format for the %s/%d/%1$s forms used in strings.xml.</summary>
         internal static string JavaFormat(string format, object[] args)
@@ -57,19 +47,11 @@ namespace Android.Content.Res
         {
             public NotFoundException(string message) : base(message) { }
         }
-
-        public class Theme : Java.Lang.Object
-        {
-            public bool ResolveAttribute(int resid, Android.Util.TypedValue outValue, bool resolveRefs) => false;
-        }
     }
 
     public class Configuration : Java.Lang.Object
     {
         public Java.Util.Locale Locale { get; set; } = Java.Util.Locale.Default;
-        public int ScreenWidthDp { get; set; } = 411;
-        public int ScreenHeightDp { get; set; } = 731;
-        public float FontScale { get; set; } = 1f;
     }
 
     public class AssetManager : Java.Lang.Object
@@ -207,15 +189,6 @@ namespace Android.Content.Res
             float.TryParse(number, global::System.Globalization.NumberStyles.Float, global::System.Globalization.CultureInfo.InvariantCulture, out var v);
             return text.EndsWith("dp") || text.EndsWith("dip") || text.EndsWith("sp") ? v * 2 : v;
         }
-
-        public static string FilePath(string folder, int id)
-        {
-            var name = Name(id) ?? throw new Resources.NotFoundException("Resource ID #0x" + id.ToString("x"));
-            var dir = Path.Combine(AndroidHost.ResourcesDir ?? "Resources", folder);
-            return Directory.Exists(dir)
-                ? Directory.GetFiles(dir).FirstOrDefault(f => Path.GetFileNameWithoutExtension(f).Equals(name, StringComparison.OrdinalIgnoreCase))
-                : null;
-        }
     }
 }
 
@@ -226,20 +199,14 @@ namespace Android
     {
         public static class Layout
         {
-            public const int SimpleListItem1 = 0x01090003;
-            public const int SimpleListItem2 = 0x01090004;
-            public const int SimpleSpinnerItem = 0x01090008;
             public const int SimpleSpinnerDropDownItem = 0x01090009;
-            public const int SimpleListItemSingleChoice = 0x0109000f;
             public const int SimpleListItemMultipleChoice = 0x01090010;
             public const int SimpleDropDownItem1Line = 0x0109000a;
-            public const int SelectDialogItem = 0x01090011;
         }
 
         public static class Id
         {
             public const int Text1 = 0x01020014;
-            public const int Text2 = 0x01020015;
             public const int Content = 0x01020002;
             public const int Home = 0x0102002c;
             public const int Icon = 0x01020006;
@@ -252,11 +219,6 @@ namespace Android
             public const int StateChecked = 0x010100a0;
             public const int StatePressed = 0x010100a7;
             public const int StateEnabled = 0x0101009e;
-            public const int StateSelected = 0x010100a1;
-            public const int StateFocused = 0x0101009c;
-            public const int SelectableItemBackground = 0x0101030e;
-            public const int ColorAccent = 0x01010435;
-            public const int ColorPrimary = 0x01010433;
         }
 
         public static class Color
@@ -264,19 +226,6 @@ namespace Android
             public const int White = 0x0106000b;
             public const int Black = 0x0106000c;
             public const int Transparent = 0x0106000d;
-            public const int DarkerGray = 0x01060000;
-        }
-
-        public static class Drawable
-        {
-            public const int IcDialogAlert = 0x01080027;
-            public const int IcMenuCamera = 0x0108003a;
-        }
-
-        public static class Style
-        {
-            public const int ThemeHoloLightDialog = 0x0103006f;
-            public const int ThemeDeviceDefaultDialog = 0x010301e0;
         }
     }
 }

@@ -18,18 +18,10 @@ namespace Android.Runtime
         public RegisterAttribute(string name) { Name = name; }
         public RegisterAttribute(string name, string signature, string connector) : this(name) { }
         public string Name { get; }
-        public bool DoNotGenerateAcw { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Parameter | AttributeTargets.ReturnValue)]
     public sealed class GeneratedEnumAttribute : Attribute { }
-
-    [AttributeUsage(AttributeTargets.All)]
-    public sealed class PreserveAttribute : Attribute
-    {
-        public bool AllMembers { get; set; }
-        public bool Conditional { get; set; }
-    }
 
     public static class Extensions
     {

@@ -20,7 +20,6 @@ namespace Android.Gms.Common
         public int IsGooglePlayServicesAvailable(Context context) => ConnectionResult.Success;
         public bool IsUserResolvableError(int errorCode) => false;
         public string GetErrorString(int errorCode) => "SUCCESS";
-        public Dialog GetErrorDialog(Android.App.Activity activity, int errorCode, int requestCode) => new Dialog(activity);
     }
 }
 
@@ -30,18 +29,6 @@ namespace Firebase
     {
         public static FirebaseApp Instance { get; private set; }
         public static FirebaseApp InitializeApp(Context context) => Instance ??= new FirebaseApp();
-        public static FirebaseApp InitializeApp(Context context, FirebaseOptions options) => InitializeApp(context);
-    }
-
-    public class FirebaseOptions : Java.Lang.Object
-    {
-        public class Builder : Java.Lang.Object
-        {
-            public Builder SetApplicationId(string id) => this;
-            public Builder SetApiKey(string key) => this;
-            public Builder SetGcmSenderId(string id) => this;
-            public FirebaseOptions Build() => new FirebaseOptions();
-        }
     }
 }
 
@@ -52,7 +39,6 @@ namespace Firebase.Iid
         public static FirebaseInstanceId Instance { get; } = new FirebaseInstanceId();
         public string Token => "device-token-" + AndroidHost.PackageName;
         public string Id => "device-id";
-        public void DeleteInstanceId() { }
     }
 
     public class FirebaseInstanceIdService : Service
@@ -68,8 +54,6 @@ namespace Firebase.Messaging
         public RemoteMessage(IDictionary<string, string> data) { Data = new Dictionary<string, string>(data); }
         public IDictionary<string, string> Data { get; }
         public string From => "stand-in";
-        public string MessageId { get; } = Guid.NewGuid().ToString();
-        public Notification GetNotification() => null;
 
         public class Notification : Java.Lang.Object
         {
@@ -81,25 +65,20 @@ namespace Firebase.Messaging
     public class FirebaseMessagingService : Service
     {
         public virtual void OnMessageReceived(RemoteMessage message) { }
-        public virtual void OnNewToken(string token) { }
-        public virtual void OnDeletedMessages() { }
-    }
-
-    public class FirebaseMessaging : Java.Lang.Object
-    {
-        public static FirebaseMessaging Instance { get; } = new FirebaseMessaging();
-        public void SubscribeToTopic(string topic) { }
-        public void UnsubscribeFromTopic(string topic) { }
     }
 }
 
 namespace Xamarin.Android.Net
 {
-    /// <summary>Hands requests on to the ordinary .NET handler.</summary>
+    /// <summary>Hands requests on to the ordinary .NET handler; AndroidHost counts the requests under way.</summary>
     public class AndroidClientHandler : System.Net.Http.HttpClientHandler
     {
-        public TimeSpan ReadTimeout { get; set; } = TimeSpan.FromSeconds(100);
-        public TimeSpan ConnectTimeout { get; set; } = TimeSpan.FromSeconds(120);
+        protected override async System.Threading.Tasks.Task<System.Net.Http.HttpResponseMessage> SendAsync(System.Net.Http.HttpRequestMessage request, System.Threading.CancellationToken cancellationToken)
+        {
+            System.Threading.Interlocked.Increment(ref AndroidHost.requestsUnderWay);
+            try { return await base.SendAsync(request, cancellationToken); }
+            finally { System.Threading.Interlocked.Decrement(ref AndroidHost.requestsUnderWay); }
+        }
     }
 }
 
@@ -108,8 +87,7 @@ namespace Xamarin.Forms
     /// <summary>Forms start-up on Android; the core package needs nothing more here.</summary>
     public static class Forms
     {
-        public static bool IsInitialized { get; private set; }
-        public static void Init(global::Android.Content.Context activity, global::Android.OS.Bundle bundle) => IsInitialized = true;
+        public static void Init(global::Android.Content.Context activity, global::Android.OS.Bundle bundle) { }
     }
 }
 
@@ -146,7 +124,6 @@ namespace Xamarin.Forms.Platform.Android
         }
 
         protected virtual void OnElementChanged(ElementChangedEventArgs<TView> e) { }
-        protected virtual void OnElementPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e) { }
     }
 
     public class WebViewRenderer : ViewRenderer<Xamarin.Forms.WebView, global::Android.Webkit.WebView>
@@ -160,18 +137,6 @@ namespace Xamarin.Forms.Platform.Android
         }
     }
 
-    public class FormsAppCompatActivity : global::Android.Support.V7.App.AppCompatActivity
-    {
-        protected void LoadApplication(Xamarin.Forms.Application application) { }
-    }
-
-    [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
-    public sealed class ExportRendererAttribute : Attribute
-    {
-        public ExportRendererAttribute(Type handler, Type target) { Handler = handler; Target = target; }
-        public Type Handler { get; }
-        public Type Target { get; }
-    }
 }
 
 namespace Org.Json

@@ -21,8 +21,6 @@ namespace Android.Text
     [Flags]
     public enum SpanTypes { ExclusiveExclusive = 33, ExclusiveInclusive = 34, InclusiveExclusive = 17, InclusiveInclusive = 18 }
 
-    public enum FromHtmlOptions { ModeLegacy = 0, ModeCompact = 63 }
-
     public interface ITextWatcher : Android.Runtime.IJavaObject
     {
         void AfterTextChanged(IEditable s);
@@ -55,18 +53,6 @@ namespace Android.Text
         ICharSequence FilterFormatted(ICharSequence source, int start, int end, ISpanned dest, int dstart, int dend);
     }
 
-    public class InputFilterLengthFilter : Java.Lang.Object, IInputFilter
-    {
-        public InputFilterLengthFilter(int max) { Max = max; }
-        public int Max { get; }
-        public ICharSequence FilterFormatted(ICharSequence source, int start, int end, ISpanned dest, int dstart, int dend) => null;
-    }
-
-    public class InputFilterAllCaps : Java.Lang.Object, IInputFilter
-    {
-        public ICharSequence FilterFormatted(ICharSequence source, int start, int end, ISpanned dest, int dstart, int dend) => null;
-    }
-
     public class TextChangedEventArgs : EventArgs
     {
         public TextChangedEventArgs(IEnumerable<char> text, int start, int beforeCount, int afterCount) { Text = text; Start = start; BeforeCount = beforeCount; AfterCount = afterCount; }
@@ -90,9 +76,7 @@ namespace Android.Text
         public SpannableString(string source) { text = source ?? ""; }
         public SpannableString(ICharSequence source) : this(source?.ToString()) { }
         public int Length() => text.Length;
-        public char CharAt(int index) => text[index];
         public void SetSpan(Java.Lang.Object what, int start, int end, SpanTypes flags) => spans.Add((what, start, end));
-        public void RemoveSpan(Java.Lang.Object what) => spans.RemoveAll(s => s.what == what);
         public Java.Lang.Object[] GetSpans(int start, int end, Java.Lang.Class type) =>
             spans.Where(s => s.start < end && s.end > start && (type == null || type.Type.IsInstanceOfType(s.what))).Select(s => s.what).ToArray();
         public override string ToString() => text;
@@ -119,47 +103,10 @@ namespace Android.Text
         public IEditable Insert(int where, ICharSequence source) => Replace(where, where, source);
         public IEditable Delete(int st, int en) { text = text.Remove(st, en - st); return this; }
     }
-
-    public static class Html
-    {
-        public static ISpanned FromHtml(string source) => new SpannableString(Strip(source));
-        public static ISpanned FromHtml(string source, FromHtmlOptions flags) => FromHtml(source);
-        public static string ToHtml(ISpanned text) => System.Net.WebUtility.HtmlEncode(text?.ToString());
-
-        static string Strip(string html)
-        {
-            if (html == null) return "";
-            var text = Regex.Replace(html, @"<br\s*/?>|</p>", "\n", RegexOptions.IgnoreCase);
-            return System.Net.WebUtility.HtmlDecode(Regex.Replace(text, "<[^>]+>", ""));
-        }
-    }
-
-    public static class TextUtils
-    {
-        public static bool IsEmpty(string str) => string.IsNullOrEmpty(str);
-        public static bool IsEmpty(ICharSequence str) => string.IsNullOrEmpty(str?.ToString());
-        public static string Join(string delimiter, IEnumerable tokens) => string.Join(delimiter, tokens.Cast<object>());
-        public static ICharSequence ConcatFormatted(params ICharSequence[] text) => new Java.Lang.String(string.Concat(text.Select(t => t?.ToString())));
-
-        public sealed class TruncateAt : Java.Lang.Object
-        {
-            public static readonly TruncateAt End = new TruncateAt(), Middle = new TruncateAt(), Start = new TruncateAt(), Marquee = new TruncateAt();
-        }
-    }
-
-    public static class Format
-    {
-        public static class DateUtils
-        {
-            public static string GetRelativeTimeSpanString(long time) => DateTimeOffset.FromUnixTimeMilliseconds(time).LocalDateTime.ToString("g");
-        }
-    }
 }
 
 namespace Android.Text.Method
 {
-    public interface IMovementMethod : Android.Runtime.IJavaObject { }
-    public interface IKeyListener : Android.Runtime.IJavaObject { }
 
     public interface ITransformationMethod : Android.Runtime.IJavaObject
     {
@@ -168,54 +115,15 @@ namespace Android.Text.Method
     }
 
     public class TransformationMethod : Java.Lang.Object { }
-
-    public class LinkMovementMethod : Java.Lang.Object, IMovementMethod
-    {
-        public static IMovementMethod Instance => new LinkMovementMethod();
-    }
-
-    public class ScrollingMovementMethod : Java.Lang.Object, IMovementMethod { }
-
-    public class PasswordTransformationMethod : Java.Lang.Object, ITransformationMethod
-    {
-        public static PasswordTransformationMethod Instance => new PasswordTransformationMethod();
-        public ICharSequence GetTransformationFormatted(ICharSequence source, Android.Views.View view) => new Java.Lang.String(new string('•', source?.ToString().Length ?? 0));
-        public void OnFocusChanged(Android.Views.View view, ICharSequence sourceText, bool focused, Android.Views.FocusSearchDirection direction, Android.Graphics.Rect previouslyFocusedRect) { }
-    }
-
-    public class HideReturnsTransformationMethod : Java.Lang.Object, ITransformationMethod
-    {
-        public static HideReturnsTransformationMethod Instance => new HideReturnsTransformationMethod();
-        public ICharSequence GetTransformationFormatted(ICharSequence source, Android.Views.View view) => source;
-        public void OnFocusChanged(Android.Views.View view, ICharSequence sourceText, bool focused, Android.Views.FocusSearchDirection direction, Android.Graphics.Rect previouslyFocusedRect) { }
-    }
-
-    public class DigitsKeyListener : Java.Lang.Object, IKeyListener
-    {
-        public static DigitsKeyListener GetInstance(string accepted) => new DigitsKeyListener();
-        public static DigitsKeyListener GetInstance(bool sign, bool @decimal) => new DigitsKeyListener();
-    }
 }
 
 namespace Android.Text.Style
 {
     public class CharacterStyle : Java.Lang.Object { }
     public class ForegroundColorSpan : CharacterStyle { public ForegroundColorSpan(Android.Graphics.Color color) { Color = color; } public Android.Graphics.Color Color { get; } }
-    public class BackgroundColorSpan : CharacterStyle { public BackgroundColorSpan(Android.Graphics.Color color) { } }
     public class StyleSpan : CharacterStyle { public StyleSpan(Android.Graphics.TypefaceStyle style) { Style = style; } public Android.Graphics.TypefaceStyle Style { get; } }
     public class UnderlineSpan : CharacterStyle { }
-    public class StrikethroughSpan : CharacterStyle { }
     public class AbsoluteSizeSpan : CharacterStyle { public AbsoluteSizeSpan(int size, bool dip) { } public AbsoluteSizeSpan(int size) { } }
-    public class RelativeSizeSpan : CharacterStyle { public RelativeSizeSpan(float proportion) { } }
-    public class ImageSpan : CharacterStyle { public ImageSpan(Android.Graphics.Drawables.Drawable d) { } public ImageSpan(Android.Content.Context context, int resourceId) { } }
-    public class URLSpan : CharacterStyle { public URLSpan(string url) { URL = url; } public string URL { get; } }
-    public class TypefaceSpan : CharacterStyle { public TypefaceSpan(string family) { } }
-
-    public abstract class ClickableSpan : CharacterStyle
-    {
-        public abstract void OnClick(Android.Views.View widget);
-        public virtual void UpdateDrawState(Android.Text.TextPaint ds) { }
-    }
 
     public abstract class MetricAffectingSpan : CharacterStyle
     {

@@ -29,7 +29,6 @@ namespace Android.Views
     public enum MeasureSpecMode { Unspecified = 0, Exactly = 1073741824, AtMost = -2147483648 }
     public enum Keycode { Unknown = 0, Back = 4, Enter = 66, Del = 67, Menu = 82, Search = 84 }
     public enum KeyEventActions { Down = 0, Up = 1, Multiple = 2 }
-    public enum ScrollAxis { None = 0, Horizontal = 1, Vertical = 2 }
 
     [Flags]
     public enum MotionEventActions { Down = 0, Up = 1, Move = 2, Cancel = 3, Outside = 4, PointerDown = 5, PointerUp = 6, Mask = 255 }
@@ -70,7 +69,6 @@ namespace Android.Views
     {
         IOnClickListener clickListener;
         IOnTouchListener touchListener;
-        IOnLongClickListener longClickListener;
         ViewStates visibility;
         bool enabled = true;
         ViewTreeObserver treeObserver;
@@ -85,55 +83,35 @@ namespace Android.Views
         public virtual int Id { get; set; } = -1;
         public virtual Java.Lang.Object Tag { get; set; }
         readonly Dictionary<int, Java.Lang.Object> keyedTags = new Dictionary<int, Java.Lang.Object>();
-        public Java.Lang.Object GetTag(int key) => keyedTags.TryGetValue(key, out var v) ? v : null;
         public void SetTag(int key, Java.Lang.Object tag) => keyedTags[key] = tag;
 
         public virtual ViewStates Visibility { get => visibility; set => visibility = value; }
         public virtual bool Enabled { get => enabled; set => enabled = value; }
         public virtual bool Clickable { get; set; }
-        public virtual bool LongClickable { get; set; }
         public virtual bool Focusable { get; set; }
-        public virtual bool FocusableInTouchMode { get; set; }
         public virtual bool Selected { get; set; }
-        public virtual bool Activated { get; set; }
-        public virtual bool Pressed { get; set; }
         public virtual float Alpha { get; set; } = 1f;
         public virtual float Elevation { get; set; }
         public virtual float TranslationX { get; set; }
         public virtual float TranslationY { get; set; }
-        public virtual float TranslationZ { get; set; }
         public virtual float ScaleX { get; set; } = 1f;
         public virtual float ScaleY { get; set; } = 1f;
         public virtual float Rotation { get; set; }
-        public virtual float PivotX { get; set; }
-        public virtual float PivotY { get; set; }
         public virtual float GetX() => 0;
         public virtual float GetY() => 0;
-        public virtual void SetX(float x) { }
-        public virtual void SetY(float y) { }
         public virtual bool ClipToOutline { get; set; }
         public virtual string ContentDescription { get; set; }
         public virtual bool NestedScrollingEnabled { get; set; }
         public virtual bool VerticalScrollBarEnabled { get; set; }
-        public virtual bool HorizontalScrollBarEnabled { get; set; }
         public virtual int ScrollX { get; set; }
         public virtual int ScrollY { get; set; }
-        public virtual bool HapticFeedbackEnabled { get; set; }
-        public virtual bool SoundEffectsEnabled { get; set; }
         public virtual TextAlignment TextAlignment { get; set; }
         public virtual LayoutDirection LayoutDirection { get; set; }
         public virtual Android.Views.Animations.Animation Animation { get; set; }
         public virtual ViewGroup.LayoutParams LayoutParameters { get; set; }
         public virtual IViewParent Parent { get; internal set; }
-        public virtual View RootView { get { View v = this; while (v.Parent is View p) v = p; return v; } }
-        public bool IsShown { get { for (View v = this; v != null; v = v.Parent as View) if (v.Visibility != ViewStates.Visible) return false; return true; } }
-        public bool IsAttachedToWindow => true;
-        public bool IsLaidOut => true;
-        public bool IsInEditMode => false;
-        public bool IsFocused => HasFocus;
         public virtual bool HasFocus { get; private set; }
         public Android.OS.IBinder WindowToken => null;
-        public Android.OS.IBinder ApplicationWindowToken => null;
         public Android.Content.Res.Resources Resources => Context?.Resources ?? Android.Content.Res.Resources.System;
         public ViewTreeObserver ViewTreeObserver => treeObserver ??= new ViewTreeObserver();
         public Android.OS.Handler Handler => new Android.OS.Handler();
@@ -142,14 +120,12 @@ namespace Android.Views
         public void SetBackgroundColor(Color color) => Background = new ColorDrawable(color);
         public void SetBackgroundResource(int resid) => Background = Resources.GetDrawable(resid);
         public void SetBackgroundDrawable(Drawable background) => Background = background;
-        public Android.Content.Res.ColorStateList BackgroundTintList { get; set; }
 
         public int PaddingLeft { get; private set; }
         public int PaddingTop { get; private set; }
         public int PaddingRight { get; private set; }
         public int PaddingBottom { get; private set; }
         public void SetPadding(int left, int top, int right, int bottom) { PaddingLeft = left; PaddingTop = top; PaddingRight = right; PaddingBottom = bottom; }
-        public void SetPaddingRelative(int start, int top, int end, int bottom) => SetPadding(start, top, end, bottom);
 
         public int Width => 0;
         public int Height => 0;
@@ -160,59 +136,31 @@ namespace Android.Views
         public int MeasuredWidth { get; private set; }
         public int MeasuredHeight { get; private set; }
         public int MinimumHeight { get; set; }
-        public int MinimumWidth { get; set; }
         public void SetMinimumHeight(int minHeight) => MinimumHeight = minHeight;
-        public void SetMinimumWidth(int minWidth) => MinimumWidth = minWidth;
         public void Measure(int widthMeasureSpec, int heightMeasureSpec) => OnMeasure(widthMeasureSpec, heightMeasureSpec);
         protected virtual void OnMeasure(int widthMeasureSpec, int heightMeasureSpec) => SetMeasuredDimension(0, 0);
         protected void SetMeasuredDimension(int measuredWidth, int measuredHeight) { MeasuredWidth = measuredWidth; MeasuredHeight = measuredHeight; }
         public void Layout(int l, int t, int r, int b) { }
-        protected virtual void OnLayout(bool changed, int left, int top, int right, int bottom) { }
-        protected virtual void OnSizeChanged(int w, int h, int oldw, int oldh) { }
-        protected virtual void OnDraw(Canvas canvas) { }
-        public virtual void Draw(Canvas canvas) { }
         protected virtual void OnFinishInflate() { }
         protected virtual void OnAttachedToWindow() { }
-        protected virtual void OnDetachedFromWindow() { }
         public virtual void Invalidate() { }
-        public virtual void PostInvalidate() { }
         public virtual void RequestLayout() { }
-        public virtual void ForceLayout() { }
-        public void GetLocationOnScreen(int[] location) { }
-        public void GetLocationInWindow(int[] location) { }
-        public bool GetGlobalVisibleRect(Rect r) => true;
-        public void GetHitRect(Rect outRect) { }
-        public void BringToFront() { }
-        public void SetLayerType(LayerType layerType, Paint paint) { }
-        public void SetOutlineProvider(ViewOutlineProvider provider) { }
         public void ScrollTo(int x, int y) { ScrollX = x; ScrollY = y; }
-        public void ScrollBy(int x, int y) { ScrollX += x; ScrollY += y; }
-        public virtual bool CanScrollVertically(int direction) => false;
-        public bool PerformHapticFeedback(FeedbackConstants feedbackConstant) => true;
-        public void PlaySoundEffect(SoundEffects soundConstant) { }
-        public void SetOnCreateContextMenuListener(Java.Lang.Object l) { }
 
         /// <summary>Called by AndroidHost.LayoutViews; lists build their rows here. True when something changed.</summary>
         internal virtual bool OnHostLayout() => false;
         internal void FinishInflate() => OnFinishInflate();
 
         public event EventHandler Click;
-        public event EventHandler<LongClickEventArgs> LongClick;
         public event EventHandler<TouchEventArgs> Touch;
         public event EventHandler<FocusChangeEventArgs> FocusChange;
         public event EventHandler<KeyEventArgs> KeyPress;
         public event EventHandler<ScrollChangeEventArgs> ScrollChange;
-        public event EventHandler<LayoutChangeEventArgs> LayoutChange;
-        public event EventHandler<ViewAttachedToWindowEventArgs> ViewAttachedToWindow;
 
         public bool HasOnClickListeners => Click != null || clickListener != null;
         public void SetOnClickListener(IOnClickListener l) { clickListener = l; Clickable = true; }
         public void SetOnTouchListener(IOnTouchListener l) => touchListener = l;
-        public void SetOnLongClickListener(IOnLongClickListener l) => longClickListener = l;
-        public void SetOnFocusChangeListener(IOnFocusChangeListener l) => focusListener = l;
         public void SetOnKeyListener(IOnKeyListener l) { }
-        public void SetOnScrollChangeListener(IOnScrollChangeListener l) { }
-        IOnFocusChangeListener focusListener;
 
         public virtual bool PerformClick()
         {
@@ -220,15 +168,6 @@ namespace Android.Views
             Click?.Invoke(this, EventArgs.Empty);
             clickListener?.OnClick(this);
             return true;
-        }
-
-        public bool CallOnClick() => PerformClick();
-
-        public virtual bool PerformLongClick()
-        {
-            var args = new LongClickEventArgs(true);
-            LongClick?.Invoke(this, args);
-            return longClickListener?.OnLongClick(this) ?? (LongClick != null && args.Handled);
         }
 
         public virtual bool DispatchTouchEvent(MotionEvent e)
@@ -250,7 +189,6 @@ namespace Android.Views
             if (HasFocus == focus) return;
             HasFocus = focus;
             FocusChange?.Invoke(this, new FocusChangeEventArgs(true, focus));
-            focusListener?.OnFocusChange(this, focus);
         }
 
         public View FindFocus() => HasFocus ? this : (this as ViewGroup)?.Children.Select(c => c.FindFocus()).FirstOrDefault(v => v != null);
@@ -272,16 +210,11 @@ namespace Android.Views
             animation.Run(this);
         }
 
-        public void ClearAnimation() => Animation = null;
-        public ViewPropertyAnimator Animate() => new ViewPropertyAnimator(this);
-
         public static View Inflate(Context context, int resource, ViewGroup root) => LayoutInflater.From(context).Inflate(resource, root);
 
         public static class MeasureSpec
         {
             public static int MakeMeasureSpec(int size, MeasureSpecMode mode) => (size & 0x3fffffff) | (int)mode;
-            public static int GetSize(int measureSpec) => measureSpec & 0x3fffffff;
-            public static MeasureSpecMode GetMode(int measureSpec) => (MeasureSpecMode)(measureSpec & unchecked((int)0xc0000000));
         }
 
         public static int GenerateViewId() => System.Threading.Interlocked.Increment(ref nextGeneratedId);
@@ -289,17 +222,7 @@ namespace Android.Views
 
         public interface IOnClickListener : Android.Runtime.IJavaObject { void OnClick(View v); }
         public interface IOnTouchListener : Android.Runtime.IJavaObject { bool OnTouch(View v, MotionEvent e); }
-        public interface IOnLongClickListener : Android.Runtime.IJavaObject { bool OnLongClick(View v); }
-        public interface IOnFocusChangeListener : Android.Runtime.IJavaObject { void OnFocusChange(View v, bool hasFocus); }
         public interface IOnKeyListener : Android.Runtime.IJavaObject { bool OnKey(View v, Keycode keyCode, KeyEvent e); }
-        public interface IOnScrollChangeListener : Android.Runtime.IJavaObject { void OnScrollChange(View v, int scrollX, int scrollY, int oldScrollX, int oldScrollY); }
-        public interface IOnLayoutChangeListener : Android.Runtime.IJavaObject { }
-
-        public class LongClickEventArgs : EventArgs
-        {
-            public LongClickEventArgs(bool handled) { Handled = handled; }
-            public bool Handled { get; set; }
-        }
 
         public class TouchEventArgs : EventArgs
         {
@@ -332,14 +255,7 @@ namespace Android.Views
             public int OldScrollX { get; }
             public int OldScrollY { get; }
         }
-
-        public class LayoutChangeEventArgs : EventArgs { }
-        public class ViewAttachedToWindowEventArgs : EventArgs { }
     }
-
-    public enum LayerType { None = 0, Software = 1, Hardware = 2 }
-    public enum FeedbackConstants { LongPress = 0, VirtualKey = 1, KeyboardTap = 3 }
-    public enum SoundEffects { Click = 0 }
 
     public class ViewOutlineProvider : Java.Lang.Object
     {
@@ -360,10 +276,7 @@ namespace Android.Views
         public ViewPropertyAnimator ScaleX(float value) { changes.Add(() => view.ScaleX = value); return Schedule(); }
         public ViewPropertyAnimator ScaleY(float value) { changes.Add(() => view.ScaleY = value); return Schedule(); }
         public ViewPropertyAnimator Rotation(float value) { changes.Add(() => view.Rotation = value); return Schedule(); }
-        public ViewPropertyAnimator SetDuration(long value) { duration = value; return this; }
-        public ViewPropertyAnimator SetStartDelay(long value) { delay = value; return this; }
         public ViewPropertyAnimator SetInterpolator(Java.Lang.Object value) => this;
-        public ViewPropertyAnimator SetListener(Java.Lang.Object listener) => this;
         public ViewPropertyAnimator WithEndAction(Java.Lang.IRunnable runnable) { end = runnable.Run; return this; }
         public ViewPropertyAnimator WithEndAction(Action action) { end = action; return this; }
         public void Start() { }
@@ -397,13 +310,9 @@ namespace Android.Views
         public IReadOnlyList<View> Children => children;
         public int ChildCount => children.Count;
         public View GetChildAt(int index) => index >= 0 && index < children.Count ? children[index] : null;
-        public int IndexOfChild(View child) => children.IndexOf(child);
         public DescendantFocusability DescendantFocusability { get; set; }
         public bool ClipChildren { get; set; }
-        public bool ClipToPadding { get; set; }
         public void SetClipChildren(bool clipChildren) => ClipChildren = clipChildren;
-        public void SetClipToPadding(bool clipToPadding) => ClipToPadding = clipToPadding;
-        public Java.Lang.Object LayoutTransition { get; set; }
 
         public virtual void AddView(View child) => AddView(child, -1, child.LayoutParameters ?? GenerateDefaultLayoutParams());
         public virtual void AddView(View child, int index) => AddView(child, index, child.LayoutParameters ?? GenerateDefaultLayoutParams());
@@ -424,11 +333,7 @@ namespace Android.Views
             if (children.Remove(view)) view.Parent = null;
         }
 
-        public virtual void RemoveViewAt(int index) => RemoveView(children[index]);
-        public void RemoveViewInLayout(View view) => RemoveView(view);
         public virtual void RemoveAllViews() { foreach (var c in children.ToList()) RemoveView(c); }
-        public void RemoveAllViewsInLayout() => RemoveAllViews();
-        public void RemoveViews(int start, int count) { foreach (var c in children.Skip(start).Take(count).ToList()) RemoveView(c); }
 
         internal override View FindViewTraversal(int id)
         {
@@ -478,8 +383,6 @@ namespace Android.Views
         readonly List<IOnGlobalLayoutListener> listeners = new List<IOnGlobalLayoutListener>();
         EventHandler globalLayout;
 
-        public bool IsAlive => true;
-
         /// <summary>Layout happens once the queued work is done, so listeners are told then.</summary>
         public void AddOnGlobalLayoutListener(IOnGlobalLayoutListener listener)
         {
@@ -487,30 +390,19 @@ namespace Android.Views
             AndroidHost.Post(() => { if (listeners.Contains(listener)) listener.OnGlobalLayout(); });
         }
 
-        public void RemoveOnGlobalLayoutListener(IOnGlobalLayoutListener listener) => listeners.Remove(listener);
-        public void RemoveGlobalOnLayoutListener(IOnGlobalLayoutListener listener) => listeners.Remove(listener);
-
         public event EventHandler GlobalLayout
         {
             add { globalLayout += value; AndroidHost.Post(() => { if (globalLayout != null && globalLayout.GetInvocationList().Contains(value)) value(this, EventArgs.Empty); }); }
             remove { globalLayout -= value; }
         }
 
-        public event EventHandler<PreDrawEventArgs> PreDraw { add { } remove { } }
-
         public interface IOnGlobalLayoutListener : Android.Runtime.IJavaObject { void OnGlobalLayout(); }
-
-        public class PreDrawEventArgs : EventArgs
-        {
-            public bool Handled { get; set; } = true;
-        }
     }
 
     public class MotionEvent : Java.Lang.Object
     {
         public MotionEvent(MotionEventActions action, float x, float y) { Action = action; RawX = x; RawY = y; }
         public MotionEventActions Action { get; }
-        public MotionEventActions ActionMasked => Action & MotionEventActions.Mask;
         public float RawX { get; }
         public float RawY { get; }
         public float GetX() => RawX;
@@ -519,8 +411,6 @@ namespace Android.Views
         public float GetY(int pointerIndex) => RawY;
         public float X => RawX;
         public float Y => RawY;
-        public int PointerCount => 1;
-        public long EventTime => 0;
         public static MotionEvent Obtain(long downTime, long eventTime, MotionEventActions action, float x, float y, int metaState) => new MotionEvent(action, x, y);
     }
 
@@ -543,12 +433,9 @@ namespace Android.Views
     {
         public WindowManagerLayoutParams() : base(MatchParent, MatchParent) { }
         public GravityFlags Gravity { get; set; }
-        public float DimAmount { get; set; }
         public int X { get; set; }
         public int Y { get; set; }
-        public SoftInput SoftInputMode { get; set; }
         public WindowManagerFlags Flags { get; set; }
-        public int WindowAnimations { get; set; }
     }
 
     public class Window : Java.Lang.Object
@@ -556,31 +443,11 @@ namespace Android.Views
         public WindowManagerLayoutParams Attributes { get; set; } = new WindowManagerLayoutParams();
         public View DecorView { get; internal set; }
         public Drawable BackgroundDrawable { get; private set; }
-        public Color StatusBarColor { get; set; }
-        public Color NavigationBarColor { get; set; }
         public void SetBackgroundDrawable(Drawable drawable) => BackgroundDrawable = drawable;
-        public void SetBackgroundDrawableResource(int resId) { }
-        public void SetSoftInputMode(SoftInput mode) => Attributes.SoftInputMode = mode;
         public void AddFlags(WindowManagerFlags flags) => Attributes.Flags |= flags;
-        public void ClearFlags(WindowManagerFlags flags) => Attributes.Flags &= ~flags;
         public void SetFlags(WindowManagerFlags flags, WindowManagerFlags mask) => Attributes.Flags = (Attributes.Flags & ~mask) | (flags & mask);
         public void SetLayout(int width, int height) { Attributes.Width = width; Attributes.Height = height; }
         public void SetGravity(GravityFlags gravity) => Attributes.Gravity = gravity;
-        public void SetStatusBarColor(Color color) => StatusBarColor = color;
-        public void SetDimAmount(float amount) => Attributes.DimAmount = amount;
-        public bool RequestFeature(WindowFeatures featureId) => true;
-        public void SetWindowAnimations(int resId) { }
-    }
-
-    public interface IWindowManager : Android.Runtime.IJavaObject
-    {
-        Display DefaultDisplay { get; }
-    }
-
-    public class Display : Java.Lang.Object
-    {
-        public void GetMetrics(DisplayMetrics outMetrics) { outMetrics.WidthPixels = 1080; outMetrics.HeightPixels = 1920; outMetrics.Density = 2; }
-        public void GetSize(Point outSize) { outSize.X = 1080; outSize.Y = 1920; }
     }
 }
 
@@ -603,9 +470,7 @@ namespace Android.Views.InputMethods
     {
         public bool HideSoftInputFromWindow(Android.OS.IBinder windowToken, HideSoftInputFlags flags) => true;
         public bool ShowSoftInput(View view, ShowFlags flags) => true;
-        public void ToggleSoftInput(ShowFlags showFlags, HideSoftInputFlags hideFlags) { }
         public bool IsActive => false;
-        public bool IsAcceptingText => false;
     }
 }
 
@@ -619,11 +484,6 @@ namespace Android.Views.Animations
     public interface IInterpolator : Android.Runtime.IJavaObject { }
 
     public class Interpolator : Java.Lang.Object, IInterpolator { }
-    public class LinearInterpolator : Interpolator { }
-    public class AccelerateInterpolator : Interpolator { public AccelerateInterpolator() { } public AccelerateInterpolator(float factor) { } }
-    public class DecelerateInterpolator : Interpolator { public DecelerateInterpolator() { } public DecelerateInterpolator(float factor) { } }
-    public class AccelerateDecelerateInterpolator : Interpolator { }
-    public class OvershootInterpolator : Interpolator { }
 
     public enum Dimension { Absolute = 0, RelativeToSelf = 1, RelativeToParent = 2 }
 
@@ -633,20 +493,13 @@ namespace Android.Views.Animations
         public Animation() { }
         public long Duration { get; set; }
         public long StartOffset { get; set; }
-        public bool FillAfter { get; set; }
-        public bool FillEnabled { get; set; }
-        public int RepeatCount { get; set; }
         public IInterpolator Interpolator { get; set; }
         public bool HasEnded { get; private set; }
         public void SetInterpolator(IInterpolator i) => Interpolator = i;
-        public void SetAnimationListener(IAnimationListener listener) => this.listener = listener;
-        IAnimationListener listener;
         public event EventHandler<AnimationStartEventArgs> AnimationStart;
         public event EventHandler<AnimationEndEventArgs> AnimationEnd;
-        public event EventHandler<AnimationRepeatEventArgs> AnimationRepeat;
         public virtual void Initialize(int width, int height, int parentWidth, int parentHeight) { }
         protected virtual void ApplyTransformation(float interpolatedTime, Transformation t) { }
-        public virtual bool WillChangeBounds() => false;
         public void Cancel() { }
         public void Reset() => HasEnded = false;
 
@@ -654,58 +507,15 @@ namespace Android.Views.Animations
         {
             HasEnded = false;
             AnimationStart?.Invoke(this, new AnimationStartEventArgs(this));
-            listener?.OnAnimationStart(this);
             AndroidHost.Post(() =>
             {
                 ApplyTransformation(1f, new Transformation());
                 HasEnded = true;
                 AnimationEnd?.Invoke(this, new AnimationEndEventArgs(this));
-                listener?.OnAnimationEnd(this);
             }, Math.Min(Duration + StartOffset, 300));
-        }
-
-        public interface IAnimationListener : Android.Runtime.IJavaObject
-        {
-            void OnAnimationStart(Animation animation);
-            void OnAnimationEnd(Animation animation);
-            void OnAnimationRepeat(Animation animation);
         }
 
         public class AnimationStartEventArgs : EventArgs { public AnimationStartEventArgs(Animation a) { Animation = a; } public Animation Animation { get; } }
         public class AnimationEndEventArgs : EventArgs { public AnimationEndEventArgs(Animation a) { Animation = a; } public Animation Animation { get; } }
-        public class AnimationRepeatEventArgs : EventArgs { public AnimationRepeatEventArgs(Animation a) { Animation = a; } public Animation Animation { get; } }
     }
-
-    public class AlphaAnimation : Animation { public AlphaAnimation(float fromAlpha, float toAlpha) { } }
-    public class TranslateAnimation : Animation
-    {
-        public TranslateAnimation(float fromXDelta, float toXDelta, float fromYDelta, float toYDelta) { }
-        public TranslateAnimation(Dimension fromXType, float fromXValue, Dimension toXType, float toXValue, Dimension fromYType, float fromYValue, Dimension toYType, float toYValue) { }
-    }
-    public class ScaleAnimation : Animation
-    {
-        public ScaleAnimation(float fromX, float toX, float fromY, float toY) { }
-        public ScaleAnimation(float fromX, float toX, float fromY, float toY, Dimension pivotXType, float pivotXValue, Dimension pivotYType, float pivotYValue) { }
-    }
-    public class RotateAnimation : Animation
-    {
-        public RotateAnimation(float fromDegrees, float toDegrees) { }
-        public RotateAnimation(float fromDegrees, float toDegrees, Dimension pivotXType, float pivotXValue, Dimension pivotYType, float pivotYValue) { }
-    }
-    public class AnimationSet : Animation
-    {
-        public AnimationSet(bool shareInterpolator) { }
-        public void AddAnimation(Animation a) { }
-    }
-
-    public static class AnimationUtils
-    {
-        public static Animation LoadAnimation(Context context, int id) => new Animation();
-    }
-}
-
-namespace Android.Views.Accessibility
-{
-    public class AccessibilityEvent : Java.Lang.Object { }
-    public class AccessibilityNodeInfo : Java.Lang.Object { }
 }

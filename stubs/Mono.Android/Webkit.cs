@@ -25,33 +25,17 @@ namespace Android.Webkit
         public bool JavaScriptEnabled { get; set; }
         public bool DomStorageEnabled { get; set; }
         public bool AllowFileAccess { get; set; }
-        public bool AllowContentAccess { get; set; }
         public bool LoadWithOverviewMode { get; set; }
         public bool UseWideViewPort { get; set; }
-        public bool BuiltInZoomControls { get; set; }
-        public bool DisplayZoomControls { get; set; }
-        public bool JavaScriptCanOpenWindowsAutomatically { get; set; }
-        public bool MediaPlaybackRequiresUserGesture { get; set; }
-        public bool LoadsImagesAutomatically { get; set; }
-        public bool DatabaseEnabled { get; set; }
-        public string UserAgentString { get; set; } = "Mozilla/5.0 (Linux; Android 9)";
-        public CacheModes CacheMode { get; set; }
-        public MixedContentHandling MixedContentMode { get; set; }
         public void SetPluginState(PluginState state) { }
-        public void SetSupportZoom(bool support) { }
-        public void SetAppCacheEnabled(bool flag) { }
-        public void SetGeolocationEnabled(bool flag) { }
-        public int TextZoom { get; set; } = 100;
         public LayoutAlgorithm LayoutAlgorithm { get; set; }
 
         public sealed class PluginState : Java.Lang.Object { public static readonly PluginState On = new PluginState(), Off = new PluginState(), OnDemand = new PluginState(); }
     }
 
-    public enum CacheModes { Default = -1, NoCache = 2, CacheElseNetwork = 1 }
-    public enum MixedContentHandling { AlwaysAllow = 0, NeverAllow = 1, CompatibilityMode = 2 }
     public sealed class LayoutAlgorithm : Java.Lang.Object { public static readonly LayoutAlgorithm Normal = new LayoutAlgorithm(), SingleColumn = new LayoutAlgorithm(), TextAutosizing = new LayoutAlgorithm(); }
 
-    public class WebView : AbsoluteLayout
+    public class WebView : ViewGroup
     {
         WebViewClient client = new WebViewClient();
 
@@ -68,14 +52,10 @@ namespace Android.Webkit
         /// <summary>Scripts run with EvaluateJavascript or javascript: urls.</summary>
         public List<string> Scripts { get; } = new List<string>();
         public Dictionary<string, Java.Lang.Object> JavascriptInterfaces { get; } = new Dictionary<string, Java.Lang.Object>();
-        public WebChromeClient WebChromeClient { get; private set; }
         public int Progress => 100;
-        public bool CanGoBack() => false;
         public void GoBack() { }
-        public float Scale => 1f;
 
         public void SetWebViewClient(WebViewClient client) => this.client = client ?? new WebViewClient();
-        public void SetWebChromeClient(WebChromeClient client) => WebChromeClient = client;
         public void AddJavascriptInterface(Java.Lang.Object obj, string interfaceName) => JavascriptInterfaces[interfaceName] = obj;
         public void RemoveJavascriptInterface(string name) => JavascriptInterfaces.Remove(name);
 
@@ -86,13 +66,8 @@ namespace Android.Webkit
         }
 
         public void LoadUrl(string url, IDictionary<string, string> additionalHttpHeaders) => LoadUrl(url);
-        public void PostUrl(string url, byte[] postData) => Navigate(url, null);
         public void LoadData(string data, string mimeType, string encoding) => Navigate("about:blank", data);
         public void LoadDataWithBaseURL(string baseUrl, string data, string mimeType, string encoding, string historyUrl) => Navigate(baseUrl ?? "about:blank", data);
-        public void Reload() => Navigate(Url, Data);
-        public void StopLoading() { }
-        public void ClearCache(bool includeDiskFiles) { }
-        public void ClearHistory() { }
         public void Destroy() { }
         public void OnPause() { }
         public void OnResume() { }
@@ -115,74 +90,12 @@ namespace Android.Webkit
                 client.OnPageFinished(this, url);
             });
         }
-
-        public static void SetWebContentsDebuggingEnabled(bool enabled) { }
     }
 
     public class WebViewClient : Java.Lang.Object
     {
         public virtual bool ShouldOverrideUrlLoading(WebView view, string url) => false;
-        public virtual bool ShouldOverrideUrlLoading(WebView view, IWebResourceRequest request) => ShouldOverrideUrlLoading(view, request?.Url?.ToString());
         public virtual void OnPageStarted(WebView view, string url, Bitmap favicon) { }
         public virtual void OnPageFinished(WebView view, string url) { }
-        public virtual void OnReceivedError(WebView view, IWebResourceRequest request, WebResourceError error) { }
-        public virtual void OnReceivedSslError(WebView view, SslErrorHandler handler, Android.Net.Http.SslError error) { }
-        public virtual void OnLoadResource(WebView view, string url) { }
-    }
-
-    public class WebChromeClient : Java.Lang.Object
-    {
-        public virtual void OnProgressChanged(WebView view, int newProgress) { }
-        public virtual bool OnJsAlert(WebView view, string url, string message, JsResult result) => false;
-    }
-
-    public interface IWebResourceRequest : Android.Runtime.IJavaObject
-    {
-        Android.Net.Uri Url { get; }
-        string Method { get; }
-    }
-
-    public class WebResourceError : Java.Lang.Object
-    {
-        public string Description => "";
-        public int ErrorCode => 0;
-    }
-
-    public class JsResult : Java.Lang.Object
-    {
-        public void Confirm() { }
-        public void Cancel() { }
-    }
-
-    public class SslErrorHandler : Java.Lang.Object
-    {
-        public void Proceed() { }
-        public void Cancel() { }
-    }
-
-    public class CookieManager : Java.Lang.Object
-    {
-        public static CookieManager Instance { get; } = new CookieManager();
-        public void SetAcceptCookie(bool accept) { }
-        public void RemoveAllCookie() { }
-        public void RemoveAllCookies(IValueCallback callback) { }
-        public void Flush() { }
-        public string GetCookie(string url) => null;
-        public void SetCookie(string url, string value) { }
-    }
-}
-
-namespace Android.Net.Http
-{
-    public class SslError : Java.Lang.Object { }
-}
-
-namespace Android.Widget
-{
-    public class AbsoluteLayout : ViewGroup
-    {
-        public AbsoluteLayout(Context context) : base(context) { }
-        public AbsoluteLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        protected AbsoluteLayout(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
     }
 }

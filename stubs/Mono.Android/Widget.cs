@@ -81,28 +81,23 @@ namespace Android.Widget
         public event EventHandler<EditorActionEventArgs> EditorAction;
         public void AddTextChangedListener(ITextWatcher watcher) => watchers.Add(watcher);
         public void RemoveTextChangedListener(ITextWatcher watcher) => watchers.Remove(watcher);
-        public void SetOnEditorActionListener(IOnEditorActionListener l) => editorListener = l;
-        IOnEditorActionListener editorListener;
 
         /// <summary>The keyboard's action key (Done, Next...) as the device presses it.</summary>
         public bool OnEditorAction(Android.Views.InputMethods.ImeAction actionCode)
         {
             var args = new EditorActionEventArgs(false, actionCode, null);
             EditorAction?.Invoke(this, args);
-            return args.Handled | (editorListener?.OnEditorAction(this, actionCode, null) ?? false);
+            return args.Handled;
         }
 
         public string Hint { get; set; }
-        public ICharSequence HintFormatted { get => Hint == null ? null : new Java.Lang.String(Hint); set => Hint = value?.ToString(); }
-        public void SetHint(int resid) => Hint = Resources.GetString(resid);
         public Color CurrentTextColor { get; private set; } = Color.Black;
         public void SetTextColor(Color color) => CurrentTextColor = color;
         public void SetTextColor(Android.Content.Res.ColorStateList colors) { }
         public void SetHintTextColor(Color color) { }
-        public void SetLinkTextColor(Color color) { }
         public float TextSize { get; set; } = 28f;
         public void SetTextSize(ComplexUnitType unit, float size) => TextSize = size;
-        public Typeface Typeface { get; set; }
+        public Typeface Typeface { get; set; } = Typeface.Default;
         public void SetTypeface(Typeface tf) => Typeface = tf;
         public void SetTypeface(Typeface tf, TypefaceStyle style) => Typeface = tf;
         public void SetTextAppearance(int resId) { }
@@ -110,15 +105,9 @@ namespace Android.Widget
         public GravityFlags Gravity { get; set; }
         public InputTypes InputType { get; set; }
         public Android.Views.InputMethods.ImeAction ImeOptions { get; set; }
-        public int MaxLines { get; set; }
-        public void SetMaxLines(int maxLines) => MaxLines = maxLines;
-        public void SetMinLines(int minLines) { }
-        public void SetLines(int lines) { }
         public void SetSingleLine(bool singleLine) { }
         public void SetSingleLine() { }
-        public void SetMaxEms(int maxEms) { }
         public void SetAllCaps(bool allCaps) { }
-        public void SetLineSpacing(float add, float mult) { }
         public void SetSelectAllOnFocus(bool selectAllOnFocus) { }
         public void SetFilters(IInputFilter[] filters) { }
         public void SetCompoundDrawables(Drawable left, Drawable top, Drawable right, Drawable bottom) { }
@@ -126,26 +115,14 @@ namespace Android.Widget
         public void SetCompoundDrawablesWithIntrinsicBounds(Drawable left, Drawable top, Drawable right, Drawable bottom) { }
         public void SetCompoundDrawablesRelativeWithIntrinsicBounds(int start, int top, int end, int bottom) { }
         public void SetCompoundDrawablesRelativeWithIntrinsicBounds(Drawable start, Drawable top, Drawable end, Drawable bottom) { }
-        public int CompoundDrawablePadding { get; set; }
-        public Android.Text.Method.IMovementMethod MovementMethod { get; set; }
         public Android.Text.Method.ITransformationMethod TransformationMethod { get; set; }
-        public TextUtils.TruncateAt Ellipsize { get; set; }
-        public Android.Text.Method.IKeyListener KeyListener { get; set; }
         public int SelectionStart { get; private set; }
         public int SelectionEnd { get; private set; }
         public Paint Paint { get; } = new Paint();
         public PaintFlags PaintFlags { get; set; }
-        public int LineCount => text.Split('\n').Length;
         public bool Error { get; set; }
-        public void SetError(string error, Drawable icon) { }
-        public IEditable EditableText => new SpannableStringBuilder(text);
-        public Java.Lang.Object GetTextFormatted() => TextFormatted as Java.Lang.Object;
         public void SetSelection(int index) => SelectionStart = SelectionEnd = index;
         public void SetSelection(int start, int stop) { SelectionStart = start; SelectionEnd = stop; }
-        public void SelectAll() => SetSelection(0, text.Length);
-        public bool IsCursorVisible { get; set; } = true;
-        public void SetCursorVisible(bool visible) => IsCursorVisible = visible;
-        public void SetHorizontallyScrolling(bool whether) { }
 
         public class EditorActionEventArgs : EventArgs
         {
@@ -153,11 +130,6 @@ namespace Android.Widget
             public bool Handled { get; set; }
             public Android.Views.InputMethods.ImeAction ActionId { get; }
             public KeyEvent Event { get; }
-        }
-
-        public interface IOnEditorActionListener : Android.Runtime.IJavaObject
-        {
-            bool OnEditorAction(TextView v, Android.Views.InputMethods.ImeAction actionId, KeyEvent e);
         }
     }
 
@@ -167,15 +139,6 @@ namespace Android.Widget
         public EditText(Context context, IAttributeSet attrs) : base(context, attrs) { Focusable = true; }
         public EditText(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
         protected EditText(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
-    }
-
-    public class AutoCompleteTextView : EditText
-    {
-        public AutoCompleteTextView(Context context) : base(context) { }
-        public AutoCompleteTextView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public IListAdapter Adapter { get; set; }
-        public int Threshold { get; set; }
-        public event EventHandler<AdapterView.ItemClickEventArgs> ItemClick;
     }
 
     public class Button : TextView
@@ -200,7 +163,6 @@ namespace Android.Widget
                 if (isChecked == value) return;
                 isChecked = value;
                 CheckedChange?.Invoke(this, new CheckedChangeEventArgs(this, value));
-                checkedListener?.OnCheckedChanged(this, value);
                 (Parent as RadioGroup)?.ChildChecked(this);
             }
         }
@@ -208,8 +170,6 @@ namespace Android.Widget
         internal void SetCheckedSilently(bool value) => isChecked = value;
         public void Toggle() => Checked = !Checked;
         public event EventHandler<CheckedChangeEventArgs> CheckedChange;
-        public void SetOnCheckedChangeListener(IOnCheckedChangeListener l) => checkedListener = l;
-        IOnCheckedChangeListener checkedListener;
         public Android.Content.Res.ColorStateList ButtonTintList { get; set; }
         public void SetButtonDrawable(int resid) { }
         public void SetButtonDrawable(Drawable drawable) { }
@@ -228,8 +188,6 @@ namespace Android.Widget
             public CompoundButton ButtonView { get; }
             public bool IsChecked { get; }
         }
-
-        public interface IOnCheckedChangeListener : Android.Runtime.IJavaObject { void OnCheckedChanged(CompoundButton buttonView, bool isChecked); }
     }
 
     public class CheckBox : CompoundButton
@@ -244,20 +202,6 @@ namespace Android.Widget
         public RadioButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
-    public class Switch : CompoundButton
-    {
-        public Switch(Context context) : base(context) { }
-        public Switch(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
-
-    public class ToggleButton : CompoundButton
-    {
-        public ToggleButton(Context context) : base(context) { }
-        public ToggleButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public string TextOn { get; set; }
-        public string TextOff { get; set; }
-    }
-
     public class ImageView : View
     {
         public ImageView(Context context) : base(context) { }
@@ -266,21 +210,13 @@ namespace Android.Widget
         protected ImageView(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public Drawable Drawable { get; private set; }
-        public void SetImageResource(int resId) => Drawable = Resources.GetDrawable(resId);
         public void SetImageDrawable(Drawable drawable) => Drawable = drawable;
         public void SetImageBitmap(Bitmap bm) => Drawable = bm == null ? null : new BitmapDrawable(bm);
-        public void SetImageURI(Android.Net.Uri uri) => Drawable = new Drawable();
-        public ScaleType GetScaleType() => scaleType;
-        public void SetScaleType(ScaleType scaleType) => this.scaleType = scaleType;
-        ScaleType scaleType = ScaleType.FitCenter;
-        public bool AdjustViewBounds { get; set; }
-        public void SetAdjustViewBounds(bool adjustViewBounds) => AdjustViewBounds = adjustViewBounds;
+        public void SetScaleType(ScaleType scaleType) { }
         public void SetColorFilter(Color color) { }
         public void SetColorFilter(Color color, PorterDuff.Mode mode) { }
         public void SetColorFilter(ColorFilter cf) { }
         public void ClearColorFilter() { }
-        public Android.Content.Res.ColorStateList ImageTintList { get; set; }
-        public int ImageAlpha { get; set; } = 255;
 
         public sealed class ScaleType : Java.Lang.Object
         {
@@ -303,34 +239,8 @@ namespace Android.Widget
         public virtual int Progress { get; set; }
         public virtual int Max { get; set; } = 100;
         public bool Indeterminate { get; set; }
-        public Drawable IndeterminateDrawable { get; set; }
-        public Drawable ProgressDrawable { get; set; }
         public Android.Content.Res.ColorStateList ProgressTintList { get; set; }
-        public Android.Content.Res.ColorStateList IndeterminateTintList { get; set; }
         public void SetProgress(int progress, bool animate) => Progress = progress;
-    }
-
-    public class SeekBar : ProgressBar
-    {
-        public SeekBar(Context context) : base(context) { }
-        public SeekBar(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public event EventHandler<ProgressChangedEventArgs> ProgressChanged;
-
-        public class ProgressChangedEventArgs : EventArgs
-        {
-            public ProgressChangedEventArgs(SeekBar seekBar, int progress, bool fromUser) { SeekBar = seekBar; Progress = progress; FromUser = fromUser; }
-            public SeekBar SeekBar { get; }
-            public int Progress { get; }
-            public bool FromUser { get; }
-        }
-    }
-
-    public class RatingBar : ProgressBar
-    {
-        public RatingBar(Context context) : base(context) { }
-        public RatingBar(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public float Rating { get; set; }
-        public int NumStars { get; set; } = 5;
     }
 
     public class FrameLayout : ViewGroup
@@ -340,7 +250,6 @@ namespace Android.Widget
         public FrameLayout(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
         protected FrameLayout(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
         internal override ViewGroup.LayoutParams GenerateLayoutParams(int width, int height) => new LayoutParams(width, height);
-        public Drawable Foreground { get; set; }
 
         public new class LayoutParams : MarginLayoutParams
         {
@@ -381,9 +290,6 @@ namespace Android.Widget
         public Orientation Orientation { get; set; }
         public GravityFlags Gravity { get; set; }
         public void SetGravity(GravityFlags gravity) => Gravity = gravity;
-        public float WeightSum { get; set; }
-        public int ShowDividers { get; set; }
-        public Drawable DividerDrawable { get; set; }
         internal override ViewGroup.LayoutParams GenerateLayoutParams(int width, int height) => new LayoutParams(width, height);
         protected override ViewGroup.LayoutParams GenerateDefaultLayoutParams() => new LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
 
@@ -409,12 +315,6 @@ namespace Android.Widget
         {
             if (FindViewById(id) is RadioButton button) button.Checked = true;
             else SetChecked(id);
-        }
-
-        public void ClearCheck()
-        {
-            foreach (var b in children.OfType<RadioButton>()) b.SetCheckedSilently(false);
-            SetChecked(-1);
         }
 
         internal void ChildChecked(CompoundButton button)
@@ -456,47 +356,7 @@ namespace Android.Widget
             public LayoutParams(ViewGroup.LayoutParams source) : base(source) { }
             public void AddRule(LayoutRules verb) => rules[verb] = -1;
             public void AddRule(LayoutRules verb, int subject) => rules[verb] = subject;
-            public void RemoveRule(LayoutRules verb) => rules.Remove(verb);
-            public int[] GetRules() => Enumerable.Range(0, 22).Select(i => rules.TryGetValue((LayoutRules)i, out var v) ? v : 0).ToArray();
         }
-    }
-
-    public class TableLayout : LinearLayout
-    {
-        public TableLayout(Context context) : base(context) { }
-        public TableLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
-
-    public class TableRow : LinearLayout
-    {
-        public TableRow(Context context) : base(context) { }
-        public TableRow(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
-
-    public class GridLayout : ViewGroup
-    {
-        public GridLayout(Context context) : base(context) { }
-        public GridLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public int ColumnCount { get; set; }
-        public int RowCount { get; set; }
-    }
-
-    public class Space : View
-    {
-        public Space(Context context) : base(context) { }
-        public Space(Context context, IAttributeSet attrs) : base(context, attrs) { }
-    }
-
-    public class VideoView : View
-    {
-        public VideoView(Context context) : base(context) { }
-        public VideoView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public void SetVideoURI(Android.Net.Uri uri) { }
-        public void SetVideoPath(string path) { }
-        public void Start() { }
-        public void Pause() { }
-        public void StopPlayback() { }
-        public bool IsPlaying => false;
     }
 
     public class Toast : Java.Lang.Object
@@ -574,7 +434,6 @@ namespace Android.Widget
         public virtual void RegisterDataSetObserver(Android.Database.DataSetObserver observer) => observers.Add(observer);
         public virtual void UnregisterDataSetObserver(Android.Database.DataSetObserver observer) => observers.Remove(observer);
         public virtual void NotifyDataSetChanged() { foreach (var o in observers.ToList()) o.OnChanged(); }
-        public virtual void NotifyDataSetInvalidated() { foreach (var o in observers.ToList()) o.OnInvalidated(); }
     }
 
     public abstract class BaseAdapter<T> : BaseAdapter
@@ -588,7 +447,6 @@ namespace Android.Widget
     {
         protected readonly List<object> items;
         readonly int resource, textViewResourceId;
-        int dropDownResource;
         protected Context Context { get; }
 
         public ArrayAdapter(Context context, int resource) : this(context, resource, 0, new List<object>()) { }
@@ -597,7 +455,7 @@ namespace Android.Widget
         public ArrayAdapter(Context context, int resource, int textViewResourceId, System.Collections.IList objects)
         {
             Context = context;
-            this.resource = dropDownResource = resource;
+            this.resource = resource;
             this.textViewResourceId = textViewResourceId;
             items = objects.Cast<object>().ToList();
         }
@@ -605,7 +463,6 @@ namespace Android.Widget
         public override int Count => items.Count;
         public override Java.Lang.Object GetItem(int position) => ToJava(items[position]);
         public override long GetItemId(int position) => position;
-        public void SetDropDownViewResource(int resource) => dropDownResource = resource;
         public void Add(Java.Lang.Object item) { items.Add(item); NotifyDataSetChanged(); }
         public void Clear() { items.Clear(); NotifyDataSetChanged(); }
         public void Remove(Java.Lang.Object item) { items.Remove(item); NotifyDataSetChanged(); }
@@ -613,12 +470,9 @@ namespace Android.Widget
 
         static Java.Lang.Object ToJava(object o) => o as Java.Lang.Object ?? (o is string s ? (Java.Lang.Object)s : new JavaObjectWrapper<object>(o));
 
-        public override View GetView(int position, View convertView, ViewGroup parent) => Bind(resource, position, convertView, parent);
-        public override View GetDropDownView(int position, View convertView, ViewGroup parent) => Bind(dropDownResource, position, convertView, parent);
-
-        View Bind(int layout, int position, View convertView, ViewGroup parent)
+        public override View GetView(int position, View convertView, ViewGroup parent)
         {
-            var view = convertView ?? LayoutInflater.From(Context).Inflate(layout, parent, false);
+            var view = convertView ?? LayoutInflater.From(Context).Inflate(resource, parent, false);
             var text = textViewResourceId != 0 ? view.FindViewById<TextView>(textViewResourceId) : view as TextView ?? view.FindViewById<TextView>(Android.Resource.Id.Text1);
             if (text != null) text.Text = items[position]?.ToString();
             return view;
@@ -634,7 +488,6 @@ namespace Android.Widget
         public ArrayAdapter(Context context, int resource, int textViewResourceId, T[] objects) : base(context, resource, textViewResourceId, objects.ToList()) { }
         public new T GetItem(int position) => (T)items[position];
         public void Add(T item) { items.Add(item); NotifyDataSetChanged(); }
-        public void AddAll(ICollection<T> collection) { items.AddRange(collection.Cast<object>()); NotifyDataSetChanged(); }
         public void Remove(T item) { items.Remove(item); NotifyDataSetChanged(); }
         public int GetPosition(T item) => items.IndexOf(item);
     }
@@ -649,34 +502,20 @@ namespace Android.Widget
 
         public const int InvalidPosition = -1;
         public event EventHandler<ItemClickEventArgs> ItemClick;
-        public event EventHandler<ItemLongClickEventArgs> ItemLongClick;
         public event EventHandler<ItemSelectedEventArgs> ItemSelected;
         public event EventHandler<NothingSelectedEventArgs> NothingSelected;
-        IOnItemClickListener itemClickListener;
-        IOnItemSelectedListener itemSelectedListener;
-        public IOnItemClickListener OnItemClickListener { get => itemClickListener; set => itemClickListener = value; }
-        public void SetOnItemClickListener(IOnItemClickListener listener) => itemClickListener = listener;
-        public void SetOnItemSelectedListener(IOnItemSelectedListener listener) => itemSelectedListener = listener;
-        public IOnItemSelectedListener OnItemSelectedListener { get => itemSelectedListener; set => itemSelectedListener = value; }
         public View EmptyView { get; set; }
         public virtual int SelectedItemPosition { get; protected set; } = InvalidPosition;
-        public Java.Lang.Object SelectedItem => RawAdapter != null && SelectedItemPosition >= 0 && SelectedItemPosition < RawAdapter.Count ? RawAdapter.GetItem(SelectedItemPosition) : null;
-        public long SelectedItemId => RawAdapter != null && SelectedItemPosition >= 0 ? RawAdapter.GetItemId(SelectedItemPosition) : long.MinValue;
         public int Count => RawAdapter?.Count ?? 0;
-        public int FirstVisiblePosition => 0;
         public int LastVisiblePosition => ChildCount - 1;
-        public Java.Lang.Object GetItemAtPosition(int position) => RawAdapter?.GetItem(position);
-        public long GetItemIdAtPosition(int position) => RawAdapter?.GetItemId(position) ?? -1;
-        public int GetPositionForView(View view) { while (view != null && view.Parent != this) view = view.Parent as View; return view == null ? InvalidPosition : IndexOfChild(view); }
 
         internal abstract IAdapter RawAdapter { get; }
 
         public bool PerformItemClick(View view, int position, long id)
         {
-            if (ItemClick == null && itemClickListener == null) return false;
+            if (ItemClick == null) return false;
             var args = new ItemClickEventArgs(this, view, position, id);
             ItemClick?.Invoke(this, args);
-            itemClickListener?.OnItemClick(this, view, position, id);
             return true;
         }
 
@@ -686,27 +525,15 @@ namespace Android.Widget
             if (position < 0)
             {
                 NothingSelected?.Invoke(this, new NothingSelectedEventArgs(this));
-                itemSelectedListener?.OnNothingSelected(this);
                 return;
             }
             var id = RawAdapter.GetItemId(position);
             ItemSelected?.Invoke(this, new ItemSelectedEventArgs(this, view, position, id));
-            itemSelectedListener?.OnItemSelected(this, view, position, id);
         }
 
         public class ItemClickEventArgs : EventArgs
         {
             public ItemClickEventArgs(AdapterView parent, View view, int position, long id) { Parent = parent; View = view; Position = position; Id = id; }
-            public AdapterView Parent { get; }
-            public View View { get; }
-            public int Position { get; }
-            public long Id { get; }
-        }
-
-        public class ItemLongClickEventArgs : EventArgs
-        {
-            public ItemLongClickEventArgs(bool handled, AdapterView parent, View view, int position, long id) { Handled = handled; Parent = parent; View = view; Position = position; Id = id; }
-            public bool Handled { get; set; }
             public AdapterView Parent { get; }
             public View View { get; }
             public int Position { get; }
@@ -726,13 +553,6 @@ namespace Android.Widget
         {
             public NothingSelectedEventArgs(AdapterView parent) { Parent = parent; }
             public AdapterView Parent { get; }
-        }
-
-        public interface IOnItemClickListener : Android.Runtime.IJavaObject { void OnItemClick(AdapterView parent, View view, int position, long id); }
-        public interface IOnItemSelectedListener : Android.Runtime.IJavaObject
-        {
-            void OnItemSelected(AdapterView parent, View view, int position, long id);
-            void OnNothingSelected(AdapterView parent);
         }
     }
 
@@ -770,16 +590,6 @@ namespace Android.Widget
         }
 
         public ChoiceMode ChoiceMode { get; set; }
-        public bool FastScrollEnabled { get; set; }
-        public bool SmoothScrollbarEnabled { get; set; }
-        public Drawable Selector { get; set; }
-        public void SetSelector(int resID) { }
-        public bool IsItemChecked(int position) => false;
-        public void SetItemChecked(int position, bool value) { }
-        public int CheckedItemPosition => InvalidPosition;
-        public event EventHandler<ScrollEventArgs> Scroll;
-        public event EventHandler<ScrollStateChangedEventArgs> ScrollStateChanged;
-        public void SetOnScrollListener(IOnScrollListener l) { }
         public void SmoothScrollToPosition(int position) { }
         public virtual void SetSelection(int position) => SelectedItemPosition = position;
         public void InvalidateViews() => rowsDirty = true;
@@ -787,7 +597,6 @@ namespace Android.Widget
         public void AddHeaderView(View v, Java.Lang.Object data, bool isSelectable) => AddHeaderView(v);
         public void AddFooterView(View v) { footers.Add(v); rowsDirty = true; }
         public void AddFooterView(View v, Java.Lang.Object data, bool isSelectable) => AddFooterView(v);
-        public bool RemoveHeaderView(View v) { rowsDirty = true; return headers.Remove(v); }
         public bool RemoveFooterView(View v) { rowsDirty = true; return footers.Remove(v); }
         public int HeaderViewsCount => headers.Count;
         public int FooterViewsCount => footers.Count;
@@ -795,15 +604,10 @@ namespace Android.Widget
         /// <summary>Builds every row from the adapter (headers, rows, footers) and keeps them as children.</summary>
         public void LoadRows()
         {
-            var old = children.Skip(headers.Count).Take(children.Count - headers.Count - footers.Count).ToList();
             foreach (var c in children.ToList()) RemoveView(c);
             foreach (var h in headers) AddRow(h);
             int count = adapter?.Count ?? 0;
-            for (int i = 0; i < count; i++)
-            {
-                var convert = i < old.Count && adapter.GetItemViewType(i) >= 0 ? old[i] : null;
-                AddRow(adapter.GetView(i, convert, this));
-            }
+            for (int i = 0; i < count; i++) AddRow(adapter.GetView(i, null, this));
             foreach (var f in footers) AddRow(f);
             if (EmptyView != null) EmptyView.Visibility = count == 0 ? ViewStates.Visible : ViewStates.Gone;
             rowsDirty = false;
@@ -839,30 +643,7 @@ namespace Android.Widget
             public override void OnInvalidated() => list.rowsDirty = true;
         }
 
-        public class ScrollEventArgs : EventArgs
-        {
-            public ScrollEventArgs(AbsListView view, int firstVisibleItem, int visibleItemCount, int totalItemCount) { View = view; FirstVisibleItem = firstVisibleItem; VisibleItemCount = visibleItemCount; TotalItemCount = totalItemCount; }
-            public AbsListView View { get; }
-            public int FirstVisibleItem { get; }
-            public int VisibleItemCount { get; }
-            public int TotalItemCount { get; }
-        }
-
-        public class ScrollStateChangedEventArgs : EventArgs
-        {
-            public ScrollStateChangedEventArgs(AbsListView view, ScrollState scrollState) { View = view; ScrollState = scrollState; }
-            public AbsListView View { get; }
-            public ScrollState ScrollState { get; }
-        }
-
-        public interface IOnScrollListener : Android.Runtime.IJavaObject
-        {
-            void OnScroll(AbsListView view, int firstVisibleItem, int visibleItemCount, int totalItemCount);
-            void OnScrollStateChanged(AbsListView view, ScrollState scrollState);
-        }
     }
-
-    public enum ScrollState { Idle = 0, TouchScroll = 1, Fling = 2 }
 
     public class ListView : AbsListView
     {
@@ -871,23 +652,12 @@ namespace Android.Widget
         public ListView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
         protected ListView(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
         public Drawable Divider { get; set; }
-        public int DividerHeight { get; set; }
-        public bool ItemsCanFocus { get; set; }
-        public void SetSelectionFromTop(int position, int y) => SetSelection(position);
     }
 
     public class GridView : AbsListView
     {
         public GridView(Context context) : base(context) { }
         public GridView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public int NumColumns { get; set; }
-        public void SetNumColumns(int numColumns) => NumColumns = numColumns;
-    }
-
-    public class ExpandableListView : ListView
-    {
-        public ExpandableListView(Context context) : base(context) { }
-        public ExpandableListView(Context context, IAttributeSet attrs) : base(context, attrs) { }
     }
 
     /// <summary>A spinner shows its selected item; like Android it reports a new selection at layout time.</summary>
@@ -912,11 +682,6 @@ namespace Android.Widget
 
         public override void SetSelection(int position) => SelectedItemPosition = position;
         public void SetSelection(int position, bool animate) => SetSelection(position);
-        public string Prompt { get; set; }
-        public Drawable PopupBackground { get; set; }
-        public void SetPopupBackgroundResource(int resId) { }
-        public int DropDownWidth { get; set; }
-        public int DropDownVerticalOffset { get; set; }
         public GravityFlags Gravity { get; set; }
 
         internal override bool OnHostLayout()
@@ -949,66 +714,12 @@ namespace Android.Widget
         public DatePicker(Context context) : base(context) { }
         public DatePicker(Context context, IAttributeSet attrs) : base(context, attrs) { }
         public DateTime Value { get; set; } = DateTime.Today;
-        public long MinDate { get; set; }
-        public long MaxDate { get; set; }
         public int Year => Value.Year;
         public int Month => Value.Month - 1;
         public int DayOfMonth => Value.Day;
         public DateTime DateTime { get => Value; set => Value = value; }
         public void UpdateDate(int year, int month, int dayOfMonth) => Value = new DateTime(year, month + 1, dayOfMonth);
         public void Init(int year, int monthOfYear, int dayOfMonth, Java.Lang.Object onDateChangedListener) => UpdateDate(year, monthOfYear, dayOfMonth);
-        public bool CalendarViewShown { get; set; }
-        public bool SpinnersShown { get; set; }
-    }
-
-    public class TimePicker : FrameLayout
-    {
-        public TimePicker(Context context) : base(context) { }
-        public TimePicker(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public int Hour { get; set; }
-        public int Minute { get; set; }
-        public Java.Lang.Integer CurrentHour { get => new Java.Lang.Integer(Hour); set => Hour = value.Value; }
-        public Java.Lang.Integer CurrentMinute { get => new Java.Lang.Integer(Minute); set => Minute = value.Value; }
-        public void SetIs24HourView(Java.Lang.Boolean is24HourView) { }
-    }
-
-    public class NumberPicker : LinearLayout
-    {
-        public NumberPicker(Context context) : base(context) { }
-        public NumberPicker(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public int MinValue { get; set; }
-        public int MaxValue { get; set; }
-        public int Value { get; set; }
-        public bool WrapSelectorWheel { get; set; }
-        public string[] GetDisplayedValues() => displayed;
-        public void SetDisplayedValues(string[] values) => displayed = values;
-        string[] displayed;
-        public event EventHandler<ValueChangeEventArgs> ValueChanged;
-
-        public class ValueChangeEventArgs : EventArgs
-        {
-            public ValueChangeEventArgs(NumberPicker picker, int oldVal, int newVal) { Picker = picker; OldVal = oldVal; NewVal = newVal; }
-            public NumberPicker Picker { get; }
-            public int OldVal { get; }
-            public int NewVal { get; }
-        }
-    }
-
-    public class PopupWindow : Java.Lang.Object
-    {
-        public PopupWindow(View contentView, int width, int height) { ContentView = contentView; }
-        public PopupWindow(View contentView, int width, int height, bool focusable) : this(contentView, width, height) { }
-        public View ContentView { get; set; }
-        public bool IsShowing { get; private set; }
-        public bool OutsideTouchable { get; set; }
-        public bool Focusable { get; set; }
-        public Drawable BackgroundDrawable { get; set; }
-        public void SetBackgroundDrawable(Drawable background) => BackgroundDrawable = background;
-        public void ShowAsDropDown(View anchor) => IsShowing = true;
-        public void ShowAsDropDown(View anchor, int xoff, int yoff) => IsShowing = true;
-        public void ShowAtLocation(View parent, GravityFlags gravity, int x, int y) => IsShowing = true;
-        public void Dismiss() { IsShowing = false; DismissEvent?.Invoke(this, EventArgs.Empty); }
-        public event EventHandler DismissEvent;
     }
 }
 
@@ -1029,6 +740,5 @@ namespace Java.Lang
         public bool Value { get; }
         public static Boolean True => new Boolean(true);
         public static Boolean False => new Boolean(false);
-        public bool BooleanValue() => Value;
     }
 }

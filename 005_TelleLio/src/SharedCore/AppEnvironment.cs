@@ -3,7 +3,8 @@ namespace SharedCore
     public enum AppType
     {
         Generic = 0,
-        Branded = 1
+        Branded = 1,
+        Booking = 2
     }
 
     /// <summary>
@@ -14,6 +15,7 @@ namespace SharedCore
         Development = 0,
         QA = 1,
         Production = 2,
-        TiP = 3
+        TiP = 3,
+        Dev = Development
     }
 }

@@ -84,7 +84,7 @@ namespace SharedCore
 
         public const string TIPServiceEndpoint = "https://mobbnc.bookings.example/BookItSvc.svc/";
 
-        public const string DevChatHubEndpoint = "https://devchat.bookings.example/";
+        public static string DevChatHubEndpoint = "https://devchat.bookings.example/";
         public const string QAChatHubEndpoint = "https://qachat.bookings.example/";
         public const string ProdChatHubEndpoint = "https://chat.bookings.example/";
 

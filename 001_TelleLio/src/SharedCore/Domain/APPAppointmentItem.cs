@@ -13,7 +13,7 @@ namespace SharedCore.Domain
     /// appointment, a service or a class schedule, updated by a price quote, and turned back into
     /// booking, reschedule and quote requests.
     /// </summary>
-    public class APPAppointmentItem
+    public partial class APPAppointmentItem
     {
         /// <summary>
         /// This is the status of the appointment

@@ -71,6 +71,10 @@ namespace SharedCore.Domain
         [SQLiteNetExtensions.Attributes.ForeignKey(typeof(SharedCore.Domain.APPServiceCategory))]
         public long ServiceCategoryId { get; set; }
 
+        public string CategoryName { get; set; }
+
+        public bool Deactivated { get; set; }
+
         /// <summary>
         /// Locations are stored in a join table through ServiceLocations, not in this row.
         /// </summary>
@@ -191,6 +195,8 @@ namespace SharedCore.Domain
             this.InStoreConsultationId = pRet.InStoreConsultationId;
             this.InStoreConsultationMessage = pRet.InStoreConsultationMessage;
             this.ServiceCategoryId = pRet.ServiceCategoryId;
+            this.CategoryName = pRet.ServiceCategoryName;
+            this.Deactivated = pRet.Deactivated;
             this.LengthMins = pRet.LengthMins;
             this.IsFullPaymentRequired = pRet.IsFullPaymentRequired;
             this.isDepositRequired = pRet.IsDepositRequired;

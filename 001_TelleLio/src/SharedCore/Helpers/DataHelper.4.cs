@@ -46,6 +46,7 @@ namespace SharedCore.Helpers
             return ret;
         }
 
+#if SHAREDCORE_REPEAT // 005 DataHelper.2.cs holds it
         /// <summary>
         /// Local-only variant that never downloads: it returns null when the company is not stored
         /// locally or when reading throws.
@@ -67,6 +68,7 @@ namespace SharedCore.Helpers
 
             return ret;
         }
+#endif
 
         /// <summary>
         /// Despite the name, this reads only local data and yields null when the company is not

@@ -12,6 +12,7 @@ namespace SharedCore.Helpers
 {
     public static partial class DataHelper
     {
+#if SHAREDCORE_REPEAT // 005 DataHelper.3.cs / DataHelper.6.cs hold them
 		/// <summary>
 		/// Returns an empty list, never null, when the query yields null.
 		/// </summary>
@@ -32,6 +33,7 @@ namespace SharedCore.Helpers
             }
             return packages;
         }
+#endif
         public async static Task<List<APPActivityHistory>> GetItineraryAsync(LocalAuth auth, string pType)
         {
  
@@ -40,7 +42,7 @@ namespace SharedCore.Helpers
             // A null, empty or whitespace type means no type filter.
             if(!String.IsNullOrWhiteSpace(pType))
             {
-                var itineraries = await itinRepo.GetAllWithChildren(x => x.CompanyId == auth.CompanyId && x.UserId == auth.UserId && x.ActivityType == pType);
+                var itineraries = await itinRepo.GetAllWithChildren(x => x.CompanyId == auth.CompanyId && x.UserId == auth.UserId && x.ReferenceType == pType);
                 if (itineraries != null)
                 {
                     Itineraries = itineraries;                  
@@ -58,6 +60,7 @@ namespace SharedCore.Helpers
 
             return Itineraries;
         }
+#if SHAREDCORE_REPEAT // 005 DataHelper.3.cs / DataHelper.6.cs hold them
         public async static Task<List<APPPaymentMethod>> GetPaymentMethods(LocalAuth pAuth)
         {
             List<APPPaymentMethod> pmInDB = new List<APPPaymentMethod>();
@@ -90,6 +93,7 @@ namespace SharedCore.Helpers
 
             return pmInDB;
         }
+#endif
 
     }
 }

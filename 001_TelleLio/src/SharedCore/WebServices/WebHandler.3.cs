@@ -16,6 +16,7 @@ namespace SharedCore.WebServices
 {
     public partial class WebHandler
     {
+#if SHAREDCORE_REPEAT // the merged build takes these from 005 WebHandler.3.cs; only CheckPromoCode is built from this file
         /// <summary>
         /// Charges for a post and returns the server's reply. If the call fails or the reply can't
         /// be parsed, it returns an empty BIPostReturn, so the caller must check its fields instead
@@ -403,6 +404,7 @@ namespace SharedCore.WebServices
 
             return ret;
         }
+#endif
 
         /// <summary>
         /// Asks the server whether a promo code applies to one service for one customer. It returns
@@ -440,6 +442,7 @@ namespace SharedCore.WebServices
             return ret;
         }
 
+#if SHAREDCORE_REPEAT // the merged build takes these from 005 WebHandler.3.cs / WebHandler_Appointment.cs
         /// <summary>
         /// Lists all services for the company using a hand-built JSON request.
         /// </summary>
@@ -723,5 +726,6 @@ namespace SharedCore.WebServices
 
             return ret;
         }
+#endif
     }
 }

@@ -31,8 +31,8 @@ namespace SharedCore.DataServices
 		private DatabaseConnection () : base (
 			new SQLiteConnectionString(
 				Path.Combine(GetDatabaseUrl (), GetDBName ()), 
-				true),// Storeage Model
-			SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.Create | SQLiteOpenFlags.FullMutex
+				SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.Create | SQLiteOpenFlags.FullMutex,
+				true)// Storeage Model
 		) {}
 		#endregion
 

@@ -359,7 +359,7 @@ namespace SharedCore.Helpers
                 // OrderByDescending on a bool puts true before false, so the primary branch comes
                 // first and the rest are sorted by name. For example, branches B, A(primary), C
                 // come out as A, B, C.
-                var locs = comLoc.Locations.OrderByDescending(o => o.IsPrimaryBranch == true).ThenBy(t => t.Name).ToList();
+                var locs = comLoc.Locations.OrderByDescending(o => o.IsPrimaryBranch == true).ThenBy(t => t.LocationName).ToList();
                 return locs;
             }
             // Returns an empty list rather than null when the company has no cached locations.
@@ -378,6 +378,7 @@ namespace SharedCore.Helpers
             return rvalue;
         }
 
+#if SHAREDCORE_REPEAT // the merged build takes the fuller copy in DataHelper.4.cs / DataHelper.5.cs
         public static async Task<APPAddress> GetCompanyAddress(long pCompanyId)
         {
             APPAddress rvalue = null;
@@ -389,6 +390,7 @@ namespace SharedCore.Helpers
             }
             return rvalue;
         }
+#endif
         #endregion
 
         #region Countries
@@ -593,6 +595,7 @@ namespace SharedCore.Helpers
         #region User Profile
 
         #region Downloads
+#if SHAREDCORE_REPEAT // the merged build takes the fuller copy in DataHelper.4.cs / DataHelper.5.cs
         public static async Task DownloadMyUserProfile(LocalAuth auth)
         {
             try
@@ -621,6 +624,7 @@ namespace SharedCore.Helpers
                 AccountHandler.LogError(ex);
             }
         }
+#endif
 
         #endregion
 

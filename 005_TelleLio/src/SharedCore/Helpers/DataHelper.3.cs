@@ -530,14 +530,14 @@ namespace SharedCore.Helpers
             List<APPLoyaltyTier> items = new List<APPLoyaltyTier>();
 
             WebHandler handler = new WebHandler();
-            BILoyaltyReturn ret = await handler.GetLoyaltyTiers(auth);
+            BILoyaltyTierReturn ret = await handler.GetLoyaltyTiers(auth);
             if (ret != null && ret.Success)
             {
 
-                if (ret.LoyaltyTiers != null)
+                if (ret.Tiers != null)
                 {
                     APPLoyaltyTierService svc = await APPLoyaltyTierService.NewService();
-                    await svc.UpdateUserLoyaltyTiers(ret.LoyaltyTiers);
+                    await svc.UpdateCompanyLoyaltyTiers(ret.Tiers, auth.CompanyId);
 
                 };
             }
@@ -611,7 +611,7 @@ namespace SharedCore.Helpers
             {
                 APPFormService svc = await APPFormService.NewService();
 
-                await svc.UpdateUserForms(ret.Form, pCustomerId);
+                await svc.UpdateUserForms(new List<BIForm> { ret.Form }, pCustomerId);
             }
 
             return ret;
@@ -731,10 +731,7 @@ namespace SharedCore.Helpers
             {
                 APPUserService svc = await APPUserService.NewService();
                 var all = await svc.GetAll();
-                rvalue = all.Where(x => !x.Deactivated).Where(x => x.RoleId == Roles.AdminUser || 
-                                                                   x.RoleId == Roles.GeneralUser || 
-                                                                   x.RoleId == Roles.MarketingUser || 
-                                                                   x.RoleId == Roles.WorkerUser).ToList();
+                rvalue = all.Where(x => !x.Deactivated).Where(x => x.RoleId != Roles.CustomerUser).ToList();
             }
             catch (Exception ex)
             {
@@ -812,7 +809,7 @@ namespace SharedCore.Helpers
 
                 worker.SaveFilterOptions(ret.Options);
 
-                items = ret.Options;
+                items = ret.Options.Select(x => new APPFilterOption(x)).ToList();
             }
 
 

@@ -90,7 +90,7 @@ namespace SharedCore.Helpers
             var data = new List<APPActivityHistory>();
             var service = await APPActivityHistoryService.NewService();
 
-            var _data = await service.GetAllWithChildren(x => x.UserId == auth.UserId && x.Type == pType, x => x.UpdatedAt, false);
+            var _data = await service.Get(x => x.UserId == auth.UserId && x.ReferenceType == pType, x => x.Date, false);
             if (_data != null) { data = _data; }
 
             return data;

@@ -85,7 +85,7 @@ namespace SharedCore.Helpers
                 var buff = await activityService.GetAllWithChildren(x => 
                     x.CompanyId == auth.CompanyId &&
                     x.UserId == auth.UserId &&
-                    x.ActivityType == pType, true);
+                    x.ReferenceType == pType, true);
 
                 if (buff != null)
                     retval = buff;

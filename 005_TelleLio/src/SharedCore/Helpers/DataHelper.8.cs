@@ -192,7 +192,7 @@ namespace SharedCore.Helpers
             try
             {
                 var pUserService = await DataServices.Implementation.APPUserService.NewService();
-                var users = await pUserService.Get(x => x.CompanyId == pAuth.CompanyId && x.TierId.ToString() == pKey);
+                var users = await pUserService.GetAllWithChildren(x => x.CompanyId == pAuth.CompanyId && x.TierId.ToString() == pKey);
                 if (users != null)
                     retValue = users.ToList();
             }

@@ -20,8 +20,9 @@ namespace SharedCore.WebServices
 	/// is logged and never rethrown, so callers must check the returned object rather than expect
 	/// an exception.
 	/// </summary>
-	public class WebHandler
+	public partial class WebHandler
 	{
+#if SHAREDCORE_REPEAT // both fields are declared in WebHandler.cs
 		//static value to hold the specific device web service connector that was passed during startup
 		private static WebServiceBase mWebService;
 		/// <summary>
@@ -30,6 +31,7 @@ namespace SharedCore.WebServices
 		/// apply.
 		/// </summary>
 		private Newtonsoft.Json.JsonSerializerSettings mMicrosoftDateFormatSettings;
+#endif
 
 		#region BICompanyWebServices
 
@@ -58,7 +60,7 @@ namespace SharedCore.WebServices
 			var json = Newtonsoft.Json.JsonConvert.SerializeObject(req, mMicrosoftDateFormatSettings);
 
 			//Make the web request
-			var str = await mWebService.MakeRequest<BICompanyReturn>("GetCompanyStaffNoServices", json, pAuth, bShowLoadingPage: true);
+			var str = await mWebService.MakeRequest<BICompanyReturn>("GetCompanyStaffNoServices", json, pAuth);
 			// Only deserialization is guarded. An exception thrown by MakeRequest itself
 			// propagates to the caller.
 			try
@@ -108,7 +110,7 @@ namespace SharedCore.WebServices
 			var json = Newtonsoft.Json.JsonConvert.SerializeObject(req, mMicrosoftDateFormatSettings);
 
 			//Make the web request
-			var str = await mWebService.MakeRequest<BIUserReturn>("CreateCustomer", json, pAuth, bShowLoadingPage: true);
+			var str = await mWebService.MakeRequest<BIUserReturn>("CreateCustomer", json, pAuth);
 			// A null or empty response yields a null return value, not the empty default object.
 			try
 			{
@@ -149,7 +151,7 @@ namespace SharedCore.WebServices
 			var json = Newtonsoft.Json.JsonConvert.SerializeObject(req, mMicrosoftDateFormatSettings);
 
 			//Make the web request
-			var str = await mWebService.MakeRequest<BIUserReturn>("GetCustomers", json, pAuth, bShowLoadingPage: true);
+			var str = await mWebService.MakeRequest<BIUserReturn>("GetCustomers", json, pAuth);
 
 			// Any service-side error details exist only in the deserialized object, so a parse
 			// failure loses them.
@@ -195,7 +197,7 @@ namespace SharedCore.WebServices
 			var json = Newtonsoft.Json.JsonConvert.SerializeObject(req, mMicrosoftDateFormatSettings);
 
 			//Make the web request
-			var str = await mWebService.MakeRequest<BIUserReturn>("GetCachedCustomers", json, pAuth, bShowLoadingPage: true);
+			var str = await mWebService.MakeRequest<BIUserReturn>("GetCachedCustomers", json, pAuth);
 
 			// Deserialization is the only guarded step, and network errors escape to the caller.
 			try
@@ -237,7 +239,7 @@ namespace SharedCore.WebServices
 			var json = Newtonsoft.Json.JsonConvert.SerializeObject(req, mMicrosoftDateFormatSettings);
 
 			//Make the web request
-			var str = await mWebService.MakeRequest<BIUserReturn>("GetCachedCustomersCount", json, pAuth, bShowLoadingPage: true);
+			var str = await mWebService.MakeRequest<BIUserReturn>("GetCachedCustomersCount", json, pAuth);
 
 			// The count is read from the UsersCount field of a BIUserReturn, so the count
 			// operation shares its response type with the customer list.
@@ -289,7 +291,7 @@ namespace SharedCore.WebServices
 			var json = Newtonsoft.Json.JsonConvert.SerializeObject(req, mMicrosoftDateFormatSettings);
 
 			//Make the web request
-			var str = await mWebService.MakeRequest<BIUserReturn>("GetFilteredCustomers", json, pAuth, bShowLoadingPage: true);
+			var str = await mWebService.MakeRequest<BIUserReturn>("GetFilteredCustomers", json, pAuth);
 
 			// Network failures are not caught here.
 			try
@@ -331,7 +333,7 @@ namespace SharedCore.WebServices
 			var json = Newtonsoft.Json.JsonConvert.SerializeObject(req, mMicrosoftDateFormatSettings);
 
 			//Make the web request
-			var str = await mWebService.MakeRequest<BIUserReturn>("GetCustomer", json, pAuth, bShowLoadingPage: true);
+			var str = await mWebService.MakeRequest<BIUserReturn>("GetCustomer", json, pAuth);
 
 			// Only parsing is guarded.
 			try
@@ -373,7 +375,7 @@ namespace SharedCore.WebServices
 			var json = Newtonsoft.Json.JsonConvert.SerializeObject(req, mMicrosoftDateFormatSettings);
 
 			//Make the web request
-			var str = await mWebService.MakeRequest<BIUserReturn>("GetCustomerPaymentMFor", json, pAuth, bShowLoadingPage: true);
+			var str = await mWebService.MakeRequest<BIUserReturn>("GetCustomerPaymentMFor", json, pAuth);
 
 			// The payment method data comes back inside a BIUserReturn, the same type used for
 			// customers.
@@ -416,7 +418,7 @@ namespace SharedCore.WebServices
 			var json = Newtonsoft.Json.JsonConvert.SerializeObject(req, mMicrosoftDateFormatSettings);
 
 			//Make the web request
-			var str = await mWebService.MakeRequest<BICustomerNoteReturn>("GetNotesFor", json, pAuth, bShowLoadingPage: true);
+			var str = await mWebService.MakeRequest<BICustomerNoteReturn>("GetNotesFor", json, pAuth);
 
 			// The notes request reuses GetCustomerRequest, so the back end identifies the customer
 			// by CustomerId alone.
@@ -459,7 +461,7 @@ namespace SharedCore.WebServices
 			var json = Newtonsoft.Json.JsonConvert.SerializeObject(req, mMicrosoftDateFormatSettings);
 
 			//Make the web request
-			var str = await mWebService.MakeRequest<BICustomerNoteReturn>("CreateNote", json, pAuth, bShowLoadingPage: true);
+			var str = await mWebService.MakeRequest<BICustomerNoteReturn>("CreateNote", json, pAuth);
 			// Create, update and delete send the identical CustomerNoteRequest shape and differ
 			// only by operation name. The note object decides what is affected.
 			try
@@ -501,7 +503,7 @@ namespace SharedCore.WebServices
 			var json = Newtonsoft.Json.JsonConvert.SerializeObject(req, mMicrosoftDateFormatSettings);
 
 			//Make the web request
-			var str = await mWebService.MakeRequest<BICustomerNoteReturn>("DeleteNote", json, pAuth, bShowLoadingPage: true);
+			var str = await mWebService.MakeRequest<BICustomerNoteReturn>("DeleteNote", json, pAuth);
 			// The whole note is sent for deletion, not just an identifier.
 			try
 			{
@@ -542,7 +544,7 @@ namespace SharedCore.WebServices
 			var json = Newtonsoft.Json.JsonConvert.SerializeObject(req, mMicrosoftDateFormatSettings);
 
 			//Make the web request
-			var str = await mWebService.MakeRequest<BICustomerNoteReturn>("UpdateNote", json, pAuth, bShowLoadingPage: true);
+			var str = await mWebService.MakeRequest<BICustomerNoteReturn>("UpdateNote", json, pAuth);
 
 			// Only parsing is guarded.
 			try
@@ -583,7 +585,7 @@ namespace SharedCore.WebServices
 			var json = Newtonsoft.Json.JsonConvert.SerializeObject(req, mMicrosoftDateFormatSettings);
 
 			//Make the web request
-			var str = await mWebService.MakeRequest<BIUserReturn>("UpdateAllergiesFor", json, pAuth, bShowLoadingPage: true);
+			var str = await mWebService.MakeRequest<BIUserReturn>("UpdateAllergiesFor", json, pAuth);
 			// Only parsing is guarded.
 			try
 			{
@@ -623,7 +625,7 @@ namespace SharedCore.WebServices
 			var json = Newtonsoft.Json.JsonConvert.SerializeObject(req, mMicrosoftDateFormatSettings);
 
 			//Make the web request
-			var str = await mWebService.MakeRequest<BIUserReturn>("UpdateNotifications", json, pAuth, bShowLoadingPage: true);
+			var str = await mWebService.MakeRequest<BIUserReturn>("UpdateNotifications", json, pAuth);
 			// Only parsing is guarded.
 			try
 			{
@@ -668,7 +670,7 @@ namespace SharedCore.WebServices
 			json.Add("GetLookupsRequest", request);
 
 			// ToString produces the JSON text that MakeRequest expects.
-			var str = await mWebService.MakeRequest<BILookupReturn>("GetLookups", json.ToString(), pAuth, bShowLoadingPage: true);
+			var str = await mWebService.MakeRequest<BILookupReturn>("GetLookups", json.ToString(), pAuth);
 			// The response is still parsed with Newtonsoft.
 			try
 			{
@@ -698,7 +700,7 @@ namespace SharedCore.WebServices
 
 			// Null is passed for authentication, and only the language is sent, under the key
 			// "pLang" rather than "Lang".
-			var str = await mWebService.MakeRequest<BICountryReturn>("GetCountries", json.ToString(), null, bShowLoadingPage: true);
+			var str = await mWebService.MakeRequest<BICountryReturn>("GetCountries", json.ToString(), null);
 
 			// Only parsing is guarded.
 			try
@@ -728,7 +730,7 @@ namespace SharedCore.WebServices
 			};
 
 			// Unauthenticated like GetCountries, sending only "pLang".
-			var str = await mWebService.MakeRequest<BILookupReturn>("GetTimeZones", json.ToString(), null, bShowLoadingPage: true);
+			var str = await mWebService.MakeRequest<BILookupReturn>("GetTimeZones", json.ToString(), null);
 			// Only parsing is guarded.
 			try
 			{
@@ -770,7 +772,7 @@ namespace SharedCore.WebServices
 			var json = Newtonsoft.Json.JsonConvert.SerializeObject(req, mMicrosoftDateFormatSettings);
 
 			//Make the web request
-			var str = await mWebService.MakeRequest<BIGenderReturn>("GetGenders", json, pAuth, bShowLoadingPage: true);
+			var str = await mWebService.MakeRequest<BIGenderReturn>("GetGenders", json, pAuth);
 			// Only parsing is guarded.
 			try
 			{
@@ -815,7 +817,7 @@ namespace SharedCore.WebServices
 			var json = Newtonsoft.Json.JsonConvert.SerializeObject(req, mMicrosoftDateFormatSettings);
 
 			//Make the web request
-			var str = await mWebService.MakeRequest<BIGenderReturn>("GetAllGenders", json, pAuth, bShowLoadingPage: true);
+			var str = await mWebService.MakeRequest<BIGenderReturn>("GetAllGenders", json, pAuth);
 			// Only parsing is guarded.
 			try
 			{
@@ -861,7 +863,7 @@ namespace SharedCore.WebServices
 			json.Add("DownloadFileRequest", request);
 
 			// The JsonObject itself is passed rather than its ToString result, unlike GetLookups.
-			var str = await mWebService.MakeRequest<BIResourceReturn>("DownloadFileV2", json, pAuth, bShowLoadingPage: true);
+			var str = await mWebService.MakeRequest<BIResourceReturn>("DownloadFileV2", json, pAuth);
 
 			// Only parsing is guarded.
 			try
@@ -906,7 +908,7 @@ namespace SharedCore.WebServices
 			json.Add("DownloadFileRequest", request);
 
 			// The JsonObject is passed directly, as in DownloadFile.
-			var str = await mWebService.MakeRequest<BIResourceReturn>("DownloadThumbnailV2", json, pAuth, bShowLoadingPage: true);
+			var str = await mWebService.MakeRequest<BIResourceReturn>("DownloadThumbnailV2", json, pAuth);
 
 			// Only parsing is guarded.
 			try

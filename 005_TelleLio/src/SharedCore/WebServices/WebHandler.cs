@@ -23,7 +23,7 @@ using SharedCore.SharedExtensions;
 
 namespace SharedCore.WebServices
 {
-    public class WebHandler
+    public partial class WebHandler
     {
         // Singleton Stuff
         #region Singleton/ctor/Destructors
@@ -209,7 +209,7 @@ namespace SharedCore.WebServices
 
             string retJson;
 
-            retJson = await mWebService.MakeRequest<SvcReturn>("ForgotPwd", json);
+            retJson = await mWebService.MakeRequest<SvcReturn>("ForgotPwd", json, null);
 
             try
             {
@@ -306,7 +306,7 @@ namespace SharedCore.WebServices
 
             string retJson;
 
-            retJson = await mWebService.MakeRequest<SvcReturn>("Register", json.ToString());
+            retJson = await mWebService.MakeRequest<SvcReturn>("Register", json.ToString(), null);
 
             try
             {
@@ -341,7 +341,7 @@ namespace SharedCore.WebServices
 
             string retJson;
 
-            retJson = await mWebService.MakeRequest<SvcReturn>("Activate", json.ToString());
+            retJson = await mWebService.MakeRequest<SvcReturn>("Activate", json.ToString(), null);
 
             try
             {
@@ -375,7 +375,7 @@ namespace SharedCore.WebServices
 
             string retJson;
 
-            retJson = await mWebService.MakeRequest<SvcReturn>("ResendActivation", json.ToString());
+            retJson = await mWebService.MakeRequest<SvcReturn>("ResendActivation", json.ToString(), null);
 
             try
             {
@@ -492,7 +492,7 @@ namespace SharedCore.WebServices
 
             string retJson;
 
-            retJson = await mWebService.MakeRequest<BICompanyGenericReturn>("ValidateForGenericApp", json);
+            retJson = await mWebService.MakeRequest<BICompanyGenericReturn>("ValidateForGenericApp", json, null);
 
             try
             {

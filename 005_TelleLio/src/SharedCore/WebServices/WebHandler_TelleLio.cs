@@ -47,7 +47,7 @@ namespace SharedCore.WebServices
 
             // Transport errors thrown by MakeRequest are not caught here; they reach the caller.
             // Only a failure to parse the reply is caught below.
-            string strContent = await mWebService.MakeRequest<BIClassReturn>(function: "LeaveWaitingList", pData: jsonPayload, auth: pAuth);
+            string strContent = await mWebService.MakeRequest<BIClassReturn>("LeaveWaitingList", jsonPayload, pAuth);
 
             // If the reply cannot be parsed, the method logs it and returns the empty
             // BIClassReturn created above instead of throwing, so callers must check its contents
@@ -83,7 +83,7 @@ namespace SharedCore.WebServices
             string jsonPayload = JsonConvert.SerializeObject(new { request = request }, mMicrosoftDateFormatSettings);
 
 
-            string strContent = await mWebService.MakeRequest<BIClassReturn>(function: "CompleteClassAdmin", pData: jsonPayload, auth: pAuth);
+            string strContent = await mWebService.MakeRequest<BIClassReturn>("CompleteClassAdmin", jsonPayload, pAuth);
 
             try
             {
@@ -111,7 +111,7 @@ namespace SharedCore.WebServices
             request.Lang = LanguageHelper.GetDeviceLanguage();
             string jsonPayload = JsonConvert.SerializeObject(new { request = request }, mMicrosoftDateFormatSettings);
 
-            string strContent = await mWebService.MakeRequest<BIClassReturn>(function: "CancelClassAdmin", pData: jsonPayload, auth: pAuth);
+            string strContent = await mWebService.MakeRequest<BIClassReturn>("CancelClassAdmin", jsonPayload, pAuth);
 
             try
             {
@@ -142,7 +142,7 @@ namespace SharedCore.WebServices
             string jsonPayload = JsonConvert.SerializeObject(new { request = request }, mMicrosoftDateFormatSettings);
 
 
-            string strContent = await mWebService.MakeRequest<BIPackageReturn>(function: "GetPackages", pData: jsonPayload, auth: pAuth);
+            string strContent = await mWebService.MakeRequest<BIPackageReturn>("GetPackages", jsonPayload, pAuth);
 
             try
             {
@@ -176,7 +176,7 @@ namespace SharedCore.WebServices
             string jsonPayload = JsonConvert.SerializeObject(new { request = request }, mMicrosoftDateFormatSettings);
 
 
-            string strContent = await mWebService.MakeRequest<BIPackageReturn>(function: "GetPackage", pData: jsonPayload, auth: pAuth);
+            string strContent = await mWebService.MakeRequest<BIPackageReturn>("GetPackage", jsonPayload, pAuth);
 
             try
             {
@@ -232,7 +232,7 @@ namespace SharedCore.WebServices
 
             string jsonPayload = JsonConvert.SerializeObject(new { request = request }, mMicrosoftDateFormatSettings);
 
-            string strContent = await mWebService.MakeRequest<BIPackageReturn>(function: "BuyPackage", pData: jsonPayload, auth: pAuth);
+            string strContent = await mWebService.MakeRequest<BIPackageReturn>("BuyPackage", jsonPayload, pAuth);
 
             try
             {
@@ -268,7 +268,7 @@ namespace SharedCore.WebServices
             string jsonPayload = JsonConvert.SerializeObject(new { request = request }, mMicrosoftDateFormatSettings);
 
 
-            string strContent = await mWebService.MakeRequest<BIPackageReturn>(function: "GetMyPackages", pData: jsonPayload, auth: pAuth);
+            string strContent = await mWebService.MakeRequest<BIPackageReturn>("GetMyPackages", jsonPayload, pAuth);
 
             try
             {
@@ -298,7 +298,7 @@ namespace SharedCore.WebServices
             string jsonPayload = JsonConvert.SerializeObject(new { request = request }, mMicrosoftDateFormatSettings);
 
 
-            string strContent = await mWebService.MakeRequest<BIPackageReturn>(function: "GetMyPackage", pData: jsonPayload, auth: pAuth);
+            string strContent = await mWebService.MakeRequest<BIPackageReturn>("GetMyPackage", jsonPayload, pAuth);
 
             try
             {
@@ -331,7 +331,7 @@ namespace SharedCore.WebServices
             string jsonPayload = JsonConvert.SerializeObject(new { request = request }, mMicrosoftDateFormatSettings);
 
 
-            string strContent = await mWebService.MakeRequest<BILoyaltyTierReturn>(function: "GetLoyaltyTiers", pData: jsonPayload, auth: pAuth);
+            string strContent = await mWebService.MakeRequest<BILoyaltyTierReturn>("GetLoyaltyTiers", jsonPayload, pAuth);
 
             try
             {
@@ -360,7 +360,7 @@ namespace SharedCore.WebServices
             string jsonPayload = JsonConvert.SerializeObject(new { request = request }, mMicrosoftDateFormatSettings);
 
 
-            string strContent = await mWebService.MakeRequest<BIUserReturn>(function: "UpdateCustomerPaymentM", pData: jsonPayload, auth: pAuth);
+            string strContent = await mWebService.MakeRequest<BIUserReturn>("UpdateCustomerPaymentM", jsonPayload, pAuth);
 
             try
             {
@@ -391,7 +391,7 @@ namespace SharedCore.WebServices
             string jsonPayload = JsonConvert.SerializeObject(new { request = request }, mMicrosoftDateFormatSettings);
 
 
-            string strContent = await mWebService.MakeRequest<BIUserReturn>(function: "GetCustomerPaymentM", pData: jsonPayload, auth: pAuth);
+            string strContent = await mWebService.MakeRequest<BIUserReturn>("GetCustomerPaymentM", jsonPayload, pAuth);
 
             try
             {
@@ -423,7 +423,7 @@ namespace SharedCore.WebServices
             request.Lang = LanguageHelper.GetDeviceLanguage();
             request.CustomerSource = pCardId;
             string jsonPayload = JsonConvert.SerializeObject(new { request = request }, mMicrosoftDateFormatSettings);
-            string strContent = await mWebService.MakeRequest<BIUserReturn>(function: "DeleteCustomerPaymentM", pData: jsonPayload, auth: pAuth);
+            string strContent = await mWebService.MakeRequest<BIUserReturn>("DeleteCustomerPaymentM", jsonPayload, pAuth);
 
             try
             {
@@ -460,7 +460,7 @@ namespace SharedCore.WebServices
             string jsonPayload = JsonConvert.SerializeObject(new { request = request }, mMicrosoftDateFormatSettings);
 
 
-            string strContent = await mWebService.MakeRequest<BIPayPalReturn>(function: "PPCreatePayment", pData: jsonPayload, auth: pAuth);
+            string strContent = await mWebService.MakeRequest<BIPayPalReturn>("PPCreatePayment", jsonPayload, pAuth);
 
             try
             {
@@ -497,7 +497,7 @@ namespace SharedCore.WebServices
             string jsonPayload = JsonConvert.SerializeObject(new { request = request }, mMicrosoftDateFormatSettings);
 
 
-            string strContent = await mWebService.MakeRequest<BIPayPalReturn>(function: "PPCreatePayment", pData: jsonPayload, auth: pAuth);
+            string strContent = await mWebService.MakeRequest<BIPayPalReturn>("PPCreatePayment", jsonPayload, pAuth);
 
             try
             {
@@ -531,7 +531,7 @@ namespace SharedCore.WebServices
             string jsonPayload = JsonConvert.SerializeObject(new { request = request }, mMicrosoftDateFormatSettings);
 
 
-            string strContent = await mWebService.MakeRequest<BIPayPalReturn>(function: "PPCreatePaymentPkg", pData: jsonPayload, auth: pAuth);
+            string strContent = await mWebService.MakeRequest<BIPayPalReturn>("PPCreatePaymentPkg", jsonPayload, pAuth);
 
             try
             {
@@ -564,7 +564,7 @@ namespace SharedCore.WebServices
             string jsonPayload = JsonConvert.SerializeObject(new { request = request }, mMicrosoftDateFormatSettings);
 
 
-            string strContent = await mWebService.MakeRequest<BIPayPalReturn>(function: "PPCreatePaymentPost", pData: jsonPayload, auth: pAuth);
+            string strContent = await mWebService.MakeRequest<BIPayPalReturn>("PPCreatePaymentPost", jsonPayload, pAuth);
 
             try
             {
@@ -598,7 +598,7 @@ namespace SharedCore.WebServices
             string jsonPayload = JsonConvert.SerializeObject(new { request = request }, mMicrosoftDateFormatSettings);
 
 
-            string strContent = await mWebService.MakeRequest<BIPayPalReturn>(function: "PPCreateCancelPayment", pData: jsonPayload, auth: pAuth);
+            string strContent = await mWebService.MakeRequest<BIPayPalReturn>("PPCreateCancelPayment", jsonPayload, pAuth);
 
             try
             {
@@ -634,7 +634,7 @@ namespace SharedCore.WebServices
             string jsonPayload = JsonConvert.SerializeObject(new { request = request }, mMicrosoftDateFormatSettings);
 
 
-            string strContent = await mWebService.MakeRequest<BIPayPalReturn>(function: "PPCreateGratuityPayment", pData: jsonPayload, auth: pAuth);
+            string strContent = await mWebService.MakeRequest<BIPayPalReturn>("PPCreateGratuityPayment", jsonPayload, pAuth);
 
             try
             {
@@ -686,7 +686,7 @@ namespace SharedCore.WebServices
             string jsonPayload = JsonConvert.SerializeObject(new { request = request }, mMicrosoftDateFormatSettings);
 
 
-            string strContent = await mWebService.MakeRequest<BIAppointmentReturn>(function: "PayAppointmentGratuity", pData: jsonPayload, auth: pAuth);
+            string strContent = await mWebService.MakeRequest<BIAppointmentReturn>("PayAppointmentGratuity", jsonPayload, pAuth);
 
             try
             {
@@ -720,7 +720,7 @@ namespace SharedCore.WebServices
             string jsonPayload = JsonConvert.SerializeObject(new { request = request }, mMicrosoftDateFormatSettings);
 
 
-            string strContent = await mWebService.MakeRequest<SvcReturn>(function: "SendFeedback", pData: jsonPayload, auth: pAuth);
+            string strContent = await mWebService.MakeRequest<SvcReturn>("SendFeedback", jsonPayload, pAuth);
 
             try
             {
@@ -754,7 +754,7 @@ namespace SharedCore.WebServices
             string jsonPayload = JsonConvert.SerializeObject(new { request = request }, mMicrosoftDateFormatSettings);
 
 
-            string strContent = await mWebService.MakeRequest<SvcReturn>(function: "SendSupportRequest", pData: jsonPayload, auth: pAuth);
+            string strContent = await mWebService.MakeRequest<SvcReturn>("SendSupportRequest", jsonPayload, pAuth);
 
             try
             {

@@ -385,7 +385,7 @@ namespace TelleLio.AndroidAdmin
             // localized format strings.
             if (pp.Any(x => x.IsLate || x.IsNoShow))
             {
-                autoMessage = AppLocalization.Messages.class_complete_pleaseConfirmWith + Environment.NewLine;
+                autoMessage = AppLocalization.Messages.class_complete_pleaseConfirmWith + System.Environment.NewLine;
                 if (pp.Any(x => x.IsLate))
                 {
                     autoMessage += string.Format(AppLocalization.Labels.class_countLate + " ", pp.Where(x => x.IsLate).Count());

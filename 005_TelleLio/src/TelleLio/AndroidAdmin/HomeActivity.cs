@@ -135,7 +135,7 @@ namespace TelleLio.AndroidAdmin
 
                 ThemeTextView mTvUser = FindViewById<ThemeTextView>(Resource.Id.tvUser);
                 mTvUser.Text = user.FirstName + " " + user.LastName;
-                mTvUser.Type = SharedCore.Helper.LabelType.TitleText;
+                mTvUser.Type = LabelType.TitleText;
                 mTvUser.SetTextColor(Color.White);
 
                 ImageView mIvMenuUser = FindViewById<ImageView>(Resource.Id.mIvMenuUser);
@@ -321,7 +321,7 @@ namespace TelleLio.AndroidAdmin
                         // The notification payload is a JSON list of key/value pairs, turned into
                         // a dictionary for the handler. Parse or handling errors are logged and
                         // never rethrown.
-                        string notificationDataJSON = (string)this.Intent.GetStringExtra(SharedCore.Helper.NotificationHandlerKeys.notificationData);
+                        string notificationDataJSON = (string)this.Intent.GetStringExtra(NotificationHandlerKeys.notificationData);
                         List<SerializableKVP> notificationData = Newtonsoft.Json.JsonConvert.DeserializeObject<List<SerializableKVP>>(notificationDataJSON);
                         Dictionary<string, string> faoModel = SerializableKVP.ToDictionary(notificationData);
 

@@ -306,7 +306,7 @@ namespace TelleLio.AndroidAdmin
                         {
                             DataHelper.SaveCachedListData(pItem.SpecialRequestPhotos, "currentApptPhotos",
                                 auth.UserId);
-                            TelleLio.AndroidAdmin.Activities.SpecialRequestActivity.OpenActivity(pContext,
+                            TelleLio.AndroidAdmin.SpecialRequestActivity.OpenActivity(pContext,
                                 pItem.SpecialAdminInstructions, pItem.SpecialRequestMessage);
                         }
                     }

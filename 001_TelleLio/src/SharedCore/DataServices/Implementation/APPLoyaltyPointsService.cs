@@ -73,5 +73,13 @@ namespace SharedCore.DataServices.Implementation
                 Console.WriteLine(ex.StackTrace);
             }
         }
+
+        /// <summary>
+        /// The stored points (referral and per service) of the signed-in user's company.
+        /// </summary>
+        public Task<List<APPLoyaltyPoints>> GetUserLoyaltyPoints(LocalAuth pAuth)
+        {
+            return Get<long>(x => x.CompanyId == pAuth.CompanyId, x => x.Id, true);
+        }
     }
 }

@@ -1,3 +1,4 @@
+using SharedCore.AuthServices;
 using SharedCore.DataServices.Implementation;
 using TelleLio.Models.Models;
 using SharedCore.Domain;
@@ -47,6 +48,14 @@ namespace SharedCore.DataServices.Implementation
                 // Only the stack trace is printed, so callers never see the failure.
                 Console.WriteLine(ex.StackTrace);
             }
+        }
+
+        /// <summary>
+        /// The stored tiers of the signed-in user's company, lowest first.
+        /// </summary>
+        public Task<List<APPLoyaltyTier>> GetUserLoyaltyTiers(LocalAuth pAuth)
+        {
+            return Get<long>(x => x.CompanyId == pAuth.CompanyId, x => x.PointsMin, true);
         }
     }
 }

@@ -90,5 +90,14 @@ namespace SharedCore.DataServices.Implementation
             }
             return rvalue;
         }
+
+        /// <summary>
+        /// Stored services whose name contains pKey, any case, by name.
+        /// </summary>
+        public Task<List<APPService>> GetSearchedServices(string pKey)
+        {
+            var key = pKey.ToLower();
+            return Get<string>(x => x.Name.ToLower().Contains(key), x => x.Name, true);
+        }
     }
 }

@@ -9,6 +9,7 @@ namespace TelleLio.Models.Enums
         /// <summary>
         /// Stored consultation status ids.
         /// </summary>
+        public static long Requested = 0;
         public static long Approved = 1;
         public static long Rejected = 2;
         public static long Pending = 3;

@@ -16,6 +16,8 @@ namespace TelleLio.Models.Enums
         public const long Debit = 7;
         public const long Amex = 8;
         public const long ExternalSystem = 100;
+        // A card on file, charged through the app's own payments.
+        public const long Lannenix = 9;
 
         public const long PayApp = 3;
         public const long Cojilio = 4;

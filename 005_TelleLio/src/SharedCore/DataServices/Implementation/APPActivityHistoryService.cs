@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using TelleLio.Models.Models;
 using SharedCore.Domain;
+using SharedCore.AuthServices;
 using SharedCore.Helper;
 
 namespace SharedCore.DataServices.Implementation
@@ -57,6 +58,18 @@ namespace SharedCore.DataServices.Implementation
             {
                 System.Console.WriteLine(ex.StackTrace);
             }
+        }
+
+        /// <summary>
+        /// The stored history, newest first; an empty pType gives every reference type.
+        /// </summary>
+        public async Task<List<APPActivityHistory>> GetUserActivityHistory(LocalAuth pAuth, string pType)
+        {
+            if (string.IsNullOrEmpty(pType))
+            {
+                return await Get<System.DateTime>(null, x => x.Date, false);
+            }
+            return await Get<System.DateTime>(x => x.ReferenceType == pType, x => x.Date, false);
         }
     }
 }

@@ -36,6 +36,16 @@ namespace SharedCore.DataServices.Implementation
         }
 
         /// <summary>
+        /// The company with its stored locations.
+        /// </summary>
+        public async Task<APPCompany> ItemsForCompany(long pCompanyId)
+        {
+            var company = new APPCompany() { CompanyId = pCompanyId };
+            company.Locations = await GetAllWithChildren(x => x.CompanyId == pCompanyId);
+            return company;
+        }
+
+        /// <summary>
         /// Saves every location in pLocations with its address, keeps the services and staff
         /// already stored for that location, then deletes stored locations of pCompanyId that were
         /// not in the list. Exceptions are written to the console and swallowed.

@@ -388,6 +388,15 @@ namespace SharedCore.DataServices.Implementation
 				System.Console.WriteLine(e.StackTrace);
 			}
 		}
+		/// <summary>
+		/// Stored users whose first or last name contains pKey, any case, by last name.
+		/// </summary>
+		public Task<List<APPUser>> GetSearchedUsers(string pKey)
+		{
+			var key = pKey.ToLower();
+			return Get<string>(x => x.FirstName.ToLower().Contains(key) || x.LastName.ToLower().Contains(key), x => x.LastName, true);
+		}
+
 		#endregion Public Methods
 	}
 }

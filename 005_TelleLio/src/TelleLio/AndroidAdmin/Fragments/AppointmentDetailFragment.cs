@@ -25,7 +25,7 @@ using TelleLio.AndroidAdmin.Adapters;
 using TelleLio.AndroidAdmin.Delegates;
 using TelleLio.AndroidAdmin.Domain;
 using TelleLio.AndroidAdmin.Helpers;
-using TelleLio.AndroidAdmin.Helpers.ThemeHelper;
+using static TelleLio.AndroidAdmin.Helpers.ThemeHelper;
 using TelleLio.AndroidAdmin.Listeners;
 using TelleLio.Models.Enums;
 using TelleLio.Models.Models;

@@ -131,7 +131,7 @@ namespace TelleLio.AndroidAdmin.Fragments
             try
             {
                 var fragmentLayout = view.FindViewById<ViewGroup>(Resource.Id.HomeAppointmentsLayout);
-                fragmentLayout.SetCustomFont(Activity);
+                ThemeHelper.SetCustomFont(fragmentLayout, Activity);
 
                 //Toolbar
                 var context = (AppCompatActivity)mActivity;

@@ -89,7 +89,7 @@ namespace TelleLio.AndroidAdmin.Helpers
             // A new thread whose async delegate ends at the first await; the rest runs on whatever
             // thread the download resumes on, so the view is updated only through RunOnUiThread.
             new Thread(new ThreadStart(async delegate {
-                TelleLio.Models.Models.BIResourceReturn resR = await new WebHandler().DownloadThumbnail(pAuth, resourceType, resourceId);
+                TelleLio.Models.Models.BIResourceReturn resR = await new WebHandler().DownloadThumbnail(pAuth, resourceType, resourceId, 0);
 
                 // Only the first resource is used; a failed or empty result leaves the image view
                 // unchanged.

@@ -77,10 +77,10 @@ namespace TelleLio.AndroidAdmin.Services
                         if (apptId > 0)
                         {
                             bool inAppointmentWithId = false;
-                            if (BookItApp.CurrentActivity is TelleLio.AndroidAdmin.Activities.AppointmentDetailActivity)
+                            if (BookItApp.CurrentActivity is TelleLio.AndroidAdmin.AppointmentDetailActivity)
                             {
                                 var detailsActivity =
-                                    BookItApp.CurrentActivity as TelleLio.AndroidAdmin.Activities.AppointmentDetailActivity;
+                                    BookItApp.CurrentActivity as TelleLio.AndroidAdmin.AppointmentDetailActivity;
                                 if (detailsActivity.mAppointment != null &&
                                     detailsActivity.mAppointment.AppointmentId == apptId)
                                 {
@@ -96,10 +96,10 @@ namespace TelleLio.AndroidAdmin.Services
                         else if (consultId > 0)
                         {
                             bool inAppointmentWithId = false;
-                            if (BookItApp.CurrentActivity is TelleLio.AndroidAdmin.Activities.InAppConsultation.AppConsultContainerActivity)
+                            if (BookItApp.CurrentActivity is TelleLio.AndroidAdmin.AppConsultContainerActivity)
                             {
                                 var consultActivity =
-                                    BookItApp.CurrentActivity as TelleLio.AndroidAdmin.Activities.InAppConsultation.AppConsultContainerActivity;
+                                    BookItApp.CurrentActivity as TelleLio.AndroidAdmin.AppConsultContainerActivity;
                                 if (consultActivity.mPage != null && consultActivity.mPage.mConsultation != null &&
                                     consultActivity.mPage.mConsultation.ServiceConsultationId == consultId)
                                 {

@@ -11,5 +11,12 @@ namespace TelleLio.Models.Enums
         public const long InProgress_E = 4;
         public const long Cancelled = 5;
         public const long Complete = 6;
+
+        // The same statuses under the names the schedule items (APPScheduleListItem) use.
+        public const long Initial = Requested;
+        public const long Confimred = Booked;
+        public const long PendingClientApproval = InProgress_C;
+        public const long PendingSalonApproval = InProgress_E;
+        public const long Completed = Complete;
     }
 }

@@ -141,12 +141,24 @@ namespace TelleLio.Models.Models
 		public string Comments { get; set; }
 	}
 
+	/// <summary>
+	/// One chat of the chat list: an appointment's (ServiceConsultationId 0) or a consultation's.
+	/// </summary>
 	public class BIAppointmentChat
 	{
+		public long AppointmentId { get; set; }
+		public long ServiceConsultationId { get; set; }
+		public string Name { get; set; }
+		public string LastMessage { get; set; }
+		public DateTime LastMessageOn { get; set; }
+		public long UnreadCount { get; set; }
 	}
 
 	public class BIChat
 	{
+		public long FromUserId { get; set; }
+		public string Message { get; set; }
+		public DateTime SentOn { get; set; }
 	}
 
 	public class BINote

@@ -52,7 +52,7 @@ namespace TelleLio.Models.Models
 		public long LocationId { get; set; }
 		public long SelectedEmployeeId { get; set; }
 		public long ServiceId { get; set; }
-		public long SuggestedServiceId { get; set; }
+		public long? SuggestedServiceId { get; set; }
 		public long UnreadChatCount { get; set; }
 	}
 

@@ -96,8 +96,14 @@ namespace TelleLio.Models.Models
 		public string StaffLastName { get; set; }
 	}
 
+	/// <summary>
+	/// How a service takes in-app consultations: the instructions shown to the client and how many
+	/// photos to send.
+	/// </summary>
 	public class BIConsultationOption
 	{
 		public string Option { get; set; }
+		public string Message { get; set; }
+		public long? NumberOfPhotos { get; set; }
 	}
 }

@@ -9,14 +9,22 @@ namespace TelleLio.Models.Models
 		{
 			Locations = new List<BICompanyLocation>();
 		}
+		public long CompanyId { get; set; }
+		public string CompanyName { get; set; }
 		public BIAddress Address { get; set; }
 		public List<BICompanyLocation> Locations { get; set; }
+		public bool HasFormsDesigner { get; set; }
+		public bool HasConsultationsEnabled { get; set; }
+		public bool HasInAppChat { get; set; }
+		public bool ShowClasses { get; set; }
+		public bool ShowLoyalty { get; set; }
 	}
 
 	public class BICompanyLocation : BaseModel
 	{
 		public long LocationId { get; set; }
 		public string LocationName { get; set; }
+		public bool IsPrimaryBranch { get; set; }
 		public BIAddress Address { get; set; }
 	}
 
@@ -78,8 +86,15 @@ namespace TelleLio.Models.Models
 		public long UnreadChatCount { get; set; }
 	}
 
+	/// <summary>
+	/// A loyalty tier of the company: reached from PointsMin points.
+	/// </summary>
 	public class BILoyaltyTier
 	{
+		public long TierId { get; set; }
+		public long CompanyId { get; set; }
+		public string Name { get; set; }
+		public long PointsMin { get; set; }
 	}
 
 	public class BIServicePoints
@@ -111,8 +126,24 @@ namespace TelleLio.Models.Models
 	{
 	}
 
+	public class BIUserSettings
+	{
+	}
+
+	/// <summary>
+	/// One entry of the activity timeline; ReferenceType (a HistoryReferenceTypes code) says what
+	/// ReferenceId points at.
+	/// </summary>
 	public class BIActivityHistory
 	{
+		public long ActivityHistoryId { get; set; }
+		public long CompanyId { get; set; }
+		public long UserId { get; set; }
+		public string ReferenceType { get; set; }
+		public long ReferenceId { get; set; }
+		public DateTime Date { get; set; }
+		public string Name { get; set; }
+		public string Description { get; set; }
 	}
 
 	public class BIMessagePrompt

@@ -57,13 +57,13 @@ namespace TelleLio.Models.Models
 	{
 		public long FormId { get; set; }
 		public long TrackingId { get; set; }
-		public long AnswerId { get; set; }
+		public long? AnswerId { get; set; }
 		public string FormDescription { get; set; }
 		public string Status { get; set; }
 		public bool CanViewForm { get; set; }
 		public DateTime? CompletedOn { get; set; }
 		public DateTime? ExpireOn { get; set; }
-		public DateTime? LastReminderOn { get; set; }
+		public DateTime LastReminderOn { get; set; }
 		public string ViewerUrl { get; set; }
 		public string PDFFileName { get; set; }
 		public string PDFBase64 { get; set; }

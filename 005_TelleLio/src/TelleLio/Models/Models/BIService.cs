@@ -16,6 +16,8 @@ namespace TelleLio.Models.Models
 		public long ServiceId { get; set; }
 		public long CompanyId { get; set; }
 		public long ServiceCategoryId { get; set; }
+		public string ServiceCategoryName { get; set; }
+		public bool Deactivated { get; set; }
 		public string ServiceName { get; set; }
 		public string Colour { get; set; }
 		public string ShortDesc { get; set; }
@@ -110,7 +112,7 @@ namespace TelleLio.Models.Models
 		public long Points { get; set; }
 		public string Photo { get; set; }
 		public int TimeInMinutes { get; set; }
-		public int QuantityPurchased { get; set; }
+		public long QuantityPurchased { get; set; }
 		public bool AllowMultipleQuantities { get; set; }
 		public bool Active { get; set; }
 		public bool IsPurchased { get; set; }
@@ -192,5 +194,9 @@ namespace TelleLio.Models.Models
 		public long? PackagePurchaseId { get; set; }
 		public List<BIPackage> PackagesAvailableIn { get; set; }
 		public List<BIServiceCharge> AdditionalCharges { get; set; }
+	}
+
+	public class BIServiceSpecialOptions
+	{
 	}
 }

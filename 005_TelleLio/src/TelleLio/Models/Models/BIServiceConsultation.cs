@@ -26,5 +26,9 @@ namespace TelleLio.Models.Models
 
 	public class BIServiceConsultationPhoto
 	{
+		/// <summary>
+		/// Base64 of the image.
+		/// </summary>
+		public string Photo { get; set; }
 	}
 }

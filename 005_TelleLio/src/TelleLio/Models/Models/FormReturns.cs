@@ -4,7 +4,7 @@ namespace TelleLio.Models.Models
 {
 	public class BIFormReturn : GenericSvcReturn<BIFormReturn>
 	{
-		public List<BIForm> Form { get; set; }
+		public BIForm Form { get; set; }
 		public List<BIFormAnswerImage> Images { get; set; }
 	}
 

@@ -129,6 +129,13 @@ namespace TelleLio.Models.RequestModels.Impl
         public string DiscountCode { get; set; }
 
         /// <summary>
+        /// For a mobile booking: the location nearest the client's address.
+        /// </summary>
+        public long? ClosestLocationId { get; set; }
+
+        public int? Qty { get; set; }
+
+        /// <summary>
         /// The BuildSigningString
         /// </summary>
         /// <param name="pApiKey">The pApiKey<see cref="string"/></param>

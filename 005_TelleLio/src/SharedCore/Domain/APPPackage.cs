@@ -1,0 +1,136 @@
+using SQLite;
+using SQLiteNetExtensions.Attributes;
+using System;
+using System.Collections.Generic;
+using TelleLio.Models.Models;
+
+namespace SharedCore.Domain
+{
+    /// <summary>
+    /// Local row of a package the company sells; ItemSummaryStr holds the summary lines joined by ",".
+    /// Equality and hashing use PackageId.
+    /// </summary>
+    public class APPPackage
+    {
+        [PrimaryKey, Indexed]
+        public long PackageId { get; set; }
+        public long CompanyId { get; set; }
+        public string Name { get; set; }
+        public bool Deactivated { get; set; }
+        public string ItemSummaryStr { get; set; }
+
+        [Ignore]
+        public List<string> ItemSummary { get; set; }
+
+        public APPPackage()
+        {
+            this.ItemSummary = new List<string>();
+        }
+
+        public APPPackage(BIPackage pPackage) : this()
+        {
+            this.PackageId = pPackage.PackageId;
+            this.CompanyId = pPackage.CompanyId;
+            this.Name = pPackage.PackageName;
+            this.Deactivated = pPackage.Deactivated;
+            if (pPackage.ItemSummary != null)
+            {
+                this.ItemSummary = pPackage.ItemSummary;
+            }
+        }
+
+        public override int GetHashCode()
+        {
+            return this.PackageId.GetHashCode();
+        }
+
+        public override bool Equals(object obj)
+        {
+            APPPackage p = obj as APPPackage;
+            return p != null && this.PackageId.Equals(p.PackageId);
+        }
+    }
+
+    /// <summary>
+    /// Local row of a package a user bought, with the quantity left of each service in it.
+    /// </summary>
+    public class APPUserPackages
+    {
+        [PrimaryKey, Indexed]
+        public long PackagePurchaseId { get; set; }
+        public long PackageId { get; set; }
+        public long UserId { get; set; }
+        public long CompanyId { get; set; }
+        public long LocationId { get; set; }
+        public bool AutoRedeem { get; set; }
+        public DateTime? LastRedeemedOn { get; set; }
+        public long LastRedeemedServiceId { get; set; }
+
+        [Ignore]
+        public APPService LastRedeemedService { get; set; }
+        [Ignore]
+        public APPPackage Package { get; set; }
+        [OneToMany(CascadeOperations = CascadeOperation.CascadeRead)]
+        public List<PackagedServiceQuantity> PackagedServiceQuantity { get; set; }
+
+        public APPUserPackages()
+        {
+            this.PackagedServiceQuantity = new List<PackagedServiceQuantity>();
+        }
+
+        public APPUserPackages(BIPackage pPackage) : this()
+        {
+            this.PackagePurchaseId = pPackage.PackagePurchaseId;
+            this.PackageId = pPackage.PackageId;
+            this.UserId = pPackage.UserId;
+            this.CompanyId = pPackage.CompanyId;
+            this.LocationId = pPackage.LocationId;
+            this.AutoRedeem = pPackage.AutoRedeem;
+            this.LastRedeemedOn = pPackage.LastRedeemedOn;
+            this.LastRedeemedServiceId = pPackage.LastRedeemedServiceId;
+        }
+    }
+
+    /// <summary>
+    /// Local row: how many of one service a bought package includes and how many are still available.
+    /// Equality and hashing use the purchase and the service.
+    /// </summary>
+    public class PackagedServiceQuantity
+    {
+        [PrimaryKey]
+        public string Key { get; set; }
+        [ForeignKey(typeof(APPUserPackages))]
+        public long PackagePurchaseId { get; set; }
+        public long UserId { get; set; }
+        public long ServiceId { get; set; }
+        public long TotalIncluded { get; set; }
+        public long NumberAvailable { get; set; }
+        [Ignore]
+        public APPService Service { get; set; }
+
+        public PackagedServiceQuantity()
+        {
+        }
+
+        public PackagedServiceQuantity(BIPackagedService pService, long pUserId, long pPackagePurchaseId)
+        {
+            this.PackagePurchaseId = pPackagePurchaseId;
+            this.UserId = pUserId;
+            this.ServiceId = pService.ServiceId;
+            this.TotalIncluded = pService.TotalIncluded;
+            this.NumberAvailable = pService.NumberAvailable;
+            this.Key = pPackagePurchaseId + "-" + pService.ServiceId;
+        }
+
+        public override int GetHashCode()
+        {
+            return (Key ?? "").GetHashCode();
+        }
+
+        public override bool Equals(object obj)
+        {
+            PackagedServiceQuantity q = obj as PackagedServiceQuantity;
+            return q != null && this.Key == q.Key;
+        }
+    }
+}

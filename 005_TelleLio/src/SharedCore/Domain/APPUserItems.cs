@@ -1,0 +1,173 @@
+using SQLite;
+using SQLiteNetExtensions.Attributes;
+using System;
+using TelleLio.Models.Models;
+
+namespace SharedCore.Domain
+{
+    /// <summary>
+    /// Local row of a card a user saved for payments.
+    /// </summary>
+    public class APPPaymentMethod
+    {
+        [PrimaryKey]
+        public string CardId { get; set; }
+        [Indexed]
+        public long UserId { get; set; }
+        public string Brand { get; set; }
+        public string Type { get; set; }
+        public string Last4 { get; set; }
+        public long ExpiryMonth { get; set; }
+        public long ExpiryYear { get; set; }
+        public bool IsDefault { get; set; }
+
+        public APPPaymentMethod()
+        {
+        }
+
+        public APPPaymentMethod(BIUserPayment pPayment, long pUserId)
+        {
+            this.CardId = pPayment.CardId;
+            this.UserId = pUserId;
+            this.Brand = pPayment.Brand;
+            this.Type = pPayment.Type;
+            this.Last4 = pPayment.Last4;
+            this.ExpiryMonth = pPayment.ExpiryMonth;
+            this.ExpiryYear = pPayment.ExpiryYear;
+            this.IsDefault = pPayment.IsDefault;
+        }
+    }
+
+    public class APPUserAllergy
+    {
+        [PrimaryKey]
+        public long AllergyId { get; set; }
+        [ForeignKey(typeof(APPUser))]
+        public long UserId { get; set; }
+        public string Name { get; set; }
+    }
+
+    public class APPUserNote
+    {
+        [PrimaryKey]
+        public long NoteId { get; set; }
+        [ForeignKey(typeof(APPUser))]
+        public long UserId { get; set; }
+        public string Note { get; set; }
+    }
+
+    /// <summary>
+    /// Local row of one entry of a user's activity history.
+    /// </summary>
+    public class APPActivityHistory
+    {
+        [PrimaryKey]
+        public long ActivityHistoryId { get; set; }
+        public long CompanyId { get; set; }
+        public long UserId { get; set; }
+        public string ReferenceType { get; set; }
+        public long ReferenceId { get; set; }
+        public DateTime Date { get; set; }
+        public string Name { get; set; }
+        public string Description { get; set; }
+
+        public APPActivityHistory()
+        {
+        }
+
+        public APPActivityHistory(BIActivityHistory pItem)
+        {
+            this.ActivityHistoryId = pItem.ActivityHistoryId;
+            this.CompanyId = pItem.CompanyId;
+            this.UserId = pItem.UserId;
+            this.ReferenceType = pItem.ReferenceType;
+            this.ReferenceId = pItem.ReferenceId;
+            this.Date = pItem.Date;
+            this.Name = pItem.Name;
+            this.Description = pItem.Description;
+        }
+    }
+
+    public class APPLoyaltyTier
+    {
+        [PrimaryKey]
+        public long TierId { get; set; }
+        public long CompanyId { get; set; }
+        public string Name { get; set; }
+        public long PointsMin { get; set; }
+
+        public APPLoyaltyTier()
+        {
+        }
+
+        public APPLoyaltyTier(BILoyaltyTier pTier)
+        {
+            this.TierId = pTier.TierId;
+            this.CompanyId = pTier.CompanyId;
+            this.Name = pTier.Name;
+            this.PointsMin = pTier.PointsMin;
+        }
+    }
+
+    public class APPLoyaltyPoints
+    {
+        [PrimaryKey]
+        public long Id { get; set; }
+        public long CompanyId { get; set; }
+        public string Title { get; set; }
+        public long Points { get; set; }
+    }
+
+    public class APPReviewItem
+    {
+        [PrimaryKey]
+        public long ReviewId { get; set; }
+        public long UserId { get; set; }
+        public decimal Rating { get; set; }
+        public string Comments { get; set; }
+
+        public APPReviewItem()
+        {
+        }
+
+        public APPReviewItem(BIAppointmentReview pReview, AuthServices.LocalAuth pAuth)
+        {
+            this.ReviewId = pReview.ReviewId;
+            this.UserId = pAuth.UserId;
+            this.Rating = pReview.Rating;
+            this.Comments = pReview.Comments;
+        }
+    }
+
+    /// <summary>
+    /// Local row of a queued or saved upload draft.
+    /// </summary>
+    public class BIUploadDraft
+    {
+        [PrimaryKey, AutoIncrement]
+        public long Id { get; set; }
+        public string FileUrl { get; set; }
+        public int MediaType { get; set; }
+    }
+
+    /// <summary>
+    /// Local row of a received notification.
+    /// </summary>
+    public class BINotification
+    {
+        [PrimaryKey, AutoIncrement]
+        public long Id { get; set; }
+    }
+
+    /// <summary>
+    /// Local row of one log message (MasterLogger writes them).
+    /// </summary>
+    public class LogItem
+    {
+        [PrimaryKey, AutoIncrement]
+        public long Id { get; set; }
+        public DateTime DateLogged { get; set; }
+        public string Message { get; set; }
+        public string StackMessage { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace SharedCore.Enums
+{
+    public static class APPTypes
+    {
+        public const AppType Booking = AppType.Booking;
+    }
+}

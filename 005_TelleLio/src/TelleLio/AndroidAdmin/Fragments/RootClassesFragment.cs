@@ -1,0 +1,26 @@
+using Android.OS;
+using Android.Views;
+
+namespace TelleLio.AndroidAdmin.Fragments
+{
+    /// <summary>
+    /// Classes tab (only when the company shows classes): the class calendar.
+    /// </summary>
+    public class RootClassesFragment : Android.Support.V4.App.Fragment
+    {
+        public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
+        {
+            return inflater.Inflate(Resource.Layout.root_tab_fragment, container, false);
+        }
+
+        public override void OnViewCreated(View view, Bundle savedInstanceState)
+        {
+            base.OnViewCreated(view, savedInstanceState);
+
+            if (savedInstanceState == null)
+            {
+                ChildFragmentManager.BeginTransaction().Replace(Resource.Id.root_tab_frame, new ClassesFragment()).Commit();
+            }
+        }
+    }
+}

@@ -1,0 +1,203 @@
+// Stand-in for the phone (the Android host's part): one app on the Android stand-in, driven by commands and
+// shown as text: the activity, each visible view with an id (type, text, state), list rows, the open dialog
+// and the toasts since the last command.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Loader;
+using System.Text;
+using Android.App;
+using Android.Views;
+using Android.Widget;
+
+namespace Device
+{
+    public sealed class Phone
+    {
+        public static readonly Dictionary<string, (string project, string assembly)> Apps = new Dictionary<string, (string, string)>
+        {
+            ["admin"] = ("005_TelleLio/src/TelleLio/AndroidAdmin", "TelleLio.AndroidAdmin"),
+            ["customer"] = ("001_TelleLio/src/TelleLio/AndroidNS", "TelleLio.AndroidNS"),
+        };
+
+        readonly string app, service, data;
+        Assembly appAssembly;
+        readonly Dictionary<int, string> idNames = new Dictionary<int, string>();
+        Type idClass;
+        int errorsShown;
+
+        public Phone(string app, string service, string data)
+        {
+            this.app = app;
+            this.service = service.EndsWith("/") ? service : service + "/";
+            this.data = Path.GetFullPath(data);
+        }
+
+        public void Start()
+        {
+            var (project, assemblyName) = Apps[app];
+            string appDir = Path.Combine(FindRoot(), project, OutputSubfolder());
+            AssemblyLoadContext.Default.Resolving += (context, name) =>
+            {
+                var path = Path.Combine(appDir, name.Name + ".dll");
+                return File.Exists(path) ? context.LoadFromAssemblyPath(path) : null;
+            };
+            appAssembly = AssemblyLoadContext.Default.LoadFromAssemblyPath(Path.Combine(appDir, assemblyName + ".dll"));
+
+            // The app's private folder is its home, as on a phone.
+            Directory.CreateDirectory(data);
+            Environment.SetEnvironmentVariable("HOME", data);
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(data, ".local", "share"));
+            Xamarin.Auth.AccountStore.Folder = Path.Combine(data, "accounts");
+
+            var config = appAssembly.GetType("SharedCore.SharedConfig", true);
+            var environment = config.GetField("AppEnvironment");
+            environment.SetValue(null, Enum.Parse(environment.FieldType, "Dev"));
+            string host = new Uri(service).GetLeftPart(UriPartial.Authority) + "/";
+            config.GetField("DevServiceEndpoint")?.SetValue(null, service);
+            config.GetField("DevChatHubEndpoint")?.SetValue(null, host);
+            config.GetField("DevPortalEndpoint")?.SetValue(null, host);
+
+            var resource = appAssembly.GetType(assemblyName + ".Resource", true);
+            idClass = resource.GetNestedType("Id");
+            foreach (var field in idClass.GetFields(BindingFlags.Public | BindingFlags.Static))
+                if (field.GetValue(null) is int id) idNames[id] = field.Name;
+
+            AndroidHost.ResourceType = resource;
+            AndroidHost.ResourcesDir = Path.Combine(appDir, "Resources");
+            AndroidHost.AssetsDir = Path.Combine(appDir, "Assets");
+            AndroidHost.DataDir = data;
+            var applicationType = appAssembly.GetTypes().First(t => typeof(Application).IsAssignableFrom(t) && !t.IsAbstract);
+            AndroidHost.Start(AndroidHost.CreateApplication(applicationType), AndroidHost.FindLauncher(appAssembly));
+            Settle();
+        }
+
+        public void Command(string line)
+        {
+            var parts = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+            switch (parts[0])
+            {
+                case "tap": AndroidHost.Tap(Find(parts[1])); break;
+                case "type": AndroidHost.Type((TextView)Find(parts[1]), parts.Length > 2 ? parts[2] : ""); break;
+                case "item": AndroidHost.PickItem(Find(parts[1]), int.Parse(parts[2])); break;
+                case "dialog":
+                    if (!AndroidHost.PressDialogButton(line.Substring(7).Trim())) throw new ArgumentException("no such dialog button");
+                    break;
+                case "back": AndroidHost.Back(); break;
+                case "push":
+                    var message = line.Split(' ', StringSplitOptions.RemoveEmptyEntries).Skip(1)
+                        .Select(p => p.Split('=', 2)).ToDictionary(p => p[0], p => p.Length > 1 ? p[1] : "");
+                    AndroidHost.DeliverPush(appAssembly, message);
+                    break;
+                case "screen": break;
+                default: throw new ArgumentException("unknown command " + parts[0]);
+            }
+            Settle();
+        }
+
+        static void Settle()
+        {
+            AndroidHost.WaitForIdle();
+            AndroidHost.LayoutViews();
+            AndroidHost.WaitForIdle();
+        }
+
+        /// <summary>The first shown view with this id: in the open dialog, else on the current activity.</summary>
+        View Find(string idName)
+        {
+            var field = idClass.GetField(idName) ?? throw new ArgumentException("no id " + idName);
+            int id = (int)field.GetValue(null);
+            foreach (var root in new View[] { AndroidHost.TopDialog?.ContentView, AndroidHost.CurrentActivity?.ContentRoot })
+            {
+                var view = root == null ? null : AndroidHost.Run(() => Descendants(root).FirstOrDefault(v => v.Id == id && Shown(v)));
+                if (view != null) return view;
+            }
+            throw new ArgumentException(idName + " is not on the screen");
+        }
+
+        static bool Shown(View view)
+        {
+            for (var v = view; v != null; v = v.Parent as View)
+                if (v.Visibility != ViewStates.Visible) return false;
+            return true;
+        }
+
+        static IEnumerable<View> Descendants(View view)
+        {
+            yield return view;
+            if (view is ViewGroup group)
+                foreach (var child in group.Children.ToList())
+                    foreach (var v in Descendants(child)) yield return v;
+        }
+
+        public string Screen() => AndroidHost.Run(() =>
+        {
+            var text = new StringBuilder();
+            var activity = AndroidHost.CurrentActivity;
+            text.AppendLine("== " + (activity == null ? "(no activity)" : activity.GetType().Name));
+            if (activity?.ContentRoot != null) Describe(activity.ContentRoot, 1, text);
+            foreach (var dialog in AndroidHost.Dialogs)
+            {
+                text.AppendLine("-- dialog" + (string.IsNullOrEmpty(dialog.Title) ? "" : ": " + dialog.Title));
+                if (dialog is AlertDialog alert)
+                {
+                    if (!string.IsNullOrEmpty(alert.Message)) text.AppendLine("   " + alert.Message);
+                    foreach (var item in alert.Items ?? new List<string>()) text.AppendLine("   * " + item);
+                    var buttons = alert.ButtonTexts.Where(b => !string.IsNullOrEmpty(b)).ToList();
+                    if (buttons.Count > 0) text.AppendLine("   " + string.Join(" ", buttons.Select(b => "[" + b + "]")));
+                }
+                Describe(dialog.ContentView, 1, text);
+            }
+            foreach (var toast in AndroidHost.TakeToasts()) text.AppendLine("-- toast: " + toast);
+            var errors = AndroidHost.Errors.ToList();
+            foreach (var error in errors.Skip(errorsShown)) text.AppendLine("-- app error: " + error.GetType().Name + ": " + error.Message);
+            errorsShown = errors.Count;
+            return text.ToString();
+        });
+
+        void Describe(View view, int depth, StringBuilder text)
+        {
+            if (view == null || view.Visibility != ViewStates.Visible) return;
+            if (idNames.TryGetValue(view.Id, out var name))
+            {
+                text.Append(new string(' ', depth * 2)).Append(name).Append(' ').Append(view.GetType().Name);
+                if (view is TextView textView)
+                {
+                    text.Append(" \"").Append(textView.Text).Append('"');
+                    if (view is EditText && string.IsNullOrEmpty(textView.Text) && !string.IsNullOrEmpty(textView.Hint))
+                        text.Append(" hint=\"").Append(textView.Hint).Append('"');
+                }
+                if (view is CompoundButton check) text.Append(check.Checked ? " [x]" : " [ ]");
+                if (!view.Enabled) text.Append(" (disabled)");
+                text.AppendLine();
+                depth++;
+            }
+            if (view is ViewGroup group)
+            {
+                bool rows = view is AdapterView<IListAdapter> || view is Android.Support.V7.Widget.RecyclerView;
+                int row = 0;
+                foreach (var child in group.Children.ToList())
+                {
+                    if (rows && child.Visibility == ViewStates.Visible) text.Append(new string(' ', depth * 2)).AppendLine("[" + row++ + "]");
+                    Describe(child, rows ? depth + 1 : depth, text);
+                }
+            }
+        }
+
+        static string FindRoot()
+        {
+            for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+                if (File.Exists(Path.Combine(dir.FullName, "TelleLio.sln"))) return dir.FullName;
+            throw new InvalidOperationException("TelleLio.sln not found above " + AppContext.BaseDirectory);
+        }
+
+        /// <summary>bin/CONFIGURATION/FRAMEWORK/, the same for the app as for this program.</summary>
+        static string OutputSubfolder()
+        {
+            var dir = new DirectoryInfo(AppContext.BaseDirectory);
+            return Path.Combine("bin", dir.Parent.Name, dir.Name);
+        }
+    }
+}
