@@ -49,7 +49,7 @@ namespace Device
             // The app's private folder is its home, as on a phone.
             Directory.CreateDirectory(data);
             Environment.SetEnvironmentVariable("HOME", data);
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(data, ".local", "share"));
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", data);
             Xamarin.Auth.AccountStore.Folder = Path.Combine(data, "accounts");
 
             var config = appAssembly.GetType("SharedCore.SharedConfig", true);
