@@ -217,7 +217,6 @@ namespace Android.App
                 {
                     case Spinner spinner: spinner.SetSelection(n); break;
                     case AbsListView list: list.ClickRow(n); break;
-                    case Android.Support.V7.Widget.RecyclerView recycler: recycler.ClickRow(n); break;
                     case Android.Support.Design.Widget.TabLayout tabs: tabs.GetTabAt(n)?.Select(); break;
                     case Android.Support.V4.View.ViewPager pager: pager.CurrentItem = n; break;
                     default: throw new ArgumentException(view.GetType().Name + " has no items");

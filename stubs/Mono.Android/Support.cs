@@ -406,85 +406,11 @@ namespace Android.Support.V7.Widget
         public void SetCardBackgroundColor(Android.Content.Res.ColorStateList color) { }
     }
 
-    /// <summary>Rows are built from the adapter at host layout time and kept as children.</summary>
+    /// <summary>Named by the app's usings only.</summary>
     public class RecyclerView : ViewGroup
     {
-        Adapter adapter;
-        internal bool dirty;
-        readonly List<ViewHolder> holders = new List<ViewHolder>();
-
         public RecyclerView(Context context) : base(context) { }
         public RecyclerView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-
-        LayoutManager layoutManager;
-        public void SetAdapter(Adapter adapter) => GetAdapterProperty = adapter;
-        Adapter GetAdapterProperty
-        {
-            set
-            {
-                if (adapter != null) adapter.owners.Remove(this);
-                adapter = value;
-                if (adapter != null) adapter.owners.Add(this);
-                dirty = true;
-            }
-        }
-
-        public void SmoothScrollToPosition(int position) { }
-
-        /// <summary>Builds every row: one view holder per item, bound to its position.</summary>
-        public void LoadRows()
-        {
-            dirty = false;
-            RemoveAllViews();
-            holders.Clear();
-            if (adapter == null) return;
-            for (int i = 0; i < adapter.ItemCount; i++)
-            {
-                var holder = adapter.OnCreateViewHolder(this, adapter.GetItemViewType(i));
-                holder.position = i;
-                adapter.OnBindViewHolder(holder, i);
-                holders.Add(holder);
-                (holder.ItemView.Parent as ViewGroup)?.RemoveView(holder.ItemView);
-                AddView(holder.ItemView);
-            }
-        }
-
-        internal override bool OnHostLayout()
-        {
-            if (!dirty) return false;
-            LoadRows();
-            return true;
-        }
-
-        /// <summary>Taps row n.</summary>
-        public void ClickRow(int n)
-        {
-            if (dirty) LoadRows();
-            holders[n].ItemView.PerformClick();
-        }
-
-        public abstract class Adapter : Java.Lang.Object
-        {
-            internal readonly List<RecyclerView> owners = new List<RecyclerView>();
-            public abstract int ItemCount { get; }
-            public abstract ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType);
-            public abstract void OnBindViewHolder(ViewHolder holder, int position);
-            public virtual int GetItemViewType(int position) => 0;
-            public virtual long GetItemId(int position) => -1;
-            public bool HasStableIds { get; set; }
-            void Changed() { foreach (var o in owners) o.dirty = true; }
-            public void NotifyDataSetChanged() => Changed();
-        }
-
-        public abstract class ViewHolder : Java.Lang.Object
-        {
-            internal int position = -1;
-            protected ViewHolder(Android.Views.View itemView) { ItemView = itemView; }
-            public Android.Views.View ItemView { get; }
-            public int Position => position;
-        }
-
-        public abstract class LayoutManager : Java.Lang.Object { }
     }
 }
 

@@ -180,7 +180,16 @@ namespace Android.Views
         public virtual bool OnTouchEvent(MotionEvent e) => false;
         public virtual bool OnKeyDown(Keycode keyCode, KeyEvent e) => false;
 
-        public bool RequestFocus() { SetFocus(true); return true; }
+        /// <summary>Takes the focus from the view that has it in the same window.</summary>
+        public bool RequestFocus()
+        {
+            View root = this;
+            while (root.Parent is View parent) root = parent;
+            var focused = root.FindFocus();
+            if (focused != null && focused != this) focused.SetFocus(false);
+            SetFocus(true);
+            return true;
+        }
         public bool RequestFocus(FocusSearchDirection direction) => RequestFocus();
         public void ClearFocus() => SetFocus(false);
 
