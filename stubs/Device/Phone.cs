@@ -46,10 +46,12 @@ namespace Device
             };
             appAssembly = AssemblyLoadContext.Default.LoadFromAssemblyPath(Path.Combine(appDir, assemblyName + ".dll"));
 
-            // The app's private folder is its home, as on a phone.
-            Directory.CreateDirectory(data);
+            // The app's private files folder serves both of the locations the app writes to (Personal, which
+            // .NET takes as HOME/Documents, and LocalApplicationData), as on a phone.
+            string files = Path.Combine(data, "Documents");
+            Directory.CreateDirectory(files);
             Environment.SetEnvironmentVariable("HOME", data);
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", data);
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", files);
             Xamarin.Auth.AccountStore.Folder = Path.Combine(data, "accounts");
 
             var config = appAssembly.GetType("SharedCore.SharedConfig", true);

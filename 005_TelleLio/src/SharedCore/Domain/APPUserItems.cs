@@ -45,6 +45,17 @@ namespace SharedCore.Domain
         [ForeignKey(typeof(APPUser))]
         public long UserId { get; set; }
         public string Name { get; set; }
+
+        public override int GetHashCode()
+        {
+            return this.AllergyId.GetHashCode();
+        }
+
+        public override bool Equals(object obj)
+        {
+            APPUserAllergy c = obj as APPUserAllergy;
+            return c != null && this.AllergyId.Equals(c.AllergyId);
+        }
     }
 
     public class APPUserNote
@@ -54,6 +65,17 @@ namespace SharedCore.Domain
         [ForeignKey(typeof(APPUser))]
         public long UserId { get; set; }
         public string Note { get; set; }
+
+        public override int GetHashCode()
+        {
+            return this.NoteId.GetHashCode();
+        }
+
+        public override bool Equals(object obj)
+        {
+            APPUserNote c = obj as APPUserNote;
+            return c != null && this.NoteId.Equals(c.NoteId);
+        }
     }
 
     /// <summary>

@@ -1,0 +1,93 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using SharedCore.AuthServices;
+using SharedCore.DataServices.Implementation;
+using SharedCore.Domain;
+using SharedCore.Helpers;
+using TelleLio.Models.Enums;
+using TelleLio.Models.Models;
+using Xamarin.Auth;
+using Xunit;
+
+namespace TelleLio.AndroidAdmin.Tests
+{
+    /// <summary>The SQLite services on one real database in a temp folder; each test uses its own company.</summary>
+    public class DataServiceTests
+    {
+        public DataServiceTests()
+        {
+            Host.NewHome();
+        }
+
+        static LocalAuth Auth(long companyId, long userId = 1) => new LocalAuth((Account)null) { CompanyId = companyId, UserId = userId };
+
+        [Fact]
+        public async Task Company_SavedFromReply_ReadsBackWithAddress_AndTakesLaterPaymentFlags()
+        {
+            var company = await APPCompanyService.NewService();
+            await company.UpdateCompany(new BICompanyReturn
+            {
+                CurrencySymbol = "€",
+                Company = new BICompany { CompanyId = 501, CompanyName = "Salon Lyon", Address = new BIAddress { AddressId = 5011, City = "Lyon" } },
+            });
+            await company.UpdateCompanyMetaData(Auth(501), new SvcReturn { IsStripeEnabled = true });
+
+            var saved = await DataHelper.GetLocalCompanyData(Auth(501));
+            Assert.Equal(("Salon Lyon", "€", "Lyon"), (saved.CompanyName, saved.CurrencySymbol, saved.Address.City));
+            Assert.Equal((true, true, false), (saved.IsPaymentEnabled, saved.IsStripeEnabled, saved.IsPayPalEnabled));
+        }
+
+        [Fact]
+        public async Task CompanyLocations_PrimaryFirst_ThenByName()
+        {
+            var locations = await APPCompanyLocationService.NewService();
+            await locations.InsertOrReplace(new APPCompanyLocation { LocationId = 6011, CompanyId = 601, LocationName = "Midtown" });
+            await locations.InsertOrReplace(new APPCompanyLocation { LocationId = 6012, CompanyId = 601, LocationName = "Zenith", IsPrimaryBranch = true });
+            await locations.InsertOrReplace(new APPCompanyLocation { LocationId = 6013, CompanyId = 601, LocationName = "Avenue" });
+            await locations.InsertOrReplace(new APPCompanyLocation { LocationId = 6021, CompanyId = 602, LocationName = "Elsewhere" });
+
+            var names = (await DataHelper.GetCompanyLocations(Auth(601))).Select(l => l.LocationName);
+
+            Assert.Equal(new[] { "Zenith", "Avenue", "Midtown" }, names);
+        }
+
+        [Fact]
+        public async Task StaffAndClients_AreTheActiveUsersOfEachRole()
+        {
+            var users = await APPUserService.NewService();
+            foreach (var (id, role, deactivated) in new[] { (7011L, Roles.CompanyUser, false), (7012L, Roles.CompanyUser, true), (7013L, Roles.CustomerUser, false), (7014L, Roles.CustomerUser, true) })
+                await users.InsertOrReplace(new APPUser { UserId = id, CompanyId = 701, RoleId = role, Deactivated = deactivated });
+            await users.InsertOrReplace(new APPUser { UserId = 7021, CompanyId = 702, RoleId = Roles.CustomerUser });
+
+            var staff = (await DataHelper.GetCompanyStaff(Auth(701))).Select(u => u.UserId).ToList();
+            var clients = (await DataHelper.GetCompanyClients(Auth(701))).Select(u => u.UserId);
+
+            Assert.Contains(7011L, staff);
+            Assert.DoesNotContain(7012L, staff);
+            Assert.DoesNotContain(7013L, staff);
+            Assert.Equal(new[] { 7013L }, clients);
+        }
+
+        [Fact]
+        public async Task UserData_GetsLowestCompanyLocationAsHome_AndKeepsOnlyTheAllergiesSentLast()
+        {
+            var locations = await APPCompanyLocationService.NewService();
+            await locations.InsertOrReplace(new APPCompanyLocation { LocationId = 8012, CompanyId = 801, LocationName = "Second" });
+            await locations.InsertOrReplace(new APPCompanyLocation { LocationId = 8011, CompanyId = 801, LocationName = "First" });
+            var users = await APPUserService.NewService();
+            APPUser User(params long[] allergyIds) => new APPUser
+            {
+                UserId = 8001, CompanyId = 801, FirstName = "Anna", Address = new APPAddress { AddressId = 8101, City = "Lyon" },
+                Allergies = allergyIds.Select(a => new APPUserAllergy { AllergyId = a, Name = "A" + a }).ToList(),
+            };
+
+            await users.InsertOrUpdateUserData(User(8201, 8202));
+            await users.InsertOrUpdateUserData(User(8202));
+
+            var saved = await DataHelper.GetLocalUserData(Auth(801, 8001));
+            Assert.Equal(("Anna", "Lyon", 8011L), (saved.FirstName, saved.Address.City, saved.HomeLocationId));
+            Assert.Equal(new[] { 8202L }, saved.Allergies.Select(a => a.AllergyId));
+        }
+    }
+}

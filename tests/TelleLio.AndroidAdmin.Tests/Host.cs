@@ -1,0 +1,56 @@
+using System;
+using System.IO;
+using Android.App;
+using Android.Content;
+using TelleLio.AndroidAdmin;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace TelleLio.AndroidAdmin.Tests
+{
+    /// <summary>
+    /// Starts the admin app's Application once on the Android stand-in, with its folders in a temp folder, as the
+    /// device program does; each test takes a fresh home (cache files) and account store.
+    /// </summary>
+    static class Host
+    {
+        static readonly string root = Path.Combine(Path.GetTempPath(), "tellelio-admin-tests-" + Guid.NewGuid().ToString("N"));
+
+        static Host()
+        {
+            NewHome();
+            AndroidHost.DataDir = Path.Combine(root, "data");
+            AndroidHost.ResourceType = typeof(Resource);
+            AndroidHost.ResourcesDir = Path.Combine(AppContext.BaseDirectory, "Resources");
+            AndroidHost.Start(AndroidHost.CreateApplication(typeof(BookItApp)), typeof(Activity));
+            AndroidHost.WaitForIdle();
+        }
+
+        public static string PackageName => Application.Context.PackageName;
+
+        /// <summary>
+        /// Android keeps Personal and LocalApplicationData in one files folder; here Personal is $HOME/Documents
+        /// (when it exists), so XDG_DATA_HOME points there too. The database opens in the home of its first use.
+        /// </summary>
+        public static void NewHome()
+        {
+            string home = Path.Combine(root, Guid.NewGuid().ToString("N"));
+            string files = Path.Combine(home, "Documents");
+            Directory.CreateDirectory(files);
+            Environment.SetEnvironmentVariable("HOME", home);
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", files);
+            Xamarin.Auth.AccountStore.Folder = Path.Combine(home, "accounts");
+        }
+
+        /// <summary>A plain activity alone on the stack, made the app's current activity.</summary>
+        public static void StartBlankActivity()
+        {
+            var intent = new Intent(Application.Context, typeof(Activity));
+            intent.SetFlags(ActivityFlags.NewTask | ActivityFlags.ClearTask);
+            Application.Context.StartActivity(intent);
+            AndroidHost.WaitForIdle();
+            BookItApp.CurrentActivity = AndroidHost.CurrentActivity;
+        }
+    }
+}
