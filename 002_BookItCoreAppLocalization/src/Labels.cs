@@ -53,6 +53,12 @@ namespace BookItCore.AppLocalization {
             }
         }
         
+        public static string appt_addService {
+            get {
+                return ResourceManager.GetString("appt_addService", resourceCulture);
+            }
+        }
+        
         public static string appt_addTip {
             get {
                 return ResourceManager.GetString("appt_addTip", resourceCulture);
@@ -209,6 +215,12 @@ namespace BookItCore.AppLocalization {
             }
         }
         
+        public static string appt_history {
+            get {
+                return ResourceManager.GetString("appt_history", resourceCulture);
+            }
+        }
+        
         public static string appt_leaveATip {
             get {
                 return ResourceManager.GetString("appt_leaveATip", resourceCulture);
@@ -278,6 +290,12 @@ namespace BookItCore.AppLocalization {
         public static string appt_quoteISNull {
             get {
                 return ResourceManager.GetString("appt_quoteISNull", resourceCulture);
+            }
+        }
+        
+        public static string appt_rateAppointment {
+            get {
+                return ResourceManager.GetString("appt_rateAppointment", resourceCulture);
             }
         }
         
@@ -467,6 +485,24 @@ namespace BookItCore.AppLocalization {
             }
         }
         
+        public static string appt_wizard_chooseDateTime {
+            get {
+                return ResourceManager.GetString("appt_wizard_chooseDateTime", resourceCulture);
+            }
+        }
+        
+        public static string appt_wizard_chooseLocation {
+            get {
+                return ResourceManager.GetString("appt_wizard_chooseLocation", resourceCulture);
+            }
+        }
+        
+        public static string appt_wizard_chooseService {
+            get {
+                return ResourceManager.GetString("appt_wizard_chooseService", resourceCulture);
+            }
+        }
+        
         public static string appt_yourAppointmentWasTotal {
             get {
                 return ResourceManager.GetString("appt_yourAppointmentWasTotal", resourceCulture);
@@ -476,6 +512,12 @@ namespace BookItCore.AppLocalization {
         public static string class_bookClass {
             get {
                 return ResourceManager.GetString("class_bookClass", resourceCulture);
+            }
+        }
+        
+        public static string class_booked {
+            get {
+                return ResourceManager.GetString("class_booked", resourceCulture);
             }
         }
         
@@ -548,6 +590,12 @@ namespace BookItCore.AppLocalization {
         public static string class_loadingClasses {
             get {
                 return ResourceManager.GetString("class_loadingClasses", resourceCulture);
+            }
+        }
+        
+        public static string class_onWaitlist {
+            get {
+                return ResourceManager.GetString("class_onWaitlist", resourceCulture);
             }
         }
         
@@ -809,6 +857,12 @@ namespace BookItCore.AppLocalization {
             }
         }
         
+        public static string common_next {
+            get {
+                return ResourceManager.GetString("common_next", resourceCulture);
+            }
+        }
+        
         public static string common_no {
             get {
                 return ResourceManager.GetString("common_no", resourceCulture);
@@ -845,9 +899,21 @@ namespace BookItCore.AppLocalization {
             }
         }
         
+        public static string common_other {
+            get {
+                return ResourceManager.GetString("common_other", resourceCulture);
+            }
+        }
+        
         public static string common_paid {
             get {
                 return ResourceManager.GetString("common_paid", resourceCulture);
+            }
+        }
+        
+        public static string common_pay {
+            get {
+                return ResourceManager.GetString("common_pay", resourceCulture);
             }
         }
         
@@ -866,6 +932,12 @@ namespace BookItCore.AppLocalization {
         public static string common_preparingToSend {
             get {
                 return ResourceManager.GetString("common_preparingToSend", resourceCulture);
+            }
+        }
+        
+        public static string common_previous {
+            get {
+                return ResourceManager.GetString("common_previous", resourceCulture);
             }
         }
         
@@ -1028,6 +1100,12 @@ namespace BookItCore.AppLocalization {
         public static string common_reschedule {
             get {
                 return ResourceManager.GetString("common_reschedule", resourceCulture);
+            }
+        }
+        
+        public static string common_saveAndExit {
+            get {
+                return ResourceManager.GetString("common_saveAndExit", resourceCulture);
             }
         }
         
@@ -1361,6 +1439,12 @@ namespace BookItCore.AppLocalization {
             }
         }
         
+        public static string menu_blog {
+            get {
+                return ResourceManager.GetString("menu_blog", resourceCulture);
+            }
+        }
+        
         public static string menu_categories {
             get {
                 return ResourceManager.GetString("menu_categories", resourceCulture);
@@ -1391,6 +1475,12 @@ namespace BookItCore.AppLocalization {
             }
         }
         
+        public static string menu_myForms {
+            get {
+                return ResourceManager.GetString("menu_myForms", resourceCulture);
+            }
+        }
+        
         public static string menu_myPackages {
             get {
                 return ResourceManager.GetString("menu_myPackages", resourceCulture);
@@ -1409,9 +1499,21 @@ namespace BookItCore.AppLocalization {
             }
         }
         
+        public static string menu_photos {
+            get {
+                return ResourceManager.GetString("menu_photos", resourceCulture);
+            }
+        }
+        
         public static string menu_preferences {
             get {
                 return ResourceManager.GetString("menu_preferences", resourceCulture);
+            }
+        }
+        
+        public static string menu_promos {
+            get {
+                return ResourceManager.GetString("menu_promos", resourceCulture);
             }
         }
         
@@ -1436,6 +1538,12 @@ namespace BookItCore.AppLocalization {
         public static string menu_specialRequest {
             get {
                 return ResourceManager.GetString("menu_specialRequest", resourceCulture);
+            }
+        }
+        
+        public static string menu_videos {
+            get {
+                return ResourceManager.GetString("menu_videos", resourceCulture);
             }
         }
         
@@ -1490,6 +1598,12 @@ namespace BookItCore.AppLocalization {
         public static string package_packagesCount {
             get {
                 return ResourceManager.GetString("package_packagesCount", resourceCulture);
+            }
+        }
+        
+        public static string package_redeem {
+            get {
+                return ResourceManager.GetString("package_redeem", resourceCulture);
             }
         }
         

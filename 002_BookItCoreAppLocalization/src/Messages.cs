@@ -245,6 +245,12 @@ namespace BookItCore.AppLocalization {
             }
         }
         
+        public static string appt_noAvailability {
+            get {
+                return ResourceManager.GetString("appt_noAvailability", resourceCulture);
+            }
+        }
+        
         public static string appt_noDiscountApplied {
             get {
                 return ResourceManager.GetString("appt_noDiscountApplied", resourceCulture);
@@ -788,6 +794,12 @@ namespace BookItCore.AppLocalization {
         public static string usr_register_mustAgreeToTerms {
             get {
                 return ResourceManager.GetString("usr_register_mustAgreeToTerms", resourceCulture);
+            }
+        }
+        
+        public static string usr_register_passwordsDontMatch {
+            get {
+                return ResourceManager.GetString("usr_register_passwordsDontMatch", resourceCulture);
             }
         }
         

@@ -214,12 +214,30 @@ namespace Android.App
     public class Fragment : Java.Lang.Object
     {
         public Activity Activity { get; internal set; }
+        public Context Context => Activity;
+        public FragmentManager FragmentManager => Activity?.FragmentManager;
         public string GetString(int resId) => Application.Context.GetString(resId);
         public virtual void OnCreate(Bundle savedInstanceState) { }
         public virtual View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => null;
         public virtual void OnViewCreated(View view, Bundle savedInstanceState) { }
         public virtual void OnPause() { }
         public virtual void OnResume() { }
+    }
+
+    /// <summary>A legacy fragment shown as a dialog: Show opens its OnCreateDialog over the current activity.</summary>
+    public class DialogFragment : Fragment
+    {
+        public Dialog Dialog { get; private set; }
+        public virtual Dialog OnCreateDialog(Bundle savedInstanceState) => new Dialog(Activity);
+
+        public void Show(FragmentManager manager, string tag)
+        {
+            Activity = AndroidHost.CurrentActivity;
+            Dialog = OnCreateDialog(null);
+            Dialog.Show();
+        }
+
+        public void Dismiss() => Dialog?.Dismiss();
     }
 
     public abstract class Service : ContextWrapper

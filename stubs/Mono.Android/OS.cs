@@ -415,6 +415,15 @@ namespace Android.Media
     {
         public static Android.Graphics.Bitmap CreateVideoThumbnail(string filePath, Android.Provider.ThumbnailKind kind) => new Android.Graphics.Bitmap(96, 96);
     }
+
+    /// <summary>Reads no media here: every key comes back empty.</summary>
+    public class MediaMetadataRetriever : Java.Lang.Object
+    {
+        public void SetDataSource(string path) { }
+        public string ExtractMetadata(MetadataKey keyCode) => null;
+    }
+
+    public enum MetadataKey { Duration = 9 }
 }
 
 namespace Android.Media.Projection

@@ -4,6 +4,7 @@
 // success, the instance id is a fixed token, and push messages are handed in by AndroidHost.DeliverPush.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Android.App;
 using Android.Content;
 
@@ -89,6 +90,13 @@ namespace Xamarin.Forms
     {
         public static void Init(global::Android.Content.Context activity, global::Android.OS.Bundle bundle) { }
     }
+
+    /// <summary>Names the renderer of a Forms element (the platform assembly defines it).</summary>
+    [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
+    public sealed class ExportRendererAttribute : Attribute
+    {
+        public ExportRendererAttribute(Type handler, Type target) { }
+    }
 }
 
 namespace Xamarin.Forms.Platform.Android
@@ -134,6 +142,63 @@ namespace Xamarin.Forms.Platform.Android
         {
             base.OnElementChanged(e);
             if (Control == null && e.NewElement != null) SetNativeControl(new global::Android.Webkit.WebView(Context));
+        }
+    }
+
+    /// <summary>A Forms page shown as a support fragment: the page's WebView gets the renderer an ExportRenderer names (else WebViewRenderer, which loads the url source and reports navigations to the element).</summary>
+    public static class PageExtensions
+    {
+        public static global::Android.Support.V4.App.Fragment CreateSupportFragment(this Xamarin.Forms.ContentPage page, Context context) => new PageFragment(page);
+        public static global::Android.Support.V4.App.Fragment CreateFragment(this Xamarin.Forms.ContentPage page, Context context) => new PageFragment(page);
+
+        class PageFragment : global::Android.Support.V4.App.Fragment
+        {
+            readonly Xamarin.Forms.ContentPage page;
+            public PageFragment(Xamarin.Forms.ContentPage page) { this.page = page; }
+
+            public override global::Android.Views.View OnCreateView(global::Android.Views.LayoutInflater inflater, global::Android.Views.ViewGroup container, global::Android.OS.Bundle savedInstanceState)
+            {
+                var root = new global::Android.Widget.FrameLayout(Activity);
+                if (page.Content is Xamarin.Forms.WebView webView) root.AddView(Platform.CreateRenderer(webView, Activity));
+                return root;
+            }
+        }
+    }
+
+    public static class Platform
+    {
+        static readonly System.Runtime.CompilerServices.ConditionalWeakTable<Xamarin.Forms.VisualElement, global::Android.Views.View> renderers = new System.Runtime.CompilerServices.ConditionalWeakTable<Xamarin.Forms.VisualElement, global::Android.Views.View>();
+
+        public static global::Android.Views.View GetRenderer(this Xamarin.Forms.VisualElement element) => renderers.TryGetValue(element, out var renderer) ? renderer : null;
+
+        internal static global::Android.Views.View CreateRenderer(Xamarin.Forms.WebView element, Context context)
+        {
+            var rendererType = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic)
+                .SelectMany(a => a.GetCustomAttributesData())
+                .Where(d => d.AttributeType == typeof(Xamarin.Forms.ExportRendererAttribute) && (Type)d.ConstructorArguments[0].Value == element.GetType())
+                .Select(d => (Type)d.ConstructorArguments[1].Value).FirstOrDefault();
+            var renderer = rendererType != null ? (WebViewRenderer)Activator.CreateInstance(rendererType, context) : new WebViewRenderer(context);
+            renderer.SetElement(element);
+            if (rendererType == null)
+            {
+                renderer.Control.SetWebViewClient(new NavigatingClient(element));
+                if (element.Source is Xamarin.Forms.UrlWebViewSource source) renderer.Control.LoadUrl(source.Url);
+            }
+            renderers.AddOrUpdate(element, renderer);
+            return renderer;
+        }
+
+        class NavigatingClient : global::Android.Webkit.WebViewClient
+        {
+            readonly Xamarin.Forms.WebView element;
+            public NavigatingClient(Xamarin.Forms.WebView element) { this.element = element; }
+
+            public override bool ShouldOverrideUrlLoading(global::Android.Webkit.WebView view, string url)
+            {
+                var args = new Xamarin.Forms.WebNavigatingEventArgs(Xamarin.Forms.WebNavigationEvent.NewPage, new Xamarin.Forms.UrlWebViewSource { Url = url }, url);
+                ((Xamarin.Forms.IWebViewController)element).SendNavigating(args);
+                return args.Cancel;
+            }
         }
     }
 

@@ -447,6 +447,13 @@ namespace Android.Support.Design.Widget
         }
 
         public void RemoveAllTabs() { tabs.Clear(); RemoveAllViews(); selected = null; }
+
+        /// <summary>A TabItem inflated into the layout becomes a tab; it is not kept as a child view.</summary>
+        public override void AddView(Android.Views.View child, int index, ViewGroup.LayoutParams @params)
+        {
+            if (child is TabItem item) AddTab(NewTab().SetText(item.Text));
+            else base.AddView(child, index, @params);
+        }
         public void SetTabTextColors(Color normalColor, Color selectedColor) { }
         public void SetSelectedTabIndicatorColor(int color) { }
         public void SetTabTextColors(Android.Content.Res.ColorStateList colors) { }
@@ -539,6 +546,19 @@ namespace Android.Support.Design.Widget
             public virtual void OnPageScrolled(int position, float positionOffset, int positionOffsetPixels) { }
             public virtual void OnPageSelected(int position) => tabLayout.GetTabAt(position)?.Select();
         }
+    }
+
+    /// <summary>A tab declared in layout XML (android:text); its TabLayout turns it into a tab.</summary>
+    public sealed class TabItem : Android.Views.View
+    {
+        public TabItem(Context context) : base(context) { }
+        public TabItem(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+            var text = (attrs as LayoutAttributes)?["text"];
+            if (text != null) Text = Android.Content.Res.ResourceTable.Text(text);
+        }
+
+        public string Text { get; }
     }
 
     public class TextInputLayout : LinearLayout

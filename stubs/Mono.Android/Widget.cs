@@ -212,6 +212,7 @@ namespace Android.Widget
         public Drawable Drawable { get; private set; }
         public void SetImageDrawable(Drawable drawable) => Drawable = drawable;
         public void SetImageBitmap(Bitmap bm) => Drawable = bm == null ? null : new BitmapDrawable(bm);
+        public void SetImageResource(int resId) => Drawable = Context.GetDrawable(resId);
         public void SetScaleType(ScaleType scaleType) { }
         public void SetColorFilter(Color color) { }
         public void SetColorFilter(Color color, PorterDuff.Mode mode) { }

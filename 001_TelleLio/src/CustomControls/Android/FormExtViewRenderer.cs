@@ -87,7 +87,7 @@ namespace CustomControls.Android
                 Control.RemoveJavascriptInterface("touchend");
                 Control.RemoveJavascriptInterface("submitted");
 
-                var myElement = e.OldElement as StripeFormView;
+                var myElement = e.OldElement as FormExtView;
                 myElement.Cleanup();
             }
             if (e.NewElement != null)

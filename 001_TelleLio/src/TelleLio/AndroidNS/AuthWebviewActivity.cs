@@ -58,7 +58,7 @@ namespace TelleLio.AndroidNS
 		protected override void OnCreate(Bundle savedInstanceState)
 		{
 			base.OnCreate(savedInstanceState);
-			BaseActivity.RegisterSubclass(this);
+			RegisterSubclass(this);
 			SetContentView(Resource.Layout.AuthWebviewActivity);
 
 			String url = this.Intent.GetStringExtra("url");

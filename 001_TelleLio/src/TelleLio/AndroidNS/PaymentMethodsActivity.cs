@@ -16,7 +16,7 @@ using Android.Views;
 using Android.Widget;
 using TelleLio.AndroidNS.fragments;
 using TelleLio.AndroidNS.Helpers;
-using TelleLio.AndroidNS.Helpers.ThemeHelper;
+using static TelleLio.AndroidNS.Helpers.ThemeHelper;
 using TelleLio.AndroidNS.backend;
 using TelleLio.Models.Enums;
 using Newtonsoft.Json;

@@ -24,7 +24,6 @@ using SharedCore.DataServices.Implementation;
 using Newtonsoft.Json;
 using TelleLio.Models.Enums;
 using Xamarin.Auth;
-using SharedCore.DataServices.Data;
 using TelleLio.AndroidNS.Delegates;
 
 namespace TelleLio.AndroidNS

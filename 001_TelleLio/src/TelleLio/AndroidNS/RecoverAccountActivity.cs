@@ -150,7 +150,7 @@ namespace TelleLio.AndroidNS
             }
             // The custom mask is applied before ApplyMask, so the phone field is formatted with
             // the mask passed in from the caller.
-            mPhoneTextChangeListener = new MaskedTextFieldDelegate(etPhone);
+            mPhoneTextChangeListener = new MaskedTextFieldDelegate(etPhone, MaskedTextFieldTypes.Custom);
             etPhone.AddTextChangedListener(mPhoneTextChangeListener);
             mPhoneTextChangeListener.ApplyCustomMask(mPhoneMask);
             mPhoneTextChangeListener.ApplyMask(etPhone);

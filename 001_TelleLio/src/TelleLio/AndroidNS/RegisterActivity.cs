@@ -109,7 +109,7 @@ namespace TelleLio.AndroidNS
             };
 
             tvRegister = FindViewById<ThemeTextView>(Resource.Id.tvRegister);
-            tvRegister.Type = TelleLio.AndroidNS.Helpers.ThemeHelper.LabelType.Title;
+            tvRegister.Type = LabelType.Title;
             tvRegister.Text = TelleLioCore.AppLocalization.Labels.menu_register;
 
             txtCompany = FindViewById<EditText>(Resource.Id.txtCompany);
@@ -164,9 +164,9 @@ namespace TelleLio.AndroidNS
             btnRecoverAccount.Text = TelleLioCore.AppLocalization.Labels.common_recoverAccount;
             btnRecoverAccount.Click += GoToRecoverActivity;
 
-            tvRecoverLabel.Type = TelleLio.AndroidNS.Helpers.ThemeHelper.LabelType.SubtitleText;
-            tvRegisterErrorTitle.Type = TelleLio.AndroidNS.Helpers.ThemeHelper.LabelType.TitleText;
-            tvRegisterErrorMsg.Type = TelleLio.AndroidNS.Helpers.ThemeHelper.LabelType.Text;
+            tvRecoverLabel.Type = LabelType.SubtitleText;
+            tvRegisterErrorTitle.Type = LabelType.TitleText;
+            tvRegisterErrorMsg.Type = LabelType.Text;
             HideAccountExistingError();
 
             tilBusinessName.Enabled = false;

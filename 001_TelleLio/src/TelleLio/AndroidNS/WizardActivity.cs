@@ -41,7 +41,7 @@ namespace TelleLio.AndroidNS
 {
     [Activity(Label = "Wizard", Icon = "@drawable/ic_launcher", Theme = "@style/MyAppTheme",
         WindowSoftInputMode = SoftInput.AdjustResize | SoftInput.StateHidden, MainLauncher = false)]
-    public class WizardActivity : BaseActivity
+    public partial class WizardActivity : BaseActivity
     {
         object mBookingTimerLock = new object();
         public List<FormValidationItem> mQuoteForms = new List<FormValidationItem>();

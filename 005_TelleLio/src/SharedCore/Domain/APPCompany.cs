@@ -24,6 +24,25 @@ namespace SharedCore.Domain
         public bool HasInAppChat { get; set; }
         public bool ShowClasses { get; set; }
         public bool ShowLoyalty { get; set; }
+        public bool AllowClientBooking { get; set; }
+        public bool StickyBooking { get; set; }
+        public bool NoPrePay { get; set; }
+        public bool NoBalancePay { get; set; }
+        public int MultiQuoteLimit { get; set; }
+        public bool IsAutomotive { get; set; }
+        public bool ShowPromo { get; set; }
+        public bool ShowPhotos { get; set; }
+        public bool ShowVideos { get; set; }
+        public bool ShowBlog { get; set; }
+        public bool ShowShop { get; set; }
+        public string AndroidAppLink { get; set; }
+        public string FacebookPageLink { get; set; }
+        public string InstagramLink { get; set; }
+        public string TikTokProfileLink { get; set; }
+        public string StripePK { get; set; }
+        public bool IsStripeConnect { get; set; }
+        public string StripeClientConnectID { get; set; }
+        public byte[] Logo { get; set; }
 
         [ForeignKey(typeof(APPAddress))]
         public long AddressId { get; set; }
@@ -53,6 +72,25 @@ namespace SharedCore.Domain
             this.HasInAppChat = pRet.Company.HasInAppChat;
             this.ShowClasses = pRet.Company.ShowClasses;
             this.ShowLoyalty = pRet.Company.ShowLoyalty;
+            this.AllowClientBooking = pRet.Company.AllowClientBooking;
+            this.StickyBooking = pRet.Company.StickyBooking;
+            this.NoPrePay = pRet.Company.NoPrePay;
+            this.NoBalancePay = pRet.Company.NoBalancePay;
+            this.MultiQuoteLimit = pRet.Company.MultiQuoteLimit;
+            this.IsAutomotive = pRet.Company.IsAutomotive;
+            this.ShowPromo = pRet.Company.ShowPromo;
+            this.ShowPhotos = pRet.Company.ShowPhotos;
+            this.ShowVideos = pRet.Company.ShowVideos;
+            this.ShowBlog = pRet.Company.ShowBlog;
+            this.ShowShop = pRet.Company.ShowShop;
+            this.AndroidAppLink = pRet.Company.AndroidAppLink;
+            this.FacebookPageLink = pRet.Company.FacebookPageLink;
+            this.InstagramLink = pRet.Company.InstagramLink;
+            this.TikTokProfileLink = pRet.Company.TikTokProfileLink;
+            this.StripePK = pRet.Company.StripePK;
+            this.IsStripeConnect = pRet.Company.IsStripeConnect;
+            this.StripeClientConnectID = pRet.Company.StripeClientConnectID;
+            this.Logo = pRet.Company.Logo;
         }
     }
 }

@@ -14,6 +14,7 @@ namespace SharedCore.Domain
         [PrimaryKey, Indexed]
         public long FormDataId { get; set; }
         public long FormId { get; set; }
+        public string FormName { get; set; }
         public long UserId { get; set; }
         public bool CanWrite { get; set; }
         public bool CanEditAfterSubmit { get; set; }
@@ -27,6 +28,7 @@ namespace SharedCore.Domain
         public APPForm(BIForm pForm, BIFormData pFormData)
         {
             this.FormId = pForm.FormId;
+            this.FormName = pForm.FormName;
             this.FormDataId = pFormData.Id;
             this.CanWrite = true;
         }

@@ -2,6 +2,7 @@ using SQLite;
 using SQLiteNetExtensions.Attributes;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using TelleLio.Models.Models;
 
 namespace SharedCore.Domain
@@ -18,13 +19,28 @@ namespace SharedCore.Domain
         public string Name { get; set; }
         public bool Deactivated { get; set; }
         public string ItemSummaryStr { get; set; }
+        public string ShortDescription { get; set; }
+        public string Description { get; set; }
+        public string ExpiryDescription { get; set; }
+        public decimal Price { get; set; }
+        public byte[] Photo { get; set; }
+        public bool SoldOut { get; set; }
+        public bool ClientLimitReached { get; set; }
+        public bool IsServicesPackage { get; set; }
+        public bool IsClassesPackage { get; set; }
+        public long TotalServicesIncluded { get; set; }
 
         [Ignore]
         public List<string> ItemSummary { get; set; }
+        [Ignore]
+        public List<BICompanyLocation> AvailableLocations { get; set; }
+        [Ignore]
+        public APPPricingDetails PricingDetails { get; set; }
 
         public APPPackage()
         {
             this.ItemSummary = new List<string>();
+            this.AvailableLocations = new List<BICompanyLocation>();
         }
 
         public APPPackage(BIPackage pPackage) : this()
@@ -37,6 +53,32 @@ namespace SharedCore.Domain
             {
                 this.ItemSummary = pPackage.ItemSummary;
             }
+            this.ShortDescription = pPackage.ShortDescription;
+            this.Description = pPackage.Description;
+            this.ExpiryDescription = pPackage.ExpiryDescription;
+            this.Price = pPackage.Price;
+            this.Photo = pPackage.Photo;
+            this.SoldOut = pPackage.SoldOut;
+            this.ClientLimitReached = pPackage.ClientLimitReached;
+            this.IsServicesPackage = pPackage.IsServicesPackage;
+            this.IsClassesPackage = pPackage.IsClassesPackage;
+            this.TotalServicesIncluded = pPackage.Services?.Sum(x => x.TotalIncluded) ?? 0;
+            if (pPackage.AvailableLocations != null)
+            {
+                this.AvailableLocations = pPackage.AvailableLocations;
+            }
+        }
+
+        /// <summary>The price of buying the package: nothing is paid yet, so the balance is the total.</summary>
+        public APPPricingDetails GetPricing()
+        {
+            return new APPPricingDetails
+            {
+                Price = Price,
+                SubTotal = Price,
+                Total = Price,
+                Balance = Price
+            };
         }
 
         public override int GetHashCode()
@@ -65,6 +107,12 @@ namespace SharedCore.Domain
         public bool AutoRedeem { get; set; }
         public DateTime? LastRedeemedOn { get; set; }
         public long LastRedeemedServiceId { get; set; }
+        public string PackageName { get; set; }
+        public string LocationName { get; set; }
+        public DateTime PurchaseExpirationDate { get; set; }
+        public bool IsExpired { get; set; }
+        /// <summary>How many bookings the package allows in all (the included quantities added up).</summary>
+        public long TotalRedemptions { get; set; }
 
         [Ignore]
         public APPService LastRedeemedService { get; set; }
@@ -88,6 +136,11 @@ namespace SharedCore.Domain
             this.AutoRedeem = pPackage.AutoRedeem;
             this.LastRedeemedOn = pPackage.LastRedeemedOn;
             this.LastRedeemedServiceId = pPackage.LastRedeemedServiceId;
+            this.PackageName = pPackage.PackageName;
+            this.LocationName = pPackage.LocationName;
+            this.PurchaseExpirationDate = pPackage.PurchaseExpirationDate;
+            this.IsExpired = pPackage.IsExpired;
+            this.TotalRedemptions = pPackage.Services?.Sum(x => x.TotalIncluded) ?? 0;
         }
     }
 
@@ -107,6 +160,8 @@ namespace SharedCore.Domain
         public long NumberAvailable { get; set; }
         [Ignore]
         public APPService Service { get; set; }
+        [Ignore]
+        public string ServiceName => Service?.Name;
 
         public PackagedServiceQuantity()
         {

@@ -29,6 +29,10 @@ namespace SharedCore.Domain
         public bool HasProfilePhoto { get; set; }
         public string LoyaltyLevel { get; set; }
         public long LoyaltyPoints { get; set; }
+        /// <summary>The colour (#rrggbb) of the user's loyalty tier, for the home loyalty bar.</summary>
+        public string LoyaltyColor { get; set; }
+        [Ignore]
+        public bool HasLoyalty => !string.IsNullOrEmpty(LoyaltyLevel);
         public string TierId { get; set; }
         public string ReferralCode { get; set; }
         public bool CanChat { get; set; }

@@ -1,6 +1,8 @@
 using SQLite;
 using SQLiteNetExtensions.Attributes;
 using System;
+using System.Collections.Generic;
+using TelleLio.Models.Enums;
 using TelleLio.Models.Models;
 
 namespace SharedCore.Domain
@@ -15,7 +17,8 @@ namespace SharedCore.Domain
         [Indexed]
         public long UserId { get; set; }
         public string Brand { get; set; }
-        public string Type { get; set; }
+        /// <summary>The payment provider (PaymentType): saved cards are Stripe's.</summary>
+        public long Type { get; set; }
         public string Last4 { get; set; }
         public long ExpiryMonth { get; set; }
         public long ExpiryYear { get; set; }
@@ -30,7 +33,7 @@ namespace SharedCore.Domain
             this.CardId = pPayment.CardId;
             this.UserId = pUserId;
             this.Brand = pPayment.Brand;
-            this.Type = pPayment.Type;
+            this.Type = PaymentType.Stripe;
             this.Last4 = pPayment.Last4;
             this.ExpiryMonth = pPayment.ExpiryMonth;
             this.ExpiryYear = pPayment.ExpiryYear;
@@ -162,7 +165,8 @@ namespace SharedCore.Domain
     }
 
     /// <summary>
-    /// Local row of a queued or saved upload draft.
+    /// Local row of a queued or saved upload draft: the post being written (text, price, who it
+    /// goes to, when it is published and expires), its file, and the server post once created.
     /// </summary>
     public class BIUploadDraft
     {
@@ -170,6 +174,48 @@ namespace SharedCore.Domain
         public long Id { get; set; }
         public string FileUrl { get; set; }
         public int MediaType { get; set; }
+        public bool IsDraft { get; set; }
+        public long PostId { get; set; }
+        public string Album { get; set; }
+        public long AlbumId { get; set; }
+        public int Section { get; set; }
+        public string Title { get; set; }
+        public string Content { get; set; }
+        public string Code { get; set; }
+        public string Link { get; set; }
+        public bool PublicContent { get; set; }
+        public decimal? ContentPrice { get; set; } = 0;
+        public decimal? PromoPrice { get; set; } = 0;
+        public decimal Discount { get; set; }
+        public bool DiscountIsDollarValue { get; set; }
+        public string DiscountCode { get; set; }
+        public bool PushEnabled { get; set; }
+        public bool SmsEnabled { get; set; }
+        public string PushContent { get; set; }
+        public string RecipientOption { get; set; }
+        public string LandingPage { get; set; }
+        public string ActionButton { get; set; }
+        public string Service { get; set; }
+        public bool DelayedUpload { get; set; }
+        public DateTime UploadDateTime { get; set; }
+        public bool Expires { get; set; }
+        public DateTime Expiry { get; set; }
+        public DateTime ManualDate { get; set; }
+        public DateTime ManualDateRangeStart { get; set; }
+        public DateTime ManualDateRangeEnd { get; set; }
+        public string RecipientLoyaltiesJson { get; set; }
+        public string RecipientServicesJson { get; set; }
+        public string RecipientNamesJson { get; set; }
+        public string RecipientAppointmentsJson { get; set; }
+
+        [Ignore]
+        public List<string> RecipientLoyalties { get; set; } = new List<string>();
+        [Ignore]
+        public List<string> RecipientServices { get; set; } = new List<string>();
+        [Ignore]
+        public List<string> RecipientNames { get; set; } = new List<string>();
+        [Ignore]
+        public List<string> RecipientAppointments { get; set; } = new List<string>();
     }
 
     /// <summary>

@@ -53,6 +53,7 @@ namespace SharedCore.Enums
         Promo,
         Video,
         Blog,
+        Notification,
     }
 
     /// <summary>

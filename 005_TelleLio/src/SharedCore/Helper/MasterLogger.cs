@@ -14,6 +14,11 @@ namespace SharedCore.Helper
             Write(pMessage, pException?.ToString());
         }
 
+        public static void LogMsg(Exception pException)
+        {
+            Write(pException.Message, pException.ToString());
+        }
+
         /// <summary>
         /// For callers that are not async (the store itself, before it is ready): console only.
         /// </summary>

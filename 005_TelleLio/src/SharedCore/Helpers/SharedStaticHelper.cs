@@ -8,10 +8,17 @@ namespace SharedCore.Helpers
 {
     public static class SharedStaticHelper
     {
+        /// <summary>One @ with a name before it and a dotted domain after it, no spaces.</summary>
+        public static bool IsValidEmail(string pEmail)
+        {
+            return !string.IsNullOrWhiteSpace(pEmail)
+                && System.Text.RegularExpressions.Regex.IsMatch(pEmail.Trim(), @"^[^@\s]+@[^@\s]+\.[^@\s]+$");
+        }
+
         /// <summary>
         /// "$1,234.50" → 1234.50: the digits, the sign and the decimal point of the text.
         /// </summary>
-        public static decimal ToDecimalFromMoneyFormattedDecimal(string pText)
+        public static decimal ToDecimalFromMoneyFormattedDecimal(this string pText)
         {
             var sep = CultureInfo.CurrentCulture.NumberFormat.CurrencyDecimalSeparator;
             var clean = new StringBuilder();

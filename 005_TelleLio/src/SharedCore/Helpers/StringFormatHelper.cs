@@ -65,6 +65,11 @@ namespace SharedCore.Helpers
         /// <summary>
         /// E.g. "Tuesday, March 5".
         /// </summary>
+        public static string GetFullDate(this DateTime pDate)
+        {
+            return pDate.ToString("dddd, MMMM d, yyyy");
+        }
+
         public static string GetWeekdayMonthDayLong(this DateTime pDate)
         {
             return pDate.ToString("dddd, MMMM d");

@@ -9,7 +9,6 @@ using TelleLioCore.Managers;
 using SharedCore.AuthServices;
 using SharedCore.DataServices.Implementation;
 using SharedCore.Domain;
-using SharedCore.Messages;
 using System;
 using System.Collections.Generic;
 using System.Threading;

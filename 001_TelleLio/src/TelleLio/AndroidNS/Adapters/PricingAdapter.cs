@@ -16,7 +16,6 @@ using TelleLio.Models;
 using TelleLio.Models.Enums;
 using TelleLio.Models.Helpers;
 using TelleLio.Models.Models;
-using TelleLio.SharedCore.Domain.Interfaces;
 using TelleLioCore;
 using SharedCore.Domain;
 using SharedCore.Helpers;

@@ -393,8 +393,8 @@ namespace TelleLio.AndroidNS.fragments
                 var txtLength = convertView.FindViewById<ThemeTextView>(Resource.Id.txtRowLength);
                 var linPosLayout = convertView.FindViewById<LinearLayout>(Resource.Id.linPosition);
 
-                txtName.Type = SharedCore.Helpers.LabelType.SubtitleText;
-                txtPrice.Type = SharedCore.Helpers.LabelType.SubtitleText;
+                txtName.Type = LabelType.SubtitleText;
+                txtPrice.Type = LabelType.SubtitleText;
 
                 txtName.Text = item.FirstName;
                 txtJob.Text = item.Position;

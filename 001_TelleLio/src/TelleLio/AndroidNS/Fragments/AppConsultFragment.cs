@@ -315,7 +315,7 @@ namespace TelleLio.AndroidNS.fragments
         {
             try
             {
-                mFloatingViewAnimation.Set(topMargin: 20, duration: 500);
+                mFloatingViewAnimation.Set(null, 20, null, null, 500);
                 llFloatingView.StartAnimation(mFloatingViewAnimation);
                 ivToggleView.SetImageDrawable(mActivity.GetDrawable(Resource.Drawable.cancel_selected));
                 mIsListUp = true;
@@ -334,11 +334,11 @@ namespace TelleLio.AndroidNS.fragments
                 // pinned 175 dp above the bottom. Otherwise it sits just under the details.
                 if (listHeight > (screenHeight - StaticHelper.ConvertDpToPixels(150, mActivity)))
                 {
-                    mFloatingViewAnimation.Set(topMargin: (int)(screenHeight - StaticHelper.ConvertDpToPixels(175, mActivity)), duration: 500);
+                    mFloatingViewAnimation.Set(null, (int)(screenHeight - StaticHelper.ConvertDpToPixels(175, mActivity)), null, null, 500);
                 }
                 else
                 {
-                    mFloatingViewAnimation.Set(topMargin: llDetailContainer.MeasuredHeight, duration: 500);
+                    mFloatingViewAnimation.Set(null, llDetailContainer.MeasuredHeight, null, null, 500);
                 }
                 llFloatingView.StartAnimation(mFloatingViewAnimation);
 
@@ -728,7 +728,7 @@ namespace TelleLio.AndroidNS.fragments
             {
                 Intent intent = new Intent(MediaStore.ActionImageCapture);
 
-                global::Java.IO.File mediaDir = new global::Java.IO.File(global::Android.OS.Environment.ExternalStorageDirectory.AbsolutePath + "/" + BrandProperties.CompanyName);
+                global::Java.IO.File mediaDir = new global::Java.IO.File(global::Android.OS.Environment.ExternalStorageDirectory.AbsolutePath + "/" + TelleLio.Models.Utils.BrandProperties.CompanyName);
                 mediaDir.Mkdir();
                 global::Java.IO.File capturedPhoto = new global::Java.IO.File(mediaDir, System.Guid.NewGuid() + ".jpg");
                 capturedPhoto.CreateNewFile();

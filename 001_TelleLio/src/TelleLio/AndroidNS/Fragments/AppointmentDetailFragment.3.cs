@@ -21,6 +21,7 @@ using TelleLio.AndroidNS.Helpers;
 using TelleLio.AndroidNS.Listeners;
 using TelleLio.AndroidNS.Subclasses;
 using TelleLio.Models;
+using TelleLio.Models.Enums;
 using TelleLio.Models.Models;
 using BookItCore;
 using BookItCore.AppLocalization;
@@ -198,7 +199,7 @@ namespace TelleLio.AndroidNS.fragments
                                 {
                                     if (AWController.mRequestItem.MobileAddress != null
                                         && AWController.mRequestItem.MobileLocationDistance != null)
-                                        locationId = AWController.mRequestItem.MobileLocationDistance.FromLocationId;
+                                        locationId = AWController.mRequestItem.MobileLocationDistance.FromLocationId ?? 0;
                                 }
 
                                 // Checks the add-ons of AWController.mService but filters those of

@@ -23,7 +23,7 @@ using SharedCore.Helpers;
 using SharedCore.WebServices;
 using TelleLio.AndroidNS.lib;
 using TelleLioCore;
-using static TelleLioCore.AppLocalization;
+using TelleLioCore.AppLocalization;
 using static TelleLio.AndroidNS.CommonCode.App;
 using TelleLio.Models;
 using TelleLio.Models.Enums;
@@ -92,7 +92,7 @@ namespace TelleLio.AndroidNS.fragments
                     ThreadPool.QueueUserWorkItem(async state =>
                     {
                         WebHandler handler = new WebHandler();
-                        var purchasedPackage = await handler.CheckAvailablePackageForRedemption(TelleLioApp.Auth, item.id, appt.ServiceId);
+                        var purchasedPackage = await handler.CheckAvailablePackageForRedemption(TelleLioApp.Auth, item.Id, appt.ServiceId);
                         // The callback passed to ReserveQuote only hides the button's spinner.
                         // When the reservation fails, the button and the appointment's package ids
                         // stay as they were.
@@ -118,7 +118,7 @@ namespace TelleLio.AndroidNS.fragments
 
                             mActivity.RunOnUiThread(() =>
                             {
-                                serviceDetailView.tvRedeemedPackage.Text = item.text;
+                                serviceDetailView.tvRedeemedPackage.Text = item.Title;
                                 serviceDetailView.tvRedeemedPackage.Visibility = ViewStates.Visible;
 
                                 // These fields are passed to later ReserveQuote calls, for example

@@ -87,7 +87,7 @@ namespace TelleLio.AndroidNS.fragments
                        // not from pItems.
                        APPScheduleListItem sItem = new APPScheduleListItem(mAppointments.First(), ScheduleItemType.Appointment);
                        Data.RemoveScheduledItemFromCache(TelleLioApp.Auth, sItem);
-                       this.Alert(Labels.appt_paymentNotProcessed, 
+                       mActivity.Alert(Labels.appt_paymentNotProcessed, 
                            string.Format(Messages.appt_paymentRequired_notBooked, StringFormatHelper.Get12HrTime(pItems[0].TimeFrom),pItems[0].ServiceName),
                            Labels.common_ok,
                            Labels.common_tryAgain,
@@ -249,7 +249,7 @@ namespace TelleLio.AndroidNS.fragments
                                 StringFormatHelper.Get12HrTime(mAppointments[0].TimeFrom),
                                 mAppointments[0].ServiceName);
                             }
-                            this.Alert(Labels.appt_status_paymentRequired, message, () =>
+                            mActivity.Alert(Labels.appt_status_paymentRequired, message, () =>
                             {
                             });
                             mNotifiedDelinquencyDone = true;

@@ -284,7 +284,7 @@ namespace TelleLio.AndroidNS.fragments
 				// pkg is looked up in the user's packages, while availability is checked against
 				// the appointment's own list; only that check guards the use of pkg below.
 				var pkg = mCurrentUserPackages.FirstOrDefault(x => x.PackagePurchaseId == pRedeemSpecificPackage.PackagePurchaseId);
-				var list = pAppt.PricingDetails.AvailablePackages;
+				var list = pAppt.PackagesAvailableIn ?? new List<BIPackage>();
 				packageAvailable = list.Any(x => x.PackagePurchaseId == pRedeemSpecificPackage.PackagePurchaseId);
 
 				if (!packageAvailable)
@@ -311,7 +311,7 @@ namespace TelleLio.AndroidNS.fragments
 							// ReserveQuote may have replaced entries in mAppointments; SetupArrays
 							// rebuilds its display lists in the current language.
 							var newAppt = mAppointments.FirstOrDefault(x => x.ServiceId == pAppt.ServiceId && x.TimeFrom == pAppt.TimeFrom);
-							newAppt.SetupArrays(TelleLioCore.AppLocalization.Language);
+							newAppt.SetupArrays(SharedCore.Helpers.LanguageHelper.GetDeviceLanguage());
 
 							pButton.HideLoading();
 							{

@@ -27,6 +27,7 @@ using SharedCore.Helpers;
 using SharedCore.WebServices;
 using Xamarin.Forms.Platform.Android;
 using Android.Support.V4.App;
+using Environment = System.Environment;
 
 namespace TelleLio.AndroidNS.fragments
 {
@@ -375,7 +376,7 @@ namespace TelleLio.AndroidNS.fragments
                     var fileName = "Lannenix_Appointment_" + $"{DateTime.Now.Ticks}.png";
                     var type = "image/png";
                     var result = await handler.UploadPhotoFor(BookItApp.Auth, this, fileName, type, item,
-                        appt.AppointmentId
+                        appt.AppointmentId, null
                     );
 
                     if (result.Success)

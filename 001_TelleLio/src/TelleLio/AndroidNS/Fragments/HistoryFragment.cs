@@ -17,7 +17,7 @@ using SharedCore.WebServices;
 
 namespace TelleLio.AndroidNS.fragments
 {
-    public class HistoryFragment : Android.Support.V4.App.Fragment
+    public class ActivityHistoryFragment : Android.Support.V4.App.Fragment
     {
         ListView lsvHistory;
         HistoryAdapter adapter;

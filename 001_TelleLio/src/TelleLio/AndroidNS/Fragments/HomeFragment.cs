@@ -204,7 +204,7 @@ namespace TelleLio.AndroidNS.fragments
             tvCompanyBadge.Visibility = ViewStates.Gone;
             // The business name and switcher show only in the Generic app type. Otherwise they
             // stay hidden, as set just above.
-            if (SharedConfig.AppType == SharedCore.Enums.AppType.Generic)
+            if (SharedConfig.AppType == SharedCore.AppType.Generic)
             {
                 llBadge.Visibility = ViewStates.Visible;
                 tvCompanyName.Text = BookItApp.CurrentCompany.CompanyName;
@@ -491,7 +491,7 @@ namespace TelleLio.AndroidNS.fragments
         {
             // Only the Generic app type shows the business switcher, so counts are fetched only
             // there. In other app types the badge stays hidden, as set in OnViewCreated.
-            if (SharedConfig.AppType == SharedCore.Enums.AppType.Generic)
+            if (SharedConfig.AppType == SharedCore.AppType.Generic)
             {
                 if (tvCompanyBadge != null)
                 {
@@ -1341,7 +1341,7 @@ namespace TelleLio.AndroidNS.fragments
                                         StaticHelper.GetDeviceID(),
                                         StaticHelper.GetScreenWidthPx(),
                                         StaticHelper.GetDeviceType(),
-                                        new APPUser(ret));
+                                        new APPUser(ret), item.LoginMethod);
 
                             // The logged-in flag is written with Commit, which writes at once,
                             // before the home screen restarts.

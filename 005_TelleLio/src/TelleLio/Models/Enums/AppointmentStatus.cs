@@ -18,5 +18,16 @@ namespace TelleLio.Models.Enums
         public const long PendingClientApproval = InProgress_C;
         public const long PendingSalonApproval = InProgress_E;
         public const long Completed = Complete;
+
+        // The customer app's names: the same statuses, and the payment states the server reports
+        // for a client's appointment (after 7, Deleted).
+        public const long Pending = Requested;
+        public const long PendingApproval = InProgress_C;
+        public const long ClientCancelled = Cancelled;
+        public const long ClientCompleted = Complete;
+        public const long AwaitingPayment = 8;
+        public const long DelinquentPending = 9;
+        public const long Paid = 10;
+        public const long Redeemed = 11;
     }
 }

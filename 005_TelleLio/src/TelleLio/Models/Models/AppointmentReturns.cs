@@ -52,6 +52,16 @@ namespace TelleLio.Models.Models
 	public class BIQuoteReturn : GenericSvcReturn<BIQuoteReturn>
 	{
 		public BIQuote Quote { get; set; }
+		public bool IsExpired { get; set; }
+	}
+
+	/// <summary>
+	/// The package a client bought (PurchasedId) that can pay for a service, if any.
+	/// </summary>
+	public class BIPackageRedemptionReturn : GenericSvcReturn<BIPackageRedemptionReturn>
+	{
+		public long? PackageId { get; set; }
+		public long? PurchasedId { get; set; }
 	}
 
 	public class BIServiceConsultationReturn : GenericSvcReturn<BIServiceConsultationReturn>

@@ -18,6 +18,25 @@ namespace TelleLio.Models.Models
 		public bool HasInAppChat { get; set; }
 		public bool ShowClasses { get; set; }
 		public bool ShowLoyalty { get; set; }
+		public bool AllowClientBooking { get; set; }
+		public bool StickyBooking { get; set; }
+		public bool NoPrePay { get; set; }
+		public bool NoBalancePay { get; set; }
+		public int MultiQuoteLimit { get; set; }
+		public bool IsAutomotive { get; set; }
+		public bool ShowPromo { get; set; }
+		public bool ShowPhotos { get; set; }
+		public bool ShowVideos { get; set; }
+		public bool ShowBlog { get; set; }
+		public bool ShowShop { get; set; }
+		public string AndroidAppLink { get; set; }
+		public string FacebookPageLink { get; set; }
+		public string InstagramLink { get; set; }
+		public string TikTokProfileLink { get; set; }
+		public string StripePK { get; set; }
+		public bool IsStripeConnect { get; set; }
+		public string StripeClientConnectID { get; set; }
+		public byte[] Logo { get; set; }
 	}
 
 	public class BICompanyLocation : BaseModel
@@ -38,6 +57,7 @@ namespace TelleLio.Models.Models
 			EmployeeLocations = new List<BICompanyLocation>();
 		}
 		public long EmployeeId { get; set; }
+		public long CompanyId { get; set; }
 		public string FirstName { get; set; }
 		public string LastName { get; set; }
 		public string Position { get; set; }

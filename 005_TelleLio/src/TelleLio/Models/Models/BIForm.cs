@@ -13,6 +13,7 @@ namespace TelleLio.Models.Models
 			FormData = new List<BIFormData>();
 		}
 		public long FormId { get; set; }
+		public string FormName { get; set; }
 		public List<BIFormData> FormData { get; set; }
 	}
 

@@ -41,11 +41,23 @@ namespace TelleLio.Models.Models
 		public string InStoreConsultationMessage { get; set; }
 		public BIConsultationOption InAppConsultationOption { get; set; }
 		public BIServiceCancellationOptions CancellationOptions { get; set; }
+		public BIServiceMobileOptions MobileOptions { get; set; }
 		public List<BIServiceDiscount> DiscountCodes { get; set; }
 		public List<BIServicePhoto> Photos { get; set; }
 		public List<long> LocationIds { get; set; }
 		public List<BICompanyLocation> Locations { get; set; }
 		public List<BIAddOn> AddOns { get; set; }
+		public bool AddOnsAllowed { get; set; }
+		public List<BIEmployee> Employees { get; set; }
+		public List<BIEmployee> ConsultationEmployees { get; set; }
+		public bool HideStaffSelectionDuringBooking { get; set; }
+		public bool IsMultiQtyService { get; set; }
+		public int? MinQty { get; set; }
+		public int? MaxQty { get; set; }
+		public string QtyPromptLabel { get; set; }
+		public string QtyPromptMessage { get; set; }
+		/// <summary>Whether the client may book this service now, and why not.</summary>
+		public SvcReturn CanBeBooked { get; set; }
 	}
 
 	public class BIServicePhoto
@@ -68,10 +80,29 @@ namespace TelleLio.Models.Models
 		public decimal CancellationCharge { get; set; }
 		public bool CancellationAcceptanceRequired { get; set; }
 		public bool CancellationToBeAgreed { get; set; }
+		public string CancellationMessage { get; set; }
 	}
 
+	/// <summary>
+	/// Travel pricing of a mobile service: free up to MobileFreeDistance km, beyond it
+	/// MobileOutsideMaxPrice per km (MobileOutsideMaxType "K") or as one flat charge.
+	/// </summary>
+	public class BIServiceMobileOptions
+	{
+		public int MobileFreeDistance { get; set; }
+		public string MobileOutsideMaxType { get; set; }
+		public decimal MobileOutsideMaxPrice { get; set; }
+	}
+
+	/// <summary>
+	/// An extra charge on a booking (a fee), shown on the receipt when DefaultDisplayOnReceipt.
+	/// </summary>
 	public class BIServiceCharge
 	{
+		public long ChargeId { get; set; }
+		public string ChargeDisplayName { get; set; }
+		public decimal ChargeAmount { get; set; }
+		public bool? DefaultDisplayOnReceipt { get; set; }
 	}
 
 	/// <summary>
@@ -117,6 +148,10 @@ namespace TelleLio.Models.Models
 		public bool Active { get; set; }
 		public bool IsPurchased { get; set; }
 		public bool IsDelinquent { get; set; }
+		/// <summary>The appointment's add-on row: 0 until stored; Deleted marks one to remove.</summary>
+		public long Id { get; set; }
+		public bool Deleted { get; set; }
+		public List<BICompanyLocation> Locations { get; set; }
 	}
 
 	/// <summary>
@@ -142,6 +177,19 @@ namespace TelleLio.Models.Models
 		public List<string> ItemSummary { get; set; }
 		public List<BIPackagedService> Services { get; set; }
 		public BIPackageOptions PackageOptions { get; set; }
+		public string ShortDescription { get; set; }
+		public string Description { get; set; }
+		public string ExpiryDescription { get; set; }
+		public decimal Price { get; set; }
+		public byte[] Photo { get; set; }
+		public bool SoldOut { get; set; }
+		public bool ClientLimitReached { get; set; }
+		public bool IsServicesPackage { get; set; }
+		public bool IsClassesPackage { get; set; }
+		public List<BICompanyLocation> AvailableLocations { get; set; }
+		public string LocationName { get; set; }
+		public DateTime PurchaseExpirationDate { get; set; }
+		public bool IsExpired { get; set; }
 	}
 
 	public class BIPackageOptions
@@ -177,6 +225,8 @@ namespace TelleLio.Models.Models
 	{
 		public long ItemId { get; set; }
 		public long ServiceId { get; set; }
+		public long EmployeeId { get; set; }
+		public DateTime AddedOn { get; set; }
 		public DateTime RequestedDate { get; set; }
 		public TimeSpan? EndTime { get; set; }
 		public bool IsExpired { get; set; }

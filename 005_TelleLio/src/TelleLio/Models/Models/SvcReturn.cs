@@ -10,4 +10,19 @@ namespace TelleLio.Models.Models
 			return GenericSvcReturn<SvcReturn>.FromCoreReturn<SvcReturn>(pRet, pLang);
 		}
 	}
+
+	/// <summary>
+	/// Outcome of a check made on the device (e.g. form validation): success or the message to show.
+	/// </summary>
+	public class StatusReturn
+	{
+		public StatusReturn(bool pSuccess, string pMessage)
+		{
+			Success = pSuccess;
+			Message = pMessage;
+		}
+
+		public bool Success { get; set; }
+		public string Message { get; set; }
+	}
 }

@@ -104,6 +104,11 @@ namespace TelleLio.Models.RequestModels.Impl
         public bool BypassEquipment { get; set; }
 
         /// <summary>
+        /// Set when the quote moves an existing appointment rather than booking a new one.
+        /// </summary>
+        public bool ForReschedule { get; set; }
+
+        /// <summary>
         /// Gets or sets the Items
         /// </summary>
         public List<QuoteItemRequest> Items { get; set; }

@@ -1,8 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using TelleLio.Models.Models;
 
-namespace TelleLio.Models.Models
+namespace SharedCore.Domain
 {
 	/// <summary>
 	/// Common part of the posts shown in the app (blogs, photos, promos, videos), built from a BIPost.
@@ -22,8 +23,9 @@ namespace TelleLio.Models.Models
 			Link = pPost.Link;
 			IsLocked = pPost.IsLocked;
 			IsPurchased = pPost.IsPurchased;
-			LockPrice = pPost.Price ?? 0;
+			LockPrice = pPost.Price;
 			LockDescription = pPost.ShortDescription;
+			PricingDetails = new APPPricingDetails(pPost);
 			Resources = BIPostResource.TranslateFromBIResource(pPost.Resources);
 		}
 
@@ -33,8 +35,9 @@ namespace TelleLio.Models.Models
 		public string Link { get; set; }
 		public bool IsLocked { get; set; }
 		public bool IsPurchased { get; set; }
-		public decimal LockPrice { get; set; }
+		public decimal? LockPrice { get; set; }
 		public string LockDescription { get; set; }
+		public APPPricingDetails PricingDetails { get; set; }
 		public List<BIPostResource> Resources { get; set; }
 	}
 
@@ -131,9 +134,5 @@ namespace TelleLio.Models.Models
 				Height = r.Height
 			}).ToList();
 		}
-	}
-
-	public class BIPostPurchase
-	{
 	}
 }

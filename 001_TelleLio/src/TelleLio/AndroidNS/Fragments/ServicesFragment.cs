@@ -1,0 +1,141 @@
+using System.Collections.Generic;
+using System.Linq;
+using Android.App;
+using Android.OS;
+using Android.Views;
+using Android.Widget;
+using BookItCore;
+using SharedCore.DataServices.Implementation;
+using SharedCore.Domain;
+using SharedCore.Helpers;
+using TelleLio.AndroidNS.Adapters;
+using TelleLio.AndroidNS.Helpers;
+using Toolbar = Android.Support.V7.Widget.Toolbar;
+
+namespace TelleLio.AndroidNS.fragments
+{
+    /// <summary>
+    /// The services of one category (category 0: the client's favourites) at the chosen service
+    /// location, in two modes. On its own (PAGE_SERVICES, arguments "categoryId" or "fromFavorites")
+    /// a tap opens the service's details. As a wizard page it lists AWController's category (or its
+    /// preselected services), and a tap makes the chosen service the wizard's and moves on.
+    /// </summary>
+    public class ServicesFragment : AWFragment
+    {
+        Activity mActivity;
+        ListView mListView;
+        SimpleRowAdapter<APPService> mAdapter;
+        readonly List<APPService> mServices = new List<APPService>();
+
+        public ServicesFragment() { }
+
+        public ServicesFragment(WizardActivity pInstanceActivity) : base(pInstanceActivity)
+        {
+            WizardTitle = AppLocalization.Labels.appt_wizard_chooseService;
+        }
+
+        public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
+        {
+            mActivity = Activity;
+            var view = inflater.Inflate(Resource.Layout.fragment_list, container, false);
+
+            view.FindViewById<Toolbar>(Resource.Id.toolbar).Visibility = AWController == null ? ViewStates.Visible : ViewStates.Gone;
+            var tvTitle = view.FindViewById<ThemeTextView>(Resource.Id.txtTitle);
+            tvTitle.Type = LabelType.Subtitle;
+            tvTitle.Text = AppLocalization.Labels.menu_services;
+            view.FindViewById<ImageView>(Resource.Id.btnBack).Click += delegate { mActivity.OnBackPressed(); };
+
+            mListView = view.FindViewById<ListView>(Resource.Id.lvItems);
+            mAdapter = new SimpleRowAdapter<APPService>(mActivity, mServices, x => x.Name,
+                x => x.HidePrice ? x.LengthMins.GetTimeLength() : $"{x.Price.GetCurrency()} - {x.LengthMins.GetTimeLength()}");
+            mListView.Adapter = mAdapter;
+            mListView.ItemClick += ClickService;
+            return view;
+        }
+
+        public override void OnResume()
+        {
+            base.OnResume();
+            LoadServices();
+        }
+
+        public override void OnResumeFragment()
+        {
+            base.OnResumeFragment();
+            LoadServices();
+        }
+
+        public override bool ShouldShowPage()
+        {
+            return !AWController.mSkipPages.Contains(typeof(ServicesFragment)) && AWController.mPreSelectedService == null;
+        }
+
+        long GetCategoryId()
+        {
+            if (AWController != null)
+            {
+                return AWController.mCategoryId;
+            }
+            var categoryId = Arguments?.GetString("categoryId");
+            return string.IsNullOrEmpty(categoryId) ? 0 : long.Parse(categoryId);
+        }
+
+        async void LoadServices()
+        {
+            if (mListView == null)
+            {
+                return;
+            }
+
+            var services = AWController?.mPreSelectedServicesList;
+            if (services == null)
+            {
+                var categoryId = GetCategoryId();
+                var locationId = StaticPreferences.GetServiceLocationId(mActivity);
+                var favoriteIds = (await DataHelper.GetFavorites(BookItApp.Auth)).Select(x => x.ServiceId).ToList();
+                var all = await (await APPServiceService.NewService()).GetAllWithChildren(x => x.CompanyId == BookItApp.Auth.CompanyId, true)
+                    ?? new List<APPService>();
+                services = all.Where(x => !x.Deactivated
+                        && (categoryId == 0 ? favoriteIds.Contains(x.ServiceId) : x.ServiceCategoryId == categoryId)
+                        && (locationId == 0 || x.Locations.Any(l => l.LocationId == locationId)))
+                    .OrderBy(x => x.Sequence).ThenBy(x => x.Name).ToList();
+            }
+
+            mActivity?.RunOnUiThread(() =>
+            {
+                mServices.Clear();
+                mServices.AddRange(services);
+                mAdapter.NotifyDataSetChanged();
+                mListView.HideEmptyMessage();
+                if (mServices.Count == 0)
+                {
+                    mListView.ShowEmptyMessage(AppLocalization.Labels.common_unavailable);
+                }
+            });
+        }
+
+        async void ClickService(object sender, AdapterView.ItemClickEventArgs e)
+        {
+            e.View.ShowSelectedView(false);
+            var item = mAdapter[e.Position];
+            if (AWController == null)
+            {
+                var bundle = new Bundle();
+                bundle.PutLong(ServiceDetailFragment.ARG_SERVICE_ID, item.ServiceId);
+                ((HomeActivity)mActivity).SetCurrentPage(NavigationHelper.PAGE_SERVICE_DETAIL, bundle);
+                return;
+            }
+
+            var progress = mActivity.GetLoadingDialog();
+            var service = await DataHelper.GetService(BookItApp.Auth, item.ServiceId);
+            progress.Dismiss();
+            if (service == null)
+            {
+                mActivity.Alert(AppLocalization.Labels.common_requestFailed, AppLocalization.Messages.common_pleaseTryAgainLater);
+                return;
+            }
+            AWController.mService = service;
+            AWController.GoNext();
+        }
+    }
+}

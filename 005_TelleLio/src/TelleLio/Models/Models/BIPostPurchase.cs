@@ -1,0 +1,6 @@
+namespace TelleLio.Models.Models
+{
+	public class BIPostPurchase
+	{
+	}
+}
