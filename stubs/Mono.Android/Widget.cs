@@ -205,8 +205,14 @@ namespace Android.Widget
     public class ImageView : View
     {
         public ImageView(Context context) : base(context) { }
-        public ImageView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-        public ImageView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
+        public ImageView(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+            // android:src="@drawable/name" (or @mipmap/name): the picture the layout gives the view.
+            var src = (attrs as LayoutAttributes)?["src"];
+            if (src != null && src.StartsWith("@") && src.Contains('/'))
+                Drawable = context.GetDrawable(Android.Content.Res.ResourceTable.Id(src.Substring(1, src.IndexOf('/') - 1), src.Substring(src.IndexOf('/') + 1)));
+        }
+        public ImageView(Context context, IAttributeSet attrs, int defStyleAttr) : this(context, attrs) { }
         protected ImageView(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         public Drawable Drawable { get; private set; }

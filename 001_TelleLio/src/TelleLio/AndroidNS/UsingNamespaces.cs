@@ -41,6 +41,5 @@ namespace SharedCore.Domain.Records { }
 namespace SharedCore.Domain.Api.Enums { }
 namespace SharedCore.DataServices.Interface { }
 namespace SharedCore.DataServices.Implementation.SyncServices { }
-namespace SharedCore.BackgroundProcesses.Enums.Profile { }
 namespace TelleLio.Models.Responses { }
 namespace WebServiceCore.Services { }

@@ -52,7 +52,7 @@ namespace SharedCore.Domain
         public FormQuestionType QuestionTypeEnum { get; set; }
         public FormAnswerType AnswerTypeEnum { get; set; }
         public bool IsRequired { get; set; }
-        public long NumberOfPhotos { get; set; }
+        public long? NumberOfPhotos { get; set; }
         public string JumpOnAnswer { get; set; }
         public long? JumpTo { get; set; }
         public string SupplementaryTitle { get; set; }

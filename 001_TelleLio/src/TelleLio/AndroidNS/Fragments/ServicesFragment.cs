@@ -16,9 +16,10 @@ namespace TelleLio.AndroidNS.fragments
 {
     /// <summary>
     /// The services of one category (category 0: the client's favourites) at the chosen service
-    /// location, in two modes. On its own (PAGE_SERVICES, arguments "categoryId" or "fromFavorites")
-    /// a tap opens the service's details. As a wizard page it lists AWController's category (or its
-    /// preselected services), and a tap makes the chosen service the wizard's and moves on.
+    /// location, in two modes. On its own (PAGE_SERVICES, arguments "categoryId" or "fromFavorites";
+    /// without them every service) a tap opens the service's details. As a wizard page it lists
+    /// AWController's category (or its preselected services), and a tap makes the chosen service
+    /// the wizard's and moves on.
     /// </summary>
     public class ServicesFragment : AWFragment
     {
@@ -70,14 +71,19 @@ namespace TelleLio.AndroidNS.fragments
             return !AWController.mSkipPages.Contains(typeof(ServicesFragment)) && AWController.mPreSelectedService == null;
         }
 
-        long GetCategoryId()
+        /// <summary>The category listed: 0 for the favourites, null (no arguments) for every service.</summary>
+        long? GetCategoryId()
         {
             if (AWController != null)
             {
                 return AWController.mCategoryId;
             }
+            if (Arguments?.GetString("fromFavorites") == "true")
+            {
+                return 0;
+            }
             var categoryId = Arguments?.GetString("categoryId");
-            return string.IsNullOrEmpty(categoryId) ? 0 : long.Parse(categoryId);
+            return string.IsNullOrEmpty(categoryId) ? (long?)null : long.Parse(categoryId);
         }
 
         async void LoadServices()
@@ -96,7 +102,7 @@ namespace TelleLio.AndroidNS.fragments
                 var all = await (await APPServiceService.NewService()).GetAllWithChildren(x => x.CompanyId == BookItApp.Auth.CompanyId, true)
                     ?? new List<APPService>();
                 services = all.Where(x => !x.Deactivated
-                        && (categoryId == 0 ? favoriteIds.Contains(x.ServiceId) : x.ServiceCategoryId == categoryId)
+                        && (categoryId == null || (categoryId == 0 ? favoriteIds.Contains(x.ServiceId) : x.ServiceCategoryId == categoryId))
                         && (locationId == 0 || x.Locations.Any(l => l.LocationId == locationId)))
                     .OrderBy(x => x.Sequence).ThenBy(x => x.Name).ToList();
             }
