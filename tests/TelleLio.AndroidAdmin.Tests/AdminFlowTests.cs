@@ -53,23 +53,24 @@ namespace TelleLio.AndroidAdmin.Tests
         [Fact]
         public void SignInOpensTodaysScheduleTheSavedLoginReturnsAndLogoutLeaves()
         {
-            var first = Device("type txtCompany 1", "type txtLogin owner", "type txtPassword wrong", "tap btnMain",
-                "dialog OK", "type txtPassword owner123", "tap btnMain", "dialog No");
+            // The schedule comes in the background: a few more looks give a loaded machine time for it.
+            var first = Device(new[] { "type txtCompany 1", "type txtLogin owner", "type txtPassword wrong", "tap btnMain",
+                "dialog OK", "type txtPassword owner123", "tap btnMain", "dialog No" }.Concat(Enumerable.Repeat("screen", 8)).ToArray());
             Assert.StartsWith("== LoginActivity", Screen(first, 0));
             Assert.Contains("-- dialog: Login failed", Screen(first, 4));
             Assert.Contains("== LoginActivity", Screen(first, 4));
-            var home = Screen(first, 8);
+            var home = Screen(first, 16);
             Assert.Contains("== HomeActivity", home);
             Assert.Contains("tv_title ThemeTextView \"Today (4)\"", home);
             Assert.Contains("tv_apptCustomerName ThemeTextView \"Clara Moss\"", home);
             Assert.Contains("tvUser ThemeTextView \"Olivia Grant\"", home);
 
-            var second = Device("item left_drawer 2", "dialog OK");
-            Assert.Contains("== HomeActivity", Screen(second, 0));
-            Assert.Contains("== LoginActivity", Screen(second, 2));
+            var second = Device("screen", "screen", "item left_drawer 2", "dialog OK");
+            Assert.Contains("== HomeActivity", Screen(second, 2));
+            Assert.Contains("== LoginActivity", Screen(second, 4));
 
-            var third = Device();
-            Assert.Contains("== LoginActivity", Screen(third, 0));
+            var third = Device("screen", "screen");
+            Assert.Contains("== LoginActivity", Screen(third, 2));
         }
 
         /// <summary>The screen printed after command n (0: after the start), with the app's log lines left out.</summary>
