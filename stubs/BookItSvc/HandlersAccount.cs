@@ -26,6 +26,7 @@ namespace BookItSvc
             AddAccount();
             AddAppointments();
             AddClients();
+            AddCustomer();
         }
 
         static T Fail<T>(T pRet, string pStatus, string pMessage) where T : GenericSvcReturn<T>
@@ -145,7 +146,7 @@ namespace BookItSvc
                 ret.Company.Locations = S.Locations;
                 ret.Theme = S.Theme;
                 ret.Staff = S.Accounts.Where(x => x.IsStaff && x.Activated).Select(S.Employee).ToList();
-                ret.Clients = S.Accounts.Where(x => !x.IsStaff).Select(x => x.User).ToList();
+                ret.Clients = acc.IsStaff ? S.Accounts.Where(x => !x.IsStaff).Select(x => x.User).ToList() : null;
             });
 
             Methods["GetMyProfile"] = c => Authed<BIUserReturn>(c, (acc, ret) =>

@@ -75,6 +75,13 @@ namespace BookItSvc
         public BIFormExt Form;
     }
 
+    public class Feedback
+    {
+        public long UserId;
+        public DateTime Date;
+        public string Text;
+    }
+
     public class Store
     {
         public long CompanyId;
@@ -96,6 +103,13 @@ namespace BookItSvc
         public List<BIPackage> Packages;
         public List<BILoyaltyTier> LoyaltyTiers;
         public List<HistoryEntry> History = new List<HistoryEntry>();
+        public TimeSpan OpenTime;
+        public TimeSpan CloseTime;
+        public List<BIServiceCategory> Categories;
+        public List<BIPackage> PackagesForSale;
+        public List<BIPost> Posts;
+        public List<BIQuote> Quotes = new List<BIQuote>();
+        public List<Feedback> Feedback = new List<Feedback>();
 
         public static Store Load(string pPath, string pMinAppVersion)
         {
@@ -119,7 +133,25 @@ namespace BookItSvc
                 Forms = Items("Forms").Select(o => o.ToObject<BIFormExt>()).ToList(),
                 Packages = Items("Packages").Select(o => o.ToObject<BIPackage>()).ToList(),
                 LoyaltyTiers = Items("LoyaltyTiers").Select(o => o.ToObject<BILoyaltyTier>()).ToList(),
+                OpenTime = TimeSpan.Parse((string)seed["OpenTime"]),
+                CloseTime = TimeSpan.Parse((string)seed["CloseTime"]),
+                Categories = Items("ServiceCategories").Select(o => o.ToObject<BIServiceCategory>()).ToList(),
+                PackagesForSale = Items("PackagesForSale").Select(o => o.ToObject<BIPackage>()).ToList(),
             };
+
+            s.Posts = Items("Posts").Select(o =>
+            {
+                var p = o.ToObject<BIPost>();
+                p.CompanyId = s.CompanyId;
+                p.CreatedOn = When(o);
+                p.PublishedOn = p.CreatedOn;
+                p.ActivateOn = p.CreatedOn;
+                if (o["ExpireDayOffset"] != null)
+                    p.ExpireOn = today.AddDays((int)o["ExpireDayOffset"]);
+                p.CreatedBy = (string)s.Company["CompanyName"];
+                p.Resources = new List<BIResource>();
+                return p;
+            }).ToList();
 
             s.Accounts = Items("Users").Select(o =>
             {
@@ -137,9 +169,15 @@ namespace BookItSvc
             {
                 svc.CompanyId = s.CompanyId;
                 svc.Locations = s.Locations.Where(l => svc.LocationIds.Contains(l.LocationId)).ToList();
+                svc.ServiceCategoryName = s.Categories.FirstOrDefault(x => x.ServiceCategoryId == svc.ServiceCategoryId)?.ServiceCategoryName;
             }
-            foreach (var p in s.Packages)
+            foreach (var p in s.Packages.Concat(s.PackagesForSale))
+            {
                 p.CompanyId = s.CompanyId;
+                p.LocationName = s.Location(p.LocationId)?.LocationName;
+            }
+            foreach (var c in s.Categories)
+                c.CompanyId = s.CompanyId;
 
             s.CustomerForms = Items("CustomerForms").Select(o =>
             {
@@ -255,7 +293,7 @@ namespace BookItSvc
             a.EmployeeLastChangedOn = employee.LastUpdate;
             a.Price = svc.Price + a.PurchasedAddOns.Sum(x => x.Price * Math.Max(1, x.QuantityPurchased));
             a.CompanyTaxPercent = TaxPercent;
-            a.Balance = a.Paid ? 0 : Math.Round(a.Price * (1 + TaxPercent / 100), 2) - a.PaidAmount;
+            a.Balance = a.Paid ? 0 : Math.Round((a.Price - (a.AppliedDiscount?.DiscountAmount ?? 0)) * (1 + TaxPercent / 100), 2) - a.PaidAmount;
             a.Status = new BIAppointmentStatus { StatusId = a.StatusId ?? 0 };
             a.CanApprove = a.StatusId == TelleLio.Models.Enums.AppointmentStatus.Requested;
             a.CanCancel = a.StatusId == TelleLio.Models.Enums.AppointmentStatus.Requested || a.StatusId == TelleLio.Models.Enums.AppointmentStatus.Booked;

@@ -141,6 +141,17 @@ namespace SharedCore.Domain
         public long CompanyId { get; set; }
         public string Title { get; set; }
         public long Points { get; set; }
+
+        public override int GetHashCode()
+        {
+            return this.Id.GetHashCode();
+        }
+
+        public override bool Equals(object obj)
+        {
+            APPLoyaltyPoints c = obj as APPLoyaltyPoints;
+            return c != null && this.Id.Equals(c.Id);
+        }
     }
 
     public class APPReviewItem

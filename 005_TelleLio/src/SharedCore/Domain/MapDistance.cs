@@ -24,9 +24,9 @@ namespace SharedCore.Domain
         public double DurationMin { get; set; }
         public bool IsInvalid { get; set; }
 
-        public long DistanceKM
+        public double DistanceKM
         {
-            get { return (long)Math.Round(DistanceMetres / 1000); }
+            get { return DistanceMetres / 1000; }
         }
     }
 }

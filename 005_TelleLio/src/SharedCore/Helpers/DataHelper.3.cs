@@ -464,7 +464,7 @@ namespace SharedCore.Helpers
             var payMethods = await pm.GetMethodsForUser(pAuth.UserId);
             System.Diagnostics.Debug.WriteLine("Payment Methods => " + (payMethods != null ? payMethods.Count.ToString() : "0"));
 
-            return items;
+            return payMethods;
         }
 
 

@@ -60,8 +60,7 @@ namespace SharedCore.DataServices.Implementation
                 }
 
                 // Runs even when not Initialized, in which case aLs is empty and every stored row
-                // for the company is selected. Except compares with the default equality of
-                // APPLoyaltyPoints.
+                // for the company is selected. Except compares rows by Id.
                 List<APPLoyaltyPoints> aRm = (await Get(x => x.CompanyId == pAuth.CompanyId, x => x.CompanyId, true)).Except(aLs).ToList();
 
                 await DeleteAll(aRm);

@@ -99,6 +99,7 @@ namespace TelleLio.AndroidNS.fragments
                 var categoryId = GetCategoryId();
                 var locationId = StaticPreferences.GetServiceLocationId(mActivity);
                 var favoriteIds = (await DataHelper.GetFavorites(BookItApp.Auth)).Select(x => x.ServiceId).ToList();
+                await DataHelper.GetServices(BookItApp.Auth);
                 var all = await (await APPServiceService.NewService()).GetAllWithChildren(x => x.CompanyId == BookItApp.Auth.CompanyId, true)
                     ?? new List<APPService>();
                 services = all.Where(x => !x.Deactivated

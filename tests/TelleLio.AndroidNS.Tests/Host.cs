@@ -1,0 +1,74 @@
+using System;
+using System.IO;
+using System.Reflection;
+using Android.App;
+using Android.Content;
+using SharedCore.AuthServices;
+using SharedCore.Domain;
+using TelleLio.AndroidNS;
+using Xamarin.Auth;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace TelleLio.AndroidNS.Tests
+{
+    /// <summary>
+    /// Starts the customer app's Application once on the Android stand-in, with its folders in a temp folder, as
+    /// the device program does; each test takes a fresh home (cache files), account store and signed-in session.
+    /// </summary>
+    static class Host
+    {
+        static readonly string root = Path.Combine(Path.GetTempPath(), "tellelio-customer-tests-" + Guid.NewGuid().ToString("N"));
+
+        static Host()
+        {
+            NewHome();
+            AndroidHost.DataDir = Path.Combine(root, "data");
+            AndroidHost.ResourceType = typeof(Resource);
+            AndroidHost.ResourcesDir = Path.Combine(AppContext.BaseDirectory, "Resources");
+            AndroidHost.Start(AndroidHost.CreateApplication(typeof(BookItApp)), typeof(Activity));
+            AndroidHost.WaitForIdle();
+        }
+
+        /// <summary>
+        /// Android keeps Personal and LocalApplicationData in one files folder; here Personal is $HOME/Documents
+        /// (when it exists), so XDG_DATA_HOME points there too. The database opens in the home of its first use.
+        /// </summary>
+        public static void NewHome()
+        {
+            string home = Path.Combine(root, Guid.NewGuid().ToString("N"));
+            string files = Path.Combine(home, "Documents");
+            Directory.CreateDirectory(files);
+            Environment.SetEnvironmentVariable("HOME", home);
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", files);
+            AccountStore.Folder = Path.Combine(home, "accounts");
+        }
+
+        /// <summary>A fresh home and a signed-in client of a company that takes bookings and payments.</summary>
+        public static void SignIn(long companyId = 1, long userId = 10)
+        {
+            NewHome();
+            BookItApp.Auth = new LocalAuth((Account)null) { CompanyId = companyId, UserId = userId };
+            BookItApp.CurrentCompany = new APPCompany { CompanyId = companyId, AllowClientBooking = true, IsPaymentEnabled = true };
+            BookItApp.CurrentUser = new APPUser { UserId = userId, CompanyId = companyId };
+        }
+
+        /// <summary>A plain activity alone on the stack, made the app's current activity.</summary>
+        public static Activity StartBlankActivity()
+        {
+            var intent = new Intent(Application.Context, typeof(Activity));
+            intent.SetFlags(ActivityFlags.NewTask | ActivityFlags.ClearTask);
+            Application.Context.StartActivity(intent);
+            AndroidHost.WaitForIdle();
+            return BookItApp.CurrentActivity = AndroidHost.CurrentActivity;
+        }
+
+        /// <summary>Calls a rule the app keeps private (a method) or reads/sets a private field.</summary>
+        public static object Call(object target, string method, params object[] args) =>
+            target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
+
+        public static void Set(object target, string field, object value) =>
+            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+    }
+}
