@@ -106,6 +106,19 @@ namespace BookItSvc
                     One(ret, a);
             });
 
+            Methods["HasBalance"] = c => Authed<BIBalanceReturn>(c, (acc, ret) =>
+            {
+                var a = S.Appointment(c.Read<GetAppointmentRequest>().AppointmentId);
+                if (a == null)
+                {
+                    Fail(ret, ReturnCodes.NotFound.ToString(), "This appointment no longer exists.");
+                    return;
+                }
+                S.Fill(a);
+                ret.Balance = a.Balance;
+                ret.HasBalance = a.Balance > 0;
+            });
+
             Methods["GetLobbyCount"] = c => Authed<BILobbyReturn>(c, (acc, ret) =>
                 ret.LobbyCount = S.Appointments.Count(a => a.AppointmentDate == DateTime.Today && a.CheckedIn && IsOpen(a)));
 

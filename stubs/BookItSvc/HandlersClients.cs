@@ -70,7 +70,10 @@ namespace BookItSvc
                 if (svc == null)
                     Fail(ret, ReturnCodes.NotFound.ToString(), "This service no longer exists.");
                 else
+                {
+                    svc.Employees = StaffFor(svc, null, null).Select(S.Employee).ToList();
                     ret.Services = new List<BIService> { svc };
+                }
             });
 
             Methods["GetClass"] = c => Authed<BIClassReturn>(c, (acc, ret) =>

@@ -169,6 +169,9 @@ namespace BookItSvc
             {
                 svc.CompanyId = s.CompanyId;
                 svc.Locations = s.Locations.Where(l => svc.LocationIds.Contains(l.LocationId)).ToList();
+                foreach (var addOn in svc.AddOns ?? new List<BIAddOn>())
+                    addOn.Locations ??= svc.Locations;
+                svc.InAppConsultationOption ??= new BIConsultationOption();
                 svc.ServiceCategoryName = s.Categories.FirstOrDefault(x => x.ServiceCategoryId == svc.ServiceCategoryId)?.ServiceCategoryName;
             }
             foreach (var p in s.Packages.Concat(s.PackagesForSale))
@@ -206,6 +209,8 @@ namespace BookItSvc
                     addOn.IsPurchased = true;
                     addOn.QuantityPurchased = 1;
                 }
+                if (a.ArrivalReceived) a.ArrivalReceivedOn = start.AddMinutes(-10);
+                if (a.CheckedIn) a.CheckedInOn = start.AddMinutes(-5);
                 s.Fill(a);
                 return a;
             }).ToList();
@@ -281,6 +286,7 @@ namespace BookItSvc
             a.Colour = svc.Colour;
             a.IsServiceAppointment = true;
             a.IsConfirmationRequiredForService = svc.IsConfirmationRequried;
+            a.CancellationOptions = svc.CancellationOptions ?? new BIServiceCancellationOptions();
             a.AvailableAddOns = svc.AddOns.Where(x => x.Active && !a.PurchasedAddOns.Any(p => p.AddOnId == x.AddOnId)).ToList();
             a.EndTime = a.StartTime + TimeSpan.FromMinutes(svc.LengthMins + a.PurchasedAddOns.Sum(x => x.TimeInMinutes * Math.Max(1, x.QuantityPurchased)));
             a.Location = Location(a.LocationId);

@@ -1,6 +1,6 @@
 // Stand-in for the phone (the Android host's part): one app on the Android stand-in, driven by commands and
 // shown as text: the activity, each visible view with an id (type, text, state), list rows, the open dialog
-// and the toasts since the last command.
+// and the toasts and notifications since the last command.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -26,7 +26,7 @@ namespace Device
         Assembly appAssembly;
         readonly Dictionary<int, string> idNames = new Dictionary<int, string>();
         Type idClass;
-        int errorsShown;
+        int errorsShown, notificationsShown;
 
         public Phone(string app, string service, string data)
         {
@@ -153,6 +153,9 @@ namespace Device
                 Describe(dialog.ContentView, 1, text);
             }
             foreach (var toast in AndroidHost.TakeToasts()) text.AppendLine("-- toast: " + toast);
+            var notifications = AndroidHost.Notifications.ToList();
+            foreach (var n in notifications.Skip(notificationsShown)) text.AppendLine("-- notification: " + n.Title + ": " + n.Text);
+            notificationsShown = notifications.Count;
             var errors = AndroidHost.Errors.ToList();
             foreach (var error in errors.Skip(errorsShown)) text.AppendLine("-- app error: " + error.GetType().Name + ": " + error.Message);
             errorsShown = errors.Count;

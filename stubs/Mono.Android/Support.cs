@@ -174,6 +174,10 @@ namespace Android.Support.V4.View
             }
         }
 
+        /// <summary>The page views only: other views added to a pager are not laid out, so not shown.</summary>
+        public override IReadOnlyList<Android.Views.View> Children =>
+            children.Where(c => adapter != null && pages.Values.Any(p => adapter.IsViewFromObject(c, p))).ToList();
+
         public int CurrentItem { get => current; set => SetCurrentItem(value, true); }
         public int OffscreenPageLimit { get; set; } = 1;
 

@@ -316,7 +316,7 @@ namespace Android.Views
         protected ViewGroup(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) : base(javaReference, transfer) { }
 
         /// <summary>The child views, in order.</summary>
-        public IReadOnlyList<View> Children => children;
+        public virtual IReadOnlyList<View> Children => children;
         public int ChildCount => children.Count;
         public View GetChildAt(int index) => index >= 0 && index < children.Count ? children[index] : null;
         public DescendantFocusability DescendantFocusability { get; set; }

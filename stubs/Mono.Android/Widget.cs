@@ -373,7 +373,13 @@ namespace Android.Widget
         public View View { get; set; }
         public ToastLength Duration { get; set; }
 
-        public static Toast MakeText(Context context, string text, ToastLength duration) => new Toast(context) { Text = text, Duration = duration };
+        /// <summary>As on Android, the toast comes with its default view: a layout holding the message (android.R.id.message).</summary>
+        public static Toast MakeText(Context context, string text, ToastLength duration)
+        {
+            var layout = new LinearLayout(context);
+            layout.AddView(new TextView(context) { Id = Android.Resource.Id.Message, Text = text });
+            return new Toast(context) { Text = text, Duration = duration, View = layout };
+        }
         public static Toast MakeText(Context context, ICharSequence text, ToastLength duration) => MakeText(context, text?.ToString(), duration);
         public static Toast MakeText(Context context, int resId, ToastLength duration) => MakeText(context, context.GetString(resId), duration);
 

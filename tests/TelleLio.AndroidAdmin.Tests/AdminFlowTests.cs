@@ -5,6 +5,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Xunit;
 
@@ -71,6 +72,35 @@ namespace TelleLio.AndroidAdmin.Tests
 
             var third = Device("screen", "screen");
             Assert.Contains("== LoginActivity", Screen(third, 2));
+        }
+
+        static readonly string[] SignIn = { "type txtCompany 1", "type txtLogin owner", "type txtPassword owner123", "tap btnMain", "dialog No", "screen", "screen", "screen" };
+
+        [Fact]
+        public void ApprovingARequestMovesItFromRequestsToTheSchedule()
+        {
+            var faridsFacial = new Regex("\"Farid Haddad\"\\s+tv_apptService ThemeTextView \"Classic Facial\"");
+            // 9: the Requests tab; 18: Requests again after the approval; 19: the Appointments tab.
+            var run = Device(SignIn.Concat(new[] { "item tlControlTabs 1", "item lsvAppointments 0", "screen", "screen",
+                "tap btnApprove", "dialog yes", "screen", "screen", "back", "screen", "item tlControlTabs 0" }).ToArray());
+            Assert.Matches(faridsFacial, Screen(run, 9));
+            Assert.DoesNotMatch(faridsFacial, Screen(run, 18));
+            Assert.Contains("\"Clara Moss\"", Screen(run, 18));
+            Assert.Matches(faridsFacial, Screen(run, 19));
+        }
+
+        [Fact]
+        public void CompletingAnAppointmentPaidInCashTakesItOffTodaysSchedule()
+        {
+            // 10: Clara Moss's 9:00 facial; 12: how the client paid; 13: completed; 16: the schedule.
+            var run = Device(SignIn.Concat(new[] { "item lsvAppointments 2", "screen", "tap btnComplete", "dialog Client paid elsewhere",
+                "dialog Cash", "screen", "back", "screen" }).ToArray());
+            Assert.Contains("tvProfileTitle ThemeTextView \"Clara Moss\"", Screen(run, 10));
+            Assert.Contains("-- dialog: How did the client pay $124.30", Screen(run, 12));
+            Assert.Contains("tvPageStatus ThemeTextView \"Completed\"", Screen(run, 13));
+            var schedule = Screen(run, 16);
+            Assert.Contains("tv_title ThemeTextView \"Today (3)\"", schedule);
+            Assert.DoesNotContain("Clara Moss", schedule);
         }
 
         /// <summary>The screen printed after command n (0: after the start), with the app's log lines left out.</summary>

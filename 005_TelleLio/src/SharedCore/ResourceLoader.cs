@@ -6,17 +6,20 @@ namespace SharedCore
 {
     /// <summary>
     /// Reads files embedded in an assembly by the end of their resource name, e.g. "Lannenix.xml"
-    /// or "Icons.form_complete.png".
+    /// or "Icons.form_complete.png"; null when the assembly has no such file.
     /// </summary>
     public static class ResourceLoader
     {
         public static byte[] GetEmbeddedResourceBytes(Assembly pAssembly, string pResourceFileName)
         {
             using (var stream = GetEmbeddedResourceStream(pAssembly, pResourceFileName))
-            using (var memory = new MemoryStream())
             {
-                stream.CopyTo(memory);
-                return memory.ToArray();
+                if (stream == null) return null;
+                using (var memory = new MemoryStream())
+                {
+                    stream.CopyTo(memory);
+                    return memory.ToArray();
+                }
             }
         }
 
@@ -30,8 +33,8 @@ namespace SharedCore
 
         private static Stream GetEmbeddedResourceStream(Assembly pAssembly, string pResourceFileName)
         {
-            var name = pAssembly.GetManifestResourceNames().Single(x => x.EndsWith(pResourceFileName));
-            return pAssembly.GetManifestResourceStream(name);
+            var name = pAssembly.GetManifestResourceNames().SingleOrDefault(x => x.EndsWith(pResourceFileName));
+            return name == null ? null : pAssembly.GetManifestResourceStream(name);
         }
     }
 }

@@ -85,6 +85,7 @@ namespace TelleLio.AndroidNS
             foreach (var tab in TabPages.Keys)
             {
                 var tv = new ThemeTextView(this) { Type = LabelType.SubtitleText, Text = tab.ToString() };
+                tv.Id = Resources.GetIdentifier("tab" + tab, "id", PackageName);
                 tv.Click += (s, e) => SetCurrentPage((int)TabPages[tab], null);
                 llTabs.AddView(tv);
                 mTabs[tab] = tv;

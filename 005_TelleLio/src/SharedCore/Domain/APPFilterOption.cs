@@ -54,6 +54,8 @@ namespace SharedCore.Domain
         public System.DateTime? CheckedInOn { get; set; }
         public System.DateTime? CancellationReceivedOn { get; set; }
 
+        public APPApptSubStatusDates() { }
+
         public APPApptSubStatusDates(BIAppointment pItem)
         {
             this.ConfirmationReceivedOn = pItem.ConfirmationReceivedOn;

@@ -95,6 +95,7 @@ namespace SharedCore.Domain
 
     /// <summary>
     /// Local row of a package a user bought, with the quantity left of each service in it.
+    /// Equality and hashing use the purchase.
     /// </summary>
     public class APPUserPackages
     {
@@ -141,6 +142,17 @@ namespace SharedCore.Domain
             this.PurchaseExpirationDate = pPackage.PurchaseExpirationDate;
             this.IsExpired = pPackage.IsExpired;
             this.TotalRedemptions = pPackage.Services?.Sum(x => x.TotalIncluded) ?? 0;
+        }
+
+        public override int GetHashCode()
+        {
+            return this.PackagePurchaseId.GetHashCode();
+        }
+
+        public override bool Equals(object obj)
+        {
+            APPUserPackages p = obj as APPUserPackages;
+            return p != null && this.PackagePurchaseId == p.PackagePurchaseId;
         }
     }
 

@@ -39,6 +39,17 @@ namespace SharedCore.Domain
             this.ExpiryYear = pPayment.ExpiryYear;
             this.IsDefault = pPayment.IsDefault;
         }
+
+        public override int GetHashCode()
+        {
+            return (this.CardId ?? "").GetHashCode();
+        }
+
+        public override bool Equals(object obj)
+        {
+            APPPaymentMethod c = obj as APPPaymentMethod;
+            return c != null && this.CardId == c.CardId;
+        }
     }
 
     public class APPUserAllergy
@@ -110,6 +121,17 @@ namespace SharedCore.Domain
             this.Date = pItem.Date;
             this.Name = pItem.Name;
             this.Description = pItem.Description;
+        }
+
+        public override int GetHashCode()
+        {
+            return this.ActivityHistoryId.GetHashCode();
+        }
+
+        public override bool Equals(object obj)
+        {
+            APPActivityHistory c = obj as APPActivityHistory;
+            return c != null && this.ActivityHistoryId.Equals(c.ActivityHistoryId);
         }
     }
 

@@ -36,7 +36,7 @@ namespace SharedCore.Helpers
         /// </summary>
         public static Task DownloadCompanyServices(LocalAuth pAuth)
         {
-            return DataHelper.DownloadServices(pAuth);
+            return DataHelper.GetAndCacheServices(pAuth);
         }
     }
 }

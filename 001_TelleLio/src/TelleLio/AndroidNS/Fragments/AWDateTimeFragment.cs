@@ -90,7 +90,7 @@ namespace TelleLio.AndroidNS.fragments
             view.FindViewById<ImageView>(Resource.Id.ivNextDay).Click += (s, e) => SetTimes((mSelectedDate ?? DateTime.Today).AddDays(1));
             mViewsInitialized = true;
 
-            if (mReselectDelegate != null)
+            if (mSelectedDate.HasValue)
             {
                 SetTimes(mSelectedDate.Value);
             }
@@ -107,10 +107,7 @@ namespace TelleLio.AndroidNS.fragments
             mActivity.RunOnUiThread(() =>
             {
                 RefreshAvailabilities();
-                if (mViewsInitialized)
-                {
-                    SetTimes(mSelectedDate ?? AWController.mPreSelectedBookingDate?.Date ?? DateTime.Today);
-                }
+                SetTimes(mSelectedDate ?? AWController.mPreSelectedBookingDate?.Date ?? DateTime.Today);
             });
             return Task.CompletedTask;
         }

@@ -48,9 +48,8 @@ namespace SharedCore.DataServices.Implementation
 
                 var dbview = await GetAll();
                 var notification = dbview;
-                // Except uses APPActivityHistory equality. Without an override this compares
-                // references, and freshly loaded rows never match the added objects, so every
-                // loaded row lands in deleteList.
+                // Except uses APPActivityHistory equality (by ActivityHistoryId), so only rows
+                // missing from this batch land in deleteList.
                 var deleteList = notification.Except(added).ToList();
                 await DeleteAll(deleteList);
             }

@@ -170,7 +170,7 @@ namespace TelleLio.AndroidAdmin.Fragments
         {
             base.OnCreateView(inflater, container, savedInstanceState);
 
-            mLayout = LayoutInflater.Inflate(Resource.Layout.fragment_event_details, container);
+            mLayout = LayoutInflater.Inflate(Resource.Layout.fragment_event_details, container, false);
             mParentContainer = container;
 
             return inflater.Inflate(Resource.Layout.fragment_event_details, container, false);

@@ -45,7 +45,7 @@ namespace TelleLio.AndroidAdmin.Fragments
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             base.OnCreateView(inflater, container, savedInstanceState);
-            layout = LayoutInflater.Inflate(Resource.Layout.Categories, container);
+            layout = LayoutInflater.Inflate(Resource.Layout.Categories, container, false);
 
             mParentContainer = container;
 

@@ -83,7 +83,7 @@ namespace TelleLio.AndroidAdmin.Fragments
 		{
 			base.OnCreateView(inflater, container, savedInstanceState);
 
-            layout = base.LayoutInflater.Inflate(Resource.Layout.classes_fragment_layout, container);
+            layout = base.LayoutInflater.Inflate(Resource.Layout.classes_fragment_layout, container, false);
             mParentContainer = container;
 
             return inflater.Inflate(Resource.Layout.classes_fragment_layout, container, false);
