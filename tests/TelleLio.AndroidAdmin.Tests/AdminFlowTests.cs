@@ -1,12 +1,8 @@
 using System;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
-using System.Net.Http;
-using System.Net.Sockets;
 using System.Text;
 using System.Text.RegularExpressions;
-using System.Threading;
+using TelleLio.Tests;
 using Xunit;
 
 namespace TelleLio.AndroidAdmin.Tests
@@ -15,41 +11,9 @@ namespace TelleLio.AndroidAdmin.Tests
     /// The admin app's start and sign-in as a user runs it: the booking server stand-in on a free loopback port,
     /// and the device program driven by a script of commands.
     /// </summary>
-    public class AdminFlowTests : IDisposable
+    public class AdminFlowTests : DeviceFlow
     {
-        readonly Process server;
-        readonly string service;
-        readonly string data = Path.Combine(Path.GetTempPath(), "tellelio-flow-" + Guid.NewGuid().ToString("N"));
-
-        public AdminFlowTests()
-        {
-            var listener = new TcpListener(System.Net.IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            service = "http://127.0.0.1:" + port + "/BookItSvc.svc/";
-            server = Start("BookItSvc", "--urls http://127.0.0.1:" + port);
-            server.OutputDataReceived += (s, e) => { };
-            server.BeginOutputReadLine();
-            using var client = new HttpClient();
-            for (int i = 0; i < 100; i++)
-            {
-                try
-                {
-                    var reply = client.PostAsync(service + "CheckVersion/", new StringContent("{\"req\":{\"CompanyId\":0}}")).Result;
-                    if (reply.IsSuccessStatusCode) return;
-                }
-                catch (AggregateException) { }
-                Thread.Sleep(300);
-            }
-            throw new TimeoutException("the booking server stand-in did not start");
-        }
-
-        public void Dispose()
-        {
-            if (!server.HasExited) server.Kill(true);
-            if (Directory.Exists(data)) Directory.Delete(data, true);
-        }
+        public AdminFlowTests() : base("admin") { }
 
         [Fact]
         public void SignInOpensTodaysScheduleTheSavedLoginReturnsAndLogoutLeaves()
@@ -101,44 +65,6 @@ namespace TelleLio.AndroidAdmin.Tests
             var schedule = Screen(run, 16);
             Assert.Contains("tv_title ThemeTextView \"Today (3)\"", schedule);
             Assert.DoesNotContain("Clara Moss", schedule);
-        }
-
-        /// <summary>The screen printed after command n (0: after the start), with the app's log lines left out.</summary>
-        static string Screen(string output, int n)
-        {
-            var screens = ("\n" + output).Split("\n> ");
-            var lines = screens[n].Split('\n').SkipWhile(l => !l.StartsWith("== "));
-            return string.Join("\n", lines);
-        }
-
-        string Device(params string[] commands)
-        {
-            var device = Start("Device", "admin --service " + service + " --data " + data);
-            device.StandardInput.Write(string.Join("\n", commands.Append("quit")) + "\n");
-            device.StandardInput.Close();
-            var output = device.StandardOutput.ReadToEndAsync();
-            Assert.True(device.WaitForExit(180000), "the device did not finish");
-            return output.Result;
-        }
-
-        static Process Start(string program, string arguments)
-        {
-            var baseDir = new DirectoryInfo(AppContext.BaseDirectory);
-            var root = baseDir;
-            while (!File.Exists(Path.Combine(root.FullName, "TelleLio.sln"))) root = root.Parent;
-            var dir = Path.Combine(root.FullName, "stubs", program, "bin", baseDir.Parent.Name, baseDir.Name);
-            var info = new ProcessStartInfo("dotnet", Path.Combine(dir, program + ".dll") + " " + arguments)
-            {
-                WorkingDirectory = dir,
-                RedirectStandardInput = true,
-                RedirectStandardOutput = true,
-                RedirectStandardError = true,
-                UseShellExecute = false,
-            };
-            var process = Process.Start(info);
-            process.ErrorDataReceived += (s, e) => { };
-            process.BeginErrorReadLine();
-            return process;
         }
     }
 }
