@@ -454,14 +454,14 @@ namespace SharedCore.Helpers
             WebHandler handler = new WebHandler();
             IBICardInformation ret = await handler.GetCustomerPaymentMethods(pAuth, pAuth.UserId);
 
-            APPPaymentMethodsService pm = await APPPaymentMethodsService.NewService();
+            APPPaymentMethodService pm = await APPPaymentMethodService.NewService();
 
             if (ret != null && ret.Success)
             {
-                await pm.UpdatePaymentMethods(ret.Methods, pAuth.UserId);
+                await pm.UpdateUserPaymentMethods(ret.Methods, pAuth.UserId);
             }
 
-            var payMethods = await pm.GetMethodsForUser(pAuth.UserId);
+            var payMethods = await pm.Get(x => x.UserId == pAuth.UserId, x => x.CardId);
             System.Diagnostics.Debug.WriteLine("Payment Methods => " + (payMethods != null ? payMethods.Count.ToString() : "0"));
 
             return payMethods;
