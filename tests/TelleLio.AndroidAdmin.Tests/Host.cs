@@ -29,19 +29,8 @@ namespace TelleLio.AndroidAdmin.Tests
 
         public static string PackageName => Application.Context.PackageName;
 
-        /// <summary>
-        /// Android keeps Personal and LocalApplicationData in one files folder; here Personal is $HOME/Documents
-        /// (when it exists), so XDG_DATA_HOME points there too. The database opens in the home of its first use.
-        /// </summary>
-        public static void NewHome()
-        {
-            string home = Path.Combine(root, Guid.NewGuid().ToString("N"));
-            string files = Path.Combine(home, "Documents");
-            Directory.CreateDirectory(files);
-            Environment.SetEnvironmentVariable("HOME", home);
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", files);
-            Xamarin.Auth.AccountStore.Folder = Path.Combine(home, "accounts");
-        }
+        /// <summary>A fresh home (cache files, database) and account store.</summary>
+        public static void NewHome() => TelleLio.Tests.AppHome.New(root);
 
         /// <summary>A plain activity alone on the stack, made the app's current activity.</summary>
         public static void StartBlankActivity()

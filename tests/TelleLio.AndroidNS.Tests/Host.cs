@@ -31,19 +31,8 @@ namespace TelleLio.AndroidNS.Tests
             AndroidHost.WaitForIdle();
         }
 
-        /// <summary>
-        /// Android keeps Personal and LocalApplicationData in one files folder; here Personal is $HOME/Documents
-        /// (when it exists), so XDG_DATA_HOME points there too. The database opens in the home of its first use.
-        /// </summary>
-        public static void NewHome()
-        {
-            string home = Path.Combine(root, Guid.NewGuid().ToString("N"));
-            string files = Path.Combine(home, "Documents");
-            Directory.CreateDirectory(files);
-            Environment.SetEnvironmentVariable("HOME", home);
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", files);
-            AccountStore.Folder = Path.Combine(home, "accounts");
-        }
+        /// <summary>A fresh home (cache files, database) and account store.</summary>
+        public static void NewHome() => TelleLio.Tests.AppHome.New(root);
 
         /// <summary>A fresh home and a signed-in client of a company that takes bookings and payments.</summary>
         public static void SignIn(long companyId = 1, long userId = 10)
