@@ -107,7 +107,7 @@ namespace SharedCore.Helpers
                 WebHandler handler = new WebHandler();
                 if (Settings.Company.ServicesLastDateRetrieved == DateTime.MinValue)
                 {
-                    await DataManager.DownloadCompanyServices(auth);
+                    await GetAndCacheServices(auth);
                     Settings.Company.ServicesLastDateRetrieved = DateTime.UtcNow;
                     SyncLastLocalUpdate(BIAppAreas.Services, auth);
 
@@ -118,7 +118,7 @@ namespace SharedCore.Helpers
                 List<APPService> svcs = await svc.GetAll();
                 if (svcs == null || svcs.Count == 0)
                 {
-                    await DataManager.DownloadCompanyServices(auth);
+                    await GetAndCacheServices(auth);
                     svcs = await svc.GetAll();
                 }
 

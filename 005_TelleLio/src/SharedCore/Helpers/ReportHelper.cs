@@ -1,6 +1,4 @@
 using System;
-using System.Threading.Tasks;
-using SharedCore.AuthServices;
 
 namespace SharedCore.Helpers
 {
@@ -26,17 +24,6 @@ namespace SharedCore.Helpers
         public static class Company
         {
             public static DateTime ServicesLastDateRetrieved = DateTime.MinValue;
-        }
-    }
-
-    public static class DataManager
-    {
-        /// <summary>
-        /// Fetches the company's services and categories and stores them locally.
-        /// </summary>
-        public static Task DownloadCompanyServices(LocalAuth pAuth)
-        {
-            return DataHelper.GetAndCacheServices(pAuth);
         }
     }
 }
