@@ -112,12 +112,18 @@ namespace Android.App
             var quietSince = DateTime.UtcNow;
             while (DateTime.UtcNow < end)
             {
-                if (!ui.IsIdle(timerHorizon) || Volatile.Read(ref requestsUnderWay) > 0) quietSince = DateTime.UtcNow;
+                if (!ui.IsIdle(timerHorizon) || Volatile.Read(ref requestsUnderWay) > 0 || WorkUnderWay()) quietSince = DateTime.UtcNow;
                 else if (DateTime.UtcNow - quietSince >= quietPeriod) return true;
                 Thread.Sleep(20);
             }
             return false;
         }
+
+        /// <summary>
+        /// Work under way off the UI thread: queued to the thread pool and not started yet (a loaded machine may
+        /// start it late), or behind a loading dialog that the app shows until its work is done.
+        /// </summary>
+        static bool WorkUnderWay() => ThreadPool.PendingWorkItemCount > 0 || Dialogs.Any(d => d is ProgressDialog);
 
         public static bool WaitForIdle() => WaitForIdle(TimeSpan.FromSeconds(15), TimeSpan.FromMilliseconds(300), TimeSpan.FromMilliseconds(500));
 
