@@ -424,21 +424,24 @@ namespace TelleLio.AndroidNS.fragments
                     (long)(byPayPal ? PaymentType.PayPal : PaymentType.Stripe), byPayPal ? "" : mPaymentSelected?.CardId,
                     pPaypalPaymentId, pPaypalPayerId);
 
-                mActivity.RunOnUiThread(() =>
-                {
-                    mBtnCancel.HideLoading();
-                    if (ret != null && ret.Success && ret.Appointments.Count > 0)
-                    {
-                        mAppointments[0] = CopyFromReturn(appt, ret.Appointments[0]);
-                        Data.RemoveScheduledItemFromCache(BookItApp.Auth, new APPScheduleListItem(ret.Appointments[0], ScheduleItemType.Appointment));
-                        RefreshPage();
-                    }
-                    else
-                    {
-                        mActivity.Alert(AppLocalization.Labels.pay_paymentFailed, ret?.Message ?? AppLocalization.Messages.common_pleaseTryAgainLater);
-                    }
-                });
+                mActivity.RunOnUiThread(() => ShowCancelled(appt, ret, AppLocalization.Labels.pay_paymentFailed));
             });
+        }
+
+        /// <summary>The server's reply to a cancellation: the cancelled appointment leaves the cached schedule, else the failure is shown.</summary>
+        void ShowCancelled(APPAppointmentItem appt, BIAppointmentReturn ret, string pFailureTitle)
+        {
+            mBtnCancel.HideLoading();
+            if (ret != null && ret.Success && ret.Appointments.Count > 0)
+            {
+                mAppointments[0] = CopyFromReturn(appt, ret.Appointments[0]);
+                Data.RemoveScheduledItemFromCache(BookItApp.Auth, new APPScheduleListItem(ret.Appointments[0], ScheduleItemType.Appointment));
+                RefreshPage();
+            }
+            else
+            {
+                mActivity.Alert(pFailureTitle, ret?.Message ?? AppLocalization.Messages.common_pleaseTryAgainLater);
+            }
         }
 
         /// <summary>An appointment could not be cancelled because it is unpaid: the user is asked to pay it.</summary>
@@ -493,20 +496,7 @@ namespace TelleLio.AndroidNS.fragments
                 {
                     var request = new AppointmentUpdateRequest { AppointmentId = appt.AppointmentId, AppointmentNote = " ", NoteTitle = " " };
                     var ret = await new WebHandler().CancelAppointment(BookItApp.Auth, request);
-                    mActivity.RunOnUiThread(() =>
-                    {
-                        mBtnCancel.HideLoading();
-                        if (ret != null && ret.Success && ret.Appointments.Count > 0)
-                        {
-                            mAppointments[0] = CopyFromReturn(appt, ret.Appointments[0]);
-                            Data.RemoveScheduledItemFromCache(BookItApp.Auth, new APPScheduleListItem(ret.Appointments[0], ScheduleItemType.Appointment));
-                            RefreshPage();
-                        }
-                        else
-                        {
-                            mActivity.Alert(AppLocalization.Labels.common_requestFailed, ret?.Message ?? AppLocalization.Messages.common_pleaseTryAgainLater);
-                        }
-                    });
+                    mActivity.RunOnUiThread(() => ShowCancelled(appt, ret, AppLocalization.Labels.common_requestFailed));
                 });
             });
         }
