@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using Android.App;
+using Android.Content;
 
 namespace TelleLio.Tests
 {
@@ -18,6 +20,27 @@ namespace TelleLio.Tests
             Environment.SetEnvironmentVariable("HOME", home);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", files);
             Xamarin.Auth.AccountStore.Folder = Path.Combine(home, "accounts");
+        }
+
+        /// <summary>Starts the app's Application on the Android stand-in with its folders under root, as the device program does.</summary>
+        public static void StartApp(string root, Type resource, Type application)
+        {
+            New(root);
+            AndroidHost.DataDir = Path.Combine(root, "data");
+            AndroidHost.ResourceType = resource;
+            AndroidHost.ResourcesDir = Path.Combine(AppContext.BaseDirectory, "Resources");
+            AndroidHost.Start(AndroidHost.CreateApplication(application), typeof(Activity));
+            AndroidHost.WaitForIdle();
+        }
+
+        /// <summary>A plain activity alone on the stack; the caller makes it the app's current activity.</summary>
+        public static Activity StartBlankActivity()
+        {
+            var intent = new Intent(Application.Context, typeof(Activity));
+            intent.SetFlags(ActivityFlags.NewTask | ActivityFlags.ClearTask);
+            Application.Context.StartActivity(intent);
+            AndroidHost.WaitForIdle();
+            return AndroidHost.CurrentActivity;
         }
     }
 }

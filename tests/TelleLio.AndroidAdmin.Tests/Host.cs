@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using Android.App;
-using Android.Content;
 using TelleLio.AndroidAdmin;
 using Xunit;
 
@@ -17,15 +16,7 @@ namespace TelleLio.AndroidAdmin.Tests
     {
         static readonly string root = Path.Combine(Path.GetTempPath(), "tellelio-admin-tests-" + Guid.NewGuid().ToString("N"));
 
-        static Host()
-        {
-            NewHome();
-            AndroidHost.DataDir = Path.Combine(root, "data");
-            AndroidHost.ResourceType = typeof(Resource);
-            AndroidHost.ResourcesDir = Path.Combine(AppContext.BaseDirectory, "Resources");
-            AndroidHost.Start(AndroidHost.CreateApplication(typeof(BookItApp)), typeof(Activity));
-            AndroidHost.WaitForIdle();
-        }
+        static Host() => TelleLio.Tests.AppHome.StartApp(root, typeof(Resource), typeof(BookItApp));
 
         public static string PackageName => Application.Context.PackageName;
 
@@ -33,13 +24,6 @@ namespace TelleLio.AndroidAdmin.Tests
         public static void NewHome() => TelleLio.Tests.AppHome.New(root);
 
         /// <summary>A plain activity alone on the stack, made the app's current activity.</summary>
-        public static void StartBlankActivity()
-        {
-            var intent = new Intent(Application.Context, typeof(Activity));
-            intent.SetFlags(ActivityFlags.NewTask | ActivityFlags.ClearTask);
-            Application.Context.StartActivity(intent);
-            AndroidHost.WaitForIdle();
-            BookItApp.CurrentActivity = AndroidHost.CurrentActivity;
-        }
+        public static void StartBlankActivity() => BookItApp.CurrentActivity = TelleLio.Tests.AppHome.StartBlankActivity();
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Reflection;
 using Android.App;
-using Android.Content;
 using SharedCore.AuthServices;
 using SharedCore.Domain;
 using TelleLio.AndroidNS;
@@ -21,15 +20,7 @@ namespace TelleLio.AndroidNS.Tests
     {
         static readonly string root = Path.Combine(Path.GetTempPath(), "tellelio-customer-tests-" + Guid.NewGuid().ToString("N"));
 
-        static Host()
-        {
-            NewHome();
-            AndroidHost.DataDir = Path.Combine(root, "data");
-            AndroidHost.ResourceType = typeof(Resource);
-            AndroidHost.ResourcesDir = Path.Combine(AppContext.BaseDirectory, "Resources");
-            AndroidHost.Start(AndroidHost.CreateApplication(typeof(BookItApp)), typeof(Activity));
-            AndroidHost.WaitForIdle();
-        }
+        static Host() => TelleLio.Tests.AppHome.StartApp(root, typeof(Resource), typeof(BookItApp));
 
         /// <summary>A fresh home (cache files, database) and account store.</summary>
         public static void NewHome() => TelleLio.Tests.AppHome.New(root);
@@ -44,14 +35,7 @@ namespace TelleLio.AndroidNS.Tests
         }
 
         /// <summary>A plain activity alone on the stack, made the app's current activity.</summary>
-        public static Activity StartBlankActivity()
-        {
-            var intent = new Intent(Application.Context, typeof(Activity));
-            intent.SetFlags(ActivityFlags.NewTask | ActivityFlags.ClearTask);
-            Application.Context.StartActivity(intent);
-            AndroidHost.WaitForIdle();
-            return BookItApp.CurrentActivity = AndroidHost.CurrentActivity;
-        }
+        public static Activity StartBlankActivity() => BookItApp.CurrentActivity = TelleLio.Tests.AppHome.StartBlankActivity();
 
         /// <summary>Calls a rule the app keeps private (a method) or reads/sets a private field.</summary>
         public static object Call(object target, string method, params object[] args) =>
