@@ -93,6 +93,20 @@ namespace Device
                         .Select(p => p.Split('=', 2)).ToDictionary(p => p[0], p => p.Length > 1 ? p[1] : "");
                     AndroidHost.DeliverPush(appAssembly, message);
                     break;
+                case "press": AndroidHost.Tap(FindByText(line.Substring(6).Trim(), false)); break;
+                case "write":
+                    int eq = line.IndexOf(" = ");
+                    if (eq < 0) throw new ArgumentException("write HINT_OR_TEXT = VALUE");
+                    AndroidHost.Type((TextView)FindByText(line.Substring(6, eq - 6).Trim(), true), line.Substring(eq + 3));
+                    break;
+                case "input":
+                    var inputs = AndroidHost.Run(() => AndroidHost.TopDialog == null ? new List<View>()
+                        : Descendants(AndroidHost.TopDialog.ContentView).Where(v => v is EditText && Shown(v)).ToList());
+                    int n = int.Parse(parts[1]);
+                    if (n < 0 || n >= inputs.Count) throw new ArgumentException("the open dialog has " + inputs.Count + " inputs");
+                    AndroidHost.Type((TextView)inputs[n], parts.Length > 2 ? parts[2] : "");
+                    break;
+                case "scroll": AndroidHost.Scroll(Find(parts[1])); break;
                 case "screen": break;
                 default: throw new ArgumentException("unknown command " + parts[0]);
             }
@@ -117,6 +131,32 @@ namespace Device
                 if (view != null) return view;
             }
             throw new ArgumentException(idName + " is not on the screen");
+        }
+
+        /// <summary>
+        /// The first shown view (in the open dialog, else on the activity) whose text or hint is this text: an
+        /// exact match first, else the first that contains it; only edit texts when editable.
+        /// </summary>
+        View FindByText(string wanted, bool editable)
+        {
+            foreach (var root in new View[] { AndroidHost.TopDialog?.ContentView, AndroidHost.CurrentActivity?.ContentRoot })
+            {
+                if (root == null) continue;
+                var views = AndroidHost.Run(() => Descendants(root).Where(v => (editable ? v is EditText : v is TextView) && Shown(v))
+                    .Select(v => (view: v, texts: Texts((TextView)v))).ToList());
+                var view = views.FirstOrDefault(v => v.texts.Any(t => t == wanted)).view
+                    ?? views.FirstOrDefault(v => v.texts.Any(t => t.Contains(wanted, StringComparison.OrdinalIgnoreCase))).view;
+                if (view != null) return view;
+            }
+            throw new ArgumentException("no " + (editable ? "input" : "view") + " with \"" + wanted + "\" on the screen");
+        }
+
+        /// <summary>A text view's text and hint (an edit text's hint may be its TextInputLayout's).</summary>
+        static IEnumerable<string> Texts(TextView view)
+        {
+            var hint = view.Hint ?? ((view.Parent as View)?.Parent as Android.Support.Design.Widget.TextInputLayout)?.Hint
+                ?? (view.Parent as Android.Support.Design.Widget.TextInputLayout)?.Hint;
+            return new[] { view.Text, hint }.Where(t => !string.IsNullOrEmpty(t));
         }
 
         static bool Shown(View view)
@@ -165,9 +205,11 @@ namespace Device
         void Describe(View view, int depth, StringBuilder text)
         {
             if (view == null || view.Visibility != ViewStates.Visible) return;
-            if (idNames.TryGetValue(view.Id, out var name))
+            // Views without an id are shown when a user can reach them: buttons and inputs (press, write, input).
+            bool named = idNames.TryGetValue(view.Id, out var name);
+            if (named || view is EditText || view is TextView t && !string.IsNullOrEmpty(t.Text) && view.HasOnClickListeners)
             {
-                text.Append(new string(' ', depth * 2)).Append(name).Append(' ').Append(view.GetType().Name);
+                text.Append(new string(' ', depth * 2)).Append(named ? name + " " : "").Append(view.GetType().Name);
                 if (view is TextView textView)
                 {
                     text.Append(" \"").Append(textView.Text).Append('"');

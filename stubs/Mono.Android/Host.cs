@@ -194,17 +194,61 @@ namespace Android.App
 
         /// <summary>
         /// Taps a view as a user would: a click (checkboxes toggle), a pull on a refresh layout, the navigation
-        /// button of a toolbar.
+        /// button of a toolbar. Touch listeners see the touch first (a handled touch makes no click). A view
+        /// that takes no tap passes it to its nearest parent that does; a list row that has no click of its own
+        /// is the list's item click. A disabled view takes no tap (ArgumentException saying so).
         /// </summary>
-        public static void Tap(View view) => Act(() =>
+        public static void Tap(View view)
         {
-            switch (view)
+            var target = Run(() => TapTarget(view));
+            if (!Run(() => target.Enabled)) throw new ArgumentException(Describe(target) + " is disabled");
+            Act(() =>
             {
-                case Android.Support.V4.Widget.SwipeRefreshLayout refresh: refresh.PerformRefresh(); break;
-                case Android.Support.V7.Widget.Toolbar toolbar: toolbar.PerformNavigationClick(); break;
-                default: view.PerformClick(); break;
-            }
-        });
+                if (target.Parent is AbsListView list && !TakesTap(target)) { list.ClickChild(target); return; }
+                switch (target)
+                {
+                    case Android.Support.V4.Widget.SwipeRefreshLayout refresh: refresh.PerformRefresh(); break;
+                    case Android.Support.V7.Widget.Toolbar toolbar: toolbar.PerformNavigationClick(); break;
+                    default:
+                        if (target.ListensToTouch)
+                        {
+                            bool down = target.DispatchTouchEvent(new MotionEvent(MotionEventActions.Down, 0, 0));
+                            bool up = target.DispatchTouchEvent(new MotionEvent(MotionEventActions.Up, 0, 0));
+                            if (down || up) break;
+                        }
+                        target.PerformClick();
+                        break;
+                }
+            });
+        }
+
+        /// <summary>The view that handles a tap on this one: itself, else its nearest parent that takes taps or is a list row.</summary>
+        static View TapTarget(View view)
+        {
+            for (var v = view; v != null; v = v.Parent as View)
+                if (TakesTap(v) || v.Parent is AbsListView) return v;
+            return view;
+        }
+
+        static bool TakesTap(View v) => v.HasOnClickListeners || v.ListensToTouch || v is EditText
+            || v is Android.Support.V4.Widget.SwipeRefreshLayout || v is Android.Support.V7.Widget.Toolbar
+            || v.GetType().GetMethod(nameof(View.PerformClick)).DeclaringType != typeof(View);
+
+        /// <summary>A view as the device names it: its id name, else its text, else its type.</summary>
+        public static string Describe(View view) => ResourceName(view.Id)
+            ?? (view is TextView t && !string.IsNullOrEmpty(t.Text) ? "\"" + t.Text + "\"" : view.GetType().Name);
+
+        /// <summary>Scrolls a list (or other view) to its end: its ScrollChange runs, so the app can load more.</summary>
+        public static void Scroll(View view)
+        {
+            LayoutViews();
+            Act(() =>
+            {
+                if (view is AbsListView list) list.ScrollToEnd();
+                else { int old = view.ScrollY; view.ScrollY = old + 1; view.RaiseScrollChange(view.ScrollY, old); }
+            });
+            LayoutViews();
+        }
 
         /// <summary>Types text into a view, replacing its text (text-changed handlers run).</summary>
         public static void Type(TextView view, string text) => Act(() =>

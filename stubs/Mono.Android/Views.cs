@@ -158,6 +158,10 @@ namespace Android.Views
         public event EventHandler<ScrollChangeEventArgs> ScrollChange;
 
         public bool HasOnClickListeners => Click != null || clickListener != null;
+        /// <summary>True when the app listens to this view's touches (Touch event or touch listener).</summary>
+        internal bool ListensToTouch => Touch != null || touchListener != null;
+        /// <summary>Raises ScrollChange as a scroll by the user would (AndroidHost.Scroll).</summary>
+        internal void RaiseScrollChange(int scrollY, int oldScrollY) => ScrollChange?.Invoke(this, new ScrollChangeEventArgs(this, ScrollX, scrollY, ScrollX, oldScrollY));
         public void SetOnClickListener(IOnClickListener l) { clickListener = l; Clickable = true; }
         public void SetOnTouchListener(IOnTouchListener l) => touchListener = l;
         public void SetOnKeyListener(IOnKeyListener l) { }

@@ -640,12 +640,30 @@ namespace Android.Widget
             return true;
         }
 
-        /// <summary>Clicks row n (counting headers) as a user's tap would.</summary>
+        /// <summary>Clicks the shown row n (counting headers and footers) as a user's tap would.</summary>
         public void ClickRow(int n)
         {
             if (rowsDirty) LoadRows();
-            var row = GetChildAt(n) ?? throw new ArgumentOutOfRangeException(nameof(n), "the list has " + ChildCount + " rows");
+            var shown = children.Where(c => c.Visibility == ViewStates.Visible).ToList();
+            if (n < 0 || n >= shown.Count) throw new ArgumentOutOfRangeException(nameof(n), "the list shows " + shown.Count + " rows");
+            ClickChild(shown[n]);
+        }
+
+        /// <summary>A row with its own click listener (a footer or header button, a row the adapter made clickable) takes the click; else the list's item click.</summary>
+        internal void ClickChild(View row)
+        {
+            if (row.HasOnClickListeners) { row.PerformClick(); return; }
+            int n = children.IndexOf(row);
             PerformItemClick(row, n, n - headers.Count >= 0 && n - headers.Count < Count ? Adapter.GetItemId(n - headers.Count) : -1);
+        }
+
+        /// <summary>Scrolls to the end: the rows are all laid out and ScrollChange runs, as the user's fling would.</summary>
+        public void ScrollToEnd()
+        {
+            if (rowsDirty) LoadRows();
+            int old = ScrollY;
+            ScrollY = old + 1;
+            RaiseScrollChange(ScrollY, old);
         }
 
         class Observer : Android.Database.DataSetObserver
