@@ -1,6 +1,7 @@
 // Stand-in for the phone (the Android host's part): one app on the Android stand-in, driven by commands and
-// shown as text: the activity, each visible view with an id (type, text, state), list rows, the open dialog
-// and the toasts and notifications since the last command.
+// shown as text: the activity, each visible view with an id (type, text, state) and the buttons and inputs
+// without one, list rows, the open dialog, the shown web views' urls, and the toasts, intents for other apps
+// and notifications since the last command.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,6 +10,7 @@ using System.Reflection;
 using System.Runtime.Loader;
 using System.Text;
 using Android.App;
+using Android.Content;
 using Android.Views;
 using Android.Widget;
 
@@ -107,6 +109,17 @@ namespace Device
                     AndroidHost.Type((TextView)inputs[n], parts.Length > 2 ? parts[2] : "");
                     break;
                 case "scroll": AndroidHost.Scroll(Find(parts[1])); break;
+                case "notification": AndroidHost.TapNotification(int.Parse(parts[1])); break;
+                case "token": AndroidHost.RefreshToken(appAssembly); break;
+                case "boot": AndroidHost.SystemBroadcast(appAssembly, new Intent(Intent.ActionBootCompleted)); break;
+                case "sms":
+                    var sms = new Intent("android.provider.Telephony.SMS_RECEIVED");
+                    sms.PutExtra("from", parts[1]);
+                    sms.PutExtra("body", parts.Length > 2 ? parts[2] : "");
+                    AndroidHost.SystemBroadcast(appAssembly, sms);
+                    break;
+                case "link": AndroidHost.FollowLink(WebView(), line.Substring(5).Trim()); break;
+                case "script": AndroidHost.CallScript(WebView(), parts[1], parts.Length > 2 ? parts[2] : null); break;
                 case "screen": break;
                 default: throw new ArgumentException("unknown command " + parts[0]);
             }
@@ -132,6 +145,14 @@ namespace Device
             }
             throw new ArgumentException(idName + " is not on the screen");
         }
+
+        /// <summary>The shown web view (in the open dialog, else on the activity).</summary>
+        static Android.Webkit.WebView WebView() => AndroidHost.Run(() => WebViews().FirstOrDefault())
+            ?? throw new ArgumentException("no web view on the screen");
+
+        static IEnumerable<Android.Webkit.WebView> WebViews() =>
+            new View[] { AndroidHost.TopDialog?.ContentView, AndroidHost.CurrentActivity?.ContentRoot }.Where(r => r != null)
+                .SelectMany(Descendants).OfType<Android.Webkit.WebView>().Where(Shown).ToList();
 
         /// <summary>
         /// The first shown view (in the open dialog, else on the activity) whose text or hint is this text: an
@@ -192,8 +213,11 @@ namespace Device
                 }
                 Describe(dialog.ContentView, 1, text);
             }
+            foreach (var web in WebViews()) text.AppendLine("-- web: " + web.Url);
             foreach (var toast in AndroidHost.TakeToasts()) text.AppendLine("-- toast: " + toast);
-            var notifications = AndroidHost.Notifications.ToList();
+            foreach (var intent in AndroidHost.TakeOutsideIntents()) text.AppendLine("-- intent: " + intent);
+            List<Notification> notifications;
+            lock (AndroidHost.Notifications) notifications = AndroidHost.PostedNotifications.ToList();
             foreach (var n in notifications.Skip(notificationsShown)) text.AppendLine("-- notification: " + n.Title + ": " + n.Text);
             notificationsShown = notifications.Count;
             var errors = AndroidHost.Errors.ToList();

@@ -634,6 +634,7 @@ namespace Android.App
             {
                 AndroidHost.Notifications.RemoveAll(n => n.Id == id && n.Tag == tag);
                 AndroidHost.Notifications.Add(notification);
+                AndroidHost.PostedNotifications.Add(notification);
             }
         }
 

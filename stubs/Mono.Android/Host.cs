@@ -42,6 +42,9 @@ namespace Android.App
         public static IReadOnlyList<Dialog> Dialogs { get { lock (dialogs) return dialogs.ToList(); } }
         public static Dialog TopDialog { get { lock (dialogs) return dialogs.LastOrDefault(); } }
         public static List<Notification> Notifications { get; } = new List<Notification>();
+        /// <summary>Every notification posted so far, in order (the device taps them by this index).</summary>
+        public static List<Notification> PostedNotifications { get; } = new List<Notification>();
+        static readonly List<string> outsideIntents = new List<string>();
         /// <summary>Exceptions thrown by work on the UI thread (on a phone these would crash the app).</summary>
         public static List<Exception> Errors { get; } = new List<Exception>();
         public static Thread UiThread => ui.Thread;
@@ -134,6 +137,12 @@ namespace Android.App
         }
 
         internal static void AddToast(string text) { lock (toasts) toasts.Add(text); }
+
+        /// <summary>Returns the intents for other apps (a store link, share, mail...) started since the last call, as text.</summary>
+        public static List<string> TakeOutsideIntents()
+        {
+            lock (outsideIntents) { var list = outsideIntents.ToList(); outsideIntents.Clear(); return list; }
+        }
         internal static void AddDialog(Dialog dialog) { lock (dialogs) if (!dialogs.Contains(dialog)) dialogs.Add(dialog); }
         internal static void RemoveDialog(Dialog dialog) { lock (dialogs) dialogs.Remove(dialog); }
 
@@ -310,6 +319,68 @@ namespace Android.App
             service.OnMessageReceived(new Firebase.Messaging.RemoteMessage(data));
         }
 
+        /// <summary>Taps the nth notification posted so far: its content intent is sent.</summary>
+        public static void TapNotification(int n)
+        {
+            Notification notification;
+            lock (Notifications)
+            {
+                if (n < 0 || n >= PostedNotifications.Count) throw new ArgumentException("there are " + PostedNotifications.Count + " notifications");
+                notification = PostedNotifications[n];
+            }
+            Act(() => notification.ContentIntent?.Send());
+        }
+
+        /// <summary>Firebase hands out a new token: each FirebaseInstanceIdService of the app is told, on a worker thread.</summary>
+        public static void RefreshToken(Assembly appAssembly) => System.Threading.Tasks.Task.Run(() =>
+        {
+            Firebase.Iid.FirebaseInstanceId.Instance.NewToken();
+            foreach (var type in appAssembly.GetTypes().Where(t => typeof(Firebase.Iid.FirebaseInstanceIdService).IsAssignableFrom(t) && !t.IsAbstract))
+            {
+                try
+                {
+                    var service = (Firebase.Iid.FirebaseInstanceIdService)Activator.CreateInstance(type);
+                    service.OnCreate();
+                    service.OnTokenRefresh();
+                }
+                catch (Exception e) { ReportError(e); }
+            }
+        }).Wait();
+
+        /// <summary>
+        /// A broadcast from the system (BOOT_COMPLETED, SMS_RECEIVED): each receiver the app's manifest names
+        /// for its action gets it, then those registered at run time, on the UI thread.
+        /// </summary>
+        public static void SystemBroadcast(Assembly appAssembly, Intent intent)
+        {
+            var types = appAssembly.GetTypes().Where(t => typeof(BroadcastReceiver).IsAssignableFrom(t) && !t.IsAbstract
+                && t.GetCustomAttributes<IntentFilterAttribute>().Any(f => f.Actions.Contains(intent.Action))).ToList();
+            foreach (var type in types)
+                Post(() => ((BroadcastReceiver)Activator.CreateInstance(type)).OnReceive(Application, intent));
+            Application.SendBroadcast(intent);
+        }
+
+        /// <summary>The user follows a link on a web view's page (to URL).</summary>
+        public static void FollowLink(Android.Webkit.WebView view, string url) => Act(() => view.FollowLink(url));
+
+        /// <summary>
+        /// The page's script calls METHOD of a bridge added with AddJavascriptInterface (a [JavascriptInterface]
+        /// method), with DATA, on a worker thread as the web view does; waits until the call returns.
+        /// </summary>
+        public static void CallScript(Android.Webkit.WebView view, string method, string data)
+        {
+            var target = Run(() => view.JavascriptInterfaces.Values.Select(b => (bridge: b, method: b.GetType().GetMethods()
+                    .FirstOrDefault(m => m.Name == method && m.GetCustomAttribute<Android.Webkit.JavascriptInterfaceAttribute>() != null)))
+                .FirstOrDefault(b => b.method != null));
+            if (target.method == null) throw new ArgumentException("the web view's page can call no " + method);
+            var args = target.method.GetParameters().Length == 0 ? new object[0] : new object[] { data };
+            System.Threading.Tasks.Task.Run(() =>
+            {
+                try { target.method.Invoke(target.bridge, args); }
+                catch (TargetInvocationException e) { ReportError(e.InnerException); }
+            }).Wait();
+        }
+
         internal static void ReportError(Exception e)
         {
             lock (Errors) Errors.Add(e);
@@ -325,7 +396,7 @@ namespace Android.App
         static void LaunchNow(Intent intent, int requestCode, object resultTarget)
         {
             var type = intent.ComponentType;
-            if (type == null) return;
+            if (type == null) { AnswerOutside(intent, requestCode, resultTarget); return; }
             Activity previous = CurrentActivity;
             if ((intent.Flags & ActivityFlags.ClearTask) != 0)
             {
@@ -358,6 +429,21 @@ namespace Android.App
                 previous.DispatchStop();
                 if (previous.NoHistory) Destroy(previous, false);
             }
+        }
+
+        /// <summary>An intent for another app: the device prints it (ACTION DATA and its texts).</summary>
+        static void AnswerOutside(Intent intent, int requestCode, object resultTarget)
+        {
+            var text = new System.Text.StringBuilder(intent.Action ?? "(no action)");
+            if (intent.Data != null) text.Append(' ').Append(intent.Data);
+            if (intent.Type != null) text.Append(" type=").Append(intent.Type);
+            foreach (var key in intent.Extras?.KeySet() ?? new List<string>())
+            {
+                var value = intent.Extras.Get(key);
+                var shown = value is Java.Lang.JavaObjectWrapper<object> w ? (w.Obj is string[] a ? string.Join(",", a) : null) : value?.ToString();
+                if (shown != null) text.Append(' ').Append(key.Substring(key.LastIndexOf('.') + 1).ToLowerInvariant()).Append("=\"").Append(shown).Append('"');
+            }
+            lock (outsideIntents) outsideIntents.Add(text.ToString());
         }
 
         internal static void FinishActivity(Activity activity) => Post(() =>

@@ -1,7 +1,8 @@
 // Stand-in for the Android host's Mono.Android API: Google Play Services (Android.Gms.Common), Firebase
 // (FirebaseApp, instance id, messaging), Xamarin.Android.Net.AndroidClientHandler and the Xamarin.Forms
 // Android renderers (Xamarin.Forms.Platform.Android), written from the app's calls. Play Services report
-// success, the instance id is a fixed token, and push messages are handed in by AndroidHost.DeliverPush.
+// success, the instance id's token changes when AndroidHost.RefreshToken says so, and push messages are handed in
+// by AndroidHost.DeliverPush.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -38,7 +39,10 @@ namespace Firebase.Iid
     public class FirebaseInstanceId : Java.Lang.Object
     {
         public static FirebaseInstanceId Instance { get; } = new FirebaseInstanceId();
-        public string Token => "device-token-" + AndroidHost.PackageName;
+        int generation;
+        public string Token => "device-token-" + AndroidHost.PackageName + (generation == 0 ? "" : "-" + generation);
+        /// <summary>The device's "token" command: Firebase hands out a new token.</summary>
+        internal void NewToken() => generation++;
         public string Id => "device-id";
     }
 
@@ -181,8 +185,11 @@ namespace Xamarin.Forms.Platform.Android
             renderer.SetElement(element);
             if (rendererType == null)
             {
-                renderer.Control.SetWebViewClient(new NavigatingClient(element));
-                if (element.Source is Xamarin.Forms.UrlWebViewSource source) renderer.Control.LoadUrl(source.Url);
+                var client = new NavigatingClient(element);
+                renderer.Control.SetWebViewClient(client);
+                // As Forms does, the element hears of its own source's navigation (and may cancel it).
+                if (element.Source is Xamarin.Forms.UrlWebViewSource source && !client.ShouldOverrideUrlLoading(renderer.Control, source.Url))
+                    renderer.Control.LoadUrl(source.Url);
             }
             renderers.AddOrUpdate(element, renderer);
             return renderer;

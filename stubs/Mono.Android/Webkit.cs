@@ -1,6 +1,8 @@
 // Stand-in for the Android host's Mono.Android API: Android.Webkit (WebView and its clients), written from the
 // app's calls. No page is loaded: the view records what it was asked to show and tells its client the page
-// started and finished, so the app's flow goes on.
+// started and finished, so the app's flow goes on. The app's own LoadUrl/LoadData load at once; a link the
+// user follows (AndroidHost.FollowLink) is first offered to the client's ShouldOverrideUrlLoading, and the
+// page's script calls (AndroidHost.CallScript) reach the [JavascriptInterface] methods of the added bridges.
 using System;
 using System.Collections.Generic;
 using Android.App;
@@ -78,17 +80,22 @@ namespace Android.Webkit
             if (resultCallback != null) AndroidHost.Post(() => resultCallback.OnReceiveValue(new Java.Lang.String("null")));
         }
 
-        /// <summary>Navigation as the user (or a page) would start it: the client may take it over.</summary>
+        /// <summary>Loads a page the app asked for: the client hears it started and finished.</summary>
         public void Navigate(string url, string data)
         {
             Url = url;
             Data = data;
             AndroidHost.Post(() =>
             {
-                if (data == null && client.ShouldOverrideUrlLoading(this, url)) return;
                 client.OnPageStarted(this, url, null);
                 client.OnPageFinished(this, url);
             });
+        }
+
+        /// <summary>A link on the page followed by the user: the client may take it over, else it is loaded.</summary>
+        public void FollowLink(string url)
+        {
+            if (!client.ShouldOverrideUrlLoading(this, url)) Navigate(url, null);
         }
     }
 
