@@ -136,19 +136,22 @@ namespace Android.App
         public virtual void OnLowMemory() { }
 
         internal virtual void DispatchCreate() => OnCreate(null);
-        internal void DispatchStart() { Started = true; OnStart(); }
+        internal virtual void DispatchStart() { Started = true; OnStart(); }
         internal void DispatchRestart() { if (!Started) { OnRestart(); DispatchStart(); } }
         internal virtual void DispatchResume() { Resumed = true; OnResume(); OnPostResume(); }
         internal virtual void DispatchPause() { if (!Resumed) return; Resumed = false; OnPause(); }
         internal void DispatchStop() { if (!Started) return; Started = false; OnStop(); }
         internal void DispatchDestroy() { IsDestroyed = true; OnDestroy(); }
 
-        internal virtual void DeliverResult()
+        internal virtual void DeliverResult() => SendResult(ResultTarget, RequestCode, resultCode, resultData);
+
+        /// <summary>Hands a result to the activity (or fragment callback) that asked for it.</summary>
+        internal static void SendResult(object target, int requestCode, Result resultCode, Intent data)
         {
-            switch (ResultTarget)
+            switch (target)
             {
-                case Activity caller: caller.OnActivityResult(RequestCode, resultCode, resultData); break;
-                case Action<int, Result, Intent> callback: callback(RequestCode, resultCode, resultData); break;
+                case Activity caller: caller.OnActivityResult(requestCode, resultCode, data); break;
+                case Action<int, Result, Intent> callback: callback(requestCode, resultCode, data); break;
             }
         }
 

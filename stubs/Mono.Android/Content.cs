@@ -138,7 +138,8 @@ namespace Android.Content
         public Intent SetFlags(ActivityFlags flags) { Flags = flags; return this; }
         public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
         public Intent AddCategory(string category) { Categories.Add(category); return this; }
-        public ComponentName ResolveActivity(Android.Content.PM.PackageManager pm) => ComponentType == null ? null : new ComponentName(AndroidHost.PackageName, ComponentType.FullName);
+        public ComponentName ResolveActivity(Android.Content.PM.PackageManager pm) => ComponentType != null ? new ComponentName(AndroidHost.PackageName, ComponentType.FullName)
+            : AndroidHost.PhoneActions.Contains(Action) ? new ComponentName("com.android.phone.apps", Action) : null;
 
         public static Intent CreateChooser(Intent target, string title) => target;
         public static Intent CreateChooser(Intent target, Java.Lang.ICharSequence title) => target;
@@ -428,6 +429,12 @@ namespace Android.Content.PM
         public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags) =>
             new PackageInfo { PackageName = packageName, VersionName = AndroidHost.VersionName, VersionCode = 1 };
         public PackageInfo GetPackageInfo(string packageName, int flags) => GetPackageInfo(packageName, (PackageInfoFlags)flags);
-        public IList<ResolveInfo> QueryIntentActivities(Intent intent, PackageInfoFlags flags) => new List<ResolveInfo>();
+        /// <summary>The activity that handles the intent: the app's own, or one of the phone's apps for the actions they take.</summary>
+        public IList<ResolveInfo> QueryIntentActivities(Intent intent, PackageInfoFlags flags)
+        {
+            var component = intent.ResolveActivity(this);
+            return component == null ? new List<ResolveInfo>()
+                : new List<ResolveInfo> { new ResolveInfo { ActivityInfo = new ActivityInfo { Name = component.ClassName, PackageName = component.PackageName } } };
+        }
     }
 }

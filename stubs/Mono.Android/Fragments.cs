@@ -1,7 +1,8 @@
 // Stand-in for the Android host's Mono.Android API: the support library's fragments (Android.Support.V4.App:
 // Fragment, FragmentActivity, FragmentManager, FragmentTransaction, DialogFragment and the fragment pager
-// adapters), written from the app's calls. Transactions run on the UI thread: a fragment is taken through
-// its lifecycle up to the state of its activity and its view is put into its container view.
+// adapters), written from the app's calls. Transactions run on the UI thread (those still pending when the
+// activity starts run then, before its OnResume): a fragment is taken through its lifecycle up to the state
+// of its activity and its view is put into its container view.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -151,6 +152,14 @@ namespace Android.Support.V4.App
 
         internal int FragmentTarget => IsDestroyed ? Fragment.Initial : Resumed ? Fragment.Resumed : Started ? Fragment.Started : Fragment.ViewCreated;
 
+        /// <summary>As FragmentActivity.onStart: transactions still pending run now, so fragments are in place before OnResume.</summary>
+        internal override void DispatchStart()
+        {
+            base.DispatchStart();
+            supportManager?.ExecutePendingTransactions();
+            supportManager?.MoveAll(FragmentTarget);
+        }
+
         internal override void DispatchResume()
         {
             base.DispatchResume();
@@ -184,7 +193,17 @@ namespace Android.Support.V4.App
 
         public FragmentTransaction BeginTransaction() => new FragmentTransaction(this);
         public Fragment FindFragmentByTag(string tag) => added.LastOrDefault(f => f.Tag == tag);
-        public bool ExecutePendingTransactions() { pending.ForEach(Execute); bool any = pending.Count > 0; pending.Clear(); return any; }
+        public bool ExecutePendingTransactions()
+        {
+            bool any = pending.Count > 0;
+            while (pending.Count > 0)
+            {
+                var transaction = pending[0];
+                pending.RemoveAt(0);
+                Execute(transaction);
+            }
+            return any;
+        }
 
         public void PopBackStack() => AndroidHost.Post(() => PopBackStackImmediate());
         public void PopBackStack(string name, int flags) => AndroidHost.Post(() => PopBackStackImmediate(name, flags));

@@ -443,8 +443,56 @@ namespace Android.App
                 var shown = value is Java.Lang.JavaObjectWrapper<object> w ? (w.Obj is string[] a ? string.Join(",", a) : null) : value?.ToString();
                 if (shown != null) text.Append(' ').Append(key.Substring(key.LastIndexOf('.') + 1).ToLowerInvariant()).Append("=\"").Append(shown).Append('"');
             }
+
+            // The phone's own apps answer: the document picker with a new file in the device's folder, the
+            // camera by writing a picture where it was asked to, the gallery with a picture file.
+            var answer = OutsideAnswer(intent);
+            if (answer != null)
+            {
+                text.Append(" -> ").Append(answer.Data?.ToString() ?? intent.Extras.Get(Android.Provider.MediaStore.ExtraOutput)?.ToString());
+                if (resultTarget != null) Post(() => Activity.SendResult(resultTarget, requestCode, Result.Ok, answer.Data == null ? null : answer));
+            }
             lock (outsideIntents) outsideIntents.Add(text.ToString());
         }
+
+        /// <summary>The actions the phone's own apps handle (so ResolveActivity and QueryIntentActivities find them).</summary>
+        internal static readonly string[] PhoneActions =
+        {
+            Intent.ActionView, Intent.ActionSend, "android.intent.action.SENDTO", "android.intent.action.DIAL", Intent.ActionGetContent,
+            "android.intent.action.PICK", Intent.ActionCreateDocument, Android.Provider.MediaStore.ActionImageCapture,
+        };
+
+        static Intent OutsideAnswer(Intent intent)
+        {
+            string folder = System.IO.Path.Combine(DataDir, "sdcard");
+            switch (intent.Action)
+            {
+                case Intent.ActionCreateDocument:
+                    var document = System.IO.Path.Combine(folder, "Download", intent.GetStringExtra(Intent.ExtraTitle) ?? "document");
+                    System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(document));
+                    System.IO.File.WriteAllBytes(document, new byte[0]);
+                    return new Intent().SetData(Android.Net.Uri.FromFile(new Java.IO.File(document)));
+                case Android.Provider.MediaStore.ActionImageCapture:
+                    var output = intent.Extras?.Get(Android.Provider.MediaStore.ExtraOutput) as Android.Net.Uri;
+                    if (output == null) return null;
+                    System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(output.Path));
+                    System.IO.File.WriteAllBytes(output.Path, Picture);
+                    return new Intent();
+                case Intent.ActionGetContent:
+                case "android.intent.action.PICK":
+                    if (intent.Type == null || !intent.Type.StartsWith("image")) return null;
+                    var picture = System.IO.Path.Combine(folder, "DCIM", "photo.png");
+                    System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(picture));
+                    System.IO.File.WriteAllBytes(picture, Picture);
+                    return new Intent().SetData(Android.Net.Uri.FromFile(new Java.IO.File(picture)));
+                default:
+                    return null;
+            }
+        }
+
+        /// <summary>A one-pixel PNG: the picture the camera takes and the gallery holds.</summary>
+        static readonly byte[] Picture = Convert.FromBase64String(
+            "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNk+M9QDwADhgGAWjR9awAAAABJRU5ErkJggg==");
 
         internal static void FinishActivity(Activity activity) => Post(() =>
         {
