@@ -222,6 +222,7 @@ namespace BookItSvc
                 EmployeeLastName = a.EmployeeLastName,
                 LocationId = a.LocationId,
                 LocationName = a.LocationName,
+                LocationTimeZone = (string)S.Company["TimeZone"],
             };
         }
     }

@@ -29,6 +29,7 @@ namespace Device
         readonly Dictionary<int, string> idNames = new Dictionary<int, string>();
         Type idClass;
         int errorsShown, notificationsShown;
+        readonly List<string> notes = new List<string>();
 
         public Phone(string app, string service, string data)
         {
@@ -119,6 +120,11 @@ namespace Device
                     AndroidHost.SystemBroadcast(appAssembly, sms);
                     break;
                 case "link": AndroidHost.FollowLink(WebView(), line.Substring(5).Trim()); break;
+                case "calendar":
+                    var events = AndroidHost.CalendarEvents();
+                    notes.Add("-- calendar: " + events.Count + " events");
+                    notes.AddRange(events.Select(e => "   " + e));
+                    break;
                 case "script": AndroidHost.CallScript(WebView(), parts[1], parts.Length > 2 ? parts[2] : null); break;
                 case "screen": break;
                 default: throw new ArgumentException("unknown command " + parts[0]);
@@ -223,6 +229,8 @@ namespace Device
             var errors = AndroidHost.Errors.ToList();
             foreach (var error in errors.Skip(errorsShown)) text.AppendLine("-- app error: " + error.GetType().Name + ": " + error.Message);
             errorsShown = errors.Count;
+            foreach (var note in notes) text.AppendLine(note);
+            notes.Clear();
             return text.ToString();
         });
 

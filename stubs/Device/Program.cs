@@ -6,7 +6,7 @@
 //
 // Commands: tap ID | type ID TEXT | item LIST_ID N | dialog BUTTON_TEXT | back | push KEY=VALUE ... |
 //           press TEXT | write HINT_OR_TEXT = VALUE | input N TEXT | scroll LIST_ID | notification N |
-//           token | boot | sms FROM TEXT | link URL | script METHOD [DATA] |
+//           token | boot | sms FROM TEXT | link URL | script METHOD [DATA] | calendar |
 //           screen | quit   (a line starting with # is skipped)
 using System;
 using System.Collections.Generic;

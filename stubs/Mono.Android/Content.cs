@@ -370,7 +370,7 @@ namespace Android.Content
         public void Put(string key, double value) => Values[key] = value;
     }
 
-    /// <summary>Content provider access. Files named by a file:// or path uri are opened for real; calendars and media hold nothing.</summary>
+    /// <summary>Content provider access. Files named by a file:// or path uri are opened for real; the calendar is CalendarProvider; media hold nothing.</summary>
     public class ContentResolver : Java.Lang.Object
     {
         public static readonly ContentResolver Instance = new ContentResolver();
@@ -383,10 +383,13 @@ namespace Android.Content
         }
 
         public Android.Database.ICursor Query(Android.Net.Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder) =>
-            new Android.Database.EmptyCursor();
-        public Android.Net.Uri Insert(Android.Net.Uri url, ContentValues values) => Android.Net.Uri.Parse(url + "/" + System.Environment.TickCount);
-        public int Update(Android.Net.Uri uri, ContentValues values, string where, string[] selectionArgs) => 0;
-        public int Delete(Android.Net.Uri url, string where, string[] selectionArgs) => 0;
+            CalendarProvider.Handles(uri) ? CalendarProvider.Query(uri, projection, selection, selectionArgs) : new Android.Database.EmptyCursor();
+        public Android.Net.Uri Insert(Android.Net.Uri url, ContentValues values) =>
+            CalendarProvider.Handles(url) ? CalendarProvider.Insert(url, values) : Android.Net.Uri.Parse(url + "/" + System.Environment.TickCount);
+        public int Update(Android.Net.Uri uri, ContentValues values, string where, string[] selectionArgs) =>
+            CalendarProvider.Handles(uri) ? CalendarProvider.Update(uri, values, where, selectionArgs) : 0;
+        public int Delete(Android.Net.Uri url, string where, string[] selectionArgs) =>
+            CalendarProvider.Handles(url) ? CalendarProvider.Delete(url, where, selectionArgs) : 0;
         public string GetType(Android.Net.Uri uri) => null;
     }
 

@@ -381,6 +381,23 @@ namespace Android.App
             }).Wait();
         }
 
+        /// <summary>The device calendar's events, as "start - end title (location)" lines, in start order.</summary>
+        public static List<string> CalendarEvents() => CalendarProvider.Events()
+            .OrderBy(e => Convert.ToInt64(e.GetValueOrDefault("dtstart") ?? 0L))
+            .Select(e => When(e, "dtstart", "eventTimezone") + " - " + When(e, "dtend", "eventEndTimezone") + " " + e.GetValueOrDefault("title")
+                + (e.GetValueOrDefault("eventLocation") is object where && where.ToString() != "" ? " (" + where + ")" : ""))
+            .ToList();
+
+        /// <summary>An event's time column in its own time zone (else the device's).</summary>
+        static string When(Dictionary<string, object> e, string column, string zoneColumn)
+        {
+            var time = DateTimeOffset.FromUnixTimeMilliseconds(Convert.ToInt64(e.GetValueOrDefault(column) ?? 0L));
+            TimeZoneInfo zone = TimeZoneInfo.Local;
+            try { if (e.GetValueOrDefault(zoneColumn) is string id && id != "") zone = TimeZoneInfo.FindSystemTimeZoneById(id); }
+            catch (TimeZoneNotFoundException) { }
+            return TimeZoneInfo.ConvertTime(time, zone).ToString("yyyy-MM-dd HH:mm", System.Globalization.CultureInfo.InvariantCulture);
+        }
+
         internal static void ReportError(Exception e)
         {
             lock (Errors) Errors.Add(e);

@@ -80,10 +80,13 @@ namespace Android.Support.V4.Content
         public static void StartActivity(Context context, Intent intent, Bundle options) => context.StartActivity(intent);
     }
 
+    /// <summary>Loads its query from the context's content resolver.</summary>
     public class CursorLoader : Java.Lang.Object
     {
-        public CursorLoader(Context context, Android.Net.Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder) { }
-        public Java.Lang.Object LoadInBackground() => new Android.Database.EmptyCursor();
+        readonly Func<Android.Database.ICursor> query;
+        public CursorLoader(Context context, Android.Net.Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder) =>
+            query = () => context.ContentResolver.Query(uri, projection, selection, selectionArgs, sortOrder);
+        public Java.Lang.Object LoadInBackground() => (Java.Lang.Object)query();
     }
 
     public class FileProvider : Java.Lang.Object
