@@ -119,13 +119,13 @@ namespace Device
                     sms.PutExtra("body", parts.Length > 2 ? parts[2] : "");
                     AndroidHost.SystemBroadcast(appAssembly, sms);
                     break;
-                case "link": AndroidHost.FollowLink(WebView(), line.Substring(5).Trim()); break;
+                case "link": AndroidHost.FollowLink(WebView(w => !string.IsNullOrEmpty(w.Url)), line.Substring(5).Trim()); break;
                 case "calendar":
                     var events = AndroidHost.CalendarEvents();
                     notes.Add("-- calendar: " + events.Count + " events");
                     notes.AddRange(events.Select(e => "   " + e));
                     break;
-                case "script": AndroidHost.CallScript(WebView(), parts[1], parts.Length > 2 ? parts[2] : null); break;
+                case "script": AndroidHost.CallScript(WebView(w => w.JavascriptInterfaces.Count > 0), parts[1], parts.Length > 2 ? parts[2] : null); break;
                 case "screen": break;
                 default: throw new ArgumentException("unknown command " + parts[0]);
             }
@@ -152,8 +152,9 @@ namespace Device
             throw new ArgumentException(idName + " is not on the screen");
         }
 
-        /// <summary>The shown web view (in the open dialog, else on the activity).</summary>
-        static Android.Webkit.WebView WebView() => AndroidHost.Run(() => WebViews().FirstOrDefault())
+        /// <summary>The shown web view (in the open dialog, else on the activity): the first in use (a page, a bridge), else the first.</summary>
+        static Android.Webkit.WebView WebView(Func<Android.Webkit.WebView, bool> inUse) =>
+            AndroidHost.Run(() => WebViews().FirstOrDefault(inUse) ?? WebViews().FirstOrDefault())
             ?? throw new ArgumentException("no web view on the screen");
 
         static IEnumerable<Android.Webkit.WebView> WebViews() =>
