@@ -1,8 +1,11 @@
 // Stand-in for the Android host's Mono.Android API: the host side. AndroidHost is what the device program
 // drives: it holds the app's generated Resource type and folders, owns the single UI thread, starts the
-// Application and its launcher activity, keeps the activity stack, and records toasts, dialogs and
-// notifications so they can be shown. The device calls Run/Post to act on the UI thread and WaitForIdle
-// after each command, then reads CurrentActivity, TopDialog, TakeToasts() and LayoutViews().
+// Application and its launcher activity, keeps the activity stack, and records toasts, dialogs,
+// notifications and intents for other apps so they can be shown. It does what the user does (taps, typing,
+// picks, scrolls, links and a page's script calls on web views) and what the phone does by itself (push
+// messages, notification taps, a new Firebase token, system broadcasts, the answers of the phone's own apps).
+// The device calls Run/Post to act on the UI thread and WaitForIdle after each command, then reads
+// CurrentActivity, TopDialog, TakeToasts(), TakeOutsideIntents() and LayoutViews().
 using System;
 using System.Collections.Generic;
 using System.Linq;
