@@ -245,7 +245,7 @@ namespace Android.Database
         bool MoveToNext();
     }
 
-    /// <summary>The answer to every query: no rows.</summary>
+    /// <summary>The answer to a query of a provider the phone does not hold (media): no rows.</summary>
     class EmptyCursor : Java.Lang.Object, ICursor
     {
         public int Count => 0;
