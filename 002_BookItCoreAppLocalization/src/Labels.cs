@@ -1475,6 +1475,12 @@ namespace BookItCore.AppLocalization {
             }
         }
         
+        public static string menu_myAppointments {
+            get {
+                return ResourceManager.GetString("menu_myAppointments", resourceCulture);
+            }
+        }
+        
         public static string menu_myForms {
             get {
                 return ResourceManager.GetString("menu_myForms", resourceCulture);

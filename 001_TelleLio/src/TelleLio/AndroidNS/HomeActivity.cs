@@ -30,6 +30,7 @@ namespace TelleLio.AndroidNS
             PaymentMethods = NavigationHelper.PAGE_PAYMENT_METHODS,
             MyPackages = NavigationHelper.PAGE_MY_PACKAGES,
             ActivityHistory = NavigationHelper.PAGE_ACTIVITY_HISTORY,
+            AppointmentHistory = NavigationHelper.PAGE_APPOINTMENT_HISTORY,
             Forms = NavigationHelper.PAGE_FORMS,
             Preferences = NavigationHelper.PAGE_PREFERENCES,
             AccountSubmenu = NavigationHelper.PAGE_ACCOUNT_SUBMENU,
@@ -47,6 +48,7 @@ namespace TelleLio.AndroidNS
             new KeyValuePair<Func<string>, PageNames>(() => Labels.menu_myForms, PageNames.Forms),
             new KeyValuePair<Func<string>, PageNames>(() => Labels.menu_payments, PageNames.PaymentMethods),
             new KeyValuePair<Func<string>, PageNames>(() => Labels.menu_account, PageNames.AccountSubmenu),
+            new KeyValuePair<Func<string>, PageNames>(() => Labels.menu_myAppointments, PageNames.AppointmentHistory),
             new KeyValuePair<Func<string>, PageNames>(() => Labels.menu_logout, PageNames.Logout),
         };
 
