@@ -1961,6 +1961,12 @@ namespace BookItCore.AppLocalization {
             }
         }
         
+        public static string usr_profile_updateSuccess {
+            get {
+                return ResourceManager.GetString("usr_profile_updateSuccess", resourceCulture);
+            }
+        }
+        
         public static string usr_rememberMe {
             get {
                 return ResourceManager.GetString("usr_rememberMe", resourceCulture);

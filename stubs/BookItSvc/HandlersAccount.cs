@@ -27,6 +27,7 @@ namespace BookItSvc
             AddAppointments();
             AddClients();
             AddCustomer();
+            AddSignUp();
         }
 
         static T Fail<T>(T pRet, string pStatus, string pMessage) where T : GenericSvcReturn<T>
@@ -60,7 +61,7 @@ namespace BookItSvc
         {
             var cred = c.Read<Credentials>();
             var acc = S.FindUser(cred.CompanyId, cred.UserName);
-            if (acc == null || !acc.Activated || acc.Password != cred.Password)
+            if (acc == null || !acc.Activated || (acc.Password != cred.Password && !acc.Links.Any(x => x.Password == cred.Password)))
                 return Fail(new T(), ReturnCodes.Unauthorized.ToString(), "Your user name or password no longer matches.");
             var ret = Ok(new T(), acc);
             pBody(acc, ret);

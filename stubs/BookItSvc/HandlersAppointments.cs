@@ -193,7 +193,7 @@ namespace BookItSvc
                 var req = c.Read<GetActivityHistoryRequest>();
                 var records = req.Records ?? 20;
                 ret.History = Enumerable.Reverse(S.History)
-                    .Where(x => req.CustomerId == null || x.CustomerId == req.CustomerId)
+                    .Where(x => (acc.IsStaff && req.CustomerId == null) || x.CustomerId == ClientOf(acc, req.CustomerId))
                     .Where(x => req.AppointmentId == 0 || x.Item.ReferenceId == req.AppointmentId)
                     .Skip((req.Page ?? 0) * records).Take(records)
                     .Select(x => x.Item).ToList();

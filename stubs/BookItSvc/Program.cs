@@ -14,6 +14,8 @@ namespace BookItSvc
     public class Call
     {
         public JObject Req;
+        /// <summary>The wrapper's value as sent, for methods whose request is a plain value (a number).</summary>
+        public JToken Value;
         public HttpContext Http;
 
         public T Read<T>() => Req.ToObject<T>(Json.Reader);
@@ -35,7 +37,8 @@ namespace BookItSvc
                     return Results.NotFound();
                 var body = await new StreamReader(ctx.Request.Body).ReadToEndAsync();
                 var wrapper = string.IsNullOrWhiteSpace(body) ? new JObject() : JObject.Parse(body);
-                var call = new Call { Req = wrapper.Properties().FirstOrDefault()?.Value as JObject ?? new JObject(), Http = ctx };
+                var value = wrapper.Properties().FirstOrDefault()?.Value;
+                var call = new Call { Req = value as JObject ?? new JObject(), Value = value, Http = ctx };
                 object reply;
                 lock (store)
                 {

@@ -58,6 +58,9 @@ namespace BookItSvc
         public List<long> LocationIds = new List<long>();
         [JsonIgnore] public string Token;
         [JsonIgnore] public string Device;
+        [JsonIgnore] public long RecoveryCode;
+        /// <summary>Accounts at other businesses linked to this one (LinkAccounts): their passwords sign in here too.</summary>
+        [JsonIgnore] public List<Account> Links = new List<Account>();
         public bool IsStaff => User.RoleId != TelleLio.Models.Enums.Roles.CustomerUser;
         public string Name => User.FirstName + " " + User.LastName;
     }
@@ -110,6 +113,11 @@ namespace BookItSvc
         public List<BIPost> Posts;
         public List<BIQuote> Quotes = new List<BIQuote>();
         public List<Feedback> Feedback = new List<Feedback>();
+        public List<BICountry> Countries;
+        public long NewAccountActivationCode;
+        public long RecoveryCode;
+        public List<JObject> OtherCompanies;
+        public List<Account> OtherAccounts;
 
         public static Store Load(string pPath, string pMinAppVersion)
         {
@@ -137,6 +145,10 @@ namespace BookItSvc
                 CloseTime = TimeSpan.Parse((string)seed["CloseTime"]),
                 Categories = Items("ServiceCategories").Select(o => o.ToObject<BIServiceCategory>()).ToList(),
                 PackagesForSale = Items("PackagesForSale").Select(o => o.ToObject<BIPackage>()).ToList(),
+                Countries = Items("Countries").Select(o => o.ToObject<BICountry>()).ToList(),
+                NewAccountActivationCode = (long?)seed["NewAccountActivationCode"] ?? 0,
+                RecoveryCode = (long?)seed["RecoveryCode"] ?? 0,
+                OtherCompanies = Items("OtherCompanies"),
             };
 
             s.Posts = Items("Posts").Select(o =>
@@ -164,6 +176,16 @@ namespace BookItSvc
                     acc.User.EmployeeLocations = s.Locations.Where(l => acc.LocationIds.Contains(l.LocationId)).ToList();
                 return acc;
             }).ToList();
+
+            s.OtherAccounts = s.OtherCompanies.SelectMany(c => ((JArray)c["Users"]).Cast<JObject>().Select(o =>
+            {
+                var acc = o.ToObject<Account>();
+                acc.User = o.ToObject<BIUser>();
+                acc.User.CompanyId = (long)c["Company"]["CompanyId"];
+                acc.User.Active = acc.Activated;
+                acc.User.LastUpdate = today;
+                return acc;
+            })).ToList();
 
             foreach (var svc in s.Services)
             {
@@ -255,6 +277,20 @@ namespace BookItSvc
                 return c;
             }).ToList();
 
+            s.History = Items("History").Select(o => new HistoryEntry
+            {
+                CustomerId = (long)o["CustomerId"],
+                Item = new BIActivityHistory
+                {
+                    ActivityHistoryId = (long)o["ActivityHistoryId"],
+                    ReferenceType = (string)o["ReferenceType"],
+                    ReferenceId = (long)o["AppointmentId"],
+                    Date = When(o),
+                    Name = s.Account((long)o["CustomerId"]).Name,
+                    Description = (string)o["Description"],
+                },
+            }).ToList();
+
             return s;
         }
 
@@ -264,7 +300,8 @@ namespace BookItSvc
         public BIAppointment Appointment(long pAppointmentId) => Appointments.FirstOrDefault(x => x.AppointmentId == pAppointmentId);
 
         public Account FindUser(long pCompanyId, string pUserName) =>
-            pCompanyId != CompanyId ? null : Accounts.FirstOrDefault(x => string.Equals(x.User.UserName, pUserName, StringComparison.OrdinalIgnoreCase));
+            (pCompanyId == CompanyId ? Accounts : OtherAccounts.Where(x => x.User.CompanyId == pCompanyId))
+                .FirstOrDefault(x => string.Equals(x.User.UserName, pUserName, StringComparison.OrdinalIgnoreCase));
 
         public BIEmployee Employee(Account pAcc) => new BIEmployee
         {

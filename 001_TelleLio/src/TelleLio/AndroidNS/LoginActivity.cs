@@ -53,7 +53,11 @@ namespace TelleLio.AndroidNS
             var btnFgtPwd = FindViewById<LoadingButton>(Resource.Id.btnFgtPwd);
             btnFgtPwd.IsTextLink = true;
             btnFgtPwd.Text = Labels.usr_forgotPassword.ToLower() + "?";
-            btnFgtPwd.Click += (s, e) => StartActivity(new Intent(this, typeof(RecoverAccountActivity)));
+            btnFgtPwd.Click += (s, e) =>
+            {
+                long.TryParse(txtCompany.Text, out long companyId);
+                RecoverAccountActivity.OpenActivity(this, companyId, "Email", "", "", null);
+            };
             var btnRegister = FindViewById<LoadingButton>(Resource.Id.btnRegister);
             btnRegister.IsTextLink = true;
             btnRegister.Text = Labels.menu_register;

@@ -49,5 +49,16 @@ namespace SharedCore.Domain
         {
             return LocationName;
         }
+
+        public override int GetHashCode()
+        {
+            return this.LocationId.GetHashCode();
+        }
+
+        public override bool Equals(object obj)
+        {
+            APPCompanyLocation c = obj as APPCompanyLocation;
+            return c != null && this.LocationId.Equals(c.LocationId);
+        }
     }
 }

@@ -87,7 +87,14 @@ namespace TelleLio.AndroidNS.fragments
                 {
                     btnSave.HideLoading();
                     if (ret != null && ret.Success)
-                        activity.ToastMessage(BookItCore.AppLocalization.Messages.appt_update_success, ToastMessageStatus.Success);
+                    {
+                        var user = ret.Users.First();
+                        BookItApp.CurrentUser.FirstName = user.FirstName;
+                        BookItApp.CurrentUser.LastName = user.LastName;
+                        BookItApp.CurrentUser.EmailAddress = user.Email;
+                        BookItApp.CurrentUser.PhoneNumber = user.PhoneNumber;
+                        activity.ToastMessage(Labels.usr_profile_updateSuccess, ToastMessageStatus.Success);
+                    }
                     else
                         activity.Alert(Labels.common_requestFailed, ret?.Message ?? BookItCore.AppLocalization.Messages.common_connectionError_message);
                 });

@@ -69,6 +69,7 @@ namespace SharedCore.DataServices.Implementation
 
                         // Create new APPCompanyLocation
                         APPCompanyLocation toBeSaved = new APPCompanyLocation(loc);
+                        toBeSaved.CompanyId = pCompanyId;
                         toBeSaved.Address = newAddr;
 
                         // Insert services
@@ -97,8 +98,7 @@ namespace SharedCore.DataServices.Implementation
 
                     // Remove all the companies that weren't passed in pLocations
                     var locations = await GetAllWithChildren(x => x.CompanyId == pCompanyId, true);
-                    // Except uses the type's own equality, so stored locations drop out only if
-                    // they count as equal to the instances saved in the loop.
+                    // Except uses the type's own equality, which compares LocationId.
                     List<APPCompanyLocation> unnecessaryCompanies = (locations).Except(currentAPPCompanyLocation).ToList();
                     await DeleteAll(unnecessaryCompanies);
 
