@@ -137,7 +137,7 @@ namespace BookItSvc
                 var user = Json.Clone(acc.User);
                 user.PaymentMethods = null;
                 user.LoyaltyPoints = 0;
-                NewClient(newCompanyId, user, acc.Password, true);
+                NewClient(newCompanyId, user, acc.Password, true).Token = Guid.NewGuid().ToString("N");
             });
 
             Methods["LinkAccounts"] = c => Authed<SvcReturn>(c, (acc, ret) =>
@@ -151,6 +151,7 @@ namespace BookItSvc
                 }
                 acc.Links.Add(link);
                 link.Links.Add(acc);
+                link.Token ??= Guid.NewGuid().ToString("N");
             });
 
             // Another business's profile: its own company entry and locations, the same theme.

@@ -177,9 +177,9 @@ namespace TelleLio.AndroidNS
 
                             if (ret.Success && get.Success)
                             {
-                                // Only Users[0] is used. A successful profile reply with an empty
-                                // Users list would throw here.
-                                bool profileDownloadSuccess = await StaticPreferences.SetupOnLoginSuccess(this, newCompanyId, TelleLioApp.Auth.UserName, TelleLioApp.Auth.ClearPassword, 1, new APPUser(get.Users[0]), StaticPreferences.RemembersLastUser(this));
+                                // The reply's first user, with the reply's token, which the saved
+                                // account needs.
+                                bool profileDownloadSuccess = await StaticPreferences.SetupOnLoginSuccess(this, newCompanyId, TelleLioApp.Auth.UserName, TelleLioApp.Auth.ClearPassword, 1, new APPUser(get), StaticPreferences.RemembersLastUser(this));
 
                                 RunOnUiThread(() =>
                                 {
@@ -307,7 +307,7 @@ namespace TelleLio.AndroidNS
                     {
                         // Stores the password the user typed for the linked account, not the
                         // current Auth password.
-                        bool profileDownloadSuccess = await StaticPreferences.SetupOnLoginSuccess(this, newCompanyId, username, password, 1, new APPUser(get.Users[0]), StaticPreferences.RemembersLastUser(this));
+                        bool profileDownloadSuccess = await StaticPreferences.SetupOnLoginSuccess(this, newCompanyId, username, password, 1, new APPUser(get), StaticPreferences.RemembersLastUser(this));
 
                         RunOnUiThread(() =>
                         {
