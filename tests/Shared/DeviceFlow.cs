@@ -18,7 +18,8 @@ namespace TelleLio.Tests
         readonly string app;
         readonly Process server;
         readonly string service;
-        readonly string data = Path.Combine(Path.GetTempPath(), "tellelio-flow-" + Guid.NewGuid().ToString("N"));
+        /// <summary>The device's folder (the app's files and database), kept between the runs of one test.</summary>
+        protected readonly string data = Path.Combine(Path.GetTempPath(), "tellelio-flow-" + Guid.NewGuid().ToString("N"));
 
         protected DeviceFlow(string app)
         {
