@@ -1475,6 +1475,12 @@ namespace BookItCore.AppLocalization {
             }
         }
         
+        public static string menu_myAppointments {
+            get {
+                return ResourceManager.GetString("menu_myAppointments", resourceCulture);
+            }
+        }
+        
         public static string menu_myForms {
             get {
                 return ResourceManager.GetString("menu_myForms", resourceCulture);
@@ -1952,6 +1958,12 @@ namespace BookItCore.AppLocalization {
         public static string usr_registerBtn {
             get {
                 return ResourceManager.GetString("usr_registerBtn", resourceCulture);
+            }
+        }
+        
+        public static string usr_profile_updateSuccess {
+            get {
+                return ResourceManager.GetString("usr_profile_updateSuccess", resourceCulture);
             }
         }
         
