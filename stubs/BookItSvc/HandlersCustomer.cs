@@ -99,14 +99,6 @@ namespace BookItSvc
             Methods["GetPostResourcesV2"] = c => Authed<BIResourceReturn>(c, (acc, ret) =>
                 ret.Resources = S.Posts.FirstOrDefault(x => x.PostId == (long)c.Req["PostId"])?.Resources ?? new List<BIResource>());
 
-            Methods["GetConfirmedAppointmentChats"] = c => Authed<BIAppointmentChatReturn>(c, (acc, ret) =>
-            {
-                ret.AppointmentChats = S.Appointments.Where(a => (acc.IsStaff || a.CustomerId == acc.User.UserId) && IsOpen(a) && IsUpcoming(a))
-                    .Select(a => new BIAppointmentChat { AppointmentId = a.AppointmentId, Name = a.ServiceName, LastMessageOn = a.CreatedOn }).ToList();
-                ret.ConsultationChats = S.Consultations.Where(x => acc.IsStaff || x.Customer.UserId == acc.User.UserId)
-                    .Select(x => new BIAppointmentChat { ServiceConsultationId = x.ServiceConsultationId, Name = x.Service.ServiceName, LastMessageOn = x.CreatedOn }).ToList();
-            });
-
             Methods["GetGenericCounts"] = c => Authed<BIGenericCountReturn>(c, (acc, ret) =>
             {
                 var ids = c.Read<GenericCountRequest>().UserIds ?? new List<long>();

@@ -27,6 +27,9 @@ namespace BookItSvc
             var app = WebApplication.CreateBuilder(args).Build();
             var store = Store.Load(Path.Combine(AppContext.BaseDirectory, "seed.json"), app.Configuration["MinAppVersion"]);
             var handlers = new Handlers(store);
+            var hubs = new SignalRHost(store);
+            handlers.AttachHubs(hubs);
+            hubs.Map(app);
 
             // The apps post {"<Wrapper>": {...}} to <ServiceEndpoint><Method>/; the wrapper's name varies by method.
             app.MapPost("/BookItSvc.svc/{method}", async (HttpContext ctx, string method) =>
@@ -39,7 +42,9 @@ namespace BookItSvc
                 object reply;
                 lock (store)
                 {
+                    var before = handlers.AppointmentStates();
                     reply = handler(call);
+                    handlers.BroadcastChanges(before, call);
                 }
                 return Results.Content(JsonConvert.SerializeObject(reply, Json.Reply), "application/json; charset=utf-8");
             });

@@ -90,6 +90,7 @@ namespace BookItSvc
         public string StoreLink;
         public long ReferralPoints;
         public string MinAppVersion;
+        public JObject Seed;
         public JObject Company;
         public BITheme Theme;
         public List<BICompanyLocation> Locations;
@@ -126,6 +127,7 @@ namespace BookItSvc
                 StoreLink = (string)seed["StoreLink"],
                 ReferralPoints = (long?)seed["ReferralPoints"] ?? 0,
                 MinAppVersion = pMinAppVersion,
+                Seed = seed,
                 Company = (JObject)seed["Company"],
                 Theme = seed["Theme"].ToObject<BITheme>(),
                 Locations = Items("Locations").Select(o => o.ToObject<BICompanyLocation>()).ToList(),

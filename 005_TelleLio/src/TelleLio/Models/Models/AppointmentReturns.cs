@@ -27,6 +27,8 @@ namespace TelleLio.Models.Models
 	{
 		public List<BIAppointmentChat> AppointmentChats { get; set; }
 		public List<BIAppointmentChat> ConsultationChats { get; set; }
+		/// <summary>GetBinaryContentFor: the photo of a chat message.</summary>
+		public byte[] BinaryContent { get; set; }
 	}
 
 	public class BIAppointmentReviewReturn : GenericSvcReturn<BIAppointmentReviewReturn>
@@ -41,6 +43,8 @@ namespace TelleLio.Models.Models
 
 	public class BIChatReturn : GenericSvcReturn<BIChatReturn>
 	{
+		/// <summary>One page of a chat, newest first.</summary>
+		public List<BIChat> Messages { get; set; }
 	}
 
 	public class BIMobileCalendarSyncReturn : GenericSvcReturn<BIMobileCalendarSyncReturn>

@@ -159,6 +159,9 @@ namespace TelleLio.Models.Models
 		public long FromUserId { get; set; }
 		public string Message { get; set; }
 		public DateTime SentOn { get; set; }
+		/// <summary>Names a message whose photo GetBinaryContentFor returns.</summary>
+		public Guid MessageGuid { get; set; }
+		public bool HasBinaryContent { get; set; }
 	}
 
 	public class BINote
