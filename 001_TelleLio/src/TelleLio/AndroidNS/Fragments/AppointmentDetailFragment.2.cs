@@ -267,6 +267,7 @@ namespace TelleLio.AndroidNS.fragments
                     if (BookItApp.CurrentCompany.HasInAppChat && shouldShowChatTab && this.mAppointments.First().IsServiceAppointment)
                     {
                         this.mllControlTabs.Visibility = ViewStates.Visible;
+                        this.SetupChatWindow();
                         if (this.mChatFragment != null)
                         {
                             this.mChatFragment.SetDisableSend(chatIsDisabled);

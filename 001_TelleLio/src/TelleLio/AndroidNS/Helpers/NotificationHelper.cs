@@ -58,7 +58,7 @@ namespace TelleLio.AndroidNS.Helpers
                 if ((type == NotificationType.ApptStatusChangeToClient || type == NotificationType.ClassStatusChangedToClient
                     || type == NotificationType.MessageReceived || type == NotificationType.ApptReminder) && appointmentId > 0)
                 {
-                    Data.ShowAppointmentDetails(pActivity, appointmentId, false);
+                    Data.ShowAppointmentDetails(pActivity, appointmentId, type == NotificationType.MessageReceived);
                 }
                 else if ((type == NotificationType.ConsultStatusChangeToClient || type == NotificationType.MessageReceived) && consultId > 0)
                 {
