@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Net.Sockets;
+using System.Text;
 using System.Threading;
 using Xunit;
 
@@ -68,6 +69,70 @@ namespace TelleLio.Tests
             var output = device.StandardOutput.ReadToEndAsync();
             Assert.True(device.WaitForExit(180000), "the device did not finish");
             return output.Result;
+        }
+
+        /// <summary>
+        /// Starts an app on a device of its own (its own folder) that keeps reading commands while other devices run:
+        /// for jobs of two devices against one server.
+        /// </summary>
+        protected OpenDevice StartDevice(string pApp)
+        {
+            var folder = data + "-" + pApp;
+            return new OpenDevice(Start("Device", pApp + " --service " + service + " --data " + folder), folder);
+        }
+
+        /// <summary>A running device: Run sends commands and returns once the screen after the last one is printed.</summary>
+        protected sealed class OpenDevice : IDisposable
+        {
+            readonly Process process;
+            readonly string folder;
+            readonly StringBuilder output = new StringBuilder();
+            int sent;
+
+            internal OpenDevice(Process pProcess, string pFolder)
+            {
+                process = pProcess;
+                folder = pFolder;
+                process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (output) output.Append(e.Data).Append('\n'); };
+                process.BeginOutputReadLine();
+            }
+
+            /// <summary>All the device printed so far (read screens with Screen(Output, n)).</summary>
+            public string Output { get { lock (output) return output.ToString(); } }
+
+            public void Run(params string[] commands)
+            {
+                process.StandardInput.Write(string.Join("\n", commands) + "\n");
+                process.StandardInput.Flush();
+                sent += commands.Length;
+                var end = DateTime.UtcNow.AddSeconds(180);
+                var length = -1;
+                var quietSince = DateTime.UtcNow;
+                while (DateTime.UtcNow < end)
+                {
+                    var screens = ("\n" + Output).Split("\n> ");
+                    var text = Output;
+                    if (text.Length != length)
+                    {
+                        length = text.Length;
+                        quietSince = DateTime.UtcNow;
+                    }
+                    else if (screens.Length > sent && screens[sent].Contains("\n== ") && DateTime.UtcNow - quietSince > TimeSpan.FromMilliseconds(500))
+                    {
+                        return;
+                    }
+                    Thread.Sleep(100);
+                }
+                throw new TimeoutException("the device did not finish its commands");
+            }
+
+            public void Dispose()
+            {
+                process.StandardInput.Write("quit\n");
+                process.StandardInput.Close();
+                if (!process.WaitForExit(30000)) process.Kill(true);
+                if (Directory.Exists(folder)) Directory.Delete(folder, true);
+            }
         }
 
         static Process Start(string program, string arguments)
