@@ -86,8 +86,13 @@ namespace BookItSvc
             });
         }
 
-        IEnumerable<ChatMessage> Chat(long pAppointmentId, long pConsultationId) =>
-            mChats.Where(x => x.AppointmentId == pAppointmentId && x.ConsultationId == pConsultationId);
+        /// <summary>A chat's messages; a consultation's also holds those that came with its request.</summary>
+        IEnumerable<ChatMessage> Chat(long pAppointmentId, long pConsultationId)
+        {
+            var consult = pAppointmentId == 0 ? S.Consultations.FirstOrDefault(x => x.ServiceConsultationId == pConsultationId) : null;
+            return mChats.Where(x => x.AppointmentId == pAppointmentId && x.ConsultationId == pConsultationId)
+                .Concat((consult?.Messages ?? new List<BIChat>()).Select(x => new ChatMessage { ConsultationId = pConsultationId, Chat = x }));
+        }
 
         BIAppointmentChat ChatSummary(Account pAcc, long pAppointmentId, long pConsultationId, long pOtherUserId)
         {
