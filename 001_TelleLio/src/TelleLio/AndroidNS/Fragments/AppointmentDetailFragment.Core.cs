@@ -574,7 +574,7 @@ namespace TelleLio.AndroidNS.fragments
             }
             var appt = mAppointments.First();
             var recipient = BookItApp.AllStaff?.FirstOrDefault(x => x.UserId == appt.Staff?.EmployeeId)
-                ?? new APPUser { UserId = appt.Staff?.EmployeeId ?? 0, FirstName = appt.Staff?.FirstName };
+                ?? new APPUser { UserId = appt.Staff?.EmployeeId ?? 0, FirstName = appt.Staff?.FirstName, LastName = appt.Staff?.LastName };
             mChatFragment = new ChatFragment(recipient, appt.AppointmentId, null, null, false);
             ChildFragmentManager.BeginTransaction().Replace(Resource.Id.flChatFrame, mChatFragment, "chat").Commit();
         }
