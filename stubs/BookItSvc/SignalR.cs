@@ -32,6 +32,7 @@ namespace BookItSvc
         internal readonly List<(long Id, JToken Message)> Queue = new List<(long, JToken)>();
         internal long LastId;
         internal SemaphoreSlim Signal = new SemaphoreSlim(0);
+        internal DateTime LastSeen = DateTime.UtcNow;
     }
 
     public class SignalRHost
@@ -39,6 +40,8 @@ namespace BookItSvc
         readonly object mLock;
         readonly Dictionary<string, HubClient> mClients = new Dictionary<string, HubClient>();
         static readonly TimeSpan PollTimeout = TimeSpan.FromSeconds(10);
+        /// <summary>A connection that has not polled for this long is gone (its device stopped without an abort).</summary>
+        static readonly TimeSpan DisconnectTimeout = TimeSpan.FromSeconds(40);
 
         /// <summary>Runs a hub method (hub, method, arguments) for a connection and returns its result; called under the lock.</summary>
         public Func<HubClient, string, string, JArray, object> Invoke;
@@ -51,7 +54,11 @@ namespace BookItSvc
         public List<HubClient> Clients(string pHub)
         {
             lock (mClients)
+            {
+                foreach (var gone in mClients.Values.Where(c => DateTime.UtcNow - c.LastSeen > DisconnectTimeout).ToList())
+                    mClients.Remove(gone.Id);
                 return mClients.Values.Where(c => c.Hubs.Contains(pHub, StringComparer.OrdinalIgnoreCase)).ToList();
+            }
         }
 
         /// <summary>Queues a call of the client-side hub method pMethod for the connection; its next poll carries it.</summary>
@@ -158,6 +165,7 @@ namespace BookItSvc
             {
                 lock (client.Queue)
                 {
+                    client.LastSeen = DateTime.UtcNow;
                     if (client.Queue.Count > 0 || DateTime.UtcNow >= until || Find(ctx) == null)
                         return Reply(new JObject { ["C"] = Cursor(client), ["M"] = new JArray(client.Queue.Select(m => m.Message)) });
                 }
@@ -181,7 +189,11 @@ namespace BookItSvc
         {
             HubClient client;
             lock (mClients) mClients.TryGetValue(ctx.Request.Query["connectionToken"].FirstOrDefault() ?? "", out client);
-            if (client != null) Identify(client, ctx);
+            if (client != null)
+            {
+                client.LastSeen = DateTime.UtcNow;
+                Identify(client, ctx);
+            }
             return client;
         }
 
