@@ -32,14 +32,19 @@ namespace BookItSvc
             };
         }
 
-        /// <summary>Reply with one appointment, its client and its quote, as GetAppointment and the status changes return it.</summary>
+        /// <summary>Reply with one appointment, its client (with the number of cards on file) and its quote, as GetAppointment
+        /// and the status changes return it. The quote offers the client's packages that still hold the appointment's service.</summary>
         void One(BIAppointmentReturn ret, BIAppointment a)
         {
             S.Fill(a);
             var appt = Json.Clone(a);
-            appt.Customer = S.Account(a.CustomerId).User;
+            appt.Customer = Json.Clone(S.Account(a.CustomerId).User);
+            appt.Customer.NumberOfPaymentMethods = appt.Customer.PaymentMethods?.Count ?? 0;
+            var quote = Quote(a);
+            quote.PackagesAvailableIn = S.Packages.Where(x => x.UserId == a.CustomerId && x.Services.Any(y => y.ServiceId == a.ServiceId && y.NumberAvailable > 0)).ToList();
+            appt.Quote = new BIQuote { Items = new List<BIQuoteItem> { quote } };
             ret.Appointments = new List<BIAppointment> { appt };
-            ret.AppointmentQuote = Quote(a);
+            ret.AppointmentQuote = quote;
             ret.Location = a.Location;
         }
 
@@ -161,18 +166,28 @@ namespace BookItSvc
                 S.Log(acc, HistoryReferenceTypes.Appointment, a, req.IsNoShow ? "Cancelled as no-show" : "Appointment cancelled");
             });
 
+            // A no-show is cancelled, not completed; the client's late and no-show counts go up.
             Methods["CompleteAppointment"] = ChangeAppointment((acc, a, req) =>
             {
-                a.StatusId = AppointmentStatus.Complete;
+                a.StatusId = req.IsNoShow ? AppointmentStatus.Cancelled : AppointmentStatus.Complete;
                 a.IsLate = req.IsLate;
                 a.IsNoShow = req.IsNoShow;
+                var client = S.Account(a.CustomerId).User;
+                if (req.IsLate) client.NumTimesLate++;
+                if (req.IsNoShow)
+                {
+                    client.NumTimesNoShow++;
+                    a.CancelledBy = acc.Name;
+                    a.CancelledOn = DateTime.Now;
+                }
                 var paid = (req.ExternalPaymenetAmt ?? 0) + (req.ExternalPaymentGratuity ?? 0);
                 if (paid > 0)
                 {
                     a.PaidAmount += paid;
                     a.Paid = a.PaidAmount >= Math.Round(a.Price * (1 + S.TaxPercent / 100), 2);
                 }
-                S.Log(acc, HistoryReferenceTypes.AppointmentComplete, a, req.IsLate ? "Completed, client late" : "Appointment completed");
+                S.Log(acc, req.IsNoShow ? HistoryReferenceTypes.Appointment : HistoryReferenceTypes.AppointmentComplete, a,
+                    req.IsNoShow ? "Cancelled as no-show" : req.IsLate ? "Completed, client late" : "Appointment completed");
             });
 
             Methods["AppendAddOnToAppointment"] = ChangeAddOns((a, addOns) => a.PurchasedAddOns.Concat(addOns).ToList());

@@ -51,8 +51,6 @@ namespace BookItSvc
                 user.TotalBookings = appts.Count;
                 user.TotalSpent = appts.Sum(x => x.PaidAmount);
                 user.AverageSpend = appts.Count(x => x.PaidAmount > 0) == 0 ? 0 : Math.Round(user.TotalSpent / appts.Count(x => x.PaidAmount > 0), 2);
-                user.NumTimesLate = appts.Count(x => x.IsLate);
-                user.NumTimesNoShow = S.Appointments.Count(x => x.CustomerId == user.UserId && x.IsNoShow);
                 var mostBooked = appts.GroupBy(x => x.ServiceId).OrderByDescending(g => g.Count()).Select(g => S.Service(g.Key)).FirstOrDefault();
                 user.MostBookedService = mostBooked;
                 user.FavoriteServiceName = mostBooked?.ServiceName;

@@ -124,14 +124,15 @@ namespace TelleLio.AndroidAdmin
 
         /// <summary>
         /// pIndex is non-null only when this item is one of several stacked details; that is when
-        /// the divider is shown.
+        /// the divider is shown. pRedeemablesDelegate wires the redeem-from-package button.
         /// </summary>
-        public ServiceDetailView(Context pContext, View pView, APPAppointmentItem pItem, int? pIndex = null)
+        public ServiceDetailView(Context pContext, View pView, APPAppointmentItem pItem, int? pIndex = null, IRedeemableAppointmentDelegate pRedeemablesDelegate = null)
         {
             var auth = BookItApp.Auth;
             InitViews(pView);
             mContext = pContext;
             mAppointment = pItem;
+            mRedeemablesDelegate = pRedeemablesDelegate;
             llDividerTitle.Visibility = ViewStates.Gone;
 
             if (pIndex != null)
@@ -199,9 +200,7 @@ namespace TelleLio.AndroidAdmin
             if (isRedeemable) //appt is from a package and is still redeemable
             {
                 btnRedeemFromPackage.Enabled = true;
-                // mRedeemablesDelegate is a public field read here inside the constructor. It must
-                // therefore already be set when this runs, which a plain constructor call cannot
-                // do, or no click handler is attached.
+                // Without a delegate (none passed to the constructor) no click handler is attached.
                 if (mRedeemablesDelegate != null)
                 {
                     // Each click flips between redeem and un-redeem, and the local flag is toggled

@@ -46,7 +46,7 @@ using BookItCore;
 
 namespace TelleLio.AndroidAdmin.Fragments
 {
-    public class AppointmentDetailFragment : Fragment, IAppointmentReselectDateTimeDelegate
+    public class AppointmentDetailFragment : Fragment, IAppointmentReselectDateTimeDelegate, IRedeemableAppointmentDelegate
     {
         int RESULT_SELECT_PACKAGE = 0;
         int RESULT_ADDED_SERVICE = 1;
@@ -1371,7 +1371,7 @@ namespace TelleLio.AndroidAdmin.Fragments
         {
             // A new adapter is built on each refresh from the current pricing, status and payment
             // transaction, replacing any marks set on the old one.
-            mPricingAdapter = new PricingAdapter(mActivity, new List<APPPricingDetails>() { mAppointment.PricingDetails }, mAppointment.Status, mAppointment.PaymentTransaction);
+            mPricingAdapter = new PricingAdapter(mActivity, new List<APPPricingDetails>() { mAppointment.PricingDetails }, mAppointment.Status, mAppointment.PaymentTransaction, this);
             mListView.Adapter = mPricingAdapter;
             mPricingAdapter.NotifyDataSetChanged();
         }
@@ -1511,7 +1511,7 @@ namespace TelleLio.AndroidAdmin.Fragments
             mServiceDetailViews = new List<ServiceDetailView>();
 
             ViewGroup vg = (ViewGroup)LayoutInflater.From(mActivity).Inflate(Resource.Layout.clipping_service_details, null);
-            var serviceDetail = new ServiceDetailView(mActivity, vg, mAppointment);
+            var serviceDetail = new ServiceDetailView(mActivity, vg, mAppointment, null, this);
             vg.Tag = serviceDetail;
             mllServiceStack.AddView(vg);
             mServiceDetailViews.Add(serviceDetail);

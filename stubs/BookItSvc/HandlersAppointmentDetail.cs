@@ -1,0 +1,77 @@
+// Stand-in for the booking server (BookItSvc.svc), written from the apps' calls: the admin appointment detail's
+// reopen, cancellation fee and the client's cards on file. Payments here are plain records: nothing is charged.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using TelleLio.Models.Enums;
+using TelleLio.Models.Models;
+using TelleLio.Models.RequestModels.Impl;
+
+namespace BookItSvc
+{
+    public partial class Handlers
+    {
+        void AddAppointmentDetail()
+        {
+            Methods["ReopenCancelledAppointment"] = c => Authed<BIAppointmentReturn>(c, (acc, ret) =>
+            {
+                var a = S.Appointment(c.Read<UpdateAppointmentStatusRequest>().AppointmentId);
+                if (a == null)
+                {
+                    Fail(ret, ReturnCodes.NotFound.ToString(), "This appointment no longer exists.");
+                    return;
+                }
+                a.StatusId = AppointmentStatus.Booked;
+                a.IsNoShow = false;
+                a.CancelledBy = null;
+                a.CancelledOn = null;
+                S.Log(acc, HistoryReferenceTypes.Appointment, a, "Appointment reopened");
+                One(ret, a);
+            });
+
+            // The cancellation charge of the appointment's service is recorded as paid, then the appointment is cancelled.
+            Methods["PayForCancel"] = c => Authed<BIAppointmentReturn>(c, (acc, ret) =>
+            {
+                var req = c.Read<PurchaseAppointmentRequest>();
+                var a = S.Appointment(req.AppointmentId);
+                if (a == null)
+                {
+                    Fail(ret, ReturnCodes.NotFound.ToString(), "This appointment no longer exists.");
+                    return;
+                }
+                S.Fill(a);
+                var charge = a.CancellationOptions.CancellationCharge;
+                var card = S.Account(a.CustomerId).User.PaymentMethods?.FirstOrDefault(x => x.CardId == req.PaymentToken);
+                a.PaidAmount += charge;
+                a.PaymentTransaction = new BITransactionHistory
+                {
+                    CompanyId = S.CompanyId,
+                    TransactionUid = req.TransactionUid,
+                    PaymentType = req.PaymentType.ToString(),
+                    PaidWith = card?.Brand,
+                    AmountPaid = charge,
+                    TransactionDate = DateTime.Now,
+                    TransactionDescription = "Cancellation fee",
+                    PaymentSource = card,
+                };
+                a.StatusId = AppointmentStatus.Cancelled;
+                a.CancelledBy = acc.Name;
+                a.CancelledOn = DateTime.Now;
+                S.Log(acc, HistoryReferenceTypes.AppointmentPayment, a, "Cancellation fee of " + S.CurrencySymbol + charge.ToString("0.00") + " paid");
+                One(ret, a);
+            });
+
+            Methods["GetCustomerPaymentMFor"] = c => Authed<BIUserReturn>(c, (acc, ret) =>
+            {
+                var customer = S.Account(c.Read<GetCustomerPaymentMRequest>().CustomerId ?? 0);
+                if (customer == null || customer.IsStaff)
+                {
+                    Fail(ret, ReturnCodes.NotFound.ToString(), "This client no longer exists.");
+                    return;
+                }
+                ret.Users = new List<BIUser> { customer.User };
+                ret.UsersCount = 1;
+            });
+        }
+    }
+}
