@@ -1,5 +1,5 @@
 // Stand-in for the booking server (BookItSvc.svc), written from the apps' calls: the admin appointment detail's
-// reopen, cancellation fee and the client's cards on file. Payments here are plain records: nothing is charged.
+// reopen, cancellation fee, the client's cards on file and profile photos. Payments here are plain records: nothing is charged.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -59,6 +59,19 @@ namespace BookItSvc
                 a.CancelledOn = DateTime.Now;
                 S.Log(acc, HistoryReferenceTypes.AppointmentPayment, a, "Cancellation fee of " + S.CurrencySymbol + charge.ToString("0.00") + " paid");
                 One(ret, a);
+            });
+
+            // A user's photo (none is stored) with the user, which the admin app caches for the appointment's client summary.
+            Methods["GetProfilePhotoFor"] = c => Authed<BIUserReturn>(c, (acc, ret) =>
+            {
+                var user = S.Account(c.Read<GetProfileRequest>().TargetUserId);
+                if (user == null)
+                {
+                    Fail(ret, ReturnCodes.NotFound.ToString(), "This user no longer exists.");
+                    return;
+                }
+                ret.Users = new List<BIUser> { user.User };
+                ret.UsersCount = 1;
             });
 
             Methods["GetCustomerPaymentMFor"] = c => Authed<BIUserReturn>(c, (acc, ret) =>
