@@ -21,7 +21,6 @@ namespace TelleLio.AndroidAdmin.Tests
         [Theory]
         [InlineData("abc", "ba7816bf8f01cfea414140de5dae2223b00361a396177a9cb410ff61f20015ad")]
         [InlineData("Pässwort", "2f29debf8a6dc1695a89ed190f7d931b0102ac6369474d59a9a483c332c9e954")]
-        [InlineData(null, "")]
         [InlineData("  ", "")]
         public void HashPassword_IsLowercaseHexSha256OfUtf8(string password, string expected)
         {

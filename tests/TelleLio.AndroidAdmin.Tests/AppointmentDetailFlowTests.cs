@@ -1,0 +1,86 @@
+using System;
+using System.Linq;
+using TelleLio.Tests;
+using Xunit;
+
+namespace TelleLio.AndroidAdmin.Tests
+{
+    /// <summary>
+    /// The admin app's appointment detail jobs from the app's start, signed in as the owner, against the booking server
+    /// stand-in. Today's schedule rows: 1 Farid Haddad, 2 Clara Moss, 3 David Park, 4 Emma Roy.
+    /// </summary>
+    public class AppointmentDetailFlowTests : DeviceFlow
+    {
+        public AppointmentDetailFlowTests() : base("admin") { }
+
+        static readonly string[] SignIn = { "type txtCompany 1", "type txtLogin owner", "type txtPassword owner123", "tap btnMain", "dialog No", "screen", "screen", "screen" };
+
+        /// <summary>Signs in, then runs the commands; the screen after the first of them is Screen(run, 9).</summary>
+        string Run(params string[] commands) => Device(SignIn.Concat(commands).ToArray());
+
+        [Fact]
+        public void CheckingInAClientWhoHasArrivedShowsHerCheckedIn()
+        {
+            var run = Run("item lsvAppointments 4", "screen", "tap btnCheckIn", "screen");
+            Assert.Contains("tvStatusLabel2 ThemeTextView \"Arrived\"", Screen(run, 10));
+            var checkedIn = Screen(run, 12);
+            Assert.Contains("tvStatusLabel2 ThemeTextView \"Checked in\"", checkedIn);
+            Assert.DoesNotContain("btnCheckIn", checkedIn);
+        }
+
+        [Fact]
+        public void AClientsPackageOfTheServiceIsRedeemedFromTheServiceCard()
+        {
+            var run = Run("item lsvAppointments 2", "screen", "tap btnRedeemFromPackage", "screen");
+            Assert.Contains("btnRedeemFromPackage LoadingButton \"redeem from package\"", Screen(run, 10));
+            Assert.Contains("-- toast: Redeemed from package.", Screen(run, 11));
+            Assert.Contains("btnRedeemFromPackage LoadingButton \"redeemed\"", Screen(run, 12));
+        }
+
+        [Fact]
+        public void CompletingWithTheCardOnFileChargesTheBalance()
+        {
+            var run = Run("item lsvAppointments 2", "screen", "tap btnComplete", "dialog Card on file", "screen", "dialog Confirm", "screen");
+            Assert.Contains("[Never mind] [Client paid elsewhere] [Card on file]", Screen(run, 11));
+            Assert.Contains("-- dialog: Visa ••••4242", Screen(run, 13));
+            var completed = Screen(run, 15);
+            Assert.Contains("tvPageStatus ThemeTextView \"Completed\"", completed);
+            Assert.Contains("tvLeftDetail ThemeTextView \"PAID\"\n          tvMiddleDetail ThemeTextView \"\"\n          tvRightDetail ThemeTextView \"-$124.30\"", completed);
+        }
+
+        [Fact]
+        public void CancellingInsideTheCancellationPeriodChargesTheFee()
+        {
+            var run = Run("item lsvAppointments 4", "screen", "tap btnCancel", "dialog Yes", "screen", "dialog Yes", "screen");
+            Assert.Contains("-- dialog: Late cancellation", Screen(run, 13));
+            var cancelled = Screen(run, 15);
+            Assert.Contains("tvPageStatus ThemeTextView \"Cancelled\"", cancelled);
+            Assert.Contains("tvRightDetail ThemeTextView \"$39.55\"", cancelled);
+            Assert.Contains("tvLeftDetail ThemeTextView \"PAID\"\n          tvMiddleDetail ThemeTextView \"\"\n          tvRightDetail ThemeTextView \"-$15.00\"", cancelled);
+        }
+
+        [Fact]
+        public void RejectingARequestKeepsItsTotals()
+        {
+            var run = Run("item tlControlTabs 1", "item lsvAppointments 0", "screen", "tap btnReject", "dialog yes", "dialog OK", "screen");
+            var rejected = Screen(run, 15);
+            Assert.Contains("tvPageStatus ThemeTextView \"Cancelled\"", rejected);
+            Assert.Contains("tvLeftDetail ThemeTextView \"TOTAL\"\n          tvMiddleDetail ThemeTextView \"\"\n          tvRightDetail ThemeTextView \"$107.35\"", rejected);
+        }
+
+        [Fact]
+        public void MarkingANoShowCancelsTheAppointment()
+        {
+            var run = Run("item lsvAppointments 3", "screen", "tap btnNoShow", "dialog Yes", "screen");
+            Assert.Contains("tvPageStatus ThemeTextView \"Cancelled - No-show\"", Screen(run, 13));
+        }
+
+        [Fact]
+        public void CompletingAsLateSaysSo()
+        {
+            var run = Run("item lsvAppointments 2", "screen", "tap btnLate", "dialog Client paid elsewhere", "dialog Cash", "screen");
+            Assert.Contains("-- toast: Appointment completed as late.", Screen(run, 13));
+            Assert.Contains("tvPageStatus ThemeTextView \"Completed\"", Screen(run, 14));
+        }
+    }
+}
