@@ -49,14 +49,28 @@ namespace TelleLio.AndroidAdmin.Tests
         }
 
         [Fact]
-        public void CancellingInsideTheCancellationPeriodChargesTheFee()
+        public void CancellingInsideTheCancellationPeriodChargesTheFeeAndReopeningBooksItAgain()
         {
-            var run = Run("item lsvAppointments 4", "screen", "tap btnCancel", "dialog Yes", "screen", "dialog Yes", "screen");
+            var run = Run("item lsvAppointments 4", "screen", "tap btnCancel", "dialog Yes", "screen", "dialog Yes", "screen",
+                "press Reopen appointment", "dialog Confirm", "screen");
             Assert.Contains("-- dialog: Late cancellation", Screen(run, 13));
             var cancelled = Screen(run, 15);
             Assert.Contains("tvPageStatus ThemeTextView \"Cancelled\"", cancelled);
             Assert.Contains("tvRightDetail ThemeTextView \"$39.55\"", cancelled);
             Assert.Contains("tvLeftDetail ThemeTextView \"PAID\"\n          tvMiddleDetail ThemeTextView \"\"\n          tvRightDetail ThemeTextView \"-$15.00\"", cancelled);
+            var reopened = Screen(run, 18);
+            Assert.DoesNotContain("tvPageStatus", reopened);
+            Assert.Contains("btnComplete LoadingButton \"complete\"", reopened);
+        }
+
+        [Fact]
+        public void AddingAnAddOnAddsItsPriceToTheTotal()
+        {
+            var run = Run("item lsvAppointments 2", "screen", "press Change add-ons", "tap btnAdd", "tap btnDone", "dialog Confirm", "screen");
+            Assert.Contains("-- dialog: Update appointment", Screen(run, 13));
+            var updated = Screen(run, 15);
+            Assert.Contains("tvServiceName ThemeTextView \"Hand Massage\"", updated);
+            Assert.Contains("tvLeftDetail ThemeTextView \"TOTAL\"\n          tvMiddleDetail ThemeTextView \"\"\n          tvRightDetail ThemeTextView \"$146.90\"", updated);
         }
 
         [Fact]
