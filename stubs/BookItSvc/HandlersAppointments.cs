@@ -16,7 +16,8 @@ namespace BookItSvc
         BIQuoteItem Quote(BIAppointment a)
         {
             var svc = S.Service(a.ServiceId);
-            var subTotal = a.Price;
+            var discount = a.AppliedDiscount?.DiscountAmount ?? 0;
+            var subTotal = a.Price - discount;
             var tax = Math.Round(subTotal * S.TaxPercent / 100, 2);
             return new BIQuoteItem
             {
@@ -24,7 +25,8 @@ namespace BookItSvc
                 RequestedDate = a.AppointmentDate + a.StartTime,
                 EndTime = a.EndTime,
                 ServicePrice = svc.Price,
-                AddOnPrice = subTotal - svc.Price,
+                AddOnPrice = a.Price - svc.Price,
+                DiscountAmount = discount,
                 SubTotal = subTotal,
                 TaxAmount = tax,
                 FinalPrice = subTotal + tax,

@@ -79,7 +79,19 @@ namespace TelleLio.AndroidAdmin.Tests
             var run = Run("item tlControlTabs 1", "item lsvAppointments 0", "screen", "tap btnReject", "dialog yes", "dialog OK", "screen");
             var rejected = Screen(run, 15);
             Assert.Contains("tvPageStatus ThemeTextView \"Cancelled\"", rejected);
-            Assert.Contains("tvLeftDetail ThemeTextView \"TOTAL\"\n          tvMiddleDetail ThemeTextView \"\"\n          tvRightDetail ThemeTextView \"$107.35\"", rejected);
+            Assert.Contains("tvLeftDetail ThemeTextView \"TOTAL\"\n          tvMiddleDetail ThemeTextView \"\"\n          tvRightDetail ThemeTextView \"$96.05\"", rejected);
+        }
+
+        [Fact]
+        public void TheRequestsCouponIsRemovedAndAppliedAgain()
+        {
+            var discount = "tvLeftDetail ThemeTextView \"Discount\"\n          tvMiddleDetail ThemeTextView \"\"\n          tvRightDetail ThemeTextView \"-$10.00\"";
+            var run = Run("item tlControlTabs 1", "item lsvAppointments 0", "screen", "press GLOW10", "press GLOW10");
+            Assert.Contains(discount, Screen(run, 11));
+            Assert.Contains("-- toast: Discount code removed.", Screen(run, 12));
+            Assert.DoesNotContain("\"Discount\"", Screen(run, 12));
+            Assert.Contains("-- toast: Discount code GLOW10 applied.", Screen(run, 13));
+            Assert.Contains(discount, Screen(run, 13));
         }
 
         [Fact]

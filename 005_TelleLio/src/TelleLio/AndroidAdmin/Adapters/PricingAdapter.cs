@@ -322,6 +322,20 @@ namespace TelleLio.AndroidAdmin.Adapters
                 });
             }
 
+            //ADD COUPONS: the appointment's coupons, redeemed or removed through the delegate
+            if (mItems.Any(x => x.AvailableCoupons.Count > 0 && x.Total > 0 && x.RedeemedPackageId == 0) || mItems.Any(x => x.AppliedDiscount != null))
+            {
+                mCellDetails.Add("CODE", new DisplayDetail
+                {
+                    Title = "",
+                    Message = "",
+                    Error = "",
+                    RightDetail = "",
+                    CellIdentifier = mLoyaltyCouponCellIdentifier,
+                    Changed = false,
+                });
+            }
+
             // The card row needs a recorded payment and a payment source. Without a transaction
             // history only the paid amount is listed.
             if (mTotalPaid > 0 && mTransactionHistory != null && mTransactionHistory.PaymentSource != null)
