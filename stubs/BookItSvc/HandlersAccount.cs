@@ -29,6 +29,7 @@ namespace BookItSvc
             AddCustomer();
             AddSignUp();
             AddChat();
+            AddAppointmentDetail();
         }
 
         static T Fail<T>(T pRet, string pStatus, string pMessage) where T : GenericSvcReturn<T>
