@@ -52,6 +52,8 @@ namespace BookItSvc
             pRet.CanChat = pAcc.CanChat;
             pRet.CanPush = pAcc.CanPush;
             pRet.CurrencySymbol = S.CurrencySymbol;
+            pRet.IsStripeEnabled = (bool?)S.Company["StripeSupported"] ?? false;
+            pRet.IsPayPalEnabled = (bool?)S.Company["PayPalSupported"] ?? false;
             return pRet;
         }
 
