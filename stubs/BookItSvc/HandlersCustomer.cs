@@ -367,6 +367,19 @@ namespace BookItSvc
                 if (promo != null)
                     a.AppliedDiscount = new BIServiceDiscount { DiscountId = promo.PostId, CouponId = promo.PostId, DiscountCode = promo.Code, ServiceId = svc.ServiceId,
                         DiscountAmount = PromoAmount(promo, svc.Price + addOns.Sum(x => x.Price * x.QuantityPurchased)) };
+                if (req.PurchaseRequest != null)
+                {
+                    S.Fill(a);
+                    var amount = req.PurchaseRequest.IsDeposit && svc.IsDepositRequired ? Math.Min(svc.DepositValue, a.Balance) : a.Balance;
+                    a.PaymentTransaction = Charge(customerId, req.PurchaseRequest, amount, "Payment for " + svc.ServiceName, out var error);
+                    if (a.PaymentTransaction == null)
+                    {
+                        Fail(ret, ReturnCodes.Failure.ToString(), error);
+                        return;
+                    }
+                    a.PaidAmount = amount;
+                    a.Paid = amount >= a.Balance;
+                }
                 quote?.Items.Remove(item);
                 S.Appointments.Add(a);
                 S.Fill(a);

@@ -293,7 +293,6 @@ namespace TelleLio.AndroidNS.fragments
         {
             pButton?.HideLoading();
             ReloadPricingTable();
-            mPaymentToBePaid = mAppointments.Sum(x => PaymentToBePaidByApptForBooking(x));
             foreach (var view in mServiceDetailViews)
             {
                 view.ReEvaluateAppliedValues();
@@ -317,7 +316,6 @@ namespace TelleLio.AndroidNS.fragments
                 if (reserved)
                 {
                     mAppointments.Add(pItem);
-                    mPaymentToBePaid = mAppointments.Sum(x => PaymentToBePaidByApptForBooking(x));
                     RefreshPage();
                 }
             });
@@ -501,15 +499,68 @@ namespace TelleLio.AndroidNS.fragments
             });
         }
 
-        /// <summary>Opens the wizard to pick a new time for this appointment.</summary>
+        /// <summary>
+        /// Opens the wizard with the appointment's service to pick a new time for this appointment;
+        /// in the wizard, the new time reserved on the quote is stored on the appointment.
+        /// </summary>
         void Reschedule(object sender, EventArgs e)
         {
-            var bundle = new WizardBundle
+            if (AWController != null)
             {
-                State = AWStates.RescheduleServiceAppointment,
-                RescheduleDelegate = new RescheduleAppointmentDelegate { OriginalRequest = mAppointments.First() }
-            };
-            AWHelper.OpenWizard(mActivity, bundle);
+                StoreRescheduledTime();
+                return;
+            }
+
+            mBtnReschedule.ShowLoading();
+            ThreadPool.QueueUserWorkItem(async state =>
+            {
+                var ret = await new WebHandler().GetService(BookItApp.Auth, mAppointments.First().ServiceId);
+                mActivity.RunOnUiThread(() =>
+                {
+                    mBtnReschedule.HideLoading();
+                    if (ret != null && ret.Success && ret.Services.Count > 0)
+                    {
+                        AWHelper.OpenWizard(mActivity, new WizardBundle
+                        {
+                            State = AWStates.RescheduleServiceAppointment,
+                            PreSelectedService = ret.Services.First(),
+                            RescheduleDelegate = new RescheduleAppointmentDelegate { OriginalRequest = mAppointments.First() }
+                        });
+                    }
+                    else
+                    {
+                        mActivity.Alert(AppLocalization.Labels.common_requestFailed, ret?.Message ?? AppLocalization.Messages.common_pleaseTryAgainLater);
+                    }
+                });
+            });
+        }
+
+        void StoreRescheduledTime()
+        {
+            var appt = mAppointments.First();
+            mBtnReschedule.ShowLoading();
+            ThreadPool.QueueUserWorkItem(async state =>
+            {
+                var ret = await new WebHandler().UpdateAppointment(BookItApp.Auth, appt.CreateRescheduleRequest(AWController.mCurrentQuote));
+                mActivity.RunOnUiThread(() =>
+                {
+                    mBtnReschedule.HideLoading();
+                    if (ret != null && ret.Success && ret.Appointments.Count > 0)
+                    {
+                        var item = new APPScheduleListItem(ret.Appointments[0], ScheduleItemType.Appointment);
+                        Data.RemoveScheduledItemFromCache(BookItApp.Auth, item);
+                        Data.AddScheduledItemToCache(BookItApp.Auth, item);
+                        AWController.mCurrentQuote = null;
+                        AWController.EndBookingTime();
+                        ResultActivity.OpenActivity(mActivity, AppLocalization.Labels.common_thankYou, AppLocalization.Messages.appt_reschedule_requestSentSuccess);
+                        mActivity.Finish();
+                    }
+                    else
+                    {
+                        mActivity.Alert(AppLocalization.Labels.common_requestFailed, ret?.Message ?? AppLocalization.Messages.common_pleaseTryAgainLater);
+                    }
+                });
+            });
         }
 
         void BookAgain(object sender, EventArgs e)

@@ -1,0 +1,83 @@
+// Stand-in for the booking server (BookItSvc.svc), written from the apps' calls: the customer booking wizard's
+// payments and in-app consultations. The card payment service is a plain stand-in: nothing is charged; a card
+// that is not on the client's file or has expired is declined, any other card and any PayPal payment go through.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using TelleLio.Models.Enums;
+using TelleLio.Models.Models;
+using TelleLio.Models.RequestModels.Impl;
+
+namespace BookItSvc
+{
+    public partial class Handlers
+    {
+        /// <summary>The payment service: the transaction for pAmount, or null with pError when the card is declined.</summary>
+        BITransactionHistory Charge(long pCustomerId, PurchaseAppointmentRequest pReq, decimal pAmount, string pDescription, out string pError)
+        {
+            pError = null;
+            BIUserPayment card = null;
+            if (pReq.PaymentType != PaymentType.PayPal)
+            {
+                card = S.Account(pCustomerId)?.User.PaymentMethods?.FirstOrDefault(x => x.CardId == pReq.PaymentToken);
+                if (card == null)
+                    pError = "Your card was declined: it is not on file.";
+                else if (new DateTime((int)card.ExpiryYear, (int)card.ExpiryMonth, 1).AddMonths(1) <= DateTime.Today)
+                    pError = "Your card was declined: it has expired.";
+                if (pError != null)
+                    return null;
+            }
+            return new BITransactionHistory
+            {
+                TransactionId = ++mLastTransactionId,
+                CompanyId = S.CompanyId,
+                TransactionUid = pReq.PaymentType == PaymentType.PayPal ? pReq.TransactionUid : "ch_" + Guid.NewGuid().ToString("N").Substring(0, 16),
+                PaymentType = pReq.PaymentType == PaymentType.PayPal ? "PayPal" : "Card",
+                PaidWith = card != null ? card.Brand + " " + card.Last4 : "PayPal",
+                AmountPaid = pAmount,
+                TransactionDate = DateTime.Now,
+                TransactionDescription = pDescription,
+                PaymentSource = card,
+            };
+        }
+
+        long mLastTransactionId;
+
+        void AddBooking()
+        {
+            // A client's reschedule: the appointment moves to the time (and staff) held on the quote, else to the time asked.
+            Methods["UpdateAppointment"] = c => Authed<BIAppointmentReturn>(c, (acc, ret) =>
+            {
+                var req = c.Read<UpdateAppointmentStatusRequest>();
+                var a = S.Appointment(req.AppointmentId);
+                if (a == null || (!acc.IsStaff && a.CustomerId != acc.User.UserId))
+                {
+                    Fail(ret, ReturnCodes.NotFound.ToString(), "This appointment no longer exists.");
+                    return;
+                }
+                var quote = QuoteOf(req.QuoteId);
+                var item = quote?.Items.FirstOrDefault(x => x.ServiceId == a.ServiceId);
+                var start = item?.RequestedDate ?? req.AppointmentDate.Date + req.StartTime;
+                var length = a.EndTime - a.StartTime;
+                var staffId = item?.EmployeeId ?? a.EmployeeId;
+                var oldStatus = a.StatusId;
+                a.StatusId = AppointmentStatus.Cancelled;
+                var free = IsFree(staffId, start, length);
+                a.StatusId = oldStatus;
+                if (!free)
+                {
+                    Fail(ret, ReturnCodes.Failure.ToString(), "This time is no longer available. Please choose another.");
+                    return;
+                }
+                a.AppointmentDate = start.Date;
+                a.StartTime = start.TimeOfDay;
+                a.EmployeeId = staffId;
+                if (quote != null)
+                    S.Quotes.Remove(quote);
+                S.Fill(a);
+                S.Log(acc, HistoryReferenceTypes.Appointment, a, "Appointment rescheduled");
+                One(ret, a);
+            });
+        }
+    }
+}
