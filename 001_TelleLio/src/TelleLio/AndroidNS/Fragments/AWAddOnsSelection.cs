@@ -13,7 +13,8 @@ namespace TelleLio.AndroidNS.fragments
 {
     /// <summary>
     /// Picks the add-ons of an appointment of the review/detail page: a tap adds or removes an
-    /// add-on; Done hands the added and removed ones to the page and closes.
+    /// add-on; Done hands the added and removed ones to the page (in the wizard, to the request
+    /// and its quote) and closes.
     /// </summary>
     public class AWAddOnsSelection : Android.Support.V4.App.Fragment
     {
@@ -72,7 +73,16 @@ namespace TelleLio.AndroidNS.fragments
                 Activity.SupportFragmentManager.PopBackStack();
                 if (added.Count > 0 || deleted.Count > 0)
                 {
-                    mReviewFragment.SelectAddOnsForExistingAppointment(added, deleted, new List<BIAddOn>());
+                    if (mReviewFragment.AWController != null)
+                    {
+                        // In the wizard the add-ons go on the request and its quote is reserved again.
+                        mRequestItem.SelectedAddOns = (mRequestItem.SelectedAddOns ?? new List<BIAddOn>()).Except(deleted).Concat(added).ToList();
+                        mReviewFragment.AddOrRemoveAddOn(null, mReviewFragment.mAppointments.IndexOf(mRequestItem), () => { });
+                    }
+                    else
+                    {
+                        mReviewFragment.SelectAddOnsForExistingAppointment(added, deleted, new List<BIAddOn>());
+                    }
                 }
             };
         }

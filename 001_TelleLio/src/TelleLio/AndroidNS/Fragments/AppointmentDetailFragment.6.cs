@@ -255,7 +255,7 @@ namespace TelleLio.AndroidNS.fragments
 			});
 		}
 
-		void AddOrRemoveAddOn(BIAddOn pItem, int pAddOnIndex, Action completionHandler)
+		public void AddOrRemoveAddOn(BIAddOn pItem, int pAddOnIndex, Action completionHandler)
 		{
 			ShowLoading();
 			ThreadPool.QueueUserWorkItem(async state =>
