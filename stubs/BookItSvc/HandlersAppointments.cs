@@ -90,6 +90,7 @@ namespace BookItSvc
                         && (req.LocationId == null || a.LocationId == req.LocationId))
                     .OrderBy(a => a.AppointmentDate).ThenBy(a => a.StartTime).ToList();
                 appts.ForEach(S.Fill);
+                appts = appts.Concat(ClassAppointments(from, to, req)).OrderBy(a => a.AppointmentDate).ThenBy(a => a.StartTime).ToList();
                 ret.Appointments = appts.Where(IsOpen).ToList();
                 ret.PendingAppointments = appts.Where(a => a.StatusId == AppointmentStatus.Requested).ToList();
                 ret.CompleteAppointments = appts.Where(a => a.StatusId == AppointmentStatus.Complete).ToList();
@@ -222,6 +223,7 @@ namespace BookItSvc
                 EmployeeLastName = a.EmployeeLastName,
                 LocationId = a.LocationId,
                 LocationName = a.LocationName,
+                LocationTimeZone = S.TimeZones[a.LocationId],
             };
         }
     }

@@ -33,6 +33,8 @@ namespace BookItSvc
             {
                 if (!handlers.Methods.TryGetValue(method, out var handler))
                     return Results.NotFound();
+                if (ctx.Request.ContentType?.StartsWith("multipart/") == true)
+                    await ctx.Request.ReadFormAsync();
                 var body = await new StreamReader(ctx.Request.Body).ReadToEndAsync();
                 var wrapper = string.IsNullOrWhiteSpace(body) ? new JObject() : JObject.Parse(body);
                 var call = new Call { Req = wrapper.Properties().FirstOrDefault()?.Value as JObject ?? new JObject(), Http = ctx };

@@ -75,6 +75,14 @@ namespace BookItSvc
         public BIFormExt Form;
     }
 
+    public class StoredPhoto
+    {
+        public long AppointmentId;
+        public long ConsultationId;
+        /// <summary>Base64 of the image.</summary>
+        public string Photo;
+    }
+
     public class Feedback
     {
         public long UserId;
@@ -110,6 +118,8 @@ namespace BookItSvc
         public List<BIPost> Posts;
         public List<BIQuote> Quotes = new List<BIQuote>();
         public List<Feedback> Feedback = new List<Feedback>();
+        public List<StoredPhoto> Photos;
+        public Dictionary<long, string> TimeZones;
 
         public static Store Load(string pPath, string pMinAppVersion)
         {
@@ -137,6 +147,8 @@ namespace BookItSvc
                 CloseTime = TimeSpan.Parse((string)seed["CloseTime"]),
                 Categories = Items("ServiceCategories").Select(o => o.ToObject<BIServiceCategory>()).ToList(),
                 PackagesForSale = Items("PackagesForSale").Select(o => o.ToObject<BIPackage>()).ToList(),
+                Photos = Items("Photos").Select(o => o.ToObject<StoredPhoto>()).ToList(),
+                TimeZones = Items("Locations").ToDictionary(o => (long)o["LocationId"], o => (string)o["TimeZone"]),
             };
 
             s.Posts = Items("Posts").Select(o =>
@@ -254,6 +266,8 @@ namespace BookItSvc
                 c.Location = s.Location((long)o["LocationId"]);
                 return c;
             }).ToList();
+            foreach (var c in s.Consultations)
+                s.LogConsultation(c, TelleLio.Models.Enums.HistoryReferenceTypes.InAppConsultationSubmitted, "In-app consultation submitted for " + c.Service.ServiceName);
 
             return s;
         }
@@ -305,6 +319,24 @@ namespace BookItSvc
             a.CanCancel = a.StatusId == TelleLio.Models.Enums.AppointmentStatus.Requested || a.StatusId == TelleLio.Models.Enums.AppointmentStatus.Booked;
             a.CanReschedule = a.CanCancel;
             a.Forms = CustomerForms.Where(x => x.AppointmentId == a.AppointmentId).Select(x => x.Form).ToList();
+        }
+
+        /// <summary>A consultation's entry (InAppConsultationSubmitted or InAppConsultationUpdated) in its client's history.</summary>
+        public void LogConsultation(BIServiceConsultation pConsult, string pReferenceType, string pDescription)
+        {
+            History.Add(new HistoryEntry
+            {
+                CustomerId = pConsult.Customer.UserId,
+                Item = new BIActivityHistory
+                {
+                    ActivityHistoryId = History.Count + 1,
+                    ReferenceType = pReferenceType,
+                    ReferenceId = pConsult.ServiceConsultationId,
+                    Date = pConsult.CreatedOn,
+                    Name = pConsult.Customer.FirstName + " " + pConsult.Customer.LastName,
+                    Description = pDescription,
+                },
+            });
         }
 
         public void Log(Account pBy, string pReferenceType, BIAppointment pAppt, string pDescription)
