@@ -138,7 +138,8 @@ namespace Android.Content
         public Intent SetFlags(ActivityFlags flags) { Flags = flags; return this; }
         public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
         public Intent AddCategory(string category) { Categories.Add(category); return this; }
-        public ComponentName ResolveActivity(Android.Content.PM.PackageManager pm) => ComponentType == null ? null : new ComponentName(AndroidHost.PackageName, ComponentType.FullName);
+        public ComponentName ResolveActivity(Android.Content.PM.PackageManager pm) => ComponentType != null ? new ComponentName(AndroidHost.PackageName, ComponentType.FullName)
+            : AndroidHost.PhoneActions.Contains(Action) ? new ComponentName("com.android.phone.apps", Action) : null;
 
         public static Intent CreateChooser(Intent target, string title) => target;
         public static Intent CreateChooser(Intent target, Java.Lang.ICharSequence title) => target;
@@ -369,7 +370,7 @@ namespace Android.Content
         public void Put(string key, double value) => Values[key] = value;
     }
 
-    /// <summary>Content provider access. Files named by a file:// or path uri are opened for real; calendars and media hold nothing.</summary>
+    /// <summary>Content provider access. Files named by a file:// or path uri are opened for real; the calendar is CalendarProvider; media hold nothing.</summary>
     public class ContentResolver : Java.Lang.Object
     {
         public static readonly ContentResolver Instance = new ContentResolver();
@@ -382,10 +383,13 @@ namespace Android.Content
         }
 
         public Android.Database.ICursor Query(Android.Net.Uri uri, string[] projection, string selection, string[] selectionArgs, string sortOrder) =>
-            new Android.Database.EmptyCursor();
-        public Android.Net.Uri Insert(Android.Net.Uri url, ContentValues values) => Android.Net.Uri.Parse(url + "/" + System.Environment.TickCount);
-        public int Update(Android.Net.Uri uri, ContentValues values, string where, string[] selectionArgs) => 0;
-        public int Delete(Android.Net.Uri url, string where, string[] selectionArgs) => 0;
+            CalendarProvider.Handles(uri) ? CalendarProvider.Query(uri, projection, selection, selectionArgs) : new Android.Database.EmptyCursor();
+        public Android.Net.Uri Insert(Android.Net.Uri url, ContentValues values) =>
+            CalendarProvider.Handles(url) ? CalendarProvider.Insert(url, values) : Android.Net.Uri.Parse(url + "/" + System.Environment.TickCount);
+        public int Update(Android.Net.Uri uri, ContentValues values, string where, string[] selectionArgs) =>
+            CalendarProvider.Handles(uri) ? CalendarProvider.Update(uri, values, where, selectionArgs) : 0;
+        public int Delete(Android.Net.Uri url, string where, string[] selectionArgs) =>
+            CalendarProvider.Handles(url) ? CalendarProvider.Delete(url, where, selectionArgs) : 0;
         public string GetType(Android.Net.Uri uri) => null;
     }
 
@@ -428,6 +432,12 @@ namespace Android.Content.PM
         public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags) =>
             new PackageInfo { PackageName = packageName, VersionName = AndroidHost.VersionName, VersionCode = 1 };
         public PackageInfo GetPackageInfo(string packageName, int flags) => GetPackageInfo(packageName, (PackageInfoFlags)flags);
-        public IList<ResolveInfo> QueryIntentActivities(Intent intent, PackageInfoFlags flags) => new List<ResolveInfo>();
+        /// <summary>The activity that handles the intent: the app's own, or one of the phone's apps for the actions they take.</summary>
+        public IList<ResolveInfo> QueryIntentActivities(Intent intent, PackageInfoFlags flags)
+        {
+            var component = intent.ResolveActivity(this);
+            return component == null ? new List<ResolveInfo>()
+                : new List<ResolveInfo> { new ResolveInfo { ActivityInfo = new ActivityInfo { Name = component.ClassName, PackageName = component.PackageName } } };
+        }
     }
 }
