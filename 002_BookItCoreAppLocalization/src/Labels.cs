@@ -173,6 +173,24 @@ namespace BookItCore.AppLocalization {
             }
         }
         
+        public static string appt_consultOption {
+            get {
+                return ResourceManager.GetString("appt_consultOption", resourceCulture);
+            }
+        }
+        
+        public static string appt_inApp_consultRequired {
+            get {
+                return ResourceManager.GetString("appt_inApp_consultRequired", resourceCulture);
+            }
+        }
+        
+        public static string appt_inAppBtn {
+            get {
+                return ResourceManager.GetString("appt_inAppBtn", resourceCulture);
+            }
+        }
+        
         public static string appt_closeBooking {
             get {
                 return ResourceManager.GetString("appt_closeBooking", resourceCulture);

@@ -78,6 +78,37 @@ namespace BookItSvc
                 S.Log(acc, HistoryReferenceTypes.Appointment, a, "Appointment rescheduled");
                 One(ret, a);
             });
+
+            // A client's in-app consultation request for a service: pending, with the staff member chosen (else the first
+            // who gives the service); its photos come after it through UploadPhotoFor.
+            Methods["SubmitInAppConsultation"] = c => Authed<BIServiceConsultationReturn>(c, (acc, ret) =>
+            {
+                var req = c.Read<SubmitInAppConsultationRequest>();
+                var svc = S.Service(req.ServiceId);
+                if (svc == null)
+                {
+                    Fail(ret, ReturnCodes.NotFound.ToString(), "This service no longer exists.");
+                    return;
+                }
+                var staff = S.Account(req.SelectedEmployeeId) ?? StaffFor(svc, req.LocationId, null).First();
+                var consult = new BIServiceConsultation
+                {
+                    ServiceConsultationId = S.Consultations.Select(x => x.ServiceConsultationId).DefaultIfEmpty(0).Max() + 1,
+                    CompanyId = S.CompanyId,
+                    CreatedOn = DateTime.Now,
+                    Status = ConsultationStatus.Pending,
+                    Customer = S.Account(ClientOf(acc, req.CustomerId)).User,
+                    SelectedEmployee = S.Employee(staff),
+                    Service = svc,
+                    Location = S.Location(req.LocationId),
+                    IsMobileService = req.IsMobile,
+                    Address = req.Address,
+                    Messages = req.Messages,
+                };
+                S.Consultations.Add(consult);
+                S.LogConsultation(consult, HistoryReferenceTypes.InAppConsultationSubmitted, "In-app consultation submitted for " + svc.ServiceName);
+                ret.Consultations = new List<BIServiceConsultation> { consult };
+            });
         }
     }
 }

@@ -70,6 +70,7 @@ namespace BookItSvc
                 else
                 {
                     svc.Employees = StaffFor(svc, null, null).Select(S.Employee).ToList();
+                    svc.ConsultationEmployees = svc.InAppConsultationOption.Option == "N" ? null : svc.Employees;
                     ret.Services = new List<BIService> { svc };
                 }
             });

@@ -183,7 +183,7 @@ namespace BookItSvc
                 svc.Locations = s.Locations.Where(l => svc.LocationIds.Contains(l.LocationId)).ToList();
                 foreach (var addOn in svc.AddOns ?? new List<BIAddOn>())
                     addOn.Locations ??= svc.Locations;
-                svc.InAppConsultationOption ??= new BIConsultationOption();
+                svc.InAppConsultationOption ??= new BIConsultationOption { Option = "N" };
                 svc.ServiceCategoryName = s.Categories.FirstOrDefault(x => x.ServiceCategoryId == svc.ServiceCategoryId)?.ServiceCategoryName;
             }
             foreach (var p in s.Packages.Concat(s.PackagesForSale))

@@ -184,6 +184,7 @@ namespace TelleLio.AndroidNS.fragments
                         mConsultation.Address = AWController.mRequestItem.StoreLocation.Address;
                     }
                     mConsultation.ServiceConsultationId = 0;
+                    mConsultation.Status = Models.Enums.ConsultationStatus.Pending;
                     mConsultation.Service = AWController.mService;
                     mConsultation.Location = AWController.mRequestItem.StoreLocation;
                     mConsultation.CompanyId = BookItApp.Auth.CompanyId;

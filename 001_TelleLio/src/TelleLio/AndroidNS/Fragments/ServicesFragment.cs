@@ -1,13 +1,17 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Android.App;
+using Android.Content;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
 using BookItCore;
 using SharedCore.DataServices.Implementation;
 using SharedCore.Domain;
+using SharedCore.Enums;
 using SharedCore.Helpers;
+using TelleLio.Models.Models;
 using TelleLio.AndroidNS.Adapters;
 using TelleLio.AndroidNS.Helpers;
 using Toolbar = Android.Support.V7.Widget.Toolbar;
@@ -19,7 +23,7 @@ namespace TelleLio.AndroidNS.fragments
     /// location, in two modes. On its own (PAGE_SERVICES, arguments "categoryId" or "fromFavorites";
     /// without them every service) a tap opens the service's details. As a wizard page it lists
     /// AWController's category (or its preselected services), and a tap makes the chosen service
-    /// the wizard's and moves on.
+    /// the wizard's and moves on; a service with an in-app consultation offers it first.
     /// </summary>
     public class ServicesFragment : AWFragment
     {
@@ -141,8 +145,47 @@ namespace TelleLio.AndroidNS.fragments
                 mActivity.Alert(AppLocalization.Labels.common_requestFailed, AppLocalization.Messages.common_pleaseTryAgainLater);
                 return;
             }
+            if (AWController.mState != AWStates.CreateInAppConsulation && item.IsInAppConsultationAvailable)
+            {
+                OfferConsultation(item, service);
+                return;
+            }
             AWController.mService = service;
             AWController.GoNext();
+        }
+
+        /// <summary>
+        /// A service with an in-app consultation: the consultation wizard opens for it when the
+        /// user asks for one (or the service requires it); otherwise the booking goes on.
+        /// </summary>
+        void OfferConsultation(APPService pItem, BIService pService)
+        {
+            Action consult = () =>
+            {
+                var bundle = new WizardBundle
+                {
+                    State = AWStates.CreateInAppConsulation,
+                    PreSelectedService = pService,
+                    SkipPages = new List<Type> { typeof(CategoriesFragment), typeof(ServicesFragment) }
+                };
+                Context context = Android.App.Application.Context;
+                mActivity.Finish();
+                AWHelper.OpenWizard(context, bundle);
+            };
+            if (pItem.IsConsultationRequired)
+            {
+                mActivity.Alert(pItem.Name, AppLocalization.Labels.appt_inApp_consultRequired,
+                    AppLocalization.Labels.common_cancelBtn, AppLocalization.Labels.appt_inAppBtn, null, consult);
+            }
+            else
+            {
+                mActivity.Alert(pItem.Name, AppLocalization.Labels.appt_consultOption,
+                    AppLocalization.Labels.appt_book, AppLocalization.Labels.appt_inAppBtn, () =>
+                    {
+                        AWController.mService = pService;
+                        AWController.GoNext();
+                    }, consult);
+            }
         }
     }
 }
