@@ -223,7 +223,6 @@ namespace BookItSvc
                 EmployeeLastName = a.EmployeeLastName,
                 LocationId = a.LocationId,
                 LocationName = a.LocationName,
-                LocationTimeZone = S.TimeZones[a.LocationId],
             };
         }
     }

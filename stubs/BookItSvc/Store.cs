@@ -119,7 +119,6 @@ namespace BookItSvc
         public List<BIQuote> Quotes = new List<BIQuote>();
         public List<Feedback> Feedback = new List<Feedback>();
         public List<StoredPhoto> Photos;
-        public Dictionary<long, string> TimeZones;
 
         public static Store Load(string pPath, string pMinAppVersion)
         {
@@ -148,7 +147,6 @@ namespace BookItSvc
                 Categories = Items("ServiceCategories").Select(o => o.ToObject<BIServiceCategory>()).ToList(),
                 PackagesForSale = Items("PackagesForSale").Select(o => o.ToObject<BIPackage>()).ToList(),
                 Photos = Items("Photos").Select(o => o.ToObject<StoredPhoto>()).ToList(),
-                TimeZones = Items("Locations").ToDictionary(o => (long)o["LocationId"], o => (string)o["TimeZone"]),
             };
 
             s.Posts = Items("Posts").Select(o =>
