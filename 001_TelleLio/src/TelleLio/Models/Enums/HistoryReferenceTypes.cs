@@ -8,12 +8,11 @@ namespace TelleLio.Models.Enums
         }
 
         /// <summary>
-        /// Stored reference codes. AppointmentComplete and InAppConsultation share "AC", so a
-        /// stored "AC" cannot tell them apart.
+        /// Stored reference codes.
         /// </summary>
         public static string Appointment = "A";
         public static string ClassAppointment = "CA";
-        public static string InAppConsultation = "AC";
+        public static string InAppConsultation = "I";
         public static string Package = "P";
 
 

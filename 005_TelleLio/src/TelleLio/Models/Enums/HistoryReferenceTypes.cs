@@ -8,7 +8,7 @@ namespace TelleLio.Models.Enums
     {
         public static string Appointment = "A";
         public static string ClassAppointment = "CA";
-        public static string InAppConsultation = "AC";
+        public static string InAppConsultation = "I";
         public static string Package = "P";
         public static string AppointmentBooking = "AB";
         public static string AppointmentDeposit = "AD";
