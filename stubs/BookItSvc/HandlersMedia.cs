@@ -1,5 +1,5 @@
 // Stand-in for the booking server (BookItSvc.svc), written from the apps' calls: photos of appointments and
-// in-app consultations (seed "Photos", uploads), profile photos, a submitted form as PDF, class sessions on the
+// in-app consultations (seed "Photos", uploads), profile photos of several users, a submitted form as PDF, class sessions on the
 // admin schedule.
 using System;
 using System.Collections.Generic;
@@ -124,18 +124,6 @@ namespace BookItSvc
                 S.Photos.Add(new StoredPhoto { AppointmentId = isConsult ? 0 : id, ConsultationId = isConsult ? id : 0, Photo = Convert.ToBase64String(bytes.ToArray()) });
                 return Ok(new SvcReturn(), acc);
             };
-
-            Methods["GetProfilePhotoFor"] = c => Authed<BIUserReturn>(c, (acc, ret) =>
-            {
-                var user = S.Account(c.Read<GetProfileRequest>().TargetUserId);
-                if (user == null)
-                {
-                    Fail(ret, ReturnCodes.NotFound.ToString(), "This user no longer exists.");
-                    return;
-                }
-                ret.Users = new List<BIUser> { user.User };
-                ret.UsersCount = 1;
-            });
 
             Methods["GetProfilePhotosFor"] = c => Authed<BIUserReturn>(c, (acc, ret) =>
             {
