@@ -237,12 +237,14 @@ namespace BookItSvc
                     sched.StartTime = When(schedules[i]);
                     sched.LocationName = s.Location(sched.LocationId)?.LocationName;
                     sched.StaffName = staff?.Name;
+                    var paid = schedules[i]["PaidIds"]?.ToObject<List<long>>() ?? new List<long>();
                     sched.Participants = schedules[i]["ParticipantIds"].ToObject<List<long>>().Select(id => s.Account(id)).Select(p => new BIClassParticipant
                     {
                         CustomerId = p.User.UserId,
                         FirstName = p.User.FirstName,
                         LastName = p.User.LastName,
-                        Balance = c.Price,
+                        IsPaid = paid.Contains(p.User.UserId),
+                        Balance = paid.Contains(p.User.UserId) ? 0 : c.Price,
                     }).ToList();
                     sched.WaitingList = new List<BIClassParticipant>();
                     sched.NumberOfParticipants = sched.Participants.Count;
