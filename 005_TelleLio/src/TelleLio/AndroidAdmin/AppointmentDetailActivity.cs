@@ -126,9 +126,11 @@ namespace TelleLio.AndroidAdmin
                                     }
 
                                     // The chat tab opens straight away only when the fragment
-                                    // asked for it and its chat frame already has content.
+                                    // asked for it and its chat frame already has content. The
+                                    // transaction above is committed later, so the frame may not
+                                    // exist yet; the fragment then opens the tab itself.
                                     if (mPage.mOpenOnChatWindow
-                                        && mPage.mChatFrame.ChildCount > 0)
+                                        && mPage.mChatFrame != null && mPage.mChatFrame.ChildCount > 0)
                                     {
                                         mPage.OpenChatTab();
                                     }

@@ -341,7 +341,7 @@ namespace TelleLio.AndroidAdmin.Helpers
                         }
                         if (appointmentId > 0)
                         {
-                            AppointmentDetailActivity.OpenActivity(pActivity, appointmentId);
+                            AppointmentDetailActivity.OpenActivity(pActivity, appointmentId, true);
                             return;
                         }
                         if (consultId > 0)
