@@ -154,7 +154,10 @@ namespace BookItSvc
                 if (form == null)
                     Fail(ret, ReturnCodes.NotFound.ToString(), "This form is no longer assigned.");
                 else
+                {
                     form.Form.LastReminderOn = DateTime.Now;
+                    ret.Message = "A reminder was sent to " + S.Account(form.CustomerId).User.Email + ".";
+                }
             });
 
             Methods["GetInAppConsultation"] = c => Authed<BIServiceConsultationReturn>(c, (acc, ret) =>

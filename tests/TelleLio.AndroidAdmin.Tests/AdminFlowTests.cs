@@ -26,7 +26,7 @@ namespace TelleLio.AndroidAdmin.Tests
             Assert.Contains("== LoginActivity", Screen(first, 4));
             var home = Screen(first, 16);
             Assert.Contains("== HomeActivity", home);
-            Assert.Contains("tv_title ThemeTextView \"Today (4)\"", home);
+            Assert.Contains("tv_title ThemeTextView \"Today (5)\"", home);
             Assert.Contains("tv_apptCustomerName ThemeTextView \"Clara Moss\"", home);
             Assert.Contains("tvUser ThemeTextView \"Olivia Grant\"", home);
 
@@ -56,14 +56,14 @@ namespace TelleLio.AndroidAdmin.Tests
         [Fact]
         public void CompletingAnAppointmentPaidInCashTakesItOffTodaysSchedule()
         {
-            // 10: Clara Moss's 9:00 facial; 12: how the client paid; 13: completed; 16: the schedule.
-            var run = Device(SignIn.Concat(new[] { "item lsvAppointments 2", "screen", "tap btnComplete", "dialog Client paid elsewhere",
+            // 10: Clara Moss's 9:00 facial (after the 7:00 class and the 8:00 brow shaping); 12: how the client paid; 13: completed; 16: the schedule.
+            var run = Device(SignIn.Concat(new[] { "item lsvAppointments 3", "screen", "tap btnComplete", "dialog Client paid elsewhere",
                 "dialog Cash", "screen", "back", "screen" }).ToArray());
             Assert.Contains("tvProfileTitle ThemeTextView \"Clara Moss\"", Screen(run, 10));
             Assert.Contains("-- dialog: How did the client pay $124.30", Screen(run, 12));
             Assert.Contains("tvPageStatus ThemeTextView \"Completed\"", Screen(run, 13));
             var schedule = Screen(run, 16);
-            Assert.Contains("tv_title ThemeTextView \"Today (3)\"", schedule);
+            Assert.Contains("tv_title ThemeTextView \"Today (4)\"", schedule);
             Assert.DoesNotContain("Clara Moss", schedule);
         }
     }
