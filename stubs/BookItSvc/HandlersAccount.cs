@@ -27,9 +27,9 @@ namespace BookItSvc
             AddAppointments();
             AddClients();
             AddCustomer();
+            AddMedia();
             AddAppointmentDetail();
             AddBooking();
-            AddMedia();
         }
 
         static T Fail<T>(T pRet, string pStatus, string pMessage) where T : GenericSvcReturn<T>

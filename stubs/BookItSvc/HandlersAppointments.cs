@@ -238,7 +238,7 @@ namespace BookItSvc
                 EmployeeLastName = a.EmployeeLastName,
                 LocationId = a.LocationId,
                 LocationName = a.LocationName,
-                LocationTimeZone = S.TimeZones[a.LocationId],
+                LocationTimeZone = (string)S.Company["TimeZone"],
             };
         }
     }

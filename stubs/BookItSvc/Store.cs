@@ -119,7 +119,6 @@ namespace BookItSvc
         public List<BIQuote> Quotes = new List<BIQuote>();
         public List<Feedback> Feedback = new List<Feedback>();
         public List<StoredPhoto> Photos;
-        public Dictionary<long, string> TimeZones;
 
         public static Store Load(string pPath, string pMinAppVersion)
         {
@@ -148,7 +147,6 @@ namespace BookItSvc
                 Categories = Items("ServiceCategories").Select(o => o.ToObject<BIServiceCategory>()).ToList(),
                 PackagesForSale = Items("PackagesForSale").Select(o => o.ToObject<BIPackage>()).ToList(),
                 Photos = Items("Photos").Select(o => o.ToObject<StoredPhoto>()).ToList(),
-                TimeZones = Items("Locations").ToDictionary(o => (long)o["LocationId"], o => (string)o["TimeZone"]),
             };
 
             s.Posts = Items("Posts").Select(o =>
@@ -239,12 +237,14 @@ namespace BookItSvc
                     sched.StartTime = When(schedules[i]);
                     sched.LocationName = s.Location(sched.LocationId)?.LocationName;
                     sched.StaffName = staff?.Name;
+                    var paid = schedules[i]["PaidIds"]?.ToObject<List<long>>() ?? new List<long>();
                     sched.Participants = schedules[i]["ParticipantIds"].ToObject<List<long>>().Select(id => s.Account(id)).Select(p => new BIClassParticipant
                     {
                         CustomerId = p.User.UserId,
                         FirstName = p.User.FirstName,
                         LastName = p.User.LastName,
-                        Balance = c.Price,
+                        IsPaid = paid.Contains(p.User.UserId),
+                        Balance = paid.Contains(p.User.UserId) ? 0 : c.Price,
                     }).ToList();
                     sched.WaitingList = new List<BIClassParticipant>();
                     sched.NumberOfParticipants = sched.Participants.Count;
