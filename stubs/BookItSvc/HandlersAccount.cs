@@ -29,7 +29,9 @@ namespace BookItSvc
             AddCustomer();
             AddSignUp();
             AddChat();
+            AddMedia();
             AddAppointmentDetail();
+            AddBooking();
         }
 
         static T Fail<T>(T pRet, string pStatus, string pMessage) where T : GenericSvcReturn<T>
@@ -55,6 +57,8 @@ namespace BookItSvc
             pRet.CanChat = pAcc.CanChat;
             pRet.CanPush = pAcc.CanPush;
             pRet.CurrencySymbol = S.CurrencySymbol;
+            pRet.IsStripeEnabled = (bool?)S.Company["StripeSupported"] ?? false;
+            pRet.IsPayPalEnabled = (bool?)S.Company["PayPalSupported"] ?? false;
             return pRet;
         }
 

@@ -70,6 +70,7 @@ namespace BookItSvc
                 else
                 {
                     svc.Employees = StaffFor(svc, null, null).Select(S.Employee).ToList();
+                    svc.ConsultationEmployees = svc.InAppConsultationOption.Option == "N" ? null : svc.Employees;
                     ret.Services = new List<BIService> { svc };
                 }
             });
@@ -154,7 +155,10 @@ namespace BookItSvc
                 if (form == null)
                     Fail(ret, ReturnCodes.NotFound.ToString(), "This form is no longer assigned.");
                 else
+                {
                     form.Form.LastReminderOn = DateTime.Now;
+                    ret.Message = "A reminder was sent to " + S.Account(form.CustomerId).User.Email + ".";
+                }
             });
 
             Methods["GetInAppConsultation"] = c => Authed<BIServiceConsultationReturn>(c, (acc, ret) =>

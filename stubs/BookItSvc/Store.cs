@@ -78,6 +78,14 @@ namespace BookItSvc
         public BIFormExt Form;
     }
 
+    public class StoredPhoto
+    {
+        public long AppointmentId;
+        public long ConsultationId;
+        /// <summary>Base64 of the image.</summary>
+        public string Photo;
+    }
+
     public class Feedback
     {
         public long UserId;
@@ -119,6 +127,7 @@ namespace BookItSvc
         public long RecoveryCode;
         public List<JObject> OtherCompanies;
         public List<Account> OtherAccounts;
+        public List<StoredPhoto> Photos;
 
         public static Store Load(string pPath, string pMinAppVersion)
         {
@@ -151,6 +160,7 @@ namespace BookItSvc
                 NewAccountActivationCode = (long?)seed["NewAccountActivationCode"] ?? 0,
                 RecoveryCode = (long?)seed["RecoveryCode"] ?? 0,
                 OtherCompanies = Items("OtherCompanies"),
+                Photos = Items("Photos").Select(o => o.ToObject<StoredPhoto>()).ToList(),
             };
 
             s.Posts = Items("Posts").Select(o =>
@@ -195,7 +205,7 @@ namespace BookItSvc
                 svc.Locations = s.Locations.Where(l => svc.LocationIds.Contains(l.LocationId)).ToList();
                 foreach (var addOn in svc.AddOns ?? new List<BIAddOn>())
                     addOn.Locations ??= svc.Locations;
-                svc.InAppConsultationOption ??= new BIConsultationOption();
+                svc.InAppConsultationOption ??= new BIConsultationOption { Option = "N" };
                 svc.ServiceCategoryName = s.Categories.FirstOrDefault(x => x.ServiceCategoryId == svc.ServiceCategoryId)?.ServiceCategoryName;
             }
             foreach (var p in s.Packages.Concat(s.PackagesForSale))
@@ -251,12 +261,14 @@ namespace BookItSvc
                     sched.StartTime = When(schedules[i]);
                     sched.LocationName = s.Location(sched.LocationId)?.LocationName;
                     sched.StaffName = staff?.Name;
+                    var paid = schedules[i]["PaidIds"]?.ToObject<List<long>>() ?? new List<long>();
                     sched.Participants = schedules[i]["ParticipantIds"].ToObject<List<long>>().Select(id => s.Account(id)).Select(p => new BIClassParticipant
                     {
                         CustomerId = p.User.UserId,
                         FirstName = p.User.FirstName,
                         LastName = p.User.LastName,
-                        Balance = c.Price,
+                        IsPaid = paid.Contains(p.User.UserId),
+                        Balance = paid.Contains(p.User.UserId) ? 0 : c.Price,
                     }).ToList();
                     sched.WaitingList = new List<BIClassParticipant>();
                     sched.NumberOfParticipants = sched.Participants.Count;
@@ -292,6 +304,8 @@ namespace BookItSvc
                     Description = (string)o["Description"],
                 },
             }).ToList();
+            foreach (var c in s.Consultations)
+                s.LogConsultation(c, TelleLio.Models.Enums.HistoryReferenceTypes.InAppConsultationSubmitted, "In-app consultation submitted for " + c.Service.ServiceName);
 
             return s;
         }
@@ -344,6 +358,24 @@ namespace BookItSvc
             a.CanCancel = a.StatusId == TelleLio.Models.Enums.AppointmentStatus.Requested || a.StatusId == TelleLio.Models.Enums.AppointmentStatus.Booked;
             a.CanReschedule = a.CanCancel;
             a.Forms = CustomerForms.Where(x => x.AppointmentId == a.AppointmentId).Select(x => x.Form).ToList();
+        }
+
+        /// <summary>A consultation's entry (InAppConsultationSubmitted or InAppConsultationUpdated) in its client's history.</summary>
+        public void LogConsultation(BIServiceConsultation pConsult, string pReferenceType, string pDescription)
+        {
+            History.Add(new HistoryEntry
+            {
+                CustomerId = pConsult.Customer.UserId,
+                Item = new BIActivityHistory
+                {
+                    ActivityHistoryId = History.Count + 1,
+                    ReferenceType = pReferenceType,
+                    ReferenceId = pConsult.ServiceConsultationId,
+                    Date = pConsult.CreatedOn,
+                    Name = pConsult.Customer.FirstName + " " + pConsult.Customer.LastName,
+                    Description = pDescription,
+                },
+            });
         }
 
         public void Log(Account pBy, string pReferenceType, BIAppointment pAppt, string pDescription)
