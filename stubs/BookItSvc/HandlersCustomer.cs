@@ -93,7 +93,7 @@ namespace BookItSvc
                 var postType = (long)c.Req["PostType"];
                 var page = (int?)c.Req["Page"] ?? 0;
                 ret.Posts = S.Posts.Where(x => x.PostType == postType && (x.ExpireOn == null || x.ExpireOn >= DateTime.Today))
-                    .OrderByDescending(x => x.CreatedOn).Skip(page * PostsPerPage).Take(PostsPerPage).ToList();
+                    .OrderByDescending(x => x.CreatedOn).Skip(page * PostsPerPage).Take(PostsPerPage).Select(x => PostFor(acc, x)).ToList();
             });
 
             Methods["GetPostResourcesV2"] = c => Authed<BIResourceReturn>(c, (acc, ret) =>

@@ -43,6 +43,7 @@ namespace BookItSvc
                 }
                 return Results.Content(JsonConvert.SerializeObject(reply, Json.Reply), "application/json; charset=utf-8");
             });
+            handlers.MapPayPalPages(app);
             app.Run();
         }
     }

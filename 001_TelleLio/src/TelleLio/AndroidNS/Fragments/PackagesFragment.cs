@@ -66,6 +66,7 @@ namespace TelleLio.AndroidNS.fragments
 
                 mItems.Clear();
                 mItems.AddRange((ret.Packages ?? new List<BIPackage>()).Where(x => !x.Deactivated).Select(x => new APPPackage(x))
+                    .Select(x => { x.PricingDetails = x.GetPricing(); return x; })
                     .Where(x => locationId == 0 || x.AvailableLocations.Any(l => l.LocationId == locationId))
                     .OrderBy(x => x.Name));
                 mAdapter.NotifyDataSetChanged();

@@ -73,7 +73,9 @@ namespace TelleLio.AndroidNS.Helpers
                     }
                     else if (ret.Success && ret.Packages.Count == 1)
                     {
-                        PackageDetailActivity.OpenActivity(pActivity, new APPPackage(ret.Packages[0]), pPackageId ?? 0);
+                        var package = new APPPackage(ret.Packages[0]);
+                        package.PricingDetails = package.GetPricing();
+                        PackageDetailActivity.OpenActivity(pActivity, package, ret.Packages[0].PackagePurchaseId);
                     }
                     else
                     {
