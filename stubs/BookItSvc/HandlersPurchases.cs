@@ -48,6 +48,7 @@ namespace BookItSvc
         public readonly List<PayPalPayment> PayPalPayments = new List<PayPalPayment>();
         readonly List<Payment> Payments = new List<Payment>();
         readonly List<(long PostId, long UserId)> PostPurchases = new List<(long, long)>();
+        long mCardsAdded;
 
         /// <summary>
         /// Takes a payment: a saved card of the client by its id, or a PayPal payment this server created for the
@@ -175,7 +176,7 @@ namespace BookItSvc
                     methods.ForEach(x => x.IsDefault = false);
                 methods.Add(new BIUserPayment
                 {
-                    CardId = "card_" + acc.User.UserName + "_" + (methods.Count + 1),
+                    CardId = "card_added_" + ++mCardsAdded,
                     Brand = card.Brand,
                     Type = "credit",
                     Country = "CA",
@@ -243,6 +244,42 @@ namespace BookItSvc
                 ret.Classes = S.Classes.Select(x => ClassFor(acc, x, y => y.StartTime >= from && y.StartTime < to
                         && (req.LocationId.GetValueOrDefault() == 0 || y.LocationId == req.LocationId)))
                     .Where(x => x.Schedules.Count > 0).ToList();
+            });
+
+            // A class is booked through BookAppointment with its session (ClassScheduleMasterId) and the class id as
+            // ServiceId; the client joins the participants, paid from the package when one is named.
+            var bookAppointment = Methods["BookAppointment"];
+            Methods["BookAppointment"] = c => ((long?)c.Req["ClassScheduleMasterId"] ?? 0) == 0 ? bookAppointment(c) : Authed<BIAppointmentReturn>(c, (acc, ret) =>
+            {
+                var req = c.Read<BookAppointmentRequest>();
+                var cls = S.Classes.FirstOrDefault(x => x.ClassId == req.ServiceId);
+                var sched = cls?.Schedules.FirstOrDefault(x => x.ClassScheduleMasterId == req.ClassScheduleMasterId);
+                if (sched == null || sched.IsCancelled || sched.IsComplete)
+                {
+                    Fail(ret, ReturnCodes.NotFound.ToString(), "This class can no longer be booked.");
+                    return;
+                }
+                var customerId = ClientOf(acc, req.CustomerId ?? req.UserId);
+                if (sched.Participants.Any(x => x.CustomerId == customerId))
+                {
+                    Fail(ret, ReturnCodes.Failure.ToString(), "You are already booked in this class.");
+                    return;
+                }
+                if (sched.Participants.Count >= cls.MaxParticipants)
+                {
+                    Fail(ret, ReturnCodes.Failure.ToString(), "This class is full.");
+                    return;
+                }
+                var package = PackagesWith(customerId, cls.ClassId).FirstOrDefault(x => x.PackagePurchaseId == req.PackagePurchaseId);
+                if (package != null)
+                    package.Services.First(x => x.ServiceId == cls.ClassId).NumberAvailable--;
+                var customer = S.Account(customerId).User;
+                sched.Participants.Add(new BIClassParticipant { CustomerId = customerId, FirstName = customer.FirstName, LastName = customer.LastName,
+                    IsPaid = package != null, Balance = package != null ? 0 : cls.Price });
+                sched.WaitingList.RemoveAll(x => x.CustomerId == customerId);
+                sched.NumberOfParticipants = sched.Participants.Count;
+                sched.IsFull = sched.NumberOfParticipants >= cls.MaxParticipants;
+                ret.Appointments = new List<BIAppointment>();
             });
 
             Methods["JoinWaitingList"] = c => Authed<BIClassReturn>(c, (acc, ret) =>

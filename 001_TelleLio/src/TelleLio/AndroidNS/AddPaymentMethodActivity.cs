@@ -7,6 +7,7 @@ using TelleLio.AndroidNS.backend;
 using TelleLio.Models.RequestModels.Impl;
 using BookItCore.AppLocalization;
 using SharedCore.CustomControls;
+using SharedCore.Helpers;
 using SharedCore.WebServices;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
@@ -49,6 +50,8 @@ namespace TelleLio.AndroidNS
         async Task SaveCard(string pToken)
         {
             var ret = await new WebHandler().UpdateCustomerPaymentM(BookItApp.Auth, new UpdateCustomerPaymentMRequest { CardToken = pToken, IsDefault = true });
+            if (ret != null && ret.Success)
+                await DataHelper.DownloadCustomerPaymentMethods(BookItApp.Auth);
             RunOnUiThread(() =>
             {
                 if (ret != null && ret.Success)

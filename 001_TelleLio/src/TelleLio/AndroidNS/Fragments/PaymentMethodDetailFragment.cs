@@ -4,6 +4,7 @@ using Android.Views;
 using Android.Widget;
 using BookItCore.AppLocalization;
 using SharedCore.Domain;
+using SharedCore.Helpers;
 using SharedCore.WebServices;
 
 namespace TelleLio.AndroidNS.fragments
@@ -47,7 +48,7 @@ namespace TelleLio.AndroidNS.fragments
 
             var btnRemove = view.FindViewById<LoadingButton>(Resource.Id.btnRemove);
             btnRemove.IsTextLink = true;
-            btnRemove.Text = Labels.common_close;
+            btnRemove.Text = Labels.common_remove;
             btnRemove.Click += delegate
             {
                 var activity = Activity;
@@ -55,11 +56,16 @@ namespace TelleLio.AndroidNS.fragments
                 ThreadPool.QueueUserWorkItem(async state =>
                 {
                     var ret = await new WebHandler().DeleteCustomerPaymentM(BookItApp.Auth, mPaymentMethod.CardId);
+                    if (ret != null && ret.Success)
+                        await DataHelper.DownloadCustomerPaymentMethods(BookItApp.Auth);
                     activity.RunOnUiThread(() =>
                     {
                         btnRemove.HideLoading();
                         if (ret != null && ret.Success)
+                        {
                             FragmentManager.PopBackStack();
+                            ((PaymentMethodsActivity)activity).GetPaymentMethods();
+                        }
                         else
                             activity.Alert(Labels.common_requestFailed, ret?.Message ?? Messages.common_connectionError_message);
                     });
