@@ -20,6 +20,9 @@ namespace TelleLio.Tests
         readonly string service;
         readonly string data = Path.Combine(Path.GetTempPath(), "tellelio-flow-" + Guid.NewGuid().ToString("N"));
 
+        /// <summary>The booking server stand-in's service address (its pages are served beside it).</summary>
+        protected string Service => service;
+
         protected DeviceFlow(string app)
         {
             this.app = app;

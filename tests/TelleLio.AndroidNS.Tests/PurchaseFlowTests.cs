@@ -1,0 +1,92 @@
+using System;
+using System.Linq;
+using TelleLio.Tests;
+using Xunit;
+
+namespace TelleLio.AndroidNS.Tests
+{
+    /// <summary>
+    /// What the client buys and pays for, run as a user does from the app's start: packages and a class from one,
+    /// saved cards, a locked post paid with PayPal, rating and tipping a past appointment.
+    /// </summary>
+    public class PurchaseFlowTests : DeviceFlow
+    {
+        static readonly string[] SignIn = { "tap btnLandingLogin", "type txtCompany 1", "type txtLogin clara", "type txtPassword clara123", "tap btnLogin", "screen" };
+
+        public PurchaseFlowTests() : base("customer") { }
+
+        /// <summary>Runs the commands after signing in; returns each command's screen by the command.</summary>
+        Func<string, string> Run(params string[] pSteps)
+        {
+            var commands = SignIn.Concat(pSteps).ToArray();
+            var output = Device(commands);
+            return step => Screen(output, SignIn.Length + Array.IndexOf(pSteps, step) + 1);
+        }
+
+        [Fact]
+        public void BuyingAClassPackAndBookingAClassFromItLowersItsCount()
+        {
+            var screen = Run("tap ivMenuLogo", "press Packages", "press Yoga and Pilates Pack", "tap btn_purchase", "dialog Yes", "dialog OK",
+                "tap btn_bookClass", "press Morning Yoga", "tap btnBookClass", "tap btnBook", "tap btnResultDone",
+                "back", "tap ivMenuLogo", "press My packages", "press Facial Five Pack");
+            Assert.Contains("tt_rightData ThemeTextView \"$200.00\"", screen("press Yoga and Pilates Pack"));
+            Assert.Contains("-- dialog: Package purchased", screen("dialog Yes"));
+            Assert.Contains("btn_bookClass LoadingButton \"book class\"", screen("dialog OK"));
+            Assert.Contains("tvRedeemedPackage ThemeTextView \"Yoga and Pilates Pack\"", screen("tap btnBookClass"));
+            Assert.Contains("tvResultMessage ThemeTextView \"Your appointment is booked.\"", screen("tap btnBook"));
+            var myPackages = screen("press My packages");
+            Assert.Contains("tvRowTitle ThemeTextView \"Yoga and Pilates Pack\"", myPackages);
+            Assert.Contains("tvRightDetail ThemeTextView \"1/10\"", myPackages);
+            // The owned package's detail opens with its redemption count (2 of 5 used in the seed).
+            Assert.Contains("menu_btn_cart_count Button \"2/5\"", screen("press Facial Five Pack"));
+        }
+
+        [Fact]
+        public void ARefusedCardShowsWhyAnAcceptedOneIsListedAndRemoveTakesItAway()
+        {
+            var screen = Run("tap ivMenuLogo", "press Payments", "press add card", "script showError Your card number is incomplete.",
+                "script getToken tok_chargeDeclined", "dialog OK", "script getToken tok_mastercard", "press •••• 4444", "press Remove");
+            Assert.Contains("-- toast: Your card number is incomplete.", screen("script showError Your card number is incomplete."));
+            Assert.Contains("Your card was declined.", screen("script getToken tok_chargeDeclined"));
+            var listed = screen("script getToken tok_mastercard");
+            Assert.Contains("== PaymentMethodsActivity", listed);
+            Assert.Contains("tv_paymentMethodName ThemeTextView \"•••• 4444\"", listed);
+            Assert.Contains("btnRemove LoadingButton \"Remove\"", screen("press •••• 4444"));
+            var removed = screen("press Remove");
+            Assert.DoesNotContain("4444", removed);
+            Assert.Contains("tv_paymentMethodName ThemeTextView \"•••• 4242\"", removed);
+        }
+
+        [Fact]
+        public void PayingForALockedPostWithPayPalUnlocksIt()
+        {
+            // The server stand-in numbers its PayPal payments from PAY-1; its approval page links to these two pages.
+            var payPal = Service.Replace("/BookItSvc.svc/", "/paypal/");
+            var approve = "link " + payPal + "return?paymentId=PAY-2&token=EC-PAY-2&PayerID=PAYER200";
+            var screen = Run("press Our new treatment room", "tap lockBlurLayout", "dialog Purchase", "item lvPricing 2", "press PayPal",
+                "tap btnPurchase", "dialog Confirm", "link " + payPal + "cancel?token=EC-PAY-1", "tap btnPurchase", "dialog Confirm", approve, "dialog OK");
+            var purchase = screen("dialog Purchase");
+            Assert.Contains("tvTitle ThemeTextView \"Bridal look gallery\"", purchase);
+            Assert.Contains("tt_rightData ThemeTextView \"$5.65\"", purchase);
+            Assert.Contains("-- web: " + payPal + "checkout?paymentId=PAY-1", screen("dialog Confirm"));
+            Assert.Contains("-- dialog: Purchased!", screen(approve));
+            var list = screen("dialog OK");
+            Assert.Contains("titleLbl ThemeTextView \"Bridal look gallery\"", list);
+            Assert.DoesNotContain("lockBlurLayout", list);
+        }
+
+        [Fact]
+        public void RatingAPastAppointmentWithATipShowsTheResult()
+        {
+            var screen = Run("tap ivMenuLogo", "press My appointments", "press Brow Shaping", "tap btnReviewAppt", "tap iv_Star4",
+                "type et_ContentArea Lovely brows", "tap btn_Submit", "tap tv_TipTier2Percentage", "tap btn_SubmitTip", "dialog Cancel",
+                "tap btn_custom_tip", "type et_CustomTip 12", "tap btn_setCustomTip", "tap btn_SubmitTip", "dialog Yes, pay with ****4242");
+            Assert.Contains("tv_TipTier2Dollar ThemeTextView \"$5.93\"", screen("tap btn_Submit"));
+            Assert.Contains("-- dialog: Tip $5.93", screen("tap btn_SubmitTip"));
+            Assert.Contains("btn_custom_tip Button \"Tip $12.00\"", screen("tap btn_setCustomTip"));
+            var result = screen("dialog Yes, pay with ****4242");
+            Assert.Contains("== ResultActivity", result);
+            Assert.Contains("★★★★ - Anna\n\"Lovely brows\"\n$12.00", result);
+        }
+    }
+}
