@@ -282,6 +282,19 @@ namespace BookItSvc
                 ret.Appointments = new List<BIAppointment>();
             });
 
+            // Without credentials (the business's public class list): the coming sessions, not as any client sees them.
+            Methods["GetClassesUA"] = c => ((long?)c.Req["CompanyId"] ?? 0) != S.CompanyId
+                ? Fail(new BIClassReturn(), ReturnCodes.NotFound.ToString(), "This business was not found.")
+                : new BIClassReturn { Success = true, Status = ReturnCodes.Success.ToString(),
+                    Classes = S.Classes.Select(x => WithSchedules(x, y => y.StartTime >= DateTime.Today)).Where(x => x.Schedules.Count > 0).ToList() };
+
+            Methods["GetClassUA"] = c =>
+            {
+                var cls = S.Classes.FirstOrDefault(x => x.ClassId == ((long?)c.Req["ClassId"] ?? 0));
+                return cls == null ? Fail(new BIClassReturn(), ReturnCodes.NotFound.ToString(), "This class no longer exists.")
+                    : new BIClassReturn { Success = true, Status = ReturnCodes.Success.ToString(), Classes = new List<BIClass> { WithSchedules(cls, y => y.StartTime >= DateTime.Today) } };
+            };
+
             Methods["JoinWaitingList"] = c => Authed<BIClassReturn>(c, (acc, ret) =>
             {
                 var sched = ScheduleOf(c.Read<ClassWaitingListRequest>(), out var cls);
