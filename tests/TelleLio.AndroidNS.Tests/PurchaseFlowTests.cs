@@ -15,20 +15,28 @@ namespace TelleLio.AndroidNS.Tests
 
         public PurchaseFlowTests() : base("customer") { }
 
-        /// <summary>Runs the commands after signing in; returns each command's screen by the command.</summary>
+        /// <summary>
+        /// Runs the commands after signing in; returns a command's screen by the command (its first use), the last
+        /// look of the "screen" commands that follow it when some do (they give slow work on a loaded machine time).
+        /// </summary>
         Func<string, string> Run(params string[] pSteps)
         {
             var commands = SignIn.Concat(pSteps).ToArray();
             var output = Device(commands);
-            return step => Screen(output, SignIn.Length + Array.IndexOf(pSteps, step) + 1);
+            return step =>
+            {
+                var n = Array.IndexOf(pSteps, step);
+                while (n + 1 < pSteps.Length && pSteps[n + 1] == "screen") n++;
+                return Screen(output, SignIn.Length + n + 1);
+            };
         }
 
         [Fact]
         public void BuyingAClassPackAndBookingAClassFromItLowersItsCount()
         {
-            var screen = Run("tap ivMenuLogo", "press Packages", "press Yoga and Pilates Pack", "tap btn_purchase", "dialog Yes", "dialog OK",
-                "tap btn_bookClass", "press Morning Yoga", "tap btnBookClass", "tap btnBook", "tap btnResultDone",
-                "back", "tap ivMenuLogo", "press My packages", "press Facial Five Pack");
+            var screen = Run("tap ivMenuLogo", "press Packages", "press Yoga and Pilates Pack", "tap btn_purchase", "dialog Yes", "screen", "dialog OK",
+                "tap btn_bookClass", "press Morning Yoga", "tap btnBookClass", "tap btnBook", "screen", "tap btnResultDone",
+                "back", "tap ivMenuLogo", "press My packages", "screen", "press Facial Five Pack", "screen");
             Assert.Contains("tt_rightData ThemeTextView \"$200.00\"", screen("press Yoga and Pilates Pack"));
             Assert.Contains("-- dialog: Package purchased", screen("dialog Yes"));
             Assert.Contains("btn_bookClass LoadingButton \"book class\"", screen("dialog OK"));
@@ -45,7 +53,7 @@ namespace TelleLio.AndroidNS.Tests
         public void ARefusedCardShowsWhyAnAcceptedOneIsListedAndRemoveTakesItAway()
         {
             var screen = Run("tap ivMenuLogo", "press Payments", "press add card", "script showError Your card number is incomplete.",
-                "script getToken tok_chargeDeclined", "dialog OK", "script getToken tok_mastercard", "press •••• 4444", "press Remove");
+                "script getToken tok_chargeDeclined", "dialog OK", "script getToken tok_mastercard", "screen", "press •••• 4444", "press Remove", "screen");
             Assert.Contains("-- toast: Your card number is incomplete.", screen("script showError Your card number is incomplete."));
             Assert.Contains("Your card was declined.", screen("script getToken tok_chargeDeclined"));
             var listed = screen("script getToken tok_mastercard");
@@ -64,7 +72,7 @@ namespace TelleLio.AndroidNS.Tests
             var payPal = Service.Replace("/BookItSvc.svc/", "/paypal/");
             var approve = "link " + payPal + "return?paymentId=PAY-2&token=EC-PAY-2&PayerID=PAYER200";
             var screen = Run("press Our new treatment room", "tap lockBlurLayout", "dialog Purchase", "item lvPricing 2", "press PayPal",
-                "tap btnPurchase", "dialog Confirm", "link " + payPal + "cancel?token=EC-PAY-1", "tap btnPurchase", "dialog Confirm", approve, "dialog OK");
+                "tap btnPurchase", "dialog Confirm", "link " + payPal + "cancel?token=EC-PAY-1", "tap btnPurchase", "dialog Confirm", approve, "screen", "dialog OK", "screen");
             var purchase = screen("dialog Purchase");
             Assert.Contains("tvTitle ThemeTextView \"Bridal look gallery\"", purchase);
             Assert.Contains("tt_rightData ThemeTextView \"$5.65\"", purchase);
@@ -79,8 +87,8 @@ namespace TelleLio.AndroidNS.Tests
         public void RatingAPastAppointmentWithATipShowsTheResult()
         {
             var screen = Run("tap ivMenuLogo", "press My appointments", "press Brow Shaping", "tap btnReviewAppt", "tap iv_Star4",
-                "type et_ContentArea Lovely brows", "tap btn_Submit", "tap tv_TipTier2Percentage", "tap btn_SubmitTip", "dialog Cancel",
-                "tap btn_custom_tip", "type et_CustomTip 12", "tap btn_setCustomTip", "tap btn_SubmitTip", "dialog Yes, pay with ****4242");
+                "type et_ContentArea Lovely brows", "tap btn_Submit", "screen", "tap tv_TipTier2Percentage", "tap btn_SubmitTip", "dialog Cancel",
+                "tap btn_custom_tip", "type et_CustomTip 12", "tap btn_setCustomTip", "tap btn_SubmitTip", "dialog Yes, pay with ****4242", "screen");
             Assert.Contains("tv_TipTier2Dollar ThemeTextView \"$5.93\"", screen("tap btn_Submit"));
             Assert.Contains("-- dialog: Tip $5.93", screen("tap btn_SubmitTip"));
             Assert.Contains("btn_custom_tip Button \"Tip $12.00\"", screen("tap btn_setCustomTip"));
