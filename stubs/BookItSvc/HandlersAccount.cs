@@ -32,6 +32,7 @@ namespace BookItSvc
             AddMedia();
             AddAppointmentDetail();
             AddBooking();
+            AddPurchases();
         }
 
         static T Fail<T>(T pRet, string pStatus, string pMessage) where T : GenericSvcReturn<T>

@@ -22,6 +22,9 @@ namespace TelleLio.Tests
         /// <summary>The device's folder (the app's files and database), kept between the runs of one test.</summary>
         protected readonly string data = Path.Combine(Path.GetTempPath(), "tellelio-flow-" + Guid.NewGuid().ToString("N"));
 
+        /// <summary>The booking server stand-in's service address (its pages are served beside it).</summary>
+        protected string Service => service;
+
         protected DeviceFlow(string app)
         {
             this.app = app;
