@@ -53,15 +53,15 @@ namespace TelleLio.AndroidNS.Tests
         public void ARefusedCardShowsWhyAnAcceptedOneIsListedAndRemoveTakesItAway()
         {
             var screen = Run("tap ivMenuLogo", "press Payments", "press add card", "script showError Your card number is incomplete.",
-                "script getToken tok_chargeDeclined", "dialog OK", "script getToken tok_mastercard", "screen", "press •••• 4444", "press Remove", "screen");
+                "script getToken tok_chargeDeclined", "dialog OK", "script getToken tok_amex", "screen", "press •••• 8431", "press Remove", "screen");
             Assert.Contains("-- toast: Your card number is incomplete.", screen("script showError Your card number is incomplete."));
             Assert.Contains("Your card was declined.", screen("script getToken tok_chargeDeclined"));
-            var listed = screen("script getToken tok_mastercard");
+            var listed = screen("script getToken tok_amex");
             Assert.Contains("== PaymentMethodsActivity", listed);
-            Assert.Contains("tv_paymentMethodName ThemeTextView \"•••• 4444\"", listed);
-            Assert.Contains("btnRemove LoadingButton \"Remove\"", screen("press •••• 4444"));
+            Assert.Contains("tv_paymentMethodName ThemeTextView \"•••• 8431\"", listed);
+            Assert.Contains("btnRemove LoadingButton \"Remove\"", screen("press •••• 8431"));
             var removed = screen("press Remove");
-            Assert.DoesNotContain("4444", removed);
+            Assert.DoesNotContain("8431", removed);
             Assert.Contains("tv_paymentMethodName ThemeTextView \"•••• 4242\"", removed);
         }
 
