@@ -27,6 +27,7 @@ namespace BookItSvc
             AddAppointments();
             AddClients();
             AddCustomer();
+            AddForms();
         }
 
         static T Fail<T>(T pRet, string pStatus, string pMessage) where T : GenericSvcReturn<T>

@@ -33,9 +33,26 @@ namespace BookItSvc
             {
                 if (!handlers.Methods.TryGetValue(method, out var handler))
                     return Results.NotFound();
-                var body = await new StreamReader(ctx.Request.Body).ReadToEndAsync();
-                var wrapper = string.IsNullOrWhiteSpace(body) ? new JObject() : JObject.Parse(body);
-                var call = new Call { Req = wrapper.Properties().FirstOrDefault()?.Value as JObject ?? new JObject(), Http = ctx };
+                Call call;
+                if (ctx.Request.HasFormContentType)
+                {
+                    // An upload (MakeUploadRequest): its fields, and each file in base64 under its field name.
+                    var form = await ctx.Request.ReadFormAsync();
+                    var fields = new JObject(form.Select(f => new JProperty(f.Key, f.Value.ToString())));
+                    foreach (var file in form.Files)
+                    {
+                        using var bytes = new MemoryStream();
+                        await file.CopyToAsync(bytes);
+                        fields[file.Name] = Convert.ToBase64String(bytes.ToArray());
+                    }
+                    call = new Call { Req = fields, Http = ctx };
+                }
+                else
+                {
+                    var body = await new StreamReader(ctx.Request.Body).ReadToEndAsync();
+                    var wrapper = string.IsNullOrWhiteSpace(body) ? new JObject() : JObject.Parse(body);
+                    call = new Call { Req = wrapper.Properties().FirstOrDefault()?.Value as JObject ?? new JObject(), Http = ctx };
+                }
                 object reply;
                 lock (store)
                 {

@@ -75,6 +75,19 @@ namespace BookItSvc
         public BIFormExt Form;
     }
 
+    /// <summary>A form of the app's own given to a client: its questions and, per data set, the answers.</summary>
+    public class ClientForm
+    {
+        public long CustomerId;
+        public BIForm Form;
+    }
+
+    public class FormImage
+    {
+        public long AnswerId;
+        public BIFormAnswerImage Image;
+    }
+
     public class Feedback
     {
         public long UserId;
@@ -110,6 +123,8 @@ namespace BookItSvc
         public List<BIPost> Posts;
         public List<BIQuote> Quotes = new List<BIQuote>();
         public List<Feedback> Feedback = new List<Feedback>();
+        public List<ClientForm> ClientForms;
+        public List<FormImage> FormImages = new List<FormImage>();
 
         public static Store Load(string pPath, string pMinAppVersion)
         {
@@ -191,6 +206,10 @@ namespace BookItSvc
                 f.CanViewForm = f.Status == TelleLio.Models.Enums.FormExtAnswerStatus.Submitted;
                 return new CustomerForm { CustomerId = (long)o["CustomerId"], AppointmentId = (long?)o["AppointmentId"] ?? 0, Form = f };
             }).ToList();
+
+            s.ClientForms = Items("ClientForms").Select(o => new ClientForm { CustomerId = (long)o["CustomerId"], Form = o.ToObject<BIForm>() }).ToList();
+            foreach (var acc in s.Accounts)
+                acc.User.Forms = new BIFormHolder { Forms = s.ClientForms.Where(x => x.CustomerId == acc.User.UserId).Select(x => x.Form).ToList() };
 
             s.Appointments = Items("Appointments").Select(o =>
             {

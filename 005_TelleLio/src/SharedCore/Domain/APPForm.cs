@@ -1,3 +1,4 @@
+using Newtonsoft.Json;
 using SQLite;
 using SharedCore.Enums;
 using System;
@@ -31,7 +32,13 @@ namespace SharedCore.Domain
             this.FormName = pForm.FormName;
             this.FormDataId = pFormData.Id;
             this.CanWrite = true;
+            this.CanEditAfterSubmit = pForm.CanEditAfterSubmit;
+            this.StatusEnum = (FormStatus)pFormData.Status;
         }
+
+        // APPFormService keeps the forms it was sent and drops the others by comparing rows.
+        public override bool Equals(object obj) => obj is APPForm other && other.FormDataId == FormDataId;
+        public override int GetHashCode() => FormDataId.GetHashCode();
     }
 
     /// <summary>
@@ -39,8 +46,9 @@ namespace SharedCore.Domain
     /// </summary>
     public class APPFormContent
     {
-        [PrimaryKey, AutoIncrement]
-        public long Id { get; set; }
+        /// <summary>One row per question of a form data set, so a download or a saved answer replaces it.</summary>
+        [PrimaryKey]
+        public string Key { get { return FormDataId + ":" + QuestionId; } set { } }
         [Indexed]
         public long FormDataId { get; set; }
         [Indexed]
@@ -57,12 +65,13 @@ namespace SharedCore.Domain
         public long? JumpTo { get; set; }
         public string SupplementaryTitle { get; set; }
         public string SupplementaryText { get; set; }
-        [SQLiteNetExtensions.Attributes.TextBlob(nameof(AnswerOptionsBlob))]
+        // The lists are stored as JSON text in their blob columns by the plain reads and writes too.
+        [Ignore]
         public List<string> AnswerOptions { get; set; }
-        public string AnswerOptionsBlob { get; set; }
-        [SQLiteNetExtensions.Attributes.TextBlob(nameof(PostedAnswerBlob))]
+        public string AnswerOptionsBlob { get { return JsonConvert.SerializeObject(AnswerOptions); } set { AnswerOptions = JsonConvert.DeserializeObject<List<string>>(value ?? "[]") ?? new List<string>(); } }
+        [Ignore]
         public List<string> PostedAnswer { get; set; }
-        public string PostedAnswerBlob { get; set; }
+        public string PostedAnswerBlob { get { return JsonConvert.SerializeObject(PostedAnswer); } set { PostedAnswer = JsonConvert.DeserializeObject<List<string>>(value ?? "[]") ?? new List<string>(); } }
         [Ignore]
         public List<APPFormContentPhotos> PhotoAnswers { get; set; }
 
@@ -82,7 +91,21 @@ namespace SharedCore.Domain
             {
                 this.PostedAnswer = pContent.PostedAnswer;
             }
+            this.Sequence = pContent.Sequence;
+            this.QuestionNumber = pContent.QuestionNumber;
+            this.QuestionDescription = pContent.QuestionDescription;
+            this.QuestionTypeEnum = (FormQuestionType)pContent.QuestionType;
+            this.AnswerTypeEnum = (FormAnswerType)pContent.AnswerType;
+            this.IsRequired = pContent.IsRequired;
+            this.NumberOfPhotos = pContent.NumberOfPhotos;
+            this.JumpOnAnswer = pContent.JumpOnAnswer;
+            this.JumpTo = pContent.JumpTo;
+            this.AnswerOptions = pContent.AnswerOptions ?? new List<string>();
         }
+
+        // APPFormService drops the questions a download no longer holds by comparing rows.
+        public override bool Equals(object obj) => obj is APPFormContent other && other.Key == Key;
+        public override int GetHashCode() => Key.GetHashCode();
     }
 
     /// <summary>

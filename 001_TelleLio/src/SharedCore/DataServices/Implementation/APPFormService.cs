@@ -74,6 +74,7 @@ namespace SharedCore.DataServices.Implementation
                 foreach (var item in pForm.FormData)
                 {
                     var formDataItem = new APPForm(pForm, item);
+                    formDataItem.UserId = pUserId;
 
                     if (pSetLocalUpdateDate)
                     {

@@ -5,6 +5,7 @@ using Android.App;
 using Android.Views;
 using BookItCore.AppLocalization;
 using SharedCore.Domain;
+using SharedCore.Enums;
 using TelleLio.AndroidNS.Adapters;
 using TelleLio.AndroidNS.Listeners;
 
@@ -13,7 +14,8 @@ namespace TelleLio.AndroidNS.fragments
     /// <summary>
     /// The client's forms, each under a header row: with a single header all forms go under it,
     /// else under one header per state (incomplete, expired, completed); forms of other states are
-    /// left out. A form the client may view opens in the web view on tap.
+    /// left out. A form the client may view opens in the web view on tap; a form of the app's own
+    /// (APPForm) opens its summary once submitted, else its wizard.
     /// </summary>
     public class FormsAdapter : SimpleRowAdapter<object>
     {
@@ -26,17 +28,28 @@ namespace TelleLio.AndroidNS.fragments
 
         readonly Activity mActivity;
 
-        public FormsAdapter(Activity pActivity, List<APPFormExt> pItems, string pSingleHeader = "")
-            : base(pActivity, new List<object>(), x => x as string ?? ((APPFormExt)x).FormDescription, Detail)
+        public FormsAdapter(Activity pActivity, List<APPFormExt> pItems, string pSingleHeader = "", List<APPForm> pForms = null)
+            : base(pActivity, new List<object>(), x => x as string ?? (x as APPForm)?.FormName ?? ((APPFormExt)x).FormDescription, Detail)
         {
             mActivity = pActivity;
-            SetSource(pItems, pSingleHeader);
+            SetSource(pItems, pSingleHeader, pForms);
         }
 
-        public void SetSource(List<APPFormExt> pItems, string pSingleHeader = "")
+        static string StatusOf(object pForm)
+        {
+            var form = pForm as APPForm;
+            if (form == null)
+            {
+                return ((APPFormExt)pForm).Status;
+            }
+            return form.StatusEnum == FormStatus.Complete ? "Submitted" : form.StatusEnum == FormStatus.Expired ? "Expired" : "Started";
+        }
+
+        public void SetSource(List<APPFormExt> pItems, string pSingleHeader = "", List<APPForm> pForms = null)
         {
             mItems.Clear();
-            if (pItems == null || pItems.Count == 0)
+            var items = (pItems ?? new List<APPFormExt>()).Cast<object>().Concat(pForms ?? new List<APPForm>()).ToList();
+            if (items.Count == 0)
             {
                 return;
             }
@@ -47,7 +60,7 @@ namespace TelleLio.AndroidNS.fragments
             }
             foreach (var group in Groups)
             {
-                var forms = pItems.Where(x => group.Statuses.Contains(x.Status)).ToList();
+                var forms = items.Where(x => group.Statuses.Contains(StatusOf(x))).ToList();
                 if (forms.Count == 0)
                 {
                     continue;
@@ -85,6 +98,10 @@ namespace TelleLio.AndroidNS.fragments
                     if (form != null && form.CanViewForm)
                     {
                         AuthWebviewActivity.OpenActivity(mActivity, form.FormDescription, form.ViewerUrl);
+                    }
+                    else if (mItems[position] is APPForm ownForm)
+                    {
+                        Helpers.Data.GoToFormSummary(mActivity, ownForm.FormDataId);
                     }
                 }
             });

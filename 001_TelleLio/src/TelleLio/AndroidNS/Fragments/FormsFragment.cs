@@ -6,7 +6,9 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using BookItCore;
+using SharedCore.DataServices.Implementation;
 using SharedCore.Domain;
+using SharedCore.Helpers;
 using SharedCore.WebServices;
 using Fragment = Android.Support.V4.App.Fragment;
 using Toolbar = Android.Support.V7.Widget.Toolbar;
@@ -15,7 +17,8 @@ namespace TelleLio.AndroidNS.fragments
 {
     /// <summary>
     /// The forms the business sent the client, from the server on every resume (a form filled in
-    /// meanwhile moves to its new group), grouped by state by FormsAdapter.
+    /// meanwhile moves to its new group), and the app's own forms that come with the client's profile,
+    /// grouped by state by FormsAdapter.
     /// </summary>
     public class FormsFragment : Fragment
     {
@@ -46,6 +49,8 @@ namespace TelleLio.AndroidNS.fragments
         async Task DownloadForms()
         {
             var ret = await new WebHandler().GetCustomerForms(BookItApp.Auth, BookItApp.Auth.UserId);
+            await DataHelper.DownloadUserSettings(BookItApp.Auth);
+            var ownForms = await (await APPFormService.NewService()).Get(x => x.UserId == BookItApp.Auth.UserId, x => x.FormName, true);
             mActivity.RunOnUiThread(() =>
             {
                 if (ret == null || !ret.Success)
@@ -55,9 +60,9 @@ namespace TelleLio.AndroidNS.fragments
                 }
 
                 var forms = (ret.Items ?? new List<TelleLio.Models.Models.BIFormExt>()).Select(x => new APPFormExt(x)).ToList();
-                mListView.Adapter = new FormsAdapter(mActivity, forms);
+                mListView.Adapter = new FormsAdapter(mActivity, forms, "", ownForms);
                 mListView.HideEmptyMessage();
-                if (forms.Count == 0)
+                if (forms.Count == 0 && ownForms.Count == 0)
                 {
                     mListView.ShowEmptyMessage(AppLocalization.Messages.user_forms_noFormsYet);
                 }

@@ -83,6 +83,39 @@ namespace TelleLio.AndroidNS.Helpers
             });
         }
 
+        /// <summary>
+        /// Loads one of the client's forms with its answers, then opens its summary once it is
+        /// submitted, else the wizard to fill it in.
+        /// </summary>
+        public static void GoToFormSummary(Activity pActivity, long pFormDataId)
+        {
+            var progress = pActivity.GetLoadingDialog();
+            ThreadPool.QueueUserWorkItem(async state =>
+            {
+                var ret = await DataHelper.DownloadFormData(BookItApp.Auth, pFormDataId, BookItApp.Auth.UserId);
+                pActivity.RunOnUiThread(() =>
+                {
+                    progress.Dismiss();
+                    if (ret == null)
+                    {
+                        pActivity.ToastMessage(Labels.common_connectionError, ToastMessageStatus.Error);
+                    }
+                    else if (!ret.Success)
+                    {
+                        pActivity.ToastMessage(ret.Message, ToastMessageStatus.Error);
+                    }
+                    else if ((FormStatus)ret.Form.FormData[0].Status == FormStatus.Complete)
+                    {
+                        FormSummaryActivity.OpenActivity(pActivity, pFormDataId);
+                    }
+                    else
+                    {
+                        FormWizardActivity.OpenActivity(pActivity, pFormDataId);
+                    }
+                });
+            });
+        }
+
         /// <summary>Tells the server the chat of the appointment or consultation has been read.</summary>
         public static void UpdateLastReadFor(long pAppointmentId, long pConsultationId)
         {

@@ -14,6 +14,7 @@ namespace TelleLio.Models.Models
 		}
 		public long FormId { get; set; }
 		public string FormName { get; set; }
+		public bool CanEditAfterSubmit { get; set; }
 		public List<BIFormData> FormData { get; set; }
 	}
 
@@ -24,6 +25,8 @@ namespace TelleLio.Models.Models
 			Content = new List<BIFormContent>();
 		}
 		public long Id { get; set; }
+		/// <summary>FormStatus: required, in process, complete, expired.</summary>
+		public long Status { get; set; }
 		public List<BIFormContent> Content { get; set; }
 	}
 
@@ -32,6 +35,17 @@ namespace TelleLio.Models.Models
 		public long QuestionId { get; set; }
 		public long AnswerId { get; set; }
 		public List<string> PostedAnswer { get; set; }
+		/// <summary>The question itself (FormQuestionType, FormAnswerType), sent with the form's data.</summary>
+		public int Sequence { get; set; }
+		public int QuestionNumber { get; set; }
+		public string QuestionDescription { get; set; }
+		public long QuestionType { get; set; }
+		public long AnswerType { get; set; }
+		public bool IsRequired { get; set; }
+		public long? NumberOfPhotos { get; set; }
+		public string JumpOnAnswer { get; set; }
+		public long? JumpTo { get; set; }
+		public List<string> AnswerOptions { get; set; }
 	}
 
 	public class BIFormAnswerImage
