@@ -28,6 +28,7 @@ namespace BookItSvc
             AddClients();
             AddCustomer();
             AddForms();
+            AddVehicles();
         }
 
         static T Fail<T>(T pRet, string pStatus, string pMessage) where T : GenericSvcReturn<T>

@@ -88,6 +88,12 @@ namespace BookItSvc
         public BIFormAnswerImage Image;
     }
 
+    public class Vehicle
+    {
+        public long CustomerId;
+        public VehicleStatusReturn Status;
+    }
+
     public class Feedback
     {
         public long UserId;
@@ -125,6 +131,7 @@ namespace BookItSvc
         public List<Feedback> Feedback = new List<Feedback>();
         public List<ClientForm> ClientForms;
         public List<FormImage> FormImages = new List<FormImage>();
+        public List<Vehicle> Vehicles;
 
         public static Store Load(string pPath, string pMinAppVersion)
         {
@@ -210,6 +217,13 @@ namespace BookItSvc
             s.ClientForms = Items("ClientForms").Select(o => new ClientForm { CustomerId = (long)o["CustomerId"], Form = o.ToObject<BIForm>() }).ToList();
             foreach (var acc in s.Accounts)
                 acc.User.Forms = new BIFormHolder { Forms = s.ClientForms.Where(x => x.CustomerId == acc.User.UserId).Select(x => x.Form).ToList() };
+
+            s.Vehicles = Items("Vehicles").Select(o =>
+            {
+                var v = new Vehicle { CustomerId = (long)o["CustomerId"], Status = o.ToObject<VehicleStatusReturn>() };
+                v.Status.EstDeliveryDate = today.AddDays((int)o["DeliveryDayOffset"]).ToString("MMMM d, yyyy", System.Globalization.CultureInfo.InvariantCulture);
+                return v;
+            }).ToList();
 
             s.Appointments = Items("Appointments").Select(o =>
             {

@@ -95,10 +95,11 @@ namespace TelleLio.AndroidNS
                 SupportFragmentManager
                     .BeginTransaction()
                     .Replace(Resource.Id.flContent, mPage.CreateSupportFragment(this), "VehicleStatus")
-                    .Commit();
+                    .CommitNow();
 
+                // The page is rendered now, so a cached status can be drawn into it at once.
                 // Parsing after the fragment commit means a malformed RO throws here with the
-                // fragment already queued.
+                // fragment already added.
                 mRoNumber = decimal.Parse(roString);
                 GetStatus(mRoNumber, mExternalLocationId);
             }

@@ -205,6 +205,7 @@ namespace TelleLio.AndroidNS.fragments
 
                             if (this.mAppointments.First().Status == (long)AppointmentStatus.ClientCompleted)
                             {
+                                this.mBtnAftercare.Visibility = string.IsNullOrEmpty(this.mAppointments.First().AftercareMessage) ? ViewStates.Gone : ViewStates.Visible;
                                 this.mtvPageStatus.Visibility = ViewStates.Visible;
                                 this.mtvPageStatus.SetBackgroundColor(theme.BGSuccess);
                                 this.mtvPageStatus.Text = AppLocalization.Labels.appt_status_completed;

@@ -73,7 +73,7 @@ namespace TelleLio.AndroidNS.fragments
         ChatFragment mChatFragment;
         ImageView mivStar1, mivStar2, mivStar3, mivStar4, mivStar5;
         ImageButton mIbConfirmIcon;
-        LoadingButton mBtnCancel, mBtnPay, mBtnReschedule, mBtnBookAgain, mBtnReviewAppt, mAddServiceBtn, mBookBtn, mBookAndPayBtn;
+        LoadingButton mBtnCancel, mBtnPay, mBtnReschedule, mBtnBookAgain, mBtnReviewAppt, mBtnAftercare, mAddServiceBtn, mBookBtn, mBookAndPayBtn;
         View mbBookAppointment;
         CheckBox mCBAgreeToPolicy, mCbIAgree;
 
@@ -211,6 +211,11 @@ namespace TelleLio.AndroidNS.fragments
                 var appt = mAppointments.First();
                 RateAppointmentActivity.OpenActivity(mActivity, appt.AppointmentId, "", appt.Staff?.FirstName, appt.AppointmentDate.Date.Add(appt.TimeFrom), appt.PaymentId, appt.PricingDetails.Total);
             };
+            // The aftercare of a completed appointment (shown by UpdateUI when there is one).
+            mBtnAftercare = view.FindViewById<LoadingButton>(Resource.Id.btnAftercare);
+            mBtnAftercare.Text = AppLocalization.Labels.appt_aftercare;
+            mBtnAftercare.Visibility = ViewStates.Gone;
+            mBtnAftercare.Click += (s, e) => AftercareActivity.OpenActivity(mActivity, mAppointments.First().AftercareTitle, mAppointments.First().AftercareMessage);
 
             mViewsInitialized = true;
 

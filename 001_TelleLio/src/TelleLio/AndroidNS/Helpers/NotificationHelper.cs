@@ -47,7 +47,10 @@ namespace TelleLio.AndroidNS.Helpers
             }
         }
 
-        /// <summary>Opens the appointment, consultation or package that the notification names.</summary>
+        /// <summary>
+        /// Opens the appointment, consultation or package that the notification names, or the list
+        /// of posts (PushLandingPages) a post's push lands on.
+        /// </summary>
         public static void HandleNotifications(Activity pActivity, IDictionary<string, string> userInfo)
         {
             try
@@ -67,6 +70,10 @@ namespace TelleLio.AndroidNS.Helpers
                 else if (type == NotificationType.PackageNearingExpiryToClient && GetLong(userInfo, "packageId") > 0)
                 {
                     Data.GoToPurchasedPackage(pActivity, BookItApp.Auth, GetLong(userInfo, "packageId"));
+                }
+                else if (GetLong(userInfo, "landingPage") > 0)
+                {
+                    PostListContainerActivity.OpenActivity(pActivity, GetLong(userInfo, "landingPage"));
                 }
             }
             catch (Exception e)
