@@ -1,6 +1,7 @@
 // Stand-in for the phone (the Android host's part): one app on the Android stand-in, driven by commands and
-// shown as text: the activity, each visible view with an id (type, text, state), list rows, the open dialog
-// and the toasts and notifications since the last command.
+// shown as text: the activity, each visible view with an id (type, text, state) and the buttons and inputs
+// without one, list rows, the open dialog, the shown web views' urls, and the toasts, intents for other apps
+// and notifications since the last command.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,6 +10,7 @@ using System.Reflection;
 using System.Runtime.Loader;
 using System.Text;
 using Android.App;
+using Android.Content;
 using Android.Views;
 using Android.Widget;
 
@@ -93,6 +95,31 @@ namespace Device
                         .Select(p => p.Split('=', 2)).ToDictionary(p => p[0], p => p.Length > 1 ? p[1] : "");
                     AndroidHost.DeliverPush(appAssembly, message);
                     break;
+                case "press": AndroidHost.Tap(FindByText(line.Substring(6).Trim(), false)); break;
+                case "write":
+                    int eq = line.IndexOf(" = ");
+                    if (eq < 0) throw new ArgumentException("write HINT_OR_TEXT = VALUE");
+                    AndroidHost.Type((TextView)FindByText(line.Substring(6, eq - 6).Trim(), true), line.Substring(eq + 3));
+                    break;
+                case "input":
+                    var inputs = AndroidHost.Run(() => AndroidHost.TopDialog == null ? new List<View>()
+                        : Descendants(AndroidHost.TopDialog.ContentView).Where(v => v is EditText && Shown(v)).ToList());
+                    int n = int.Parse(parts[1]);
+                    if (n < 0 || n >= inputs.Count) throw new ArgumentException("the open dialog has " + inputs.Count + " inputs");
+                    AndroidHost.Type((TextView)inputs[n], parts.Length > 2 ? parts[2] : "");
+                    break;
+                case "scroll": AndroidHost.Scroll(Find(parts[1])); break;
+                case "notification": AndroidHost.TapNotification(int.Parse(parts[1])); break;
+                case "token": AndroidHost.RefreshToken(appAssembly); break;
+                case "boot": AndroidHost.SystemBroadcast(appAssembly, new Intent(Intent.ActionBootCompleted)); break;
+                case "sms":
+                    var sms = new Intent("android.provider.Telephony.SMS_RECEIVED");
+                    sms.PutExtra("from", parts[1]);
+                    sms.PutExtra("body", parts.Length > 2 ? parts[2] : "");
+                    AndroidHost.SystemBroadcast(appAssembly, sms);
+                    break;
+                case "link": AndroidHost.FollowLink(WebView(), line.Substring(5).Trim()); break;
+                case "script": AndroidHost.CallScript(WebView(), parts[1], parts.Length > 2 ? parts[2] : null); break;
                 case "screen": break;
                 default: throw new ArgumentException("unknown command " + parts[0]);
             }
@@ -117,6 +144,40 @@ namespace Device
                 if (view != null) return view;
             }
             throw new ArgumentException(idName + " is not on the screen");
+        }
+
+        /// <summary>The shown web view (in the open dialog, else on the activity).</summary>
+        static Android.Webkit.WebView WebView() => AndroidHost.Run(() => WebViews().FirstOrDefault())
+            ?? throw new ArgumentException("no web view on the screen");
+
+        static IEnumerable<Android.Webkit.WebView> WebViews() =>
+            new View[] { AndroidHost.TopDialog?.ContentView, AndroidHost.CurrentActivity?.ContentRoot }.Where(r => r != null)
+                .SelectMany(Descendants).OfType<Android.Webkit.WebView>().Where(Shown).ToList();
+
+        /// <summary>
+        /// The first shown view (in the open dialog, else on the activity) whose text or hint is this text: an
+        /// exact match first, else the first that contains it; only edit texts when editable.
+        /// </summary>
+        View FindByText(string wanted, bool editable)
+        {
+            foreach (var root in new View[] { AndroidHost.TopDialog?.ContentView, AndroidHost.CurrentActivity?.ContentRoot })
+            {
+                if (root == null) continue;
+                var views = AndroidHost.Run(() => Descendants(root).Where(v => (editable ? v is EditText : v is TextView) && Shown(v))
+                    .Select(v => (view: v, texts: Texts((TextView)v))).ToList());
+                var view = views.FirstOrDefault(v => v.texts.Any(t => t == wanted)).view
+                    ?? views.FirstOrDefault(v => v.texts.Any(t => t.Contains(wanted, StringComparison.OrdinalIgnoreCase))).view;
+                if (view != null) return view;
+            }
+            throw new ArgumentException("no " + (editable ? "input" : "view") + " with \"" + wanted + "\" on the screen");
+        }
+
+        /// <summary>A text view's text and hint (an edit text's hint may be its TextInputLayout's).</summary>
+        static IEnumerable<string> Texts(TextView view)
+        {
+            var hint = view.Hint ?? ((view.Parent as View)?.Parent as Android.Support.Design.Widget.TextInputLayout)?.Hint
+                ?? (view.Parent as Android.Support.Design.Widget.TextInputLayout)?.Hint;
+            return new[] { view.Text, hint }.Where(t => !string.IsNullOrEmpty(t));
         }
 
         static bool Shown(View view)
@@ -152,8 +213,11 @@ namespace Device
                 }
                 Describe(dialog.ContentView, 1, text);
             }
+            foreach (var web in WebViews()) text.AppendLine("-- web: " + web.Url);
             foreach (var toast in AndroidHost.TakeToasts()) text.AppendLine("-- toast: " + toast);
-            var notifications = AndroidHost.Notifications.ToList();
+            foreach (var intent in AndroidHost.TakeOutsideIntents()) text.AppendLine("-- intent: " + intent);
+            List<Notification> notifications;
+            lock (AndroidHost.Notifications) notifications = AndroidHost.PostedNotifications.ToList();
             foreach (var n in notifications.Skip(notificationsShown)) text.AppendLine("-- notification: " + n.Title + ": " + n.Text);
             notificationsShown = notifications.Count;
             var errors = AndroidHost.Errors.ToList();
@@ -165,9 +229,11 @@ namespace Device
         void Describe(View view, int depth, StringBuilder text)
         {
             if (view == null || view.Visibility != ViewStates.Visible) return;
-            if (idNames.TryGetValue(view.Id, out var name))
+            // Views without an id are shown when a user can reach them: buttons and inputs (press, write, input).
+            bool named = idNames.TryGetValue(view.Id, out var name);
+            if (named || view is EditText || view is TextView t && !string.IsNullOrEmpty(t.Text) && view.HasOnClickListeners)
             {
-                text.Append(new string(' ', depth * 2)).Append(name).Append(' ').Append(view.GetType().Name);
+                text.Append(new string(' ', depth * 2)).Append(named ? name + " " : "").Append(view.GetType().Name);
                 if (view is TextView textView)
                 {
                     text.Append(" \"").Append(textView.Text).Append('"');
