@@ -252,6 +252,7 @@ namespace BookItSvc
                     PackagePurchaseId = package?.PackagePurchaseId,
                     PackagesAvailableIn = PackagesWith(customerId, svc.ServiceId),
                 });
+                quote.FormUrls = FormUrlsOf(quote, customerId);
                 ret.Quote = quote;
             });
 

@@ -17,6 +17,10 @@ namespace BookItSvc
         ClientForm ClientFormOf(Account pAcc, long? pCustomerId, long pFormDataId) =>
             S.ClientForms.FirstOrDefault(x => x.CustomerId == ClientOf(pAcc, pCustomerId) && x.Form.FormData.Any(d => d.Id == pFormDataId));
 
+        /// <summary>Where the client fills in the forms that the quote's services ask for.</summary>
+        List<string> FormUrlsOf(BIQuote pQuote, long pCustomerId) => pQuote.Items.SelectMany(x => S.ServiceForms[x.ServiceId]).Distinct()
+            .Select(formId => string.Format(S.FormUrl, formId, pCustomerId)).ToList();
+
         void AddForms()
         {
             Methods["GetFormWithData"] = c => Authed<BIFormReturn>(c, (acc, ret) =>

@@ -132,6 +132,9 @@ namespace BookItSvc
         public List<ClientForm> ClientForms;
         public List<FormImage> FormImages = new List<FormImage>();
         public List<Vehicle> Vehicles;
+        /// <summary>The forms (of Forms) a client fills in when booking a service, by service id; each at FormUrl (formId, customerId).</summary>
+        public Dictionary<long, List<long>> ServiceForms;
+        public string FormUrl;
 
         public static Store Load(string pPath, string pMinAppVersion)
         {
@@ -214,6 +217,8 @@ namespace BookItSvc
                 return new CustomerForm { CustomerId = (long)o["CustomerId"], AppointmentId = (long?)o["AppointmentId"] ?? 0, Form = f };
             }).ToList();
 
+            s.ServiceForms = Items("Services").ToDictionary(o => (long)o["ServiceId"], o => o["FormIds"]?.ToObject<List<long>>() ?? new List<long>());
+            s.FormUrl = (string)seed["FormUrl"];
             s.ClientForms = Items("ClientForms").Select(o => new ClientForm { CustomerId = (long)o["CustomerId"], Form = o.ToObject<BIForm>() }).ToList();
             foreach (var acc in s.Accounts)
                 acc.User.Forms = new BIFormHolder { Forms = s.ClientForms.Where(x => x.CustomerId == acc.User.UserId).Select(x => x.Form).ToList() };

@@ -438,6 +438,11 @@ namespace TelleLio.AndroidNS.fragments
                                 {
                                     item.IsSubmitted = true;
                                     AWController.SetButtonText();
+                                    // The booking is done once every quote form is in (as in SetupEmbeddedForm).
+                                    if (AWController.CheckIfFormsSubmitted())
+                                    {
+                                        mActivity.RunOnUiThread(ShowSuccessBookScreen);
+                                    }
                                 };
 
                                 mllFormsContainer.RequestDisallowInterceptTouchEvent(true);
