@@ -227,7 +227,7 @@ namespace TelleLio.AndroidNS
         void FormWizardDelegate.AddQuestionItem_Text(string pTextPrompt, bool pShowRequired, List<string> pAnswer)
         {
             AddPrompt(pTextPrompt, pShowRequired);
-            var etAnswer = new EditText(this) { Text = string.Join(", ", pAnswer) };
+            var etAnswer = new EditText(this) { Text = string.Join(", ", pAnswer), Hint = pTextPrompt };
             etAnswer.TextChanged += delegate { AnswerChanged(); };
             mLLContainer.AddView(etAnswer);
             mReadAnswer = () => string.IsNullOrWhiteSpace(etAnswer.Text) ? new List<string>() : new List<string> { etAnswer.Text };
