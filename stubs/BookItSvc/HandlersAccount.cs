@@ -31,6 +31,8 @@ namespace BookItSvc
             AddVehicles();
             AddSignUp();
             AddPurchases();
+            AddMedia();
+            AddAppointmentDetail();
         }
 
         static T Fail<T>(T pRet, string pStatus, string pMessage) where T : GenericSvcReturn<T>
