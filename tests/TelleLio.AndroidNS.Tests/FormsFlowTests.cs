@@ -59,10 +59,11 @@ namespace TelleLio.AndroidNS.Tests
         public void BookingAServiceThatNeedsAFormEmbedsItInTheReviewAndBooksOnceItIsSubmitted()
         {
             var screens = Run(out var commands, out _, "tap tabAppointments", "tap btnBookAppointment", "item lvCategories 0", "item lvItems 0",
-                "item lvAWLocations 0", "item lvAWStaffSelector 2", "tap ivNextDay", "item lvTimes 2", "script validation true", "tap btnBook",
-                "script submitted");
-            var review = After(screens, commands, "item lvTimes 2");
-            Assert.Contains("tvWhatDetail ThemeTextView \"Brow Shaping\"", review);
+                "item lvAWLocations 0", "item lvAWStaffSelector 2", "tap ivNextDay", "item lvTimes 2", "tap cbAgreeToPolicy", "script validation true",
+                "tap btnBook", "script submitted");
+            Assert.Contains("tvWhatDetail ThemeTextView \"Brow Shaping\"", After(screens, commands, "item lvTimes 2"));
+            // With the cancellation policy agreed to, the form still holds the booking until its page reports it valid.
+            var review = After(screens, commands, "tap cbAgreeToPolicy");
             Assert.Contains("-- web:", review);
             Assert.Contains("btnBook LoadingButton \"Book\" (disabled)", review);
             Assert.Contains("btnBook LoadingButton \"Book\"\n", After(screens, commands, "script validation true"));
@@ -96,10 +97,14 @@ namespace TelleLio.AndroidNS.Tests
         public void TappedPushesOpenTheirScreensAndANewTokenIsSent()
         {
             var commands = SignIn.Concat(new[] { "push notificationType=2 appointmentId=505 subject=Booked body=See_you_tomorrow", "notification 0",
-                "screen", "push landingPage=1 subject=New_photos body=Have_a_look", "notification 1", "screen", "token" }).ToArray();
+                "screen", "push notificationType=6 packageId=900 subject=Package body=Expires_soon", "notification 1", "screen",
+                "push landingPage=1 subject=New_photos body=Have_a_look", "notification 2", "screen", "token" }).ToArray();
             var output = Device(commands);
             Assert.Contains("tvWhatDetail ThemeTextView \"Deep Tissue Massage\"", Screen(output, Array.IndexOf(commands, "notification 0") + 2));
-            var posts = Screen(output, Array.IndexOf(commands, "notification 1") + 2);
+            var package = Screen(output, Array.IndexOf(commands, "notification 1") + 2);
+            Assert.Contains("== PackageDetailActivity", package);
+            Assert.Contains("tv_packageName ThemeTextView \"Facial Five Pack\"", package);
+            var posts = Screen(output, Array.IndexOf(commands, "notification 2") + 2);
             Assert.Contains("== PostListContainerActivity", posts);
             Assert.Contains("titleLbl ThemeTextView \"Our new treatment room\"", posts);
             Assert.Contains("UpdateDeviceId", output.Substring(output.LastIndexOf("> token", StringComparison.Ordinal)));

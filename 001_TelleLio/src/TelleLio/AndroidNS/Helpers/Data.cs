@@ -57,12 +57,13 @@ namespace TelleLio.AndroidNS.Helpers
             ClassDetailActivity.OpenActivity(pActivity, pServiceId, pDate, pStartTime, pEmployeeId, pLocationId, pClassScheduleMasterId);
         }
 
-        /// <summary>Loads a package the client owns and opens it.</summary>
+        /// <summary>Loads a package the client owns and opens it (its purchase stored first, which the detail reads).</summary>
         public static void GoToPurchasedPackage(Activity pActivity, LocalAuth pAuth, long? pPackageId)
         {
             var progress = pActivity.GetLoadingDialog();
             ThreadPool.QueueUserWorkItem(async state =>
             {
+                await DataHelper.DownloadMyPackages(pAuth);
                 var ret = await new WebHandler().GetMyPackage(pAuth, pPackageId ?? 0);
                 pActivity.RunOnUiThread(() =>
                 {
