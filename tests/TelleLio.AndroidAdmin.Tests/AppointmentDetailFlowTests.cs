@@ -7,7 +7,7 @@ namespace TelleLio.AndroidAdmin.Tests
 {
     /// <summary>
     /// The admin app's appointment detail jobs from the app's start, signed in as the owner, against the booking server
-    /// stand-in. Today's schedule rows: 1 Farid Haddad, 2 Clara Moss, 3 David Park, 4 Emma Roy.
+    /// stand-in. Today's schedule rows: 1 the Morning Yoga class, 2 Farid Haddad, 3 Clara Moss, 4 David Park, 5 Emma Roy.
     /// </summary>
     public class AppointmentDetailFlowTests : DeviceFlow
     {
@@ -21,7 +21,7 @@ namespace TelleLio.AndroidAdmin.Tests
         [Fact]
         public void CheckingInAClientWhoHasArrivedShowsHerCheckedIn()
         {
-            var run = Run("item lsvAppointments 4", "screen", "tap btnCheckIn", "screen");
+            var run = Run("item lsvAppointments 5", "screen", "tap btnCheckIn", "screen");
             Assert.Contains("tvStatusLabel2 ThemeTextView \"Arrived\"", Screen(run, 10));
             var checkedIn = Screen(run, 12);
             Assert.Contains("tvStatusLabel2 ThemeTextView \"Checked in\"", checkedIn);
@@ -31,7 +31,7 @@ namespace TelleLio.AndroidAdmin.Tests
         [Fact]
         public void AClientsPackageOfTheServiceIsRedeemedFromTheServiceCard()
         {
-            var run = Run("item lsvAppointments 2", "screen", "tap btnRedeemFromPackage", "screen");
+            var run = Run("item lsvAppointments 3", "screen", "tap btnRedeemFromPackage", "screen");
             Assert.Contains("btnRedeemFromPackage LoadingButton \"redeem from package\"", Screen(run, 10));
             Assert.Contains("-- toast: Redeemed from package.", Screen(run, 11));
             Assert.Contains("btnRedeemFromPackage LoadingButton \"redeemed\"", Screen(run, 12));
@@ -40,7 +40,7 @@ namespace TelleLio.AndroidAdmin.Tests
         [Fact]
         public void CompletingWithTheCardOnFileChargesTheBalance()
         {
-            var run = Run("item lsvAppointments 2", "screen", "tap btnComplete", "dialog Card on file", "screen", "dialog Confirm", "screen");
+            var run = Run("item lsvAppointments 3", "screen", "tap btnComplete", "dialog Card on file", "screen", "dialog Confirm", "screen");
             Assert.Contains("[Never mind] [Client paid elsewhere] [Card on file]", Screen(run, 11));
             Assert.Contains("-- dialog: Visa ••••4242", Screen(run, 13));
             var completed = Screen(run, 15);
@@ -51,7 +51,7 @@ namespace TelleLio.AndroidAdmin.Tests
         [Fact]
         public void CancellingInsideTheCancellationPeriodChargesTheFeeAndReopeningBooksItAgain()
         {
-            var run = Run("item lsvAppointments 4", "screen", "tap btnCancel", "dialog Yes", "screen", "dialog Yes", "screen",
+            var run = Run("item lsvAppointments 5", "screen", "tap btnCancel", "dialog Yes", "screen", "dialog Yes", "screen",
                 "press Reopen appointment", "dialog Confirm", "screen");
             Assert.Contains("-- dialog: Late cancellation", Screen(run, 13));
             var cancelled = Screen(run, 15);
@@ -66,7 +66,7 @@ namespace TelleLio.AndroidAdmin.Tests
         [Fact]
         public void AddingAnAddOnAddsItsPriceToTheTotal()
         {
-            var run = Run("item lsvAppointments 2", "screen", "press Change add-ons", "tap btnAdd", "tap btnDone", "dialog Confirm", "screen");
+            var run = Run("item lsvAppointments 3", "screen", "press Change add-ons", "tap btnAdd", "tap btnDone", "dialog Confirm", "screen");
             Assert.Contains("-- dialog: Update appointment", Screen(run, 13));
             var updated = Screen(run, 15);
             Assert.Contains("tvServiceName ThemeTextView \"Hand Massage\"", updated);
@@ -97,14 +97,14 @@ namespace TelleLio.AndroidAdmin.Tests
         [Fact]
         public void MarkingANoShowCancelsTheAppointment()
         {
-            var run = Run("item lsvAppointments 3", "screen", "tap btnNoShow", "dialog Yes", "screen");
+            var run = Run("item lsvAppointments 4", "screen", "tap btnNoShow", "dialog Yes", "screen");
             Assert.Contains("tvPageStatus ThemeTextView \"Cancelled - No-show\"", Screen(run, 13));
         }
 
         [Fact]
         public void CompletingAsLateSaysSo()
         {
-            var run = Run("item lsvAppointments 2", "screen", "tap btnLate", "dialog Client paid elsewhere", "dialog Cash", "screen");
+            var run = Run("item lsvAppointments 3", "screen", "tap btnLate", "dialog Client paid elsewhere", "dialog Cash", "screen");
             Assert.Contains("-- toast: Appointment completed as late.", Screen(run, 13));
             Assert.Contains("tvPageStatus ThemeTextView \"Completed\"", Screen(run, 14));
         }
