@@ -33,6 +33,8 @@ namespace BookItSvc
             AddAppointmentDetail();
             AddBooking();
             AddPurchases();
+            AddForms();
+            AddVehicles();
         }
 
         static T Fail<T>(T pRet, string pStatus, string pMessage) where T : GenericSvcReturn<T>

@@ -78,6 +78,25 @@ namespace BookItSvc
         public BIFormExt Form;
     }
 
+    /// <summary>A form of the app's own given to a client: its questions and, per data set, the answers.</summary>
+    public class ClientForm
+    {
+        public long CustomerId;
+        public BIForm Form;
+    }
+
+    public class FormImage
+    {
+        public long AnswerId;
+        public BIFormAnswerImage Image;
+    }
+
+    public class Vehicle
+    {
+        public long CustomerId;
+        public VehicleStatusReturn Status;
+    }
+
     public class StoredPhoto
     {
         public long AppointmentId;
@@ -122,6 +141,12 @@ namespace BookItSvc
         public List<BIPost> Posts;
         public List<BIQuote> Quotes = new List<BIQuote>();
         public List<Feedback> Feedback = new List<Feedback>();
+        public List<ClientForm> ClientForms;
+        public List<FormImage> FormImages = new List<FormImage>();
+        public List<Vehicle> Vehicles;
+        /// <summary>The forms (of Forms) a client fills in when booking a service, by service id; each at FormUrl (formId, customerId).</summary>
+        public Dictionary<long, List<long>> ServiceForms;
+        public string FormUrl;
         public List<BICountry> Countries;
         public long NewAccountActivationCode;
         public long RecoveryCode;
@@ -224,6 +249,19 @@ namespace BookItSvc
                     f.CompletedOn = today.AddDays((int)o["CompletedDayOffset"]);
                 f.CanViewForm = f.Status == TelleLio.Models.Enums.FormExtAnswerStatus.Submitted;
                 return new CustomerForm { CustomerId = (long)o["CustomerId"], AppointmentId = (long?)o["AppointmentId"] ?? 0, Form = f };
+            }).ToList();
+
+            s.ServiceForms = Items("Services").ToDictionary(o => (long)o["ServiceId"], o => o["FormIds"]?.ToObject<List<long>>() ?? new List<long>());
+            s.FormUrl = (string)seed["FormUrl"];
+            s.ClientForms = Items("ClientForms").Select(o => new ClientForm { CustomerId = (long)o["CustomerId"], Form = o.ToObject<BIForm>() }).ToList();
+            foreach (var acc in s.Accounts)
+                acc.User.Forms = new BIFormHolder { Forms = s.ClientForms.Where(x => x.CustomerId == acc.User.UserId).Select(x => x.Form).ToList() };
+
+            s.Vehicles = Items("Vehicles").Select(o =>
+            {
+                var v = new Vehicle { CustomerId = (long)o["CustomerId"], Status = o.ToObject<VehicleStatusReturn>() };
+                v.Status.EstDeliveryDate = today.AddDays((int)o["DeliveryDayOffset"]).ToString("MMMM d, yyyy", System.Globalization.CultureInfo.InvariantCulture);
+                return v;
             }).ToList();
 
             s.Appointments = Items("Appointments").Select(o =>

@@ -57,12 +57,13 @@ namespace TelleLio.AndroidNS.Helpers
             ClassDetailActivity.OpenActivity(pActivity, pServiceId, pDate, pStartTime, pEmployeeId, pLocationId, pClassScheduleMasterId);
         }
 
-        /// <summary>Loads a package the client owns and opens it.</summary>
+        /// <summary>Loads a package the client owns and opens it (its purchase stored first, which the detail reads).</summary>
         public static void GoToPurchasedPackage(Activity pActivity, LocalAuth pAuth, long? pPackageId)
         {
             var progress = pActivity.GetLoadingDialog();
             ThreadPool.QueueUserWorkItem(async state =>
             {
+                await DataHelper.DownloadMyPackages(pAuth);
                 var ret = await new WebHandler().GetMyPackage(pAuth, pPackageId ?? 0);
                 pActivity.RunOnUiThread(() =>
                 {
@@ -80,6 +81,39 @@ namespace TelleLio.AndroidNS.Helpers
                     else
                     {
                         pActivity.ToastMessage(ret.Message, ToastMessageStatus.Info);
+                    }
+                });
+            });
+        }
+
+        /// <summary>
+        /// Loads one of the client's forms with its answers, then opens its summary once it is
+        /// submitted, else the wizard to fill it in.
+        /// </summary>
+        public static void GoToFormSummary(Activity pActivity, long pFormDataId)
+        {
+            var progress = pActivity.GetLoadingDialog();
+            ThreadPool.QueueUserWorkItem(async state =>
+            {
+                var ret = await DataHelper.DownloadFormData(BookItApp.Auth, pFormDataId, BookItApp.Auth.UserId);
+                pActivity.RunOnUiThread(() =>
+                {
+                    progress.Dismiss();
+                    if (ret == null)
+                    {
+                        pActivity.ToastMessage(Labels.common_connectionError, ToastMessageStatus.Error);
+                    }
+                    else if (!ret.Success)
+                    {
+                        pActivity.ToastMessage(ret.Message, ToastMessageStatus.Error);
+                    }
+                    else if ((FormStatus)ret.Form.FormData[0].Status == FormStatus.Complete)
+                    {
+                        FormSummaryActivity.OpenActivity(pActivity, pFormDataId);
+                    }
+                    else
+                    {
+                        FormWizardActivity.OpenActivity(pActivity, pFormDataId);
                     }
                 });
             });
