@@ -45,18 +45,19 @@ namespace TelleLio.AndroidAdmin.Tests
         }
 
         [Fact]
-        public void ClientsFormsDownloadAsPdfAndAnAssignedFormGetsAReminder()
+        public void ClientsFormsOpenDownloadAsPdfAndAnAssignedFormGetsAReminder()
         {
-            var run = Device(Run("owner", "owner123", "item lsvAppointments 3", "tap tvForms", "item spnOptions 2", "tap btnAssign",
-                "item layout_list_listview 1", "tap layout_list_done_button", "tap cbEmail", "tap btnSend", "dialog OK", "item spnOptions 1"));
+            var run = Device(Run("owner", "owner123", "item lsvAppointments 3", "tap tvForms", "item spnOptions 1", "back", "item spnOptions 2",
+                "tap btnAssign", "item layout_list_listview 1", "tap layout_list_done_button", "tap cbEmail", "tap btnSend", "dialog OK", "item spnOptions 1"));
             Assert.Contains("tvForms ThemeTextView \"1 Forms\"", Screen(run, 9));
             Assert.Contains("== FormListActivity", Screen(run, 10));
-            Assert.Contains("-- toast: Saved PDF", Screen(run, 11));
-            Assert.Contains("You've successfully assigned form(s)!", Screen(run, 16));
-            var forms = Screen(run, 17);
+            Assert.Contains("-- web: https://forms.maplestreetspa.example/answers/820", Screen(run, 11));
+            Assert.Contains("-- toast: Saved PDF", Screen(run, 13));
+            Assert.Contains("You've successfully assigned form(s)!", Screen(run, 18));
+            var forms = Screen(run, 19);
             Assert.Contains("tvSection ThemeTextView \"Incomplete forms\"", forms);
             Assert.Contains("tvItemTitle ThemeTextView \"Massage Consent\"", forms);
-            Assert.Contains("-- toast: A reminder was sent to clara@mail.example.", Screen(run, 18));
+            Assert.Contains("-- toast: A reminder was sent to clara@mail.example.", Screen(run, 20));
         }
 
         [Fact]
