@@ -23,7 +23,7 @@ namespace TelleLio.AndroidAdmin.Tests
         public void TodaysClassOpensFromTheScheduleAndIsCompletedWithALateAndANoShow()
         {
             var run = Device(Run("owner", "owner123", "item lsvAppointments 1", "item lvParticipants 2", "dialog Late",
-                "item lvParticipants 3", "dialog No-show", "tap mBtnComplete", "dialog Confirm"));
+                "item lvParticipants 3", "dialog No-show", "tap mBtnComplete", "dialog Confirm", "back"));
             Assert.Contains("tv_apptService ThemeTextView \"Morning Yoga\"", Screen(run, 8));
             Assert.Contains("tv_classParticipants ThemeTextView \"3/8\"", Screen(run, 8));
             var detail = Screen(run, 9);
@@ -32,6 +32,7 @@ namespace TelleLio.AndroidAdmin.Tests
             Assert.Contains("1 late , 1 no-show", Screen(run, 14));
             Assert.Contains("mTVClassStatus ThemeTextView \"Completed\"", Screen(run, 15));
             Assert.Contains("-- toast: Class completed", Screen(run, 15));
+            Assert.Matches("cv_completedIconParent CardView\\s+iv_completedIcon ImageView\\s+tv_apptCustomerName ThemeTextView \"Uptown\"", Screen(run, 16));
         }
 
         [Fact]
