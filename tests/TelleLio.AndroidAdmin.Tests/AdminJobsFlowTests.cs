@@ -23,7 +23,7 @@ namespace TelleLio.AndroidAdmin.Tests
         public void TodaysClassOpensFromTheScheduleAndIsCompletedWithALateAndANoShow()
         {
             var run = Device(Run("owner", "owner123", "item lsvAppointments 1", "item lvParticipants 2", "dialog Late",
-                "item lvParticipants 3", "dialog No-show", "tap mBtnComplete", "dialog Confirm"));
+                "item lvParticipants 3", "dialog No-show", "tap mBtnComplete", "dialog Confirm", "back"));
             Assert.Contains("tv_apptService ThemeTextView \"Morning Yoga\"", Screen(run, 8));
             Assert.Contains("tv_classParticipants ThemeTextView \"3/8\"", Screen(run, 8));
             var detail = Screen(run, 9);
@@ -32,6 +32,7 @@ namespace TelleLio.AndroidAdmin.Tests
             Assert.Contains("1 late , 1 no-show", Screen(run, 14));
             Assert.Contains("mTVClassStatus ThemeTextView \"Completed\"", Screen(run, 15));
             Assert.Contains("-- toast: Class completed", Screen(run, 15));
+            Assert.Matches("cv_completedIconParent CardView\\s+iv_completedIcon ImageView\\s+tv_apptCustomerName ThemeTextView \"Uptown\"", Screen(run, 16));
         }
 
         [Fact]
@@ -45,18 +46,19 @@ namespace TelleLio.AndroidAdmin.Tests
         }
 
         [Fact]
-        public void ClientsFormsDownloadAsPdfAndAnAssignedFormGetsAReminder()
+        public void ClientsFormsOpenDownloadAsPdfAndAnAssignedFormGetsAReminder()
         {
-            var run = Device(Run("owner", "owner123", "item lsvAppointments 3", "tap tvForms", "item spnOptions 2", "tap btnAssign",
-                "item layout_list_listview 1", "tap layout_list_done_button", "tap cbEmail", "tap btnSend", "dialog OK", "item spnOptions 1"));
+            var run = Device(Run("owner", "owner123", "item lsvAppointments 3", "tap tvForms", "item spnOptions 1", "back", "item spnOptions 2",
+                "tap btnAssign", "item layout_list_listview 1", "tap layout_list_done_button", "tap cbEmail", "tap btnSend", "dialog OK", "item spnOptions 1"));
             Assert.Contains("tvForms ThemeTextView \"1 Forms\"", Screen(run, 9));
             Assert.Contains("== FormListActivity", Screen(run, 10));
-            Assert.Contains("-- toast: Saved PDF", Screen(run, 11));
-            Assert.Contains("You've successfully assigned form(s)!", Screen(run, 16));
-            var forms = Screen(run, 17);
+            Assert.Contains("-- web: https://forms.maplestreetspa.example/answers/820", Screen(run, 11));
+            Assert.Contains("-- toast: Saved PDF", Screen(run, 13));
+            Assert.Contains("You've successfully assigned form(s)!", Screen(run, 18));
+            var forms = Screen(run, 19);
             Assert.Contains("tvSection ThemeTextView \"Incomplete forms\"", forms);
             Assert.Contains("tvItemTitle ThemeTextView \"Massage Consent\"", forms);
-            Assert.Contains("-- toast: A reminder was sent to clara@mail.example.", Screen(run, 18));
+            Assert.Contains("-- toast: A reminder was sent to clara@mail.example.", Screen(run, 20));
         }
 
         [Fact]
