@@ -40,10 +40,11 @@ namespace TelleLio.AndroidAdmin.Tests
         [Fact]
         public void CompletingWithTheCardOnFileChargesTheBalance()
         {
-            var run = Run("item lsvAppointments 3", "screen", "tap btnComplete", "dialog Card on file", "screen", "dialog Confirm", "screen");
-            Assert.Contains("[Never mind] [Client paid elsewhere] [Card on file]", Screen(run, 11));
-            Assert.Contains("-- dialog: Visa ••••4242", Screen(run, 13));
-            var completed = Screen(run, 15);
+            // Clara holds two cards, so the app asks which one to charge.
+            var run = Run("item lsvAppointments 3", "screen", "tap btnComplete", "dialog Select a card on file", "dialog Visa ••••4242", "screen");
+            Assert.Contains("[Never mind] [Client paid elsewhere] [Select a card on file]", Screen(run, 11));
+            Assert.Contains("* Visa ••••4242", Screen(run, 12));
+            var completed = Screen(run, 14);
             Assert.Contains("tvPageStatus ThemeTextView \"Completed\"", completed);
             Assert.Contains("tvLeftDetail ThemeTextView \"PAID\"\n          tvMiddleDetail ThemeTextView \"\"\n          tvRightDetail ThemeTextView \"-$124.30\"", completed);
         }

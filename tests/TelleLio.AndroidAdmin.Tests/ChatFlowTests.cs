@@ -23,8 +23,8 @@ namespace TelleLio.AndroidAdmin.Tests
         public void AMessageSentFromOneAppIsReadInTheOther()
         {
             using var staff = StartDevice("admin");
-            // Anna opens Clara's 9:00 and its Chat tab: the history with its photo message and a compose box.
-            staff.Run(StaffSignIn("anna").Concat(new[] { "item lsvAppointments 2", "screen", "item tlControlTabs 1", "screen" }).ToArray());
+            // Anna opens Clara's 9:00 (after today's 7:00 class) and its Chat tab: the history with its photo message and a compose box.
+            staff.Run(StaffSignIn("anna").Concat(new[] { "item lsvAppointments 3", "screen", "item tlControlTabs 1", "screen" }).ToArray());
             var chat = Screen(staff.Output, 12);
             Assert.Contains("tvChatMessage ThemeTextView \"Hi Anna, my skin is a bit red since last week.\"", chat);
             Assert.Matches(new Regex("\"Photo of the spot\"\\s+ivChatPhoto ImageView"), chat);

@@ -102,7 +102,8 @@ namespace TelleLio.AndroidNS.Tests
         public void CancellingWithAFeeChargesItAndCancels()
         {
             var booked = Run(new[] { "tap tabAppointments", "tap btnBookAppointment", "item lvCategories 0", "item lvItems 0", "item lvAWLocations 0",
-                "item lvAWStaffSelector 2", "tap ivNextDay", "item lvTimes 0", "tap cbAgreeToPolicy", "tap btnBook", "tap btnResultDone" }).Last();
+                "item lvAWStaffSelector 2", "tap ivNextDay", "item lvTimes 0", "tap cbAgreeToPolicy", "script validation true", "tap btnBook",
+                "script submitted", "tap btnResultDone" }).Last();
             var row = RowOf(booked, Tomorrow + " 9:00 AM - Downtown");
             var screens = Run(new[] { "tap tabAppointments", "item lvAppointments " + row, "tap btnCancel", "dialog OK" });
             Assert.Contains("A payment of $15.00 is needed", screens[2]);
