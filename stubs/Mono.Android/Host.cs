@@ -269,10 +269,11 @@ namespace Android.App
             view.Text = text;
         });
 
-        /// <summary>Picks item n of a list, grid, spinner, tab bar or pager.</summary>
+        /// <summary>Picks item n of a list, grid, spinner, tab bar or pager; in another view group, taps its nth shown child.</summary>
         public static void PickItem(View view, int n)
         {
             LayoutViews();
+            View child = null;
             Act(() =>
             {
                 switch (view)
@@ -281,9 +282,11 @@ namespace Android.App
                     case AbsListView list: list.ClickRow(n); break;
                     case Android.Support.Design.Widget.TabLayout tabs: tabs.GetTabAt(n)?.Select(); break;
                     case Android.Support.V4.View.ViewPager pager: pager.CurrentItem = n; break;
+                    case ViewGroup group: child = group.Children.Where(c => c.Visibility == ViewStates.Visible).ElementAt(n); break;
                     default: throw new ArgumentException(view.GetType().Name + " has no items");
                 }
             });
+            if (child != null) Tap(child);
             LayoutViews();
         }
 

@@ -435,15 +435,27 @@ namespace Android.Icu.Util
 {
     public enum CalendarField { Year = 1, Month = 2, DayOfMonth = 5, HourOfDay = 11, Minute = 12, Second = 13 }
 
+    /// <summary>A calendar whose fields are the wall-clock time in its time zone (the device's unless one is given).</summary>
     public class Calendar : Java.Lang.Object
     {
         readonly Java.Util.Calendar inner = new Java.Util.Calendar();
-        public static Calendar GetInstance(TimeZone zone) => new Calendar();
+        TimeZoneInfo zone = TimeZoneInfo.Local;
+        public static Calendar GetInstance(TimeZone zone)
+        {
+            var calendar = new Calendar();
+            if (TimeZoneInfo.TryFindSystemTimeZoneById(zone.ID, out var found)) calendar.zone = found;
+            calendar.TimeInMillis = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+            return calendar;
+        }
         public static Calendar Instance => new Calendar();
         public void Set(CalendarField field, int value) => inner.Set((Java.Util.CalendarField)(int)field, value);
         public void Set(int year, int month, int date) => inner.Set(year, month, date);
         public int Get(CalendarField field) => inner.Get((Java.Util.CalendarField)(int)field);
-        public long TimeInMillis { get => inner.TimeInMillis; set => inner.TimeInMillis = value; }
+        public long TimeInMillis
+        {
+            get => new DateTimeOffset(TimeZoneInfo.ConvertTimeToUtc(DateTime.SpecifyKind(inner.Value, DateTimeKind.Unspecified), zone)).ToUnixTimeMilliseconds();
+            set => inner.Value = TimeZoneInfo.ConvertTimeFromUtc(DateTimeOffset.FromUnixTimeMilliseconds(value).UtcDateTime, zone);
+        }
     }
 
     public class TimeZone : Java.Lang.Object

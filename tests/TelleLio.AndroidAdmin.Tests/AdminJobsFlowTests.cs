@@ -62,12 +62,14 @@ namespace TelleLio.AndroidAdmin.Tests
         }
 
         [Fact]
-        public void SpecialRequestWithPhotosOpensFromTheAppointment()
+        public void SpecialRequestWithPhotosOpensFromTheAppointmentAndAPhotoOpensItsPreview()
         {
-            var run = Device(Run("owner", "owner123", "item lsvAppointments 3", "tap llSpecialRequest"));
+            var run = Device(Run("owner", "owner123", "item lsvAppointments 3", "tap llSpecialRequest", "item layout_special_photos_linearlayout 0"));
             var request = Screen(run, 10);
             Assert.Contains("== SpecialRequestActivity", request);
             Assert.Contains("layout_special_message ThemeTextView \"Sensitive skin\"", request);
+            Assert.DoesNotContain("vpPreview", request);
+            Assert.Contains("vpPreview ViewPager", Screen(run, 11));
         }
 
         [Fact]

@@ -63,7 +63,8 @@ namespace TelleLio.AndroidNS.Tests
         [Fact]
         public void HomeLocation_ListsTheBusinessLocations_AndARowTapSavesIt()
         {
-            var output = Device(SignIn.Concat(new[] { "tap ivMenuLogo", "press Account", "tap rlPreferenceItem", "tap tvPrefHomeLocation", "item lvLocations 1" }).ToArray());
+            // The app saves the choice on a pool thread: two more looks give it time before the device quits.
+            var output = Device(SignIn.Concat(new[] { "tap ivMenuLogo", "press Account", "tap rlPreferenceItem", "tap tvPrefHomeLocation", "item lvLocations 1", "screen", "screen" }).ToArray());
             var list = Screen(output, 10);
             Assert.Contains("tv_title TextView \"Downtown\"", list);
             Assert.Contains("tv_title TextView \"Uptown\"", list);

@@ -112,10 +112,10 @@ namespace TelleLio.AndroidNS.Tests
         }
 
         [Fact]
-        public void AServiceThatRequiresAConsultationOpensTheConsultationWizard()
+        public void AServiceThatRequiresAConsultationOpensTheConsultationWizardWhichSendsItWithItsPhoto()
         {
             var screens = Run(new[] { "tap tabAppointments", "tap btnBookAppointment", "item lvCategories 1", "item lvItems 1",
-                "dialog Request a consultation", "item lvAWStaffSelector 2" });
+                "dialog Request a consultation", "item lvAWStaffSelector 2", "item llPhotosStack 0", "dialog Choose from library", "tap btnBook" });
             Assert.Contains("-- dialog: Sports Massage\n   This service needs a consultation in the app before it can be booked.", screens[3]);
             Assert.Contains("tv_toolbar_title ThemeTextView \"Choose a staff member\"", screens[4]);
             var consult = screens[5];
@@ -123,6 +123,13 @@ namespace TelleLio.AndroidNS.Tests
             Assert.Contains("tvService ThemeTextView \"Sports Massage\"", consult);
             Assert.Contains("tvInstructions ThemeTextView \"Send us a photo of the area that needs work.\"", consult);
             Assert.Contains("btnBook LoadingButton \"Submit\" (disabled)", consult);
+            Assert.Contains("btnBook LoadingButton \"Submit\"\n", screens[7]);
+            Assert.Contains("tvResultTitle ThemeTextView \"Consultation submitted\"", screens[8]);
+
+            var home = Run(new[] { "screen", "item homeAppointments 1" });
+            Assert.Contains("tvRowText ThemeTextView \"In-App Consultation: Sports Massage\"", home[0]);
+            Assert.Contains("== AppConsultContainerActivity", home[1]);
+            Assert.Contains("tvLocation ThemeTextView \"at Downtown", home[1]);
         }
     }
 }
