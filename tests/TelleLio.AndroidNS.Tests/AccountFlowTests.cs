@@ -63,9 +63,11 @@ namespace TelleLio.AndroidNS.Tests
         [Fact]
         public void HomeLocation_ListsTheBusinessLocations_AndARowTapSavesIt()
         {
-            // The app saves the choice on a pool thread: two more looks give it time before the device quits.
-            var output = Device(SignIn.Concat(new[] { "tap ivMenuLogo", "press Account", "tap rlPreferenceItem", "tap tvPrefHomeLocation", "item lvLocations 1", "screen", "screen" }).ToArray());
-            var list = Screen(output, 10);
+            // After sign-in the app's background sync stores the user again, and the row tap saves the choice on a pool
+            // thread: a few looks let the sync finish first, and two more give the save time before the device quits.
+            var output = Device(SignIn.Concat(new[] { "screen", "screen", "screen", "tap ivMenuLogo", "press Account", "tap rlPreferenceItem",
+                "tap tvPrefHomeLocation", "item lvLocations 1", "screen", "screen" }).ToArray());
+            var list = Screen(output, 13);
             Assert.Contains("tv_title TextView \"Downtown\"", list);
             Assert.Contains("tv_title TextView \"Uptown\"", list);
             Assert.Contains("tv_address1 TextView \"400 Yonge Street, Toronto ON\"", list);
