@@ -13,20 +13,13 @@ namespace BookItSvc
     {
         void AddAppointmentDetail()
         {
-            Methods["ReopenCancelledAppointment"] = c => Authed<BIAppointmentReturn>(c, (acc, ret) =>
+            Methods["ReopenCancelledAppointment"] = ChangeAppointment((acc, a, req) =>
             {
-                var a = S.Appointment(c.Read<UpdateAppointmentStatusRequest>().AppointmentId);
-                if (a == null)
-                {
-                    Fail(ret, ReturnCodes.NotFound.ToString(), "This appointment no longer exists.");
-                    return;
-                }
                 a.StatusId = AppointmentStatus.Booked;
                 a.IsNoShow = false;
                 a.CancelledBy = null;
                 a.CancelledOn = null;
                 S.Log(acc, HistoryReferenceTypes.Appointment, a, "Appointment reopened");
-                One(ret, a);
             });
 
             // The cancellation charge of the appointment's service is recorded as paid, then the appointment is cancelled.
