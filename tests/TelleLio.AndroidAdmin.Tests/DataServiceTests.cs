@@ -89,5 +89,22 @@ namespace TelleLio.AndroidAdmin.Tests
             Assert.Equal(("Anna", "Lyon", 8011L), (saved.FirstName, saved.Address.City, saved.HomeLocationId));
             Assert.Equal(new[] { 8202L }, saved.Allergies.Select(a => a.AllergyId));
         }
+
+        [Fact]
+        public async Task WritesFromManyThreads_AreAllCommitted()
+        {
+            var locations = await APPCompanyLocationService.NewService();
+            await Task.WhenAll(Enumerable.Range(0, 8).Select(t => Task.Run(async () =>
+            {
+                for (int i = 0; i < 40; i++)
+                {
+                    await locations.InsertOrReplaceWithChildren(new APPCompanyLocation { LocationId = 90000 + t * 100 + i, CompanyId = 900, LocationName = "W" });
+                    await locations.InsertAll(new List<APPCompanyLocation> { new APPCompanyLocation { LocationId = 95000 + t * 100 + i, CompanyId = 900 } });
+                }
+            })));
+
+            using var reader = new SQLite.SQLiteConnection(SharedCore.DataServices.DatabaseConnection.Instance.DatabasePath);
+            Assert.Equal(640, reader.ExecuteScalar<int>("SELECT COUNT(*) FROM APPCompanyLocation WHERE CompanyId = 900"));
+        }
     }
 }

@@ -199,6 +199,9 @@ namespace SharedCore.DataServices
         {
             if (RepoInitialized() == true)
             {
+                // Every thread shares the one connection: a write that runs in a transaction holds
+                // its lock, or two transactions interleave and one is left open, its writes lost.
+                using var dbLock = db.Lock();
                 // The Update result is returned, so a freshly inserted entity reports 0 even
                 // though it was written.
                 var result = db.Update(entity);
@@ -222,6 +225,7 @@ namespace SharedCore.DataServices
         {
             if (RepoInitialized() == true)
             {
+                using var dbLock = db.Lock();
                 db.UpdateWithChildren(entity);
             }
         }
@@ -250,7 +254,9 @@ namespace SharedCore.DataServices
             {
                 // The true argument wraps the whole batch in one transaction, so a failing row
                 // rolls back every row in the list.
-                return RepoInitialized() ? db.InsertAll(entities, true) : 0;
+                if (RepoInitialized() == false) return 0;
+                using var dbLock = db.Lock();
+                return db.InsertAll(entities, true);
             }
             catch (Exception ex)
             {
@@ -274,7 +280,9 @@ namespace SharedCore.DataServices
         {
             try
             {
-                return (RepoInitialized()) ? db.UpdateAll(entities, true) : 0;
+                if (RepoInitialized() == false) return 0;
+                using var dbLock = db.Lock();
+                return db.UpdateAll(entities, true);
             }
             catch (Exception ex)
             {
@@ -305,6 +313,7 @@ namespace SharedCore.DataServices
                 if (RepoInitialized())
                 {
                     // Runs without cascading to children; related rows stay in their own tables.
+                    using var dbLock = db.Lock();
                     db.DeleteAll(entities, false);
                 }
             }
