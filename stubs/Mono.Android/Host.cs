@@ -129,7 +129,14 @@ namespace Android.App
         /// Work under way off the UI thread: queued to the thread pool and not started yet (a loaded machine may
         /// start it late), or behind a loading dialog that the app shows until its work is done.
         /// </summary>
-        static bool WorkUnderWay() => ThreadPool.PendingWorkItemCount > 0 || Dialogs.Any(d => d is ProgressDialog);
+        static bool WorkUnderWay() => ThreadPool.PendingWorkItemCount > 0 || PoolThreadsAtWork() > 0 || Dialogs.Any(d => d is ProgressDialog);
+
+        static int PoolThreadsAtWork()
+        {
+            ThreadPool.GetMaxThreads(out int max, out _);
+            ThreadPool.GetAvailableThreads(out int available, out _);
+            return max - available;
+        }
 
         public static bool WaitForIdle() => WaitForIdle(TimeSpan.FromSeconds(15), TimeSpan.FromMilliseconds(300), TimeSpan.FromMilliseconds(500));
 
