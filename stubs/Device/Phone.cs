@@ -86,7 +86,11 @@ namespace Device
             {
                 case "tap": AndroidHost.Tap(Find(parts[1])); break;
                 case "type": AndroidHost.Type((TextView)Find(parts[1]), parts.Length > 2 ? parts[2] : ""); break;
-                case "item": AndroidHost.PickItem(Find(parts[1]), int.Parse(parts[2])); break;
+                case "item":
+                    // A panel inflated twice stands twice under one id: the copy with the Nth child is the one on top.
+                    int nth = int.Parse(parts[2]);
+                    AndroidHost.PickItem(Find(parts[1], v => !(v is LinearLayout row) || row.Children.Count(c => c.Visibility == ViewStates.Visible) > nth), nth);
+                    break;
                 case "dialog":
                     if (!AndroidHost.PressDialogButton(line.Substring(7).Trim())) throw new ArgumentException("no such dialog button");
                     break;
@@ -139,14 +143,14 @@ namespace Device
             AndroidHost.WaitForIdle();
         }
 
-        /// <summary>The first shown view with this id: in the open dialog, else on the current activity.</summary>
-        View Find(string idName)
+        /// <summary>The first shown view with this id (and that the command can use): in the open dialog, else on the current activity.</summary>
+        View Find(string idName, Func<View, bool> usable = null)
         {
             var field = idClass.GetField(idName) ?? throw new ArgumentException("no id " + idName);
             int id = (int)field.GetValue(null);
             foreach (var root in new View[] { AndroidHost.TopDialog?.ContentView, AndroidHost.CurrentActivity?.ContentRoot })
             {
-                var view = root == null ? null : AndroidHost.Run(() => Descendants(root).FirstOrDefault(v => v.Id == id && Shown(v)));
+                var view = root == null ? null : AndroidHost.Run(() => Descendants(root).FirstOrDefault(v => v.Id == id && Shown(v) && (usable == null || usable(v))));
                 if (view != null) return view;
             }
             throw new ArgumentException(idName + " is not on the screen");
@@ -251,6 +255,9 @@ namespace Device
                 }
                 if (view is CompoundButton check) text.Append(check.Checked ? " [x]" : " [ ]");
                 if (!view.Enabled) text.Append(" (disabled)");
+                // A see-through colour laid over a view marks it (a late or no-show row): its colour is printed.
+                if (view.Background is Android.Graphics.Drawables.ColorDrawable tint && tint.Color.A > 0 && tint.Color.A < 255)
+                    text.Append(" tint=").Append(tint.Color.ToString());
                 text.AppendLine();
                 depth++;
             }

@@ -29,6 +29,8 @@ namespace TelleLio.AndroidAdmin.Tests
             var detail = Screen(run, 9);
             Assert.Contains("== ClassDetailActivity", detail);
             Assert.Contains("tvParticipantName ThemeTextView \"Grace Wong\"", detail);
+            Assert.Matches("tint=#1aff9800\\s+ivPhoto ImageView\\s+tvParticipantName ThemeTextView \"Clara Moss\"", Screen(run, 13));
+            Assert.Matches("tint=#1aef5350\\s+ivPhoto ImageView\\s+tvParticipantName ThemeTextView \"Emma Roy\"", Screen(run, 13));
             Assert.Contains("1 late , 1 no-show", Screen(run, 14));
             Assert.Contains("mTVClassStatus ThemeTextView \"Completed\"", Screen(run, 15));
             Assert.Contains("-- toast: Class completed", Screen(run, 15));
@@ -36,13 +38,14 @@ namespace TelleLio.AndroidAdmin.Tests
         }
 
         [Fact]
-        public void ConsultationOpensFromTheConsultationsTab()
+        public void ConsultationOpensFromTheConsultationsTab_AndAPhotoOpensItsPreview()
         {
-            var run = Device(Run("owner", "owner123", "item tlControlTabs 2", "item lsvAppointments 0"));
+            var run = Device(Run("owner", "owner123", "item tlControlTabs 2", "item lsvAppointments 0", "item layout_appConsult_photoStack 0"));
             var consult = Screen(run, 10);
             Assert.Contains("== AppConsultContainerActivity", consult);
             Assert.Contains("appConsult_service ThemeTextView \"Classic Facial\"", consult);
             Assert.DoesNotContain("-- app error", consult);
+            Assert.Matches("vpPreview ViewPager\\s+ivImage ImageView", Screen(run, 11));
         }
 
         [Fact]
