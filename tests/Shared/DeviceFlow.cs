@@ -25,6 +25,22 @@ namespace TelleLio.Tests
         /// <summary>The booking server stand-in's service address (its pages are served beside it).</summary>
         protected string Service => service;
 
+        /// <summary>
+        /// The seed's appointments stand at fixed hours of today, and a client's upcoming ones are those still ahead:
+        /// the server and the device run in the time zone where this test run starts between 7 and 8 a.m.
+        /// </summary>
+        static readonly string Zone = ZoneAtSeven();
+
+        static string ZoneAtSeven()
+        {
+            int hoursEast = (7 - DateTime.UtcNow.Hour + 24) % 24;
+            if (hoursEast > 14) hoursEast -= 24;
+            return hoursEast == 0 ? "Etc/GMT" : "Etc/GMT" + (hoursEast > 0 ? "-" : "+") + Math.Abs(hoursEast);
+        }
+
+        /// <summary>Today on the device and the server.</summary>
+        protected static DateTime Today => TimeZoneInfo.ConvertTimeBySystemTimeZoneId(DateTime.UtcNow, Zone).Date;
+
         protected DeviceFlow(string app)
         {
             this.app = app;
@@ -153,6 +169,7 @@ namespace TelleLio.Tests
                 RedirectStandardError = true,
                 UseShellExecute = false,
             };
+            info.Environment["TZ"] = Zone;
             var process = Process.Start(info);
             process.ErrorDataReceived += (s, e) => { };
             process.BeginErrorReadLine();

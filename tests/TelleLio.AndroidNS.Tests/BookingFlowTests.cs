@@ -20,7 +20,7 @@ namespace TelleLio.AndroidNS.Tests
         static readonly string[] BookFacial = { "tap tabAppointments", "tap btnBookAppointment", "item lvCategories 0", "item lvItems 1",
             "item lvAWStaffSelector 2", "tap ivNextDay" };
 
-        static readonly string Tomorrow = DateTime.Today.AddDays(1).ToString("dddd, MMMM d", CultureInfo.InvariantCulture);
+        static readonly string Tomorrow = Today.AddDays(1).ToString("dddd, MMMM d", CultureInfo.InvariantCulture);
 
         public BookingFlowTests() : base("customer") { }
 
@@ -63,7 +63,7 @@ namespace TelleLio.AndroidNS.Tests
             var home = screens[16];
             var row = RowOf(home, Tomorrow + " 10:00 AM - Downtown");
             var detail = Run(new[] { "tap tabAppointments", "item lvAppointments " + row }).Last();
-            Assert.Contains("tvWhenDetail ThemeTextView \"" + DateTime.Today.AddDays(1).ToString("dddd, MMMM d, yyyy", CultureInfo.InvariantCulture) + " 10:00 AM\"", detail);
+            Assert.Contains("tvWhenDetail ThemeTextView \"" + Today.AddDays(1).ToString("dddd, MMMM d, yyyy", CultureInfo.InvariantCulture) + " 10:00 AM\"", detail);
             Assert.Contains("tt_leftData ThemeTextView \"PAID\"\n            tt_midData ThemeTextView \"\"\n            tt_rightData ThemeTextView \"-$107.35\"", detail);
             Assert.Contains("tt_leftData ThemeTextView \"BALANCE\"\n            tt_midData ThemeTextView \"\"\n            tt_rightData ThemeTextView \"$0.00\"", detail);
             Assert.Contains("tt_midData ThemeTextView \"Visa •••• 4242\"", detail);
@@ -77,7 +77,7 @@ namespace TelleLio.AndroidNS.Tests
             var screens = Run(new[] { "tap tabAppointments", "item lvAppointments " + row, "tap btnReschedule", "item lvAWStaffSelector 2",
                 "tap ivNextDay", "item lvTimes 6", "tap btnReschedule", "tap btnResultDone", "back", "tap tabAppointments" });
             Assert.Contains("tv_toolbar_title ThemeTextView \"Choose a staff member\"", screens[2]);
-            Assert.Contains("tvWhenDetail ThemeTextView \"" + DateTime.Today.AddDays(1).ToString("dddd, MMMM d, yyyy", CultureInfo.InvariantCulture) + " 1:30 PM\"", screens[5]);
+            Assert.Contains("tvWhenDetail ThemeTextView \"" + Today.AddDays(1).ToString("dddd, MMMM d, yyyy", CultureInfo.InvariantCulture) + " 1:30 PM\"", screens[5]);
             Assert.Contains("Your reschedule request has been sent.", screens[6]);
             Assert.Contains(Tomorrow + " 1:30 PM - Downtown", screens[9]);
             Assert.DoesNotContain(Tomorrow + " 10:00 AM - Downtown", screens[9]);

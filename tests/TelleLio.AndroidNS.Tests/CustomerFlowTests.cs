@@ -42,7 +42,7 @@ namespace TelleLio.AndroidNS.Tests
             Assert.Contains("tvWhoDetail ThemeTextView \"Anna\"", review);
             Assert.Contains("btnBook LoadingButton \"Book\"", review);
             Assert.Contains("tvResultMessage ThemeTextView \"Your appointment is booked.\"", Screen(output, commands.Length - 3));
-            var booked = DateTime.Today.AddDays(1).ToString("dddd, MMMM d", CultureInfo.InvariantCulture) + " 10:00 AM - Downtown";
+            var booked = Today.AddDays(1).ToString("dddd, MMMM d", CultureInfo.InvariantCulture) + " 10:00 AM - Downtown";
             Assert.Contains("tvRowDetail ThemeTextView \"" + booked + "\"", Screen(output, commands.Length));
         }
     }
