@@ -89,7 +89,7 @@ namespace Device
                 case "item":
                     // A panel inflated twice stands twice under one id: the copy with the Nth child is the one on top.
                     int nth = int.Parse(parts[2]);
-                    AndroidHost.PickItem(Find(parts[1], v => !(v is LinearLayout row) || row.Children.Count(c => c.Visibility == ViewStates.Visible) > nth), nth);
+                    AndroidHost.PickItem(Find(parts[1], v => !(v is LinearLayout row) || AndroidHost.ShownChildren(row).Count() > nth), nth);
                     break;
                 case "dialog":
                     if (!AndroidHost.PressDialogButton(line.Substring(7).Trim())) throw new ArgumentException("no such dialog button");

@@ -127,7 +127,7 @@ namespace Android.App
 
         /// <summary>
         /// Work under way off the UI thread: queued to the thread pool and not started yet (a loaded machine may
-        /// start it late), or behind a loading dialog that the app shows until its work is done.
+        /// start it late), running on a pool thread, or behind a loading dialog that the app shows until its work is done.
         /// </summary>
         static bool WorkUnderWay() => ThreadPool.PendingWorkItemCount > 0 || PoolThreadsAtWork() > 0 || Dialogs.Any(d => d is ProgressDialog);
 
@@ -276,6 +276,9 @@ namespace Android.App
             view.Text = text;
         });
 
+        /// <summary>The children of a view group that are shown, in order (the items of a plain layout).</summary>
+        public static IEnumerable<View> ShownChildren(ViewGroup group) => group.Children.Where(c => c.Visibility == ViewStates.Visible);
+
         /// <summary>Picks item n of a list, grid, spinner, tab bar or pager; in another view group, taps its nth shown child.</summary>
         public static void PickItem(View view, int n)
         {
@@ -289,7 +292,7 @@ namespace Android.App
                     case AbsListView list: list.ClickRow(n); break;
                     case Android.Support.Design.Widget.TabLayout tabs: tabs.GetTabAt(n)?.Select(); break;
                     case Android.Support.V4.View.ViewPager pager: pager.CurrentItem = n; break;
-                    case ViewGroup group: child = group.Children.Where(c => c.Visibility == ViewStates.Visible).ElementAt(n); break;
+                    case ViewGroup group: child = ShownChildren(group).ElementAt(n); break;
                     default: throw new ArgumentException(view.GetType().Name + " has no items");
                 }
             });

@@ -130,16 +130,16 @@ namespace TelleLio.Tests
                 var quietSince = DateTime.UtcNow;
                 while (DateTime.UtcNow < end)
                 {
-                    var screens = ("\n" + Output).Split("\n> ");
                     var text = Output;
                     if (text.Length != length)
                     {
                         length = text.Length;
                         quietSince = DateTime.UtcNow;
                     }
-                    else if (screens.Length > sent && screens[sent].Contains("\n== ") && DateTime.UtcNow - quietSince > TimeSpan.FromMilliseconds(500))
+                    else if (DateTime.UtcNow - quietSince > TimeSpan.FromMilliseconds(500))
                     {
-                        return;
+                        var screens = ("\n" + text).Split("\n> ");
+                        if (screens.Length > sent && screens[sent].Contains("\n== ")) return;
                     }
                     Thread.Sleep(100);
                 }
