@@ -50,21 +50,22 @@ namespace TelleLio.AndroidNS.Tests
         public void BookAndPayRefusesAnExpiredCardThenRecordsTheCardPaymentOnTheAppointment()
         {
             var screens = Run(BookFacial, "item lvTimes 2", "item lvAppointmentPricing 2", "item lv_paymentmethods 1", "tap btnBookAndPay",
-                "dialog Yes", "dialog OK", "item lvAppointmentPricing 2", "item lv_paymentmethods 0", "tap btnBookAndPay", "dialog Yes",
-                "tap btnResultDone");
+                "dialog Yes", "dialog OK", "item lvAppointmentPricing 2", "item lv_paymentmethods 0", "tap btn_promoCode", "type et_code GLOW10",
+                "tap btn_redeem", "tap btnBookAndPay", "dialog Yes", "tap btnResultDone");
             var review = screens[6];
             Assert.Contains("tt_leftData ThemeTextView \"PAYMENT\"", review);
             Assert.Contains("btnBookAndPay LoadingButton \"Book and pay\"", review);
             Assert.Contains("A payment of $107.35 is needed to book this appointment.", screens[9]);
             Assert.Contains("Classic Facial - Your card was declined: it has expired.", screens[10]);
-            Assert.Contains("A payment of $107.35 is needed to book this appointment.", screens[14]);
-            Assert.Contains("Your appointment is booked.", screens[15]);
+            // With GLOW10 ($10 off) the prompt asks for the new total.
+            Assert.Contains("A payment of $96.05 is needed to book this appointment.", screens[17]);
+            Assert.Contains("Your appointment is booked.", screens[18]);
 
-            var home = screens[16];
+            var home = screens[19];
             var row = RowOf(home, Tomorrow + " 10:00 AM - Downtown");
             var detail = Run(new[] { "tap tabAppointments", "item lvAppointments " + row }).Last();
             Assert.Contains("tvWhenDetail ThemeTextView \"" + Today.AddDays(1).ToString("dddd, MMMM d, yyyy", CultureInfo.InvariantCulture) + " 10:00 AM\"", detail);
-            Assert.Contains("tt_leftData ThemeTextView \"PAID\"\n            tt_midData ThemeTextView \"\"\n            tt_rightData ThemeTextView \"-$107.35\"", detail);
+            Assert.Contains("tt_leftData ThemeTextView \"PAID\"\n            tt_midData ThemeTextView \"\"\n            tt_rightData ThemeTextView \"-$96.05\"", detail);
             Assert.Contains("tt_leftData ThemeTextView \"BALANCE\"\n            tt_midData ThemeTextView \"\"\n            tt_rightData ThemeTextView \"$0.00\"", detail);
             Assert.Contains("tt_midData ThemeTextView \"Visa •••• 4242\"", detail);
         }
@@ -101,10 +102,16 @@ namespace TelleLio.AndroidNS.Tests
         [Fact]
         public void CancellingWithAFeeChargesItAndCancels()
         {
-            var booked = Run(new[] { "tap tabAppointments", "tap btnBookAppointment", "item lvCategories 0", "item lvItems 0", "item lvAWLocations 0",
-                "item lvAWStaffSelector 2", "tap ivNextDay", "item lvTimes 0", "tap cbAgreeToPolicy", "script validation true", "tap btnBook",
-                "script submitted", "tap btnResultDone" }).Last();
-            var row = RowOf(booked, Tomorrow + " 9:00 AM - Downtown");
+            // Brow Shaping charges its fee for a cancellation within 24 hours: tomorrow at 9:00 is further away, today is not.
+            string[] BookBrows(params string[] pDay) => new[] { "tap tabAppointments", "tap btnBookAppointment", "item lvCategories 0", "item lvItems 0",
+                "item lvAWLocations 0", "item lvAWStaffSelector 2" }.Concat(pDay).Concat(new[] { "item lvTimes 0", "tap cbAgreeToPolicy",
+                "script validation true", "tap btnBook", "script submitted", "tap btnResultDone" }).ToArray();
+            var booked = Run(BookBrows("tap ivNextDay")).Last();
+            var later = Run(new[] { "tap tabAppointments", "item lvAppointments " + RowOf(booked, Tomorrow + " 9:00 AM - Downtown"), "tap btnCancel" });
+            Assert.Contains("-- dialog: Cancel\n   Cancel this appointment?", later[2]);
+
+            booked = Run(BookBrows()).Last();
+            var row = RowOf(booked, "Brow Shaping");
             var screens = Run(new[] { "tap tabAppointments", "item lvAppointments " + row, "tap btnCancel", "dialog OK" });
             Assert.Contains("A payment of $15.00 is needed", screens[2]);
             Assert.Contains("tvPageStatus ThemeTextView \"Cancelled\"", screens[3]);

@@ -21,12 +21,19 @@ namespace TelleLio.AndroidNS.Tests
         public void SignInShowsHomeWithTheClientsUpcomingAppointments()
         {
             // The appointments come in the background: a few more looks give a loaded machine time for them.
-            var output = Device(SignIn.Concat(Enumerable.Repeat("screen", 6)).ToArray());
+            var output = Device(SignIn.Concat(Enumerable.Repeat("screen", 6))
+                .Concat(new[] { "item homeAppointments 2", "press Choose add-ons", "item lvAddOns 0", "tap btnDone", "screen" }).ToArray());
             Assert.StartsWith("== LandingActivity", Screen(output, 0));
             var home = Screen(output, 11);
             Assert.Contains("== HomeActivity", home);
             Assert.Contains("tvRowText ThemeTextView \"Deep Tissue Massage\"", home);
             Assert.Contains(" · Ben N. · Uptown\"", home);
+            // An add-on chosen on the booked Deep Tissue Massage: the page is loaded again with it and its price.
+            var withAddOn = Screen(output, 16);
+            Assert.Contains("tvWhereDetail ThemeTextView \"Uptown\"", withAddOn);
+            Assert.Contains("tvWhoDetail ThemeTextView \"Ben\"", withAddOn);
+            Assert.Contains("tvServicePhoto ThemeTextView \"Aromatherapy\"", withAddOn);
+            Assert.Contains("tt_leftData ThemeTextView \"TOTAL\"\n            tt_midData ThemeTextView \"\"\n            tt_rightData ThemeTextView \"$169.50\"", withAddOn);
         }
 
         [Fact]

@@ -209,6 +209,12 @@ namespace TelleLio.AndroidNS.fragments
             item.AppointmentDate = date;
             item.TimeFrom = pTime.StartTime;
             item.TimeTo = pTime.EndTime;
+            // A booking from an owned package reserves its time on that package.
+            if (AWController.mRedeemFromPackage != null)
+            {
+                item.PackageId = AWController.mRedeemFromPackage.PackageId;
+                item.PackagePurchaseId = AWController.mRedeemFromPackage.PackagePurchaseId;
+            }
 
             if (AWController.mState == AWStates.CreateAddServiceAppointment)
             {

@@ -495,7 +495,6 @@ namespace TelleLio.AndroidNS.fragments
             this.mPricingAdapter = new PricingAdapter(this.mActivity, pricingList, this.IsPaymentMethodRequired(), this.mAppointments.First().Status, this.mPaymentSelected, this);
             this.mListView.Adapter = this.mPricingAdapter;
             this.mPricingAdapter.NotifyDataSetChanged();
-            this.mPaymentToBePaid = this.mAppointments.Sum(x => PaymentToBePaidByApptForBooking(x));
         }
 
         private bool IsPaymentMethodRequired()

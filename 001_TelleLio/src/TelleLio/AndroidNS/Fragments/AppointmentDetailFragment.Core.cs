@@ -228,6 +228,11 @@ namespace TelleLio.AndroidNS.fragments
                     await DownloadNeededData();
                     mActivity.RunOnUiThread(HideLoading);
                 });
+                // A booked appointment whose state the add-ons change cleared is loaded again.
+                if (mAppointments[0].AppointmentId > 0 && mAppointments[0].ServiceId == 0)
+                {
+                    RefreshAppointment();
+                }
             }
         }
 
@@ -474,7 +479,10 @@ namespace TelleLio.AndroidNS.fragments
         void TryCancel(object sender, EventArgs e)
         {
             var appt = mAppointments.First();
-            if (appt.CancellationOptions != null && appt.CancellationOptions.CancellationCharge > 0)
+            var cancelOpts = appt.CancellationOptions;
+            // The fee is asked only when both cancellation flags are set and now is inside the window before the start.
+            if (cancelOpts != null && cancelOpts.CancellationCharge > 0 && cancelOpts.CancellationToBeAgreed && cancelOpts.CancellationAcceptanceRequired
+                && DateTime.Now > (appt.AppointmentDate.Date + appt.TimeFrom).AddHours(-cancelOpts.CancellationTimeHrs))
             {
                 string msg = string.Format(AppLocalization.Messages.appt_book_paymentPrompt, StringFormatHelper.GetCurrency(appt.CancellationOptions.CancellationCharge));
                 mActivity.AlertPrompt(AppLocalization.Labels.common_cancelBtn, msg, () =>

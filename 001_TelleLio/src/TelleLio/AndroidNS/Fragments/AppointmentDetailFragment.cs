@@ -72,6 +72,7 @@ namespace TelleLio.AndroidNS.fragments
             }
 
 
+            mPaymentToBePaid = mAppointments.Sum(x => PaymentToBePaidByApptForBooking(x));
             string inCurrency = StringFormatHelper.GetCurrency(mPaymentToBePaid);
             string msg = string.Format(AppLocalization.Messages.appt_book_paymentPrompt, inCurrency);
             mActivity.Alert(AppLocalization.Labels.common_almostDone,
