@@ -605,6 +605,12 @@ namespace BookItCore.AppLocalization {
             }
         }
         
+        public static string class_leaveWaitlistBtn {
+            get {
+                return ResourceManager.GetString("class_leaveWaitlistBtn", resourceCulture);
+            }
+        }
+        
         public static string class_loadingClasses {
             get {
                 return ResourceManager.GetString("class_loadingClasses", resourceCulture);

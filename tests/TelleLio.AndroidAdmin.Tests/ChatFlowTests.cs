@@ -44,6 +44,12 @@ namespace TelleLio.AndroidAdmin.Tests
             staff.Run("type txtChatMessage No problem, see you soon", "tap btnChatSend");
             client.Run("screen");
             Assert.Contains("tvChatMessage ThemeTextView \"No problem, see you soon\"", Screen(client.Output, 15));
+
+            // A photo message opens each app's photo preview.
+            client.Run("item lvChatMessages 1");
+            Assert.Contains("== PreviewPhotoActivity", Screen(client.Output, 16));
+            staff.Run("item lvChatMessages 1");
+            Assert.Contains("== PreviewPhotoActivity", Screen(staff.Output, 16));
         }
 
         [Fact]

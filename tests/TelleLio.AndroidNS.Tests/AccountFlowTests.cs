@@ -30,7 +30,7 @@ namespace TelleLio.AndroidNS.Tests
             Assert.Contains("txtPhoneNumber EditText \"(647) 555-9876\"", Screen(output, 10));
             Assert.Contains("tvRegisterErrorTitle ThemeTextView \"This email is already registered\"", Screen(output, 11));
             Assert.Contains("btnRecoverAccount LoadingButton", Screen(output, 11));
-            Assert.Contains("== ActivationActivity", Screen(output, 13));
+            Assert.Contains("tvActivationTitle ThemeTextView \"Enter the code we sent to nora@mail.example\"", Screen(output, 13));
             Assert.Contains("The activation code is not valid.", Screen(output, 15));
             Assert.Contains("-- toast: Submitted", Screen(output, 17));
             Assert.Contains("loyaltyTVMessage TextView \"Welcome, Nora!\"", Last(output, "== HomeActivity"));
@@ -81,6 +81,8 @@ namespace TelleLio.AndroidNS.Tests
             var output = Device(SignIn.Concat(new[] { "tap ivMenuLogo", "press Account", "tap llProfileItem", "type etFirstName Clarice", "tap btnSave", "back" }).ToArray());
             Assert.Contains("-- toast: Your profile has been updated.", Screen(output, 11));
             Assert.Contains("tvProfileTitle ThemeTextView \"Clarice Moss\"", Screen(output, 12));
+            // The saved name is the stored user's: the next start greets her by it.
+            Assert.Contains("loyaltyTVMessage TextView \"Welcome, Clarice!\"", Device("screen", "screen", "screen"));
         }
 
         [Fact]

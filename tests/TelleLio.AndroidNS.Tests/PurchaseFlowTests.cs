@@ -36,7 +36,8 @@ namespace TelleLio.AndroidNS.Tests
         {
             var screen = Run("tap ivMenuLogo", "press Packages", "press Yoga and Pilates Pack", "tap btn_purchase", "dialog Yes", "screen", "dialog OK",
                 "tap btn_bookClass", "press Morning Yoga", "tap btnBookClass", "tap btnBook", "screen", "tap btnResultDone",
-                "back", "tap ivMenuLogo", "press My packages", "screen", "press Facial Five Pack", "screen");
+                "back", "tap ivMenuLogo", "press My packages", "screen", "press Facial Five Pack", "screen",
+                "tap btn_bookService", "item lvAWStaffSelector 2", "tap ivNextDay", "item lvTimes 4");
             Assert.Contains("tt_rightData ThemeTextView \"$200.00\"", screen("press Yoga and Pilates Pack"));
             Assert.Contains("-- dialog: Package purchased", screen("dialog Yes"));
             Assert.Contains("btn_bookClass LoadingButton \"book class\"", screen("dialog OK"));
@@ -47,6 +48,24 @@ namespace TelleLio.AndroidNS.Tests
             Assert.Contains("tvRightDetail ThemeTextView \"1/10\"", myPackages);
             // The owned package's detail opens with its redemption count (2 of 5 used in the seed).
             Assert.Contains("menu_btn_cart_count Button \"2/5\"", screen("press Facial Five Pack"));
+            // Booked from it, the time is reserved on the package: nothing is left to pay.
+            var review = screen("item lvTimes 4");
+            Assert.Contains("tt_leftData ThemeTextView \"Redeemed from package\"\n            tt_midData ThemeTextView \"\"\n            tt_rightData ThemeTextView \"-$95.00\"", review);
+            Assert.Contains("tt_leftData ThemeTextView \"BALANCE\"\n            tt_midData ThemeTextView \"\"\n            tt_rightData ThemeTextView \"$0.00\"", review);
+        }
+
+        [Fact]
+        public void AFullClassTakesTheClientOnItsWaitingListAndLetsHerLeaveIt()
+        {
+            var screen = Run("tap ivMenuLogo", "press Packages", "press Yoga and Pilates Pack", "tap btn_purchase", "dialog Yes", "screen", "dialog OK",
+                "tap btn_bookClass", "press Small Group Pilates", "tap btnBookClass", "screen", "press Leave waiting list", "screen");
+            Assert.Contains("btnBookClass LoadingButton \"Waitlist\"", screen("press Small Group Pilates"));
+            var joined = screen("tap btnBookClass");
+            Assert.Contains("tvClassStatus ThemeTextView \"You're on the waitlist\"", joined);
+            Assert.Contains("btnBookClass LoadingButton \"Leave waiting list\"", joined);
+            var left = screen("press Leave waiting list");
+            Assert.DoesNotContain("tvClassStatus", left);
+            Assert.Contains("btnBookClass LoadingButton \"Waitlist\"", left);
         }
 
         [Fact]
@@ -88,13 +107,20 @@ namespace TelleLio.AndroidNS.Tests
         {
             var screen = Run("tap ivMenuLogo", "press My appointments", "press Brow Shaping", "tap btnReviewAppt", "tap iv_Star4",
                 "type et_ContentArea Lovely brows", "tap btn_Submit", "screen", "tap tv_TipTier2Percentage", "tap btn_SubmitTip", "dialog Cancel",
-                "tap btn_custom_tip", "type et_CustomTip 12", "tap btn_setCustomTip", "tap btn_SubmitTip", "dialog Yes, pay with ****4242", "screen");
+                "tap btn_custom_tip", "type et_CustomTip 12", "tap btn_setCustomTip", "tap btn_SubmitTip", "dialog Yes, pay with ****4242", "screen",
+                "tap btnResultDone", "back", "item lvItems 0", "screen");
             Assert.Contains("tv_TipTier2Dollar ThemeTextView \"$5.93\"", screen("tap btn_Submit"));
             Assert.Contains("-- dialog: Tip $5.93", screen("tap btn_SubmitTip"));
             Assert.Contains("btn_custom_tip Button \"Tip $12.00\"", screen("tap btn_setCustomTip"));
             var result = screen("dialog Yes, pay with ****4242");
             Assert.Contains("== ResultActivity", result);
             Assert.Contains("★★★★ - Anna\n\"Lovely brows\"\n$12.00", result);
+            // Opened again, the rated appointment shows its stars and comment with the rest of its page.
+            var rated = screen("item lvItems 0");
+            Assert.Contains("ivStar4 ImageView", rated);
+            Assert.Contains("tvRatingComment ThemeTextView \"\"Lovely brows\"\"", rated);
+            Assert.Contains("btnBookAgain LoadingButton \"Book again\"", rated);
+            Assert.DoesNotContain("-- dialog", rated);
         }
     }
 }

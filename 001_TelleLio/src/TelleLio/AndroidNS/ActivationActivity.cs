@@ -41,7 +41,7 @@ namespace TelleLio.AndroidNS
 
             var title = FindViewById<ThemeTextView>(Resource.Id.tvActivationTitle);
             title.Type = LabelType.Title;
-            title.Text = Labels.widget_EnterCode;
+            title.Text = Labels.widget_EnterCode + " " + mUserName;
             etCode = FindViewById<EditText>(Resource.Id.etActivationCode);
 
             btnActivate = FindViewById<LoadingButton>(Resource.Id.btnActivate);

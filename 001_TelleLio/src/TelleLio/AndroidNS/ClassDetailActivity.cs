@@ -155,13 +155,15 @@ namespace TelleLio.AndroidNS
 
             mTVClassStatus.Text = status;
             mTVClassStatus.Visibility = status != null ? ViewStates.Visible : ViewStates.Gone;
-            mBtnBook.Visibility = status == null && !mSchedule.IsComplete && (!mSchedule.IsFull || mSchedule.IsWaitlistAllowed) ? ViewStates.Visible : ViewStates.Gone;
-            mBtnBook.Text = mSchedule.IsFull ? AppLocalization.Labels.class_waitlist : AppLocalization.Labels.class_bookClass;
+            bool onWaitlist = !mSchedule.IsCancelled && !mSchedule.IsBooked && mSchedule.IsOnWaitlist;
+            mBtnBook.Visibility = (status == null || onWaitlist) && !mSchedule.IsComplete && (!mSchedule.IsFull || mSchedule.IsWaitlistAllowed) ? ViewStates.Visible : ViewStates.Gone;
+            mBtnBook.Text = onWaitlist ? AppLocalization.Labels.class_leaveWaitlistBtn : mSchedule.IsFull ? AppLocalization.Labels.class_waitlist : AppLocalization.Labels.class_bookClass;
         }
 
         void ClickBook(object sender, EventArgs e)
         {
-            if (!mSchedule.IsFull)
+            bool leave = mSchedule.IsOnWaitlist;
+            if (!leave && !mSchedule.IsFull)
             {
                 AWHelper.OpenWizard(this, new WizardBundle
                 {
@@ -178,15 +180,20 @@ namespace TelleLio.AndroidNS
             ThreadPool.QueueUserWorkItem(async state =>
             {
                 var web = new WebHandler();
-                var ret = mSchedule.ClassScheduleMasterId > 0
-                    ? await web.JoinWaitingList(BookItApp.Auth, mSchedule.ClassScheduleMasterId, mSchedule.ClassId)
-                    : await web.JoinWaitingList(BookItApp.Auth, mSchedule.ClassId, mSchedule.StaffId, mSchedule.LocationId, mSchedule.Date.Date.Add(mSchedule.StartTime));
+                var start = mSchedule.Date.Date.Add(mSchedule.StartTime);
+                var ret = leave
+                    ? mSchedule.ClassScheduleMasterId > 0
+                        ? await web.LeaveWaitingList(BookItApp.Auth, mSchedule.WaitingListId, mSchedule.ClassScheduleMasterId, mSchedule.ClassId)
+                        : await web.LeaveWaitingList(BookItApp.Auth, mSchedule.WaitingListId, mSchedule.ClassId, mSchedule.StaffId, mSchedule.LocationId, start)
+                    : mSchedule.ClassScheduleMasterId > 0
+                        ? await web.JoinWaitingList(BookItApp.Auth, mSchedule.ClassScheduleMasterId, mSchedule.ClassId)
+                        : await web.JoinWaitingList(BookItApp.Auth, mSchedule.ClassId, mSchedule.StaffId, mSchedule.LocationId, start);
                 RunOnUiThread(() =>
                 {
                     mBtnBook.HideLoading();
                     if (ret != null && ret.Success)
                     {
-                        mSchedule.IsOnWaitlist = true;
+                        mSchedule.IsOnWaitlist = !leave;
                         ShowClass();
                     }
                     else

@@ -7,6 +7,7 @@ using TelleLio.AndroidNS.Helpers;
 using TelleLio.Models.RequestModels.Impl;
 using BookItCore.AppLocalization;
 using SharedCore.WebServices;
+using SharedCore.DataServices.Implementation;
 
 namespace TelleLio.AndroidNS.fragments
 {
@@ -93,6 +94,8 @@ namespace TelleLio.AndroidNS.fragments
                         BookItApp.CurrentUser.LastName = user.LastName;
                         BookItApp.CurrentUser.EmailAddress = user.Email;
                         BookItApp.CurrentUser.PhoneNumber = user.PhoneNumber;
+                        var saved = BookItApp.CurrentUser;
+                        ThreadPool.QueueUserWorkItem(async s => await (await APPUserService.NewService()).InsertOrUpdateUserData(saved));
                         activity.ToastMessage(Labels.usr_profile_updateSuccess, ToastMessageStatus.Success);
                     }
                     else

@@ -34,6 +34,7 @@ namespace TelleLio.AndroidAdmin.Fragments
         private int mPage;
         private bool mHasMorePages;
         private Dictionary<Guid, Bitmap> mPhotos = new Dictionary<Guid, Bitmap>();
+        private Dictionary<Guid, byte[]> mPhotoData = new Dictionary<Guid, byte[]>();
 
         private ListView mlvMessages;
         private Button mbtnEarlier;
@@ -63,6 +64,14 @@ namespace TelleLio.AndroidAdmin.Fragments
             var view = inflater.Inflate(Resource.Layout.fragment_chat, container, false);
             mlvMessages = view.FindViewById<ListView>(Resource.Id.lvChatMessages);
             mlvMessages.Adapter = new ChatAdapter(this);
+            // A photo message opens the app's photo preview.
+            mlvMessages.ItemClick += (sender, e) =>
+            {
+                if (mPhotoData.TryGetValue(mMessages[e.Position].MessageGuid, out var photo))
+                {
+                    PreviewPhotoActivity.OpenActivity(Activity, photo);
+                }
+            };
             mbtnEarlier = view.FindViewById<Button>(Resource.Id.btnChatEarlier);
             mbtnEarlier.Visibility = ViewStates.Gone;
             mbtnEarlier.Click += (sender, e) => LoadPage(mPage + 1);
@@ -158,6 +167,7 @@ namespace TelleLio.AndroidAdmin.Fragments
                         activity.RunOnUiThread(() =>
                         {
                             mPhotos[chat.MessageGuid] = bitmap;
+                            mPhotoData[chat.MessageGuid] = content.BinaryContent;
                             RefreshList();
                         });
                     }
