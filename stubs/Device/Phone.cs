@@ -4,6 +4,7 @@
 // and notifications since the last command.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -40,6 +41,10 @@ namespace Device
 
         public void Start()
         {
+            // The app's process runs in the phone's locale, on every thread.
+            var culture = new CultureInfo(Java.Util.Locale.Default.ToLanguageTag());
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = culture;
+            CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = culture;
             var (project, assemblyName) = Apps[app];
             string appDir = Path.Combine(FindRoot(), project, OutputSubfolder());
             AssemblyLoadContext.Default.Resolving += (context, name) =>

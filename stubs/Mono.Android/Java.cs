@@ -234,9 +234,11 @@ namespace Java.Util
         readonly System.Globalization.CultureInfo culture;
         public Locale(string language) { culture = new System.Globalization.CultureInfo(language); }
         Locale(System.Globalization.CultureInfo culture) { this.culture = culture; }
-        public static Locale Default => new Locale(System.Globalization.CultureInfo.CurrentCulture);
+        /// <summary>The phone's locale (its language and region settings).</summary>
+        public static Locale Default { get; set; } = new Locale(new System.Globalization.CultureInfo("en-US"));
         public string Language => culture.TwoLetterISOLanguageName;
         public string Country => culture.Name.Contains('-') ? culture.Name.Split('-')[1] : "";
+        public string ToLanguageTag() => culture.Name;
         public override string ToString() => culture.Name.Replace('-', '_');
     }
 

@@ -55,6 +55,7 @@ namespace TelleLio.AndroidAdmin.Tests
             var run = Run("item lsvAppointments 5", "screen", "tap btnCancel", "dialog Yes", "screen", "dialog Yes", "screen",
                 "press Reopen appointment", "dialog Confirm", "screen");
             Assert.Contains("-- dialog: Late cancellation", Screen(run, 13));
+            Assert.Contains("The client may be charged $15.00.", Screen(run, 13));
             var cancelled = Screen(run, 15);
             Assert.Contains("tvPageStatus ThemeTextView \"Cancelled\"", cancelled);
             Assert.Contains("tvRightDetail ThemeTextView \"$39.55\"", cancelled);
