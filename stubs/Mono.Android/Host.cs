@@ -41,9 +41,9 @@ namespace Android.App
         /// <summary>Activities from bottom to top.</summary>
         public static IReadOnlyList<Activity> Activities { get { lock (stack) return stack.ToList(); } }
         public static Activity CurrentActivity { get { lock (stack) return stack.LastOrDefault(a => !a.IsFinishing) ?? stack.LastOrDefault(); } }
-        /// <summary>Dialogs now showing, oldest first.</summary>
-        public static IReadOnlyList<Dialog> Dialogs { get { lock (dialogs) return dialogs.ToList(); } }
-        public static Dialog TopDialog { get { lock (dialogs) return dialogs.LastOrDefault(); } }
+        /// <summary>Dialogs now showing over the shown activity (those of a covered one wait behind it), oldest first.</summary>
+        public static IReadOnlyList<Dialog> Dialogs { get { var shown = CurrentActivity; lock (dialogs) return dialogs.Where(d => d.OwnerActivity == shown).ToList(); } }
+        public static Dialog TopDialog => Dialogs.LastOrDefault();
         public static List<Notification> Notifications { get; } = new List<Notification>();
         /// <summary>Every notification posted so far, in order (the device taps them by this index).</summary>
         public static List<Notification> PostedNotifications { get; } = new List<Notification>();
@@ -551,7 +551,7 @@ namespace Android.App
             if (activity.Started) activity.DispatchStop();
             activity.DispatchDestroy();
             lock (stack) stack.Remove(activity);
-            foreach (var d in Dialogs.Where(d => d.OwnerActivity == activity)) RemoveDialog(d);
+            lock (dialogs) dialogs.RemoveAll(d => d.OwnerActivity == activity);
         }
 
         /// <summary>The single UI thread: runs queued work in order, delayed work when due.</summary>

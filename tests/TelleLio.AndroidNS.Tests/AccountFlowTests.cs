@@ -45,6 +45,7 @@ namespace TelleLio.AndroidNS.Tests
                 "type txtCompany 1", "type txtLogin clara", "type txtPassword spring2027", "tap btnLogin", "screen");
             Assert.Contains("tvSendRecoverDesc ThemeTextView \"Enter the code we sent to clara@mail.example\"", Screen(output, 5));
             Assert.Contains("tvRecoveredUserName ThemeTextView \"clara\"", Screen(output, 11));
+            Assert.DoesNotContain("-- dialog", Screen(output, 11) + Screen(output, 13));
             Assert.Contains("== LoginActivity", Screen(output, 14));
             Assert.Contains("loyaltyTVMessage TextView \"Welcome, Clara!\"", Screen(output, 19));
         }
