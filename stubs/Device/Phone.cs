@@ -247,9 +247,9 @@ namespace Device
         void Describe(View view, int depth, StringBuilder text)
         {
             if (view == null || view.Visibility != ViewStates.Visible) return;
-            // Views without an id are shown when a user can reach them: buttons and inputs (press, write, input).
+            // Views without an id are shown when a user can reach them: buttons, check and radio boxes and inputs (press, write, input).
             bool named = idNames.TryGetValue(view.Id, out var name);
-            if (named || view is EditText || view is TextView t && !string.IsNullOrEmpty(t.Text) && view.HasOnClickListeners)
+            if (named || view is EditText || view is CompoundButton || view is TextView t && !string.IsNullOrEmpty(t.Text) && view.HasOnClickListeners)
             {
                 text.Append(new string(' ', depth * 2)).Append(named ? name + " " : "").Append(view.GetType().Name);
                 if (view is TextView textView)

@@ -47,6 +47,8 @@ namespace TelleLio.AndroidNS.Tests
             Assert.Contains("== FormWizardActivity", wizard);
             Assert.DoesNotContain("btnSubmit", wizard);
             Assert.Contains("btnSubmit LoadingButton \"Submit\"", After(screens, commands, "write allergies = Nuts"));
+            Assert.Contains("RadioButton \"A friend\" [ ]\n      RadioButton \"Online\" [ ]\n      RadioButton \"Walking by\" [ ]", After(screens, commands, "tap btnNext"));
+            Assert.Contains("RadioButton \"Online\" [x]", After(screens, commands, "press Online"));
             var summary = After(screens, commands, "press New Client");
             Assert.Contains("== FormSummaryActivity", summary);
             Assert.DoesNotContain("! no view", Reply(output, "press Nuts"));
