@@ -1,7 +1,7 @@
 // Stand-in for the phone (the Android host's part): one app on the Android stand-in, driven by commands and
-// shown as text: the activity, each visible view with an id (type, text, state) and the buttons and inputs
-// without one, list rows, the open dialog, the shown web views' urls, and the toasts, intents for other apps
-// and notifications since the last command.
+// shown as text: the activity, each visible view with an id (type, text, state) and the buttons, check and
+// radio boxes and inputs without one, list rows, the open dialog, the shown web views' urls, and the toasts,
+// intents for other apps and notifications since the last command.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
