@@ -97,6 +97,7 @@ namespace TelleLio.AndroidNS.Tests
             Assert.Contains("tt_rightData ThemeTextView \"$5.65\"", purchase);
             Assert.Contains("-- web: " + payPal + "checkout?paymentId=PAY-1", screen("dialog Confirm"));
             Assert.Contains("-- dialog: Purchased!", screen(approve));
+            Assert.DoesNotContain("-- web:", screen(approve));
             var list = screen("dialog OK");
             Assert.Contains("titleLbl ThemeTextView \"Bridal look gallery\"", list);
             Assert.DoesNotContain("lockBlurLayout", list);
