@@ -72,6 +72,7 @@ namespace TelleLio.AndroidNS.Tests
             Assert.Contains("tv_title TextView \"Downtown\"", list);
             Assert.Contains("tv_title TextView \"Uptown\"", list);
             Assert.Contains("tv_address1 TextView \"400 Yonge Street, Toronto ON\"", list);
+            Assert.DoesNotContain("lvLocations", Screen(output, 14));
             using var db = new SQLite.SQLiteConnection(Path.Combine(data, "Documents", "com.tellelio.app_DB"));
             Assert.Equal(11L, db.ExecuteScalar<long>("SELECT HomeLocationId FROM APPUser WHERE UserId = ?", 200L));
         }

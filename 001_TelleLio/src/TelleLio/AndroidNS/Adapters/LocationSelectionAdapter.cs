@@ -82,7 +82,7 @@ namespace TelleLio.AndroidNS.Adapters
                 SetLocation(entry);
                 // The back stack is popped at once. The save in SetLocation runs in the background
                 // and may finish after the screen has closed.
-                activity.FragmentManager.PopBackStack();
+                ((Android.Support.V4.App.FragmentActivity)activity).SupportFragmentManager.PopBackStack();
             };
             convertView.SetOnClickListener(onClick);
 
