@@ -84,14 +84,12 @@ namespace BookItSvc
                     Fail(ret, ReturnCodes.NotFound.ToString(), "This class no longer exists.");
                     return;
                 }
-                ret.Classes = new List<BIClass>
-                {
-                    WithSchedules(cls, x => req.ClassScheduleMasterId > 0 ? x.ClassScheduleMasterId == req.ClassScheduleMasterId
-                        : (req.ClassDate == null || x.StartTime.Date == req.ClassDate.Value.Date)
-                          && (req.StartTime == null || x.StartTime.TimeOfDay == req.StartTime)
-                          && (req.LocationId == null || x.LocationId == req.LocationId)
-                          && (req.EmployeeId == null || x.StaffId == req.EmployeeId))
-                };
+                Func<BIClassSchedule, bool> which = x => req.ClassScheduleMasterId > 0 ? x.ClassScheduleMasterId == req.ClassScheduleMasterId
+                    : (req.ClassDate == null || x.StartTime.Date == req.ClassDate.Value.Date)
+                      && (req.StartTime == null || x.StartTime.TimeOfDay == req.StartTime)
+                      && (req.LocationId == null || x.LocationId == req.LocationId)
+                      && (req.EmployeeId == null || x.StaffId == req.EmployeeId);
+                ret.Classes = new List<BIClass> { acc.IsStaff ? WithSchedules(cls, which) : ClassFor(acc, cls, which) };
             });
 
             Methods["GetClassesLocations"] = c => Authed<BIClassLocationReturn>(c, (acc, ret) =>
@@ -163,7 +161,7 @@ namespace BookItSvc
 
             Methods["GetInAppConsultation"] = c => Authed<BIServiceConsultationReturn>(c, (acc, ret) =>
             {
-                var consult = S.Consultations.FirstOrDefault(x => x.ServiceConsultationId == c.Read<GetInAppConsultationRequest>().ConsultationId);
+                var consult = S.Consultations.FirstOrDefault(x => x.ServiceConsultationId == c.Read<GetInAppConsultationRequest>().ConsultationId && (acc.IsStaff || x.Customer.UserId == acc.User.UserId));
                 if (consult == null)
                     Fail(ret, ReturnCodes.NotFound.ToString(), "This consultation no longer exists.");
                 else
@@ -172,7 +170,7 @@ namespace BookItSvc
 
             Methods["GetMyPackage"] = c => Authed<BIPackageReturn>(c, (acc, ret) =>
             {
-                var package = S.Packages.FirstOrDefault(x => x.PackageId == c.Read<GetPackageRequest>().PackageId);
+                var package = S.Packages.FirstOrDefault(x => x.PackageId == c.Read<GetPackageRequest>().PackageId && (acc.IsStaff || x.UserId == acc.User.UserId));
                 if (package == null)
                     Fail(ret, ReturnCodes.NotFound.ToString(), "This package no longer exists.");
                 else
