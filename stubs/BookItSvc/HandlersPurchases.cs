@@ -231,6 +231,7 @@ namespace BookItSvc
                 owned.UserId = acc.User.UserId;
                 owned.LocationId = location.LocationId;
                 owned.LocationName = location.LocationName;
+                owned.PurchaseExpirationDate = DateTime.Today.AddYears(1);
                 owned.Services.ForEach(x => x.NumberAvailable = x.TotalIncluded);
                 S.Packages.Add(owned);
                 ret.Packages = new List<BIPackage> { owned };
