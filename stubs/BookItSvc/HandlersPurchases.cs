@@ -25,6 +25,13 @@ namespace BookItSvc
         public bool Used;
     }
 
+    /// <summary>A PPCreate* reply: BIPayPalReturn's fields with the account's data that every reply carries.</summary>
+    public class PayPalReturn : GenericSvcReturn<PayPalReturn>
+    {
+        public string TransactionId { get; set; }
+        public string AuthUrl { get; set; }
+    }
+
     /// <summary>One payment taken, by card or PayPal.</summary>
     public class Payment
     {
@@ -107,33 +114,20 @@ namespace BookItSvc
         }
 
         /// <summary>PPCreate*: a PayPal payment for pAmount, approved on this server's own page (AuthUrl).</summary>
-        Func<Call, object> PayPalCreate(string pFor, Func<Call, Account, (long ReferenceId, decimal Amount, string Error)> pWhat) => c =>
+        Func<Call, object> PayPalCreate(string pFor, Func<Call, Account, (long ReferenceId, decimal Amount, string Error)> pWhat) => c => Authed<PayPalReturn>(c, (acc, ret) =>
         {
-            var ret = new BIPayPalReturn();
-            var cred = c.Read<Credentials>();
-            var acc = S.FindUser(cred.CompanyId, cred.UserName);
-            if (acc == null || !acc.Activated || acc.Password != cred.Password)
-            {
-                ret.Status = ReturnCodes.Unauthorized.ToString();
-                ret.Message = "Your user name or password no longer matches.";
-                return ret;
-            }
             var what = pWhat(c, acc);
             if (what.Error != null)
             {
-                ret.Status = ReturnCodes.Failure.ToString();
-                ret.Message = what.Error;
-                return ret;
+                Fail(ret, ReturnCodes.Failure.ToString(), what.Error);
+                return;
             }
             var pp = new PayPalPayment { PaymentId = "PAY-" + (PayPalPayments.Count + 1), UserId = acc.User.UserId, For = pFor, ReferenceId = what.ReferenceId, Amount = what.Amount };
             PayPalPayments.Add(pp);
             var request = c.Http.Request;
-            ret.Success = true;
-            ret.Status = ReturnCodes.Success.ToString();
             ret.TransactionId = pp.PaymentId;
             ret.AuthUrl = request.Scheme + "://" + request.Host + "/paypal/checkout?paymentId=" + pp.PaymentId;
-            return ret;
-        };
+        });
 
         /// <summary>The PayPal approval page, and the return and cancel pages its links lead to (the app stops there).</summary>
         public void MapPayPalPages(WebApplication pApp)
