@@ -22,7 +22,7 @@ namespace BookItSvc
                 S.Log(acc, HistoryReferenceTypes.Appointment, a, "Appointment reopened");
             });
 
-            // The cancellation charge of the appointment's service is recorded as paid, then the appointment is cancelled.
+            // The cancellation charge of the appointment's service is paid through the payment service, then the appointment is cancelled.
             Methods["PayForCancel"] = c => Authed<BIAppointmentReturn>(c, (acc, ret) =>
             {
                 var req = c.Read<PurchaseAppointmentRequest>();
@@ -34,19 +34,14 @@ namespace BookItSvc
                 }
                 S.Fill(a);
                 var charge = a.CancellationOptions.CancellationCharge;
-                var card = S.Account(a.CustomerId).User.PaymentMethods?.FirstOrDefault(x => x.CardId == req.PaymentToken);
-                a.PaidAmount += charge;
-                a.PaymentTransaction = new BITransactionHistory
+                var paid = Charge(a.CustomerId, req, charge, "Cancellation fee", out var refused);
+                if (paid == null)
                 {
-                    CompanyId = S.CompanyId,
-                    TransactionUid = req.TransactionUid,
-                    PaymentType = req.PaymentType.ToString(),
-                    PaidWith = card?.Brand,
-                    AmountPaid = charge,
-                    TransactionDate = DateTime.Now,
-                    TransactionDescription = "Cancellation fee",
-                    PaymentSource = card,
-                };
+                    Fail(ret, ReturnCodes.Failure.ToString(), refused);
+                    return;
+                }
+                a.PaidAmount += charge;
+                a.PaymentTransaction = paid;
                 a.StatusId = AppointmentStatus.Cancelled;
                 a.CancelledBy = acc.Name;
                 a.CancelledOn = DateTime.Now;

@@ -1,6 +1,7 @@
 // Stand-in for the booking server (BookItSvc.svc), written from the apps' calls: the customer booking wizard's
-// payments and in-app consultations. The card payment service is a plain stand-in: nothing is charged; a card
-// that is not on the client's file or has expired is declined, any other card and any PayPal payment go through.
+// payments and in-app consultations. The card payment service is a plain stand-in: nothing is charged (no card named:
+// the client's default card); a card that is not on the client's file or has expired is declined, any other card and
+// any PayPal payment go through.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,7 +20,7 @@ namespace BookItSvc
             BIUserPayment card = null;
             if (pReq.PaymentType != PaymentType.PayPal)
             {
-                card = S.Account(pCustomerId)?.User.PaymentMethods?.FirstOrDefault(x => x.CardId == pReq.PaymentToken);
+                card = S.Account(pCustomerId)?.User.PaymentMethods?.FirstOrDefault(x => string.IsNullOrEmpty(pReq.PaymentToken) ? x.IsDefault : x.CardId == pReq.PaymentToken);
                 if (card == null)
                     pError = "Your card was declined: it is not on file.";
                 else if (new DateTime((int)card.ExpiryYear, (int)card.ExpiryMonth, 1).AddMonths(1) <= DateTime.Today)

@@ -58,28 +58,20 @@ namespace BookItSvc
         long mCardsAdded;
 
         /// <summary>
-        /// Takes a payment: a saved card of the client by its id, or a PayPal payment this server created for the
-        /// same thing and not used yet. Returns the reason it was refused, or null.
+        /// Takes a payment through the payment service (Charge): a saved card of the client by its id, or a PayPal
+        /// payment this server created for the same thing and not used yet. Returns the reason it was refused, or null.
         /// </summary>
-        string Pay(Account pAcc, string pFor, long pReferenceId, decimal pAmount, long pPaymentType, string pCardId, string pPayPalPaymentId)
+        string Pay(Account pAcc, string pFor, long pReferenceId, decimal pAmount, long pPaymentType, string pToken, string pPayPalPaymentId)
         {
-            string method;
+            var pp = PayPalPayments.FirstOrDefault(x => x.PaymentId == pPayPalPaymentId && x.UserId == pAcc.User.UserId && x.For == pFor && x.ReferenceId == pReferenceId);
+            if (pPaymentType == PaymentType.PayPal && (pp == null || pp.Used))
+                return "The PayPal payment was not found or has already been used.";
+            var paid = Charge(pAcc.User.UserId, new PurchaseAppointmentRequest { PaymentType = pPaymentType, PaymentToken = pToken, TransactionUid = pPayPalPaymentId }, pAmount, pFor, out var refused);
+            if (paid == null)
+                return refused;
             if (pPaymentType == PaymentType.PayPal)
-            {
-                var pp = PayPalPayments.FirstOrDefault(x => x.PaymentId == pPayPalPaymentId && x.UserId == pAcc.User.UserId && x.For == pFor && x.ReferenceId == pReferenceId);
-                if (pp == null || pp.Used)
-                    return "The PayPal payment was not found or has already been used.";
                 pp.Used = true;
-                method = "PayPal";
-            }
-            else
-            {
-                var card = (pAcc.User.PaymentMethods ?? new List<BIUserPayment>()).FirstOrDefault(x => x.CardId == pCardId);
-                if (card == null)
-                    return "Please choose a saved card to pay with.";
-                method = card.Brand + " " + card.Last4;
-            }
-            Payments.Add(new Payment { UserId = pAcc.User.UserId, For = pFor, ReferenceId = pReferenceId, Amount = pAmount, Method = method });
+            Payments.Add(new Payment { UserId = pAcc.User.UserId, For = pFor, ReferenceId = pReferenceId, Amount = pAmount, Method = paid.PaidWith });
             return null;
         }
 

@@ -34,11 +34,15 @@ namespace TelleLio.AndroidNS.Tests
         [Fact]
         public void BuyingAClassPackAndBookingAClassFromItLowersItsCount()
         {
-            var screen = Run("tap ivMenuLogo", "press Packages", "press Yoga and Pilates Pack", "tap btn_purchase", "dialog Yes", "screen", "dialog OK",
+            // The expired MasterCard is refused first; that try's dialogs are answered in lower case, so each screen has its own command.
+            var screen = Run("tap ivMenuLogo", "press Packages", "press Yoga and Pilates Pack", "item lv_pricing 3", "item lv_paymentmethods 1",
+                "tap btn_purchase", "dialog yes", "screen", "dialog ok", "item lv_pricing 3", "item lv_paymentmethods 0", "tap btn_purchase", "dialog Yes", "screen", "dialog OK",
                 "tap btn_bookClass", "press Morning Yoga", "tap btnBookClass", "tap btnBook", "screen", "tap btnResultDone",
                 "back", "tap ivMenuLogo", "press My packages", "screen", "press Facial Five Pack", "screen",
                 "tap btn_bookService", "item lvAWStaffSelector 2", "tap ivNextDay", "item lvTimes 4");
             Assert.Contains("tt_rightData ThemeTextView \"$200.00\"", screen("press Yoga and Pilates Pack"));
+            Assert.Contains("tt_midData ThemeTextView \"MasterCard •••• 4444\"", screen("item lv_paymentmethods 1"));
+            Assert.Contains("-- dialog: Request failed\n   Your card was declined: it has expired.", screen("dialog yes"));
             Assert.Contains("-- dialog: Package purchased", screen("dialog Yes"));
             Assert.Contains("btn_bookClass LoadingButton \"book class\"", screen("dialog OK"));
             Assert.Contains("tvRedeemedPackage ThemeTextView \"Yoga and Pilates Pack\"", screen("tap btnBookClass"));
