@@ -1,7 +1,7 @@
 // Stand-in for the booking server (BookItSvc.svc), written from the apps' calls: the customer booking wizard's
 // payments and in-app consultations. The card payment service is a plain stand-in: nothing is charged (no card named:
-// the client's default card); a card that is not on the client's file or has expired is declined, any other card and
-// any PayPal payment go through.
+// the client's default card); a card that is not on the client's file or has expired is declined, and a PayPal
+// payment goes through only with the PayerID its approval gives.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,7 +13,7 @@ namespace BookItSvc
 {
     public partial class Handlers
     {
-        /// <summary>The payment service: the transaction for pAmount, or null with pError when the card is declined.</summary>
+        /// <summary>The payment service: the transaction for pAmount, or null with pError when the card or PayPal payment is refused.</summary>
         BITransactionHistory Charge(long pCustomerId, PurchaseAppointmentRequest pReq, decimal pAmount, string pDescription, out string pError)
         {
             pError = null;
@@ -25,9 +25,11 @@ namespace BookItSvc
                     pError = "Your card was declined: it is not on file.";
                 else if (new DateTime((int)card.ExpiryYear, (int)card.ExpiryMonth, 1).AddMonths(1) <= DateTime.Today)
                     pError = "Your card was declined: it has expired.";
-                if (pError != null)
-                    return null;
             }
+            else if (!PayPalPayments.Any(x => x.PaymentId == pReq.TransactionUid && x.UserId == pCustomerId && x.PayerId == pReq.PaymentToken))
+                pError = "The PayPal payment has not been approved.";
+            if (pError != null)
+                return null;
             return new BITransactionHistory
             {
                 TransactionId = ++mLastTransactionId,

@@ -23,6 +23,8 @@ namespace BookItSvc
         public long ReferenceId;
         public decimal Amount;
         public bool Used;
+        /// <summary>The PayerID the approval page's return link gives, which the app sends on as PaymentToken.</summary>
+        public string PayerId => "PAYER" + UserId;
     }
 
     /// <summary>A PPCreate* reply: BIPayPalReturn's fields with the account's data that every reply carries.</summary>
@@ -59,7 +61,7 @@ namespace BookItSvc
 
         /// <summary>
         /// Takes a payment through the payment service (Charge): a saved card of the client by its id, or a PayPal
-        /// payment this server created for the same thing and not used yet. Returns the reason it was refused, or null.
+        /// payment this server created for the same thing, approved and not used yet. Returns the reason it was refused, or null.
         /// </summary>
         string Pay(Account pAcc, string pFor, long pReferenceId, decimal pAmount, long pPaymentType, string pToken, string pPayPalPaymentId)
         {
@@ -136,7 +138,7 @@ namespace BookItSvc
                 var home = ctx.Request.Scheme + "://" + ctx.Request.Host + "/paypal/";
                 var html = "<html><body><h1>PayPal (stand-in)</h1><p>" + WebUtility.HtmlEncode(S.Company["CompanyName"] + ": " + pp.For)
                     + " " + S.CurrencySymbol + pp.Amount.ToString("0.00") + "</p>"
-                    + "<a href=\"" + home + "return?paymentId=" + pp.PaymentId + "&amp;token=EC-" + pp.PaymentId + "&amp;PayerID=PAYER" + pp.UserId + "\">Approve</a> "
+                    + "<a href=\"" + home + "return?paymentId=" + pp.PaymentId + "&amp;token=EC-" + pp.PaymentId + "&amp;PayerID=" + pp.PayerId + "\">Approve</a> "
                     + "<a href=\"" + home + "cancel?token=EC-" + pp.PaymentId + "\">Cancel</a></body></html>";
                 return Results.Content(html, "text/html; charset=utf-8");
             });

@@ -93,13 +93,17 @@ namespace TelleLio.AndroidNS.Tests
         {
             // The server stand-in numbers its PayPal payments from PAY-1; its approval page links to these two pages.
             var payPal = Service.Replace("/BookItSvc.svc/", "/paypal/");
-            var approve = "link " + payPal + "return?paymentId=PAY-2&token=EC-PAY-2&PayerID=PAYER200";
+            // PAY-2 comes back without the PayerID its approval gives and is refused; PAY-3 is approved.
+            var unapproved = "link " + payPal + "return?paymentId=PAY-2&token=EC-PAY-2&PayerID=";
+            var approve = "link " + payPal + "return?paymentId=PAY-3&token=EC-PAY-3&PayerID=PAYER200";
             var screen = Run("press Our new treatment room", "tap lockBlurLayout", "dialog Purchase", "item lvPricing 2", "press PayPal",
-                "tap btnPurchase", "dialog Confirm", "link " + payPal + "cancel?token=EC-PAY-1", "tap btnPurchase", "dialog Confirm", approve, "screen", "dialog OK", "screen");
+                "tap btnPurchase", "dialog Confirm", "link " + payPal + "cancel?token=EC-PAY-1", "tap btnPurchase", "dialog Confirm", unapproved, "screen",
+                "dialog ok", "tap btnPurchase", "dialog Confirm", approve, "screen", "dialog OK", "screen");
             var purchase = screen("dialog Purchase");
             Assert.Contains("tvTitle ThemeTextView \"Bridal look gallery\"", purchase);
             Assert.Contains("tt_rightData ThemeTextView \"$5.65\"", purchase);
             Assert.Contains("-- web: " + payPal + "checkout?paymentId=PAY-1", screen("dialog Confirm"));
+            Assert.Contains("-- dialog: Request failed\n   The PayPal payment has not been approved.", screen(unapproved));
             Assert.Contains("-- dialog: Purchased!", screen(approve));
             Assert.DoesNotContain("-- web:", screen(approve));
             var list = screen("dialog OK");
