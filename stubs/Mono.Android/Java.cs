@@ -235,7 +235,7 @@ namespace Java.Util
         public Locale(string language) { culture = new System.Globalization.CultureInfo(language); }
         Locale(System.Globalization.CultureInfo culture) { this.culture = culture; }
         /// <summary>The phone's locale (its language and region settings).</summary>
-        public static Locale Default { get; set; } = new Locale(new System.Globalization.CultureInfo("en-US"));
+        public static Locale Default { get; } = new Locale(new System.Globalization.CultureInfo("en-US"));
         public string Language => culture.TwoLetterISOLanguageName;
         public string Country => culture.Name.Contains('-') ? culture.Name.Split('-')[1] : "";
         public string ToLanguageTag() => culture.Name;

@@ -484,7 +484,7 @@ namespace TelleLio.AndroidNS.fragments
             if (cancelOpts != null && cancelOpts.CancellationCharge > 0 && cancelOpts.CancellationToBeAgreed && cancelOpts.CancellationAcceptanceRequired
                 && DateTime.Now > (appt.AppointmentDate.Date + appt.TimeFrom).AddHours(-cancelOpts.CancellationTimeHrs))
             {
-                string msg = string.Format(AppLocalization.Messages.appt_book_paymentPrompt, StringFormatHelper.GetCurrency(appt.CancellationOptions.CancellationCharge));
+                string msg = string.Format(AppLocalization.Messages.appt_book_paymentPrompt, StringFormatHelper.GetCurrency(cancelOpts.CancellationCharge));
                 mActivity.AlertPrompt(AppLocalization.Labels.common_cancelBtn, msg, () =>
                 {
                     if (mPaymentSelected != null && mPaymentSelected.Type == PaymentType.PayPal)
