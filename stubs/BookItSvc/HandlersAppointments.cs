@@ -43,14 +43,17 @@ namespace BookItSvc
             appt.Customer = Json.Clone(S.Account(a.CustomerId).User);
             appt.Customer.NumberOfPaymentMethods = appt.Customer.PaymentMethods?.Count ?? 0;
             var quote = Quote(a);
-            quote.PackagesAvailableIn = S.Packages.Where(x => x.UserId == a.CustomerId && x.Services.Any(y => y.ServiceId == a.ServiceId && y.NumberAvailable > 0)).ToList();
+            quote.PackagesAvailableIn = PackagesWith(a.CustomerId, a.ServiceId);
             appt.Quote = new BIQuote { Items = new List<BIQuoteItem> { quote } };
             ret.Appointments = new List<BIAppointment> { appt };
             ret.AppointmentQuote = quote;
             ret.Location = a.Location;
         }
 
-        Func<Call, object> ChangeAppointment(Action<Account, BIAppointment, AppointmentUpdateRequest> pChange) => c => Authed<BIAppointmentReturn>(c, (acc, ret) =>
+        Func<Call, object> ChangeAppointment(Action<Account, BIAppointment, AppointmentUpdateRequest> pChange) => ChangeAppointment((acc, a, req, ret) => pChange(acc, a, req));
+
+        /// <summary>The change may refuse the request through ret: the appointment is then not sent back.</summary>
+        Func<Call, object> ChangeAppointment(Action<Account, BIAppointment, AppointmentUpdateRequest, BIAppointmentReturn> pChange) => c => Authed<BIAppointmentReturn>(c, (acc, ret) =>
         {
             var req = c.Read<AppointmentUpdateRequest>();
             var a = S.Appointment(req.AppointmentId);
@@ -59,8 +62,9 @@ namespace BookItSvc
                 Fail(ret, ReturnCodes.NotFound.ToString(), "This appointment no longer exists.");
                 return;
             }
-            pChange(acc, a, req);
-            One(ret, a);
+            pChange(acc, a, req, ret);
+            if (ret.Success)
+                One(ret, a);
         });
 
         Func<Call, object> ChangeAddOns(Func<BIAppointment, List<BIAddOn>, List<BIAddOn>> pChange) => c => Authed<BIAppointmentReturn>(c, (acc, ret) =>
@@ -169,9 +173,21 @@ namespace BookItSvc
                 S.Log(acc, HistoryReferenceTypes.Appointment, a, req.IsNoShow ? "Cancelled as no-show" : "Appointment cancelled");
             });
 
-            // A no-show is cancelled, not completed; the client's late and no-show counts go up.
-            Methods["CompleteAppointment"] = ChangeAppointment((acc, a, req) =>
+            // A no-show is cancelled, not completed; the client's late and no-show counts go up. A card on file is charged
+            // through the payment service first (PayUsingCard, else the client's default card): a refused card leaves the appointment open.
+            Methods["CompleteAppointment"] = ChangeAppointment((acc, a, req, ret) =>
             {
+                var paid = (req.ExternalPaymenetAmt ?? 0) + (req.ExternalPaymentGratuity ?? 0);
+                if (paid > 0 && (req.PayUsingCardOnFile || !string.IsNullOrEmpty(req.PayUsingCard)))
+                {
+                    var charged = Charge(a.CustomerId, new PurchaseAppointmentRequest { PaymentToken = req.PayUsingCard }, paid, "Payment for " + S.Service(a.ServiceId)?.ServiceName, out var refused);
+                    if (charged == null)
+                    {
+                        Fail(ret, ReturnCodes.Failure.ToString(), refused);
+                        return;
+                    }
+                    a.PaymentTransaction = charged;
+                }
                 a.StatusId = req.IsNoShow ? AppointmentStatus.Cancelled : AppointmentStatus.Complete;
                 a.IsLate = req.IsLate;
                 a.IsNoShow = req.IsNoShow;
@@ -183,7 +199,6 @@ namespace BookItSvc
                     a.CancelledBy = acc.Name;
                     a.CancelledOn = DateTime.Now;
                 }
-                var paid = (req.ExternalPaymenetAmt ?? 0) + (req.ExternalPaymentGratuity ?? 0);
                 if (paid > 0)
                 {
                     a.PaidAmount += paid;

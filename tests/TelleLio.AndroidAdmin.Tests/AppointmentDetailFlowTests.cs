@@ -40,11 +40,15 @@ namespace TelleLio.AndroidAdmin.Tests
         [Fact]
         public void CompletingWithTheCardOnFileChargesTheBalance()
         {
-            // Clara holds two cards, so the app asks which one to charge.
-            var run = Run("item lsvAppointments 3", "screen", "tap btnComplete", "dialog Select a card on file", "dialog Visa ••••4242", "screen");
+            // Clara holds two cards, so the app asks which one to charge; her expired MasterCard is refused and the appointment stays open.
+            var run = Run("item lsvAppointments 3", "screen", "tap btnComplete", "dialog Select a card on file", "dialog MasterCard ••••4444", "dialog OK",
+                "tap btnComplete", "dialog Select a card on file", "dialog Visa ••••4242", "screen");
             Assert.Contains("[Never mind] [Client paid elsewhere] [Select a card on file]", Screen(run, 11));
             Assert.Contains("* Visa ••••4242", Screen(run, 12));
-            var completed = Screen(run, 14);
+            var refused = Screen(run, 13);
+            Assert.Contains("-- dialog: Request failed\n   Your card was declined: it has expired.", refused);
+            Assert.DoesNotContain("tvPageStatus ThemeTextView \"Completed\"", refused);
+            var completed = Screen(run, 18);
             Assert.Contains("tvPageStatus ThemeTextView \"Completed\"", completed);
             Assert.Contains("tvLeftDetail ThemeTextView \"PAID\"\n          tvMiddleDetail ThemeTextView \"\"\n          tvRightDetail ThemeTextView \"-$124.30\"", completed);
         }
