@@ -174,7 +174,10 @@ namespace BookItSvc
                 if (package == null)
                     Fail(ret, ReturnCodes.NotFound.ToString(), "This package no longer exists.");
                 else
+                {
+                    S.Fill(package);
                     ret.Packages = new List<BIPackage> { package };
+                }
             });
         }
     }

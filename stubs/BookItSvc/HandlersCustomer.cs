@@ -50,9 +50,9 @@ namespace BookItSvc
             && (IsOpen(a) || a.StatusId == AppointmentStatus.Requested)
             && a.AppointmentDate + a.StartTime < pStart + pLength && pStart < a.AppointmentDate + a.EndTime);
 
-        /// <summary>The client's purchased packages that still hold the service.</summary>
+        /// <summary>The client's purchased packages, not expired, that still hold the service.</summary>
         List<BIPackage> PackagesWith(long pCustomerId, long pServiceId) =>
-            S.Packages.Where(x => x.UserId == pCustomerId && x.Services.Any(y => y.ServiceId == pServiceId && y.NumberAvailable > 0)).ToList();
+            S.Packages.Where(x => x.UserId == pCustomerId && x.PurchaseExpirationDate >= DateTime.Today && x.Services.Any(y => y.ServiceId == pServiceId && y.NumberAvailable > 0)).ToList();
 
         BIPost Promo(Func<BIPost, bool> pWhich) =>
             S.Posts.FirstOrDefault(x => x.PostType == (long)BIPostType.Promo && (x.ExpireOn == null || x.ExpireOn >= DateTime.Today) && pWhich(x));
@@ -123,6 +123,7 @@ namespace BookItSvc
             {
                 var customerId = ClientOf(acc, c.Read<GetPackagesRequest>().CustomerId);
                 ret.Packages = S.Packages.Where(x => x.UserId == customerId).ToList();
+                ret.Packages.ForEach(S.Fill);
             });
 
             Methods["GetCustomerPaymentM"] = c => Authed<BIUserReturn>(c, (acc, ret) =>

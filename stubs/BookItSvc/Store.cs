@@ -398,6 +398,9 @@ namespace BookItSvc
             a.Forms = CustomerForms.Where(x => x.AppointmentId == a.AppointmentId).Select(x => x.Form).ToList();
         }
 
+        /// <summary>Marks a client's package expired once its expiry date has passed.</summary>
+        public void Fill(BIPackage p) => p.IsExpired = p.PurchaseExpirationDate < DateTime.Today;
+
         /// <summary>A consultation's entry (InAppConsultationSubmitted or InAppConsultationUpdated) in its client's history.</summary>
         public void LogConsultation(BIServiceConsultation pConsult, string pReferenceType, string pDescription)
         {

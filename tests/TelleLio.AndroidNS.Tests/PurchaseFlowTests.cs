@@ -38,9 +38,11 @@ namespace TelleLio.AndroidNS.Tests
             var screen = Run("tap ivMenuLogo", "press Packages", "press Yoga and Pilates Pack", "item lv_pricing 3", "item lv_paymentmethods 1",
                 "tap btn_purchase", "dialog yes", "screen", "dialog ok", "item lv_pricing 3", "item lv_paymentmethods 0", "tap btn_purchase", "dialog Yes", "screen", "dialog OK",
                 "tap btn_bookClass", "press Morning Yoga", "tap btnBookClass", "tap btnBook", "screen", "tap btnResultDone",
-                "back", "tap ivMenuLogo", "press My packages", "screen", "press Facial Five Pack", "screen",
+                "back", "tap ivMenuLogo", "press My packages", "screen", "item lvPackages 1", "back", "press Facial Five Pack", "screen",
                 "tap btn_bookService", "item lvAWStaffSelector 2", "tap ivNextDay", "item lvTimes 4");
-            Assert.Contains("tt_rightData ThemeTextView \"$200.00\"", screen("press Yoga and Pilates Pack"));
+            var forSale = screen("press Yoga and Pilates Pack");
+            Assert.Contains("tt_rightData ThemeTextView \"$200.00\"", forSale);
+            Assert.Contains("tv_expiry_date ThemeTextView \"One year after purchase\"", forSale);
             Assert.Contains("tt_midData ThemeTextView \"MasterCard •••• 4444\"", screen("item lv_paymentmethods 1"));
             Assert.Contains("-- dialog: Request failed\n   Your card was declined: it has expired.", screen("dialog yes"));
             Assert.Contains("-- dialog: Package purchased", screen("dialog Yes"));
@@ -50,6 +52,9 @@ namespace TelleLio.AndroidNS.Tests
             var myPackages = screen("press My packages");
             Assert.Contains("tvRowTitle ThemeTextView \"Yoga and Pilates Pack\"", myPackages);
             Assert.Contains("tvRightDetail ThemeTextView \"1/10\"", myPackages);
+            // The seed's Massage Trio expired ten days ago: it is marked so, and its detail offers no booking.
+            Assert.Contains("tvStatus ThemeTextView \"Expired\"", myPackages);
+            Assert.Contains("btn_bookService LoadingButton \"Expired\" (disabled)", screen("item lvPackages 1"));
             // The owned package's detail opens with its redemption count (2 of 5 used in the seed).
             Assert.Contains("menu_btn_cart_count Button \"2/5\"", screen("press Facial Five Pack"));
             // Booked from it, the time is reserved on the package: nothing is left to pay.
