@@ -52,7 +52,7 @@ namespace BookItSvc
 
         /// <summary>The client's purchased packages, not expired, that still hold the service.</summary>
         List<BIPackage> PackagesWith(long pCustomerId, long pServiceId) =>
-            S.Packages.Where(x => x.UserId == pCustomerId && x.PurchaseExpirationDate >= DateTime.Today && x.Services.Any(y => y.ServiceId == pServiceId && y.NumberAvailable > 0)).ToList();
+            S.Packages.Where(x => x.UserId == pCustomerId && !S.Expired(x) && x.Services.Any(y => y.ServiceId == pServiceId && y.NumberAvailable > 0)).ToList();
 
         BIPost Promo(Func<BIPost, bool> pWhich) =>
             S.Posts.FirstOrDefault(x => x.PostType == (long)BIPostType.Promo && (x.ExpireOn == null || x.ExpireOn >= DateTime.Today) && pWhich(x));

@@ -398,8 +398,11 @@ namespace BookItSvc
             a.Forms = CustomerForms.Where(x => x.AppointmentId == a.AppointmentId).Select(x => x.Form).ToList();
         }
 
+        /// <summary>Whether a client's package is past its expiry date.</summary>
+        public bool Expired(BIPackage p) => p.PurchaseExpirationDate < DateTime.Today;
+
         /// <summary>Marks a client's package expired once its expiry date has passed.</summary>
-        public void Fill(BIPackage p) => p.IsExpired = p.PurchaseExpirationDate < DateTime.Today;
+        public void Fill(BIPackage p) => p.IsExpired = Expired(p);
 
         /// <summary>A consultation's entry (InAppConsultationSubmitted or InAppConsultationUpdated) in its client's history.</summary>
         public void LogConsultation(BIServiceConsultation pConsult, string pReferenceType, string pDescription)
