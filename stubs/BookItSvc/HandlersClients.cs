@@ -170,7 +170,9 @@ namespace BookItSvc
 
             Methods["GetMyPackage"] = c => Authed<BIPackageReturn>(c, (acc, ret) =>
             {
-                var package = S.Packages.FirstOrDefault(x => x.PackageId == c.Read<GetPackageRequest>().PackageId && (acc.IsStaff || x.UserId == acc.User.UserId));
+                // The request names the package alone; a client who holds it more than once gets her latest purchase of it.
+                var package = S.Packages.Where(x => x.PackageId == c.Read<GetPackageRequest>().PackageId && (acc.IsStaff || x.UserId == acc.User.UserId))
+                    .OrderByDescending(x => x.PackagePurchaseId).FirstOrDefault();
                 if (package == null)
                     Fail(ret, ReturnCodes.NotFound.ToString(), "This package no longer exists.");
                 else

@@ -54,6 +54,14 @@ namespace BookItSvc
         List<BIPackage> PackagesWith(long pCustomerId, long pServiceId) =>
             S.Packages.Where(x => x.UserId == pCustomerId && !S.Expired(x) && x.Services.Any(y => y.ServiceId == pServiceId && y.NumberAvailable > 0)).ToList();
 
+        /// <summary>Takes one of the service from the package and records it as the package's last redemption.</summary>
+        static void Redeem(BIPackage pPackage, long pServiceId, DateTime pOn)
+        {
+            pPackage.Services.First(x => x.ServiceId == pServiceId).NumberAvailable--;
+            pPackage.LastRedeemedServiceId = pServiceId;
+            pPackage.LastRedeemedOn = pOn;
+        }
+
         BIPost Promo(Func<BIPost, bool> pWhich) =>
             S.Posts.FirstOrDefault(x => x.PostType == (long)BIPostType.Promo && (x.ExpireOn == null || x.ExpireOn >= DateTime.Today) && pWhich(x));
 
@@ -357,7 +365,7 @@ namespace BookItSvc
                     addOn.IsPurchased = true;
                 }
                 if (package != null)
-                    package.Services.First(x => x.ServiceId == svc.ServiceId).NumberAvailable--;
+                    Redeem(package, svc.ServiceId, a.AppointmentDate);
                 if (promo != null)
                     a.AppliedDiscount = new BIServiceDiscount { DiscountId = promo.PostId, CouponId = promo.PostId, DiscountCode = promo.Code, ServiceId = svc.ServiceId,
                         DiscountAmount = PromoAmount(promo, svc.Price + addOns.Sum(x => x.Price * x.QuantityPurchased)) };

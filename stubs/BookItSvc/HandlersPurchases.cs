@@ -261,7 +261,7 @@ namespace BookItSvc
                 }
                 var package = PackagesWith(customerId, cls.ClassId).FirstOrDefault(x => x.PackagePurchaseId == req.PackagePurchaseId);
                 if (package != null)
-                    package.Services.First(x => x.ServiceId == cls.ClassId).NumberAvailable--;
+                    Redeem(package, cls.ClassId, sched.StartTime.Date);
                 var customer = S.Account(customerId).User;
                 sched.Participants.Add(new BIClassParticipant { CustomerId = customerId, FirstName = customer.FirstName, LastName = customer.LastName,
                     IsPaid = package != null, Balance = package != null ? 0 : cls.Price });

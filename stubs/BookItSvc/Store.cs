@@ -175,7 +175,8 @@ namespace BookItSvc
                 Locations = Items("Locations").Select(o => o.ToObject<BICompanyLocation>()).ToList(),
                 Services = Items("Services").Select(o => o.ToObject<BIService>()).ToList(),
                 Forms = Items("Forms").Select(o => o.ToObject<BIFormExt>()).ToList(),
-                Packages = Items("Packages").Select(o => { var p = o.ToObject<BIPackage>(); p.PurchaseExpirationDate = today.AddDays((int)o["ExpireDayOffset"]); return p; }).ToList(),
+                Packages = Items("Packages").Select(o => { var p = o.ToObject<BIPackage>(); p.PurchaseExpirationDate = today.AddDays((int)o["ExpireDayOffset"]);
+                    p.LastRedeemedOn = o["LastRedeemedDayOffset"] == null ? null : today.AddDays((int)o["LastRedeemedDayOffset"]); return p; }).ToList(),
                 LoyaltyTiers = Items("LoyaltyTiers").Select(o => o.ToObject<BILoyaltyTier>()).ToList(),
                 OpenTime = TimeSpan.Parse((string)seed["OpenTime"]),
                 CloseTime = TimeSpan.Parse((string)seed["CloseTime"]),

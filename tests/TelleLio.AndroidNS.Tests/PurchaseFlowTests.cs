@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using TelleLio.Tests;
 using Xunit;
@@ -39,7 +40,9 @@ namespace TelleLio.AndroidNS.Tests
                 "tap btn_purchase", "dialog yes", "screen", "dialog ok", "item lv_pricing 3", "item lv_paymentmethods 0", "tap btn_purchase", "dialog Yes", "screen", "dialog OK",
                 "tap btn_bookClass", "press Morning Yoga", "tap btnBookClass", "tap btnBook", "screen", "tap btnResultDone",
                 "back", "tap ivMenuLogo", "press My packages", "screen", "item lvPackages 1", "back", "press Facial Five Pack", "screen",
-                "tap btn_bookService", "item lvAWStaffSelector 2", "tap ivNextDay", "item lvTimes 4");
+                "tap btn_bookService", "item lvAWStaffSelector 2", "tap ivNextDay", "item lvTimes 4", "tap btnBook", "tap btnResultDone", "back",
+                "tap ivMenuLogo", "press Packages", "item lvItems 1", "tap btn_purchase", "dialog Yes", "dialog OK", "back", "tap ivMenuLogo", "press my packages",
+                "screen", "item lvPackages 3");
             var forSale = screen("press Yoga and Pilates Pack");
             Assert.Contains("tt_rightData ThemeTextView \"$200.00\"", forSale);
             Assert.Contains("tv_expiry_date ThemeTextView \"One year after purchase\"", forSale);
@@ -61,6 +64,14 @@ namespace TelleLio.AndroidNS.Tests
             var review = screen("item lvTimes 4");
             Assert.Contains("tt_leftData ThemeTextView \"Redeemed from package\"\n            tt_midData ThemeTextView \"\"\n            tt_rightData ThemeTextView \"-$95.00\"", review);
             Assert.Contains("tt_leftData ThemeTextView \"BALANCE\"\n            tt_midData ThemeTextView \"\"\n            tt_rightData ThemeTextView \"$0.00\"", review);
+            // Each package names its last redemption: the facial just booked, and the seed's massage of 40 days ago.
+            var after = screen("press my packages");
+            Assert.Contains("tvRowDesc ThemeTextView \"Last redeemed: Classic Facial on " + Today.AddDays(1).ToString("dddd MMMM dd", CultureInfo.InvariantCulture) + "\"", after);
+            Assert.Contains("tvRowDesc ThemeTextView \"Last redeemed: Deep Tissue Massage on " + Today.AddDays(-40).ToString("dddd MMMM dd", CultureInfo.InvariantCulture) + "\"", after);
+            // A Massage Trio bought again opens as the new purchase, not the expired one.
+            var again = screen("item lvPackages 3");
+            Assert.Contains("menu_btn_cart_count Button \"0/3\"", again);
+            Assert.Contains("btn_bookService LoadingButton \"book\"\n", again);
         }
 
         [Fact]

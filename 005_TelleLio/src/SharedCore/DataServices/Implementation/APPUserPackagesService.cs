@@ -201,6 +201,13 @@ namespace SharedCore.DataServices.Implementation
                 if (result != null)
                 {
                     items = result;
+                    // The last redeemed service is not stored with the row, so it is looked up again
+                    // here, as UpdateUserPackages does, for the list to name it.
+                    APPServiceService servService = await APPServiceService.NewService();
+                    foreach (var item in items.Where(x => x.LastRedeemedServiceId > 0 && x.LastRedeemedOn != null))
+                    {
+                        item.LastRedeemedService = await servService.Get(x => x.ServiceId == item.LastRedeemedServiceId);
+                    }
                 }
             }
             return items;
