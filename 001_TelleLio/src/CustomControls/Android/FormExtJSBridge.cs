@@ -38,9 +38,9 @@ namespace CustomControls.Android
             // Size changes touch views, so they must be posted to the UI thread.
             BookItApp.CurrentActivity.RunOnUiThread(() =>
             {
-                // data is the frame's content height in CSS px, plus a 50 px margin. A non-integer
-                // string such as "612.5" makes int.Parse throw inside this callback.
-                int h = int.Parse(data) + 50;
+                // data is the frame's content height in CSS px, plus a 50 px margin. A fractional
+                // value such as "612.5" is rounded up to the next whole pixel.
+                int h = (int)Math.Ceiling(double.Parse(data, System.Globalization.CultureInfo.InvariantCulture)) + 50;
                 // The frame gets another 50 on top. Example: data "600" gives h 650, a frame of
                 // 700px, and a view of 650 dp. At density 2.0 that is 1300 physical px.
                 mWebView.EvaluateJavascript($"document.getElementById('iframe').style.height='{h + 50}px'", null);

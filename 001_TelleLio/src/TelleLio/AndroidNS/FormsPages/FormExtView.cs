@@ -31,7 +31,7 @@ namespace SharedCore.CustomControls
             switch (action)
             {
                 case "resize":
-                    Resize?.Invoke(int.Parse(data));
+                    Resize?.Invoke((int)Math.Ceiling(double.Parse(data, System.Globalization.CultureInfo.InvariantCulture)));
                     break;
                 case "validation":
                     Validation?.Invoke(bool.Parse(data));
