@@ -88,7 +88,7 @@ namespace CustomControls.Android
                 Control.RemoveJavascriptInterface("submitted");
 
                 var myElement = e.OldElement as FormExtView;
-                myElement.Cleanup();
+                myElement?.Cleanup();
             }
             if (e.NewElement != null)
             {
