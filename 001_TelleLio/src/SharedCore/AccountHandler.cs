@@ -21,10 +21,23 @@ namespace SharedCore
     {
         public static string CustomUserAgentIdentifer = string.Empty;
         /// <summary>
-        /// Keeps a second session alert from opening while one is on screen. It is set and cleared
-        /// only inside UI-thread callbacks.
+        /// Keeps a second session alert from opening while one is on screen. HandleUnauthorized
+        /// claims it under SessionAlertLock before posting its alert.
         /// </summary>
         static bool IsShowingSessionExpiredAlert = false;
+        static readonly object SessionAlertLock = new object();
+        static bool TryClaimSessionAlert()
+        {
+            lock (SessionAlertLock)
+            {
+                if (IsShowingSessionExpiredAlert)
+                {
+                    return false;
+                }
+                IsShowingSessionExpiredAlert = true;
+                return true;
+            }
+        }
         public static void LogoutCurrentAccount(Activity pContext)
         {
             var auth = new LocalAuth(pContext.ApplicationContext.PackageName);
@@ -101,7 +114,7 @@ namespace SharedCore
         public static void HandleUnauthorized(LocalAuth pAuthUsed)
         {
             var auth = new LocalAuth(Application.Context.PackageName);
-            if (auth != null && !IsShowingSessionExpiredAlert && pAuthUsed.UserId == auth.UserId)
+            if (auth != null && pAuthUsed.UserId == auth.UserId && TryClaimSessionAlert())
             {
                 try
                 {
@@ -118,9 +131,14 @@ namespace SharedCore
                             });
                         });
                     }
+                    else
+                    {
+                        IsShowingSessionExpiredAlert = false;
+                    }
                 }
                 catch (Exception)
                 {
+                    IsShowingSessionExpiredAlert = false;
                 }
             }
         }
@@ -130,7 +148,7 @@ namespace SharedCore
         public static void HandleTokenExpired(LocalAuth pAuthUsed)
         {
             var auth = new LocalAuth(Application.Context.PackageName);
-            if (auth != null && !IsShowingSessionExpiredAlert && pAuthUsed.UserId == auth.UserId)
+            if (auth != null && pAuthUsed.UserId == auth.UserId && TryClaimSessionAlert())
             {
                 try
                 {
@@ -146,9 +164,14 @@ namespace SharedCore
                             });
                         });
                     }
+                    else
+                    {
+                        IsShowingSessionExpiredAlert = false;
+                    }
                 }
                 catch (Exception)
                 {
+                    IsShowingSessionExpiredAlert = false;
                 }
             }
         }

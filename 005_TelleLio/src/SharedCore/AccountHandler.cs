@@ -31,10 +31,24 @@ namespace SharedCore
         public static string CustomUserAgentIdentifer = "Business";
         /// <summary>
         /// Shared by HandleUnauthorized and HandleTokenExpired, so only one of the two sign-out
-        /// alerts is shown at a time. It is cleared only when that alert is dismissed.
+        /// alerts is shown at a time. Each claims it under SessionAlertLock before posting its
+        /// alert, and it is cleared when that alert is dismissed.
         /// </summary>
         static bool IsShowingSessionExpiredAlert = false;
         static bool IsShowingOutOfDatePrompt = false;
+        static readonly object SessionAlertLock = new object();
+        static bool TryClaimSessionAlert()
+        {
+            lock (SessionAlertLock)
+            {
+                if (IsShowingSessionExpiredAlert)
+                {
+                    return false;
+                }
+                IsShowingSessionExpiredAlert = true;
+                return true;
+            }
+        }
 
         /// <summary>
         /// Signs out only if the failing request used the same user id as the stored credentials. A
@@ -44,9 +58,9 @@ namespace SharedCore
         {
             LocalAuth auth = new LocalAuth(Android.App.Application.Context.PackageName);
 
-            if (auth != null && !IsShowingSessionExpiredAlert)
+            if (auth != null)
             {
-                if (pAuthUsed.UserId == auth.UserId)
+                if (pAuthUsed.UserId == auth.UserId && TryClaimSessionAlert())
                 {
                     try
                     {
@@ -73,8 +87,12 @@ namespace SharedCore
                                 });
                             });
                         }
+                        else
+                        {
+                            IsShowingSessionExpiredAlert = false;
+                        }
                     }
-                    catch (Exception) { }
+                    catch (Exception) { IsShowingSessionExpiredAlert = false; }
                 }
             }
         }
@@ -86,9 +104,9 @@ namespace SharedCore
         {
             LocalAuth auth = new LocalAuth(Android.App.Application.Context.PackageName);
 
-            if (auth != null && !IsShowingSessionExpiredAlert)
+            if (auth != null)
             {
-                if (pAuthUsed.UserId == auth.UserId)
+                if (pAuthUsed.UserId == auth.UserId && TryClaimSessionAlert())
                 {
                     try
                     {
@@ -108,8 +126,12 @@ namespace SharedCore
                                 });
                             });
                         }
+                        else
+                        {
+                            IsShowingSessionExpiredAlert = false;
+                        }
                     }
-                    catch (Exception) { }
+                    catch (Exception) { IsShowingSessionExpiredAlert = false; }
                 }
             }
         }
