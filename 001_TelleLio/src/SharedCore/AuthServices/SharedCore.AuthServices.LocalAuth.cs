@@ -377,7 +377,7 @@ namespace SharedCore.AuthServices
 
             if (accountFound != null)
             {
-                result = true;
+                result = accountFound.Properties.ContainsKey("LoggedIn") ? Convert.ToBoolean(accountFound.Properties["LoggedIn"]) : true;
             }
 
             return result;

@@ -447,7 +447,7 @@ namespace SharedCore.AuthServices
 		}
 
 		/// <summary>
-		/// This overload only checks that the account exists and ignores its "LoggedIn" flag.
+		/// An account with no "LoggedIn" key counts as logged in, as in IsLoggedIn().
 		/// </summary>
 		public bool IsLoggedIn(long pCompanyId, string pUserName)
 		{
@@ -455,7 +455,7 @@ namespace SharedCore.AuthServices
 			var savedAccount = AccountStoreInstance.FindAccountsForService(mServiceID).Where(x => x.Username == pUserName + "_" + pCompanyId.ToString()).FirstOrDefault();
 			if (savedAccount != null)
 			{
-				returnValue = true;
+				returnValue = savedAccount.Properties.ContainsKey("LoggedIn") ? Convert.ToBoolean(savedAccount.Properties["LoggedIn"]) : true;
 			}
 			return returnValue;
 		}
