@@ -52,6 +52,7 @@ namespace SharedCore.AuthServices
                         using (var response = await client.SendAsync(request).ConfigureAwait(false))
                         {
                             
+                            response.EnsureSuccessStatusCode();
                             var responseString = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
 
                             var microsoftUserData = Newtonsoft.Json.JsonConvert.DeserializeObject<MicrosoftUserData>(responseString);
