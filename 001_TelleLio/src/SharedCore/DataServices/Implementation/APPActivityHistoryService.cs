@@ -31,8 +31,8 @@ namespace SharedCore.DataServices.Implementation
                 
                 var added = new List<SharedCore.Domain.APPActivityHistory>();
 
-                // When the service is not initialized, nothing is added, so the deletion step
-                // below runs with an empty added list.
+                // When the service is not initialized, nothing is added and the deletion step
+                // below is skipped.
                 if (Initialized == true)
                 {
                     foreach (var item in pItems)
@@ -45,6 +45,9 @@ namespace SharedCore.DataServices.Implementation
                         added.Add(appSvc);
                     }
                 }
+
+                if (Initialized != true)
+                    return;
 
                 var existing = await GetAll();
 
