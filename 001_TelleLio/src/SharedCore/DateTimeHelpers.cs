@@ -136,6 +136,19 @@ namespace SharedCore
             {
                 return "Alaska Standard Time";
 			}
+            //Australia
+            else if (shortCode.Equals("AWST", StringComparison.OrdinalIgnoreCase))
+            {
+                return "W. Australia Standard Time";
+            }
+            else if (shortCode.Equals("ACST", StringComparison.OrdinalIgnoreCase))
+            {
+                return "AUS Central Standard Time";
+            }
+            else if (shortCode.Equals("AEST", StringComparison.OrdinalIgnoreCase))
+            {
+                return "E. Australia Standard Time";
+            }
             else
             {
                 return shortCode;

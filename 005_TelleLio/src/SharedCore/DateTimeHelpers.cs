@@ -86,8 +86,7 @@ namespace SharedCore
         }
 
         /// <summary>
-        /// Maps to Windows-style ids. AWST, ACST and AEST are not listed here, so they pass through
-        /// as given.
+        /// Maps to Windows-style ids.
         /// </summary>
         static string TZLookup(string shortCode)
         {
@@ -126,6 +125,19 @@ namespace SharedCore
             if (shortCode.Equals("AKST", StringComparison.OrdinalIgnoreCase))
             {
                 return "Alaska Standard Time";
+            }
+            //Australia
+            if (shortCode.Equals("AWST", StringComparison.OrdinalIgnoreCase))
+            {
+                return "W. Australia Standard Time";
+            }
+            if (shortCode.Equals("ACST", StringComparison.OrdinalIgnoreCase))
+            {
+                return "AUS Central Standard Time";
+            }
+            if (shortCode.Equals("AEST", StringComparison.OrdinalIgnoreCase))
+            {
+                return "E. Australia Standard Time";
             }
 
             return shortCode;
