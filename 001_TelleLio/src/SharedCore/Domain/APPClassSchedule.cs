@@ -133,10 +133,9 @@ namespace SharedCore.Domain
 
         public override bool Equals(Object obj)
         {
-            // Passing null or an object of another type throws ArgumentException instead of
-            // returning false.
+            // Passing null or an object of another type returns false.
             if (!(obj is APPClassSchedule))
-                throw new ArgumentException("obj is not of the same type");
+                return false;
 
             var objNew = obj as APPClassSchedule;
 
