@@ -406,8 +406,8 @@ namespace SharedCore.Domain
         }
 
         /// <summary>
-        /// Maps a local appointment item. PricingDetails must be non-null, and so must Staff,
-        /// because EmployeeId is read before the Staff null check.
+        /// Maps a local appointment item. PricingDetails must be non-null. A missing Staff
+        /// leaves EmployeeId at zero.
         /// </summary>
         public APPScheduleListItem(APPAppointmentItem pRet, ScheduleItemType pType)
         {
@@ -423,7 +423,7 @@ namespace SharedCore.Domain
             this.AppointmentDate = pRet.AppointmentDate;
             this.StartTime = pRet.TimeFrom;
             this.EndTime = pRet.TimeTo;
-            this.EmployeeId = pRet.Staff.EmployeeId;
+            this.EmployeeId = pRet.Staff?.EmployeeId ?? 0;
             // A store location always marks the item as not mobile, whatever IsMobile says on the
             // source.
             if (pRet.StoreLocation != null)
