@@ -27,7 +27,7 @@ namespace SharedCore.WebServices
         /// <summary>
         /// Interpreted as seconds by both the client and the per-request timeout.
         /// </summary>
-        private static int mConnectionTimeOut = 60000;
+        private static int mConnectionTimeOut = 60;
         JsonSerializerSettings mMicrosoftDateFormatSettings;
         public static string AuthToken = "";
         public static string Device = "";
@@ -252,10 +252,10 @@ namespace SharedCore.WebServices
                     string tok_user = headerValues2.First();
                     //this just makes sure we don't accidentaly log into another user.
 
-                    if (AccountHandler.GetCurrentUserId() == 0 || AccountHandler.GetCurrentUserId().ToString() == tok_user)
+                    if (!string.IsNullOrEmpty(newAuthToken) && (AccountHandler.GetCurrentUserId() == 0 || AccountHandler.GetCurrentUserId().ToString() == tok_user))
                     {
-                        // This assignment only happens when a tok_user header is present. If it
-                        // runs while newAuthToken is still empty, the shared token is cleared.
+                        // This assignment only happens when a tok_user header is present and a
+                        // new token was taken from this response.
                         authToken = newAuthToken;
                         WebServiceBase.AuthToken = newAuthToken;
                     }
