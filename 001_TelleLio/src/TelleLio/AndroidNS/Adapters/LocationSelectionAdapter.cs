@@ -90,19 +90,26 @@ namespace TelleLio.AndroidNS.Adapters
         }
 
         /// <summary>
-        /// Updates the shared CurrentUser object in memory and persists it on a thread-pool thread.
-        /// Exceptions inside the async lambda are not observed by the caller.
+        /// Updates the shared CurrentUser object in memory on the calling thread and persists it on a
+        /// thread-pool thread; a failed save is logged, not thrown.
         /// </summary>
         public void SetLocation(APPCompanyLocation loc)
         {
+            APPUser user = TelleLioApp.CurrentUser;
+            user.HomeLocationId = loc.LocationId;
+            user.HomeLocation = loc;
             ThreadPool.QueueUserWorkItem(
                    new WaitCallback(async state =>
                     {
-                        APPUserService userService = await APPUserService.NewService();
-                        APPUser user = TelleLioApp.CurrentUser;
-                        user.HomeLocationId = loc.LocationId;
-                        user.HomeLocation = loc;
-                        await userService.InsertOrUpdateUserData(user);
+                        try
+                        {
+                            APPUserService userService = await APPUserService.NewService();
+                            await userService.InsertOrUpdateUserData(user);
+                        }
+                        catch (Exception ex)
+                        {
+                            System.Diagnostics.Debug.WriteLine(ex);
+                        }
                     }));
         }
 
