@@ -165,7 +165,7 @@ namespace TelleLio.AndroidNS.Adapters
 			codeLbl.Text = photo.Code;
 
 			var linkLbl = view.FindViewById<Button>(Resource.Id.linkLbl);
-			linkLbl.Text = photo.Link?.ToLower();
+			linkLbl.Text = photo.Link;
 			// Unsubscribing before subscribing keeps a recycled row at one handler; otherwise each
 			// rebind would open the link again.
 			linkLbl.Click -= TapURl;
@@ -182,6 +182,7 @@ namespace TelleLio.AndroidNS.Adapters
 			{
 				var subTitleLbl = view.FindViewById<TextView>(Resource.Id.subTitle);
 				subTitleLbl.Text = photo.LockDescription;
+				subTitleLbl.Visibility = ViewStates.Visible;
 				codeLbl.Visibility = ViewStates.Gone;
 				linkLbl.Visibility = ViewStates.Gone;
 			}
@@ -222,7 +223,7 @@ namespace TelleLio.AndroidNS.Adapters
 					linkLbl.Visibility = ViewStates.Visible;
 					var linkBuilder = new SpannableStringBuilder();
 
-					var url = new SpannableString(photo.Link.ToLower());
+					var url = new SpannableString(photo.Link);
 					url.SetSpan(new ForegroundColorSpan(Android.Graphics.Color.Black), 0, url.Length(), 0);
 					url.SetSpan(new UnderlineSpan(), 0, url.Length(), 0);
 					url.SetSpan(new CustomTypefaceSpan(BookItApp.Theme.SubtitleFont), 0, url.Length(), 0);
@@ -239,6 +240,7 @@ namespace TelleLio.AndroidNS.Adapters
 				if (photo.Resources.First().FileData == null)
 				{
 					mView.FindViewById<ViewPager>(Resource.Id.pager).Visibility = ViewStates.Invisible;
+					mView.FindViewById<TabLayout>(Resource.Id.indicator).Visibility = ViewStates.Gone;
 				}
 				else
 				{
@@ -246,13 +248,19 @@ namespace TelleLio.AndroidNS.Adapters
 					LoadResources(photo.Resources, photo.PostId);
 				}
 			}
+			else
+			{
+				pager.Adapter = null;
+				pager.Visibility = ViewStates.Gone;
+				mView.FindViewById<TabLayout>(Resource.Id.indicator).Visibility = ViewStates.Gone;
+			}
 
 			return view;
 		}
 
 		void TapURl(object sender, EventArgs e)
 		{
-			// The link is read from the button text, which is the lower-cased Link.
+			// The link is read from the button text, which is the Link.
 			string scheme = ((TextView) sender).Text;
 
 			if(!scheme.StartsWith("http://") &&
