@@ -73,18 +73,20 @@ namespace TelleLio.AndroidNS.Adapters
                 holder = convertView.Tag as ViewHolder;
 
             BIPost objPost = posts[position];
+            holder.boundPost = objPost;
+            holder.ivHistory.SetImageDrawable(null);
             // The image is decoded on a background thread so large byte arrays do not block
             // scrolling. Only SetImageBitmap runs back on the UI thread, because views may only be
             // touched there.
             if (objPost.Resources.Count > 0 && objPost.Resources [0].FileData != null)
             {
-                // The holder is captured, so if the row is recycled before decoding finishes, the
-                // bitmap lands on whatever post the view now shows.
+                // The holder is captured, so the bitmap is set only if the view still shows this
+                // post when decoding finishes.
                 Thread thread = new Thread(new ThreadStart(delegate
                 {
                     Bitmap bitmap = BitmapFactory.DecodeByteArray(objPost.Resources[0].FileData, 0, objPost.Resources[0].FileData.Length);
                     context.RunOnUiThread(() => {
-                        if (bitmap != null)
+                        if (bitmap != null && holder.boundPost == objPost)
                             holder.ivHistory.SetImageBitmap(bitmap);
                     });
                 }));
@@ -153,6 +155,7 @@ namespace TelleLio.AndroidNS.Adapters
             public TextView tvHistoryExpiry { get; set; }
             public ImageView ivHistoryView { get; set; }
             public ImageView ivHistoryEdit { get; set; }
+            public BIPost boundPost { get; set; }
         }
     }
 }
