@@ -625,9 +625,14 @@ namespace TelleLio.AndroidNS.Adapters
                 if (item.DefaultDisplayOnReceipt == true && item.ChargeAmount > 0)
                 {
                     // Keys come from ChargeId across all items together. The same ChargeId on two
-                    // items, both shown on the receipt with an amount above zero, makes Add throw
-                    // ArgumentException.
+                    // items, both shown on the receipt with an amount above zero, gets a numbered
+                    // suffix so each charge keeps its own row.
                     var key = $"CHARGE_{item.ChargeId}";
+                    int suffix = 1;
+                    while (mCellDetails.ContainsKey(key))
+                    {
+                        key = $"CHARGE_{item.ChargeId}_{suffix++}";
+                    }
                     mCellDetails.Add(key, new DisplayDetail
                     {
                         Title = item.ChargeDisplayName,
