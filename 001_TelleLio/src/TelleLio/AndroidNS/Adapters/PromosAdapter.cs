@@ -156,6 +156,7 @@ namespace TelleLio.AndroidNS.Adapters
             if (isLocked)
             {
                 view.FindViewById<TextView>(Resource.Id.textview_contentPromo).Text = promo.LockDescription;
+                view.FindViewById<TextView>(Resource.Id.textview_contentPromo).Visibility = ViewStates.Visible;
                 codeHolder.Visibility = ViewStates.Gone;
                 buttonOpenWebpage.Visibility = ViewStates.Gone;
             }
@@ -198,9 +199,9 @@ namespace TelleLio.AndroidNS.Adapters
                     buttonOpenWebpage.Visibility = ViewStates.Visible;
                     SpannableStringBuilder urlFinalText = new SpannableStringBuilder();
 
-                    // The URL is lower-cased for display. Because the click handler reads this
-                    // displayed text, the opened link is lower-cased too.
-                    SpannableString urlText = new SpannableString($"{promo.PromoURL.ToLower()}");
+                    // The URL is shown as given. Because the click handler reads this
+                    // displayed text, the opened link matches it exactly.
+                    SpannableString urlText = new SpannableString($"{promo.PromoURL}");
                     urlText.SetSpan(new ForegroundColorSpan(Color.Black), 0, urlText.Length(), 0);
                     urlText.SetSpan(new UnderlineSpan(), 0, urlText.Length(), 0);
                     urlText.SetSpan(new CustomTypefaceSpan(BookItApp.Theme.SubtitleFont), 0, urlText.Length(), 0);
@@ -211,6 +212,11 @@ namespace TelleLio.AndroidNS.Adapters
 
             if (promo.Resources.Count > 0 && promo.Resources.First().FileData != null)
                 LoadResources(promo.Resources, promo.PostId);
+            else
+            {
+                pager.Adapter = null;
+                view.FindViewById<TabLayout>(Resource.Id.tabDots).Visibility = ViewStates.Gone;
+            }
 
             return view;
         }
