@@ -192,6 +192,7 @@ namespace TelleLio.AndroidNS.Adapters
             if (isProtected)
             {
                 view.FindViewById<TextView>(Resource.Id.itemMediaDescription).Text = video.LockDescription;
+                view.FindViewById<TextView>(Resource.Id.itemMediaDescription).Visibility = ViewStates.Visible;
 
 
                 // Locked posts hide the code and link. They show LockDescription in the
@@ -283,18 +284,24 @@ namespace TelleLio.AndroidNS.Adapters
 
             // The carousel is set up only when the first resource has bytes. Otherwise the pager
             // is Invisible rather than Gone, so it still takes up its space. With no resources at
-            // all, the pager keeps its state from a recycled row.
+            // all, the pager and dots are hidden.
             if (video.Resources.Count > 0)
             {
                 if (video.Resources.First().FileData == null)
                 {
                     pager.Visibility = ViewStates.Invisible;
+                    view.FindViewById<TabLayout>(Resource.Id.itemMediaTabDots).Visibility = ViewStates.Gone;
                 }
                 else
                 {
                     pager.Visibility = ViewStates.Visible;
                     LoadResources(video.Resources, video.VideoUrl, video.PostId);
                 }
+            }
+            else
+            {
+                pager.Visibility = ViewStates.Gone;
+                view.FindViewById<TabLayout>(Resource.Id.itemMediaTabDots).Visibility = ViewStates.Gone;
             }
             return view;
         }
