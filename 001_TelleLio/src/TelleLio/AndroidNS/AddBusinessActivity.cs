@@ -140,9 +140,14 @@ namespace TelleLio.AndroidNS
         private void AddBusiness()
         {
             var handler = new WebHandler();
-            // The button is only enabled for non-empty text, but long.Parse still throws on text
-            // that is not a number or is beyond long's range.
-            long newCompanyId = long.Parse(etCompanyId.Text);
+            // The button is only enabled for non-empty text, so text that is not a number or is
+            // beyond long's range is reported here as an invalid business ID.
+            long newCompanyId;
+            if (!long.TryParse(etCompanyId.Text, out newCompanyId))
+            {
+                this.Alert(AppLocalization.Labels.common_invalidBusinessId, AppLocalization.Messages.usr_register_enterBusiness_invalidError);
+                return;
+            }
 
             btnAdd.ShowLoading();
 
