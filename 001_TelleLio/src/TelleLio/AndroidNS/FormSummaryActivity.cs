@@ -394,10 +394,10 @@ namespace TelleLio.AndroidNS
                 imageView.SetImageDrawable(GetDrawable(Resource.Drawable.ic_camera));
 
                 imageView.SetScaleType(ImageView.ScaleType.CenterInside);
-                // The view id is QuestionId plus the one-based photo position, so question 40 gets
-                // ids 41, 42 and so on. GetPhotosFromServer rebuilds the same id as QuestionId + i
-                // + 1 from its zero-based index. Keep both formulas in step.
-                imageView.Tag = pQuestionId + i;
+                // The tag joins QuestionId and the one-based photo position, so question 40 gets
+                // tags 40_1, 40_2 and so on. GetPhotosFromServer rebuilds the same tag from its
+                // zero-based index plus 1. Keep both formulas in step.
+                imageView.Tag = new Java.Lang.String(pQuestionId + "_" + i);
                 imageView.Id = (int)pQuestionId + i;
 
                 //We do NOT want to show the image initially, especially for images that are not to be set initially
@@ -511,13 +511,13 @@ namespace TelleLio.AndroidNS
                                 mFormHelper.SetPhotoAnswersFromServer(queueItem.QuestionId, ret.Images);
 
                                 //Scan our LinearLayout to find the particular image
-                                var photoId = (int)queueItem.QuestionId + i + 1;
+                                var photoTag = new Java.Lang.String(queueItem.QuestionId + "_" + (i + 1));
 
-                                if (mLLContainer.FindViewById(photoId) != null)
+                                if (mLLContainer.FindViewWithTag(photoTag) != null)
                                 {
-                                    // The id may match a view that is not an ImageView, so the
+                                    // The tag may match a view that is not an ImageView, so the
                                     // type is checked before decoding.
-                                    if (mLLContainer.FindViewById(photoId) is ImageView)
+                                    if (mLLContainer.FindViewWithTag(photoTag) is ImageView)
                                     {
                                         //Convert base64String to byte[]
                                         byte[] decodedString = Convert.FromBase64String(photoData.Photo);
@@ -528,8 +528,8 @@ namespace TelleLio.AndroidNS
                                         // again.
                                         mSelectedPhotos[queueItem.QuestionId][i] = image;
 
-                                        (mLLContainer.FindViewById(photoId) as ImageView).Visibility = ViewStates.Visible;
-                                        (mLLContainer.FindViewById(photoId) as ImageView).SetImageBitmap(image);
+                                        (mLLContainer.FindViewWithTag(photoTag) as ImageView).Visibility = ViewStates.Visible;
+                                        (mLLContainer.FindViewWithTag(photoTag) as ImageView).SetImageBitmap(image);
                                     }
                                 }
                             }
