@@ -43,10 +43,10 @@ namespace TelleLio.AndroidNS.fragments
         public override Android.Views.View OnCreateView(Android.Views.LayoutInflater inflater, Android.Views.ViewGroup container, Android.OS.Bundle savedInstanceState)
         {
             base.OnCreateView(inflater, container, savedInstanceState);
-            layout = LayoutInflater.Inflate(Resource.Layout.frag_awstaff, container);
+            layout = inflater.Inflate(Resource.Layout.frag_awstaff, container, false);
             mParentContainer = container;
 
-            return inflater.Inflate(Resource.Layout.frag_awstaff, container, false);
+            return layout;
         }
         public override void OnViewCreated(View view, Bundle savedInstanceState)
         {
@@ -69,11 +69,14 @@ namespace TelleLio.AndroidNS.fragments
             mSelectedItem = selitem;
 
             // The nearest distance is recorded only for staff filtered in by the adapter for
-            // mobile visits. For anyone else, including the placeholder, the previous value is
-            // kept.
+            // mobile visits. For anyone else, including the placeholder, the value is cleared.
             if(mAdapter.mStaffClosestDistance != null && mAdapter.mStaffClosestDistance.ContainsKey(selitem.EmployeeId))
             {
                 mClosestMapDistance = mAdapter.mStaffClosestDistance[selitem.EmployeeId];
+            }
+            else
+            {
+                mClosestMapDistance = null;
             }
 
             AWController.GoNext();
@@ -110,6 +113,8 @@ namespace TelleLio.AndroidNS.fragments
                 // and updates once the photos arrive.
                 System.Threading.ThreadPool.QueueUserWorkItem(async state =>
                 {
+                    try
+                    {
                     var appService = await SharedCore.DataServices.Implementation.APPUserService.NewService();
                     await appService.UpdateCompanyStaff(employees, TelleLioApp.Auth, false);
                     
@@ -117,15 +122,20 @@ namespace TelleLio.AndroidNS.fragments
                         StaticHelper.DownloadPhotos(mActivity, TelleLioApp.Auth, employees.Select(x => x.EmployeeId)
                                                 .ToList(), () =>
                                                 {
-                                                    mAdapter.NotifyDataSetChanged();
+                                                    mAdapter?.NotifyDataSetChanged();
                                                 });
                     });
+                    }
+                    catch (Exception ex)
+                    {
+                        System.Diagnostics.Debug.WriteLine(ex);
+                    }
                 });
 
                 // The adapter is bound right away, without waiting for the background refresh
                 // above.
                 lvStaff.Adapter = mAdapter;
-                mAdapter.NotifyDataSetChanged();
+                mAdapter?.NotifyDataSetChanged();
             }
         }
         public override bool ShouldShowPage()
