@@ -80,10 +80,11 @@ namespace TelleLio.AndroidNS.fragments
 			{
 				var options = new Android.Graphics.BitmapFactory.Options();
 				var reqSize = 50;
-				// These Out values are set by hand, not read from the image, so the sample size
-				// comes from the 50 px request and not from the photo's real size.
-				options.OutHeight = reqSize;
-				options.OutWidth = reqSize;
+				// The Out values are read from the image bounds, so the sample size
+				// comes from the photo's real size and the 50 px request.
+				options.InJustDecodeBounds = true;
+				Android.Graphics.BitmapFactory.DecodeByteArray(BookItApp.CurrentUser.Photo, 0, BookItApp.CurrentUser.Photo.Length, options);
+				options.InJustDecodeBounds = false;
 				options.InSampleSize = StaticHelper.CalculateInSampleSize(options, reqSize, reqSize);
 
 				// The bitmap is disposed right after being set on the ImageView. The view keeps
