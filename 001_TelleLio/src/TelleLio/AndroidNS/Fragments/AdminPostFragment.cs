@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 
 using Android.App;
 using Android.Content;
@@ -658,7 +659,7 @@ namespace TelleLio.AndroidNS.fragments
                 tvCurrentPicker = tvTimePick;
                 OpenTimePicker();
             };
-            llManualDateRange.Click += (sender, ea) => {
+            llManualDate.Click += (sender, ea) => {
                 tvCurrentPicker = tvManualDatePick;
                 OpenDatePicker();
             };
@@ -807,7 +808,7 @@ namespace TelleLio.AndroidNS.fragments
             else
             {
                 tilDiscount.Hint = GetString(Resource.String.prompt_discount);
-                txtDiscount.InputType = InputTypes.Null;
+                txtDiscount.InputType = InputTypes.ClassNumber;
             }
 
             // The value is reset because switching between dollars and percent changes what the
@@ -849,7 +850,7 @@ namespace TelleLio.AndroidNS.fragments
             draft.Section = spnSections.SelectedItemPosition;
             // The spinner positions index straight into the lists that back their adapters, so
             // each list must still match what its adapter shows.
-            draft.Album = albums[spnAlbums.SelectedItemPosition];
+            draft.Album = spnAlbums.SelectedItemPosition >= 0 ? albums[spnAlbums.SelectedItemPosition] : draft.Album;
 
             draft.PublicContent = rbtnPublic.Checked;
 
@@ -900,29 +901,29 @@ namespace TelleLio.AndroidNS.fragments
             // and time come from separate labels and are joined, with seconds forced to 0.
             DateTime dtUpload = DateTime.Now;
             DateTime dtTime = DateTime.Now;
-            DateTime.TryParse(tvDatePick.Text, out dtUpload);
-            DateTime.TryParse(tvTimePick.Text, out dtTime);
+            DateTime.TryParseExact(tvDatePick.Text, "MM/dd/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out dtUpload);
+            DateTime.TryParseExact(tvTimePick.Text, "hh:mm tt", CultureInfo.InvariantCulture, DateTimeStyles.None, out dtTime);
 
             draft.UploadDateTime = new DateTime(dtUpload.Year, dtUpload.Month, dtUpload.Day, dtTime.Hour, dtTime.Minute, 0);
 
             draft.Expires = chkExpiry.Checked;
             DateTime dtExpiryDate = DateTime.Now;
             DateTime dtExpiryTime = DateTime.Now;
-            DateTime.TryParse(tvExpiryDatePick.Text, out dtExpiryDate);
-            DateTime.TryParse(tvExpiryTimePick.Text, out dtExpiryTime);
+            DateTime.TryParseExact(tvExpiryDatePick.Text, "MM/dd/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out dtExpiryDate);
+            DateTime.TryParseExact(tvExpiryTimePick.Text, "hh:mm tt", CultureInfo.InvariantCulture, DateTimeStyles.None, out dtExpiryTime);
 
             draft.Expiry = new DateTime(dtExpiryDate.Year, dtExpiryDate.Month, dtExpiryDate.Day, dtExpiryTime.Hour, dtExpiryTime.Minute, 0);
 
 
             DateTime dtManual = DateTime.Now;
-            DateTime.TryParse(tvManualDatePick.Text, out dtManual);
+            DateTime.TryParseExact(tvManualDatePick.Text, "MM/dd/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out dtManual);
             draft.ManualDate = dtManual;
 
 
             DateTime dtStart = DateTime.Now;
             DateTime dtEnd = DateTime.Now;
-            DateTime.TryParse(tvRangeDatePickStart.Text, out dtStart);
-            DateTime.TryParse(tvRangeDatePickEnd.Text, out dtEnd);
+            DateTime.TryParseExact(tvRangeDatePickStart.Text, "MM/dd/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out dtStart);
+            DateTime.TryParseExact(tvRangeDatePickEnd.Text, "MM/dd/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out dtEnd);
 
             draft.ManualDateRangeStart = dtStart;
             draft.ManualDateRangeEnd = dtEnd;
@@ -981,7 +982,7 @@ namespace TelleLio.AndroidNS.fragments
             // with minute 5 is shown as "02:05 PM".
             DateTime dt = new DateTime(2017, 1, 1, hourOfDay, minute, second);
 
-            tvCurrentPicker.Text = dt.ToString("hh:mm tt");
+            tvCurrentPicker.Text = dt.ToString("hh:mm tt", CultureInfo.InvariantCulture);
         }
 
         /// <summary>
@@ -1003,7 +1004,7 @@ namespace TelleLio.AndroidNS.fragments
 
             DateTime dt = new DateTime(year, monthOfYear, dayOfMonth);
 
-            tvCurrentPicker.Text = dt.ToString("MM/dd/yyyy");
+            tvCurrentPicker.Text = dt.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture);
         }
 
         private async void TvDialogPost_Click(object sender, EventArgs e)
@@ -1024,8 +1025,8 @@ namespace TelleLio.AndroidNS.fragments
             {
                 DateTime dtExpiryDate = DateTime.Now;
                 DateTime dtExpiryTime = DateTime.Now;
-                DateTime.TryParse(tvExpiryDatePick.Text, out dtExpiryDate);
-                DateTime.TryParse(tvExpiryTimePick.Text, out dtExpiryTime);
+                DateTime.TryParseExact(tvExpiryDatePick.Text, "MM/dd/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out dtExpiryDate);
+                DateTime.TryParseExact(tvExpiryTimePick.Text, "hh:mm tt", CultureInfo.InvariantCulture, DateTimeStyles.None, out dtExpiryTime);
 
                 var tempExpiry = new DateTime(dtExpiryDate.Year, dtExpiryDate.Month, dtExpiryDate.Day, dtExpiryTime.Hour, dtExpiryTime.Minute, dtExpiryTime.Second);
             }
