@@ -102,11 +102,10 @@ namespace TelleLio.AndroidNS.fragments
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             base.OnCreateView(inflater, container, savedInstanceState);
-            // This inflates the layout directly into the container as well, and the container is
-            // kept as the parent for the floating list's touch listener.
-            LayoutInflater.Inflate(Resource.Layout.frag_app_consult, container);
+            // The container is kept as the parent for the floating list's touch listener.
+            var view = inflater.Inflate(Resource.Layout.frag_app_consult, container, false);
             mParentContainer = container;
-            return inflater.Inflate(Resource.Layout.frag_app_consult, container, false);
+            return view;
         }
 
         public override void OnViewCreated(View view, Bundle savedInstanceState)
@@ -170,7 +169,7 @@ namespace TelleLio.AndroidNS.fragments
                 {
                     // A fresh consultation with ID 0 stands for a request the server has not yet
                     // seen.
-                    mConsultation = new BIServiceConsultation();
+                    if (mConsultation == null) { mConsultation = new BIServiceConsultation(); }
                     // A mobile service uses the customer's address. Otherwise the store's address
                     // is used.
                     if (AWController.mRequestItem.IsMobile && AWController.mRequestItem.MobileAddress != null)
@@ -192,11 +191,16 @@ namespace TelleLio.AndroidNS.fragments
                     // A missing photo count means no photo slots, and both arrays then have length
                     // 0.
                     mRequestPhotosAllowed = AWController.mService.InAppConsultationOption.NumberOfPhotos ?? 0;
-                    mPhotos = new Bitmap[mRequestPhotosAllowed];
-                    mPhotosToUpload = new byte[mRequestPhotosAllowed][];
+                    if (mPhotos == null || mPhotosToUpload == null || mPhotos.Length != mRequestPhotosAllowed)
+                    {
+                        mPhotos = new Bitmap[mRequestPhotosAllowed];
+                        mPhotosToUpload = new byte[mRequestPhotosAllowed][];
+                    }
                 }
-                // Stays disabled until CheckIfAllowNext finds every slot filled.
+                // Stays disabled until CheckIfAllowNext finds every slot filled; photos kept from
+                // an earlier visit of this page count.
                 btnBook.DisableButton();
+                if (mPhotosToUpload != null && mPhotosToUpload.Any(x => x != null)) { CheckIfAllowNext(); }
             }
             else if (mConsultation != null)
             {
@@ -454,7 +458,8 @@ namespace TelleLio.AndroidNS.fragments
 
         public void CheckServiceForEnableBookButton(bool pShowMessage = false)
         {
-            bool canBook = true;
+            bool canBook = mConsultation.Status == Models.Enums.ConsultationStatus.Approved ||
+                (mConsultation.Status == Models.Enums.ConsultationStatus.Edited && mConsultation.SuggestedService != null);
 
             // A missing CanBeBooked result is treated as bookable. Only an explicit failure blocks
             // booking.
@@ -591,8 +596,8 @@ namespace TelleLio.AndroidNS.fragments
 
         private void SubmitRequest()
         {
-            // Notifications are held while submitting. They are released only on success, so a
-            // failure leaves them held.
+            // Notifications are held while submitting. They are released once the submission
+            // ends, whether it succeeds or fails.
             BookItApp.ShouldHoldNotications = true;
             btnBook.ShowLoading();
             // The request is built on the UI thread, before the background work, because it reads
@@ -633,9 +638,9 @@ namespace TelleLio.AndroidNS.fragments
                             mActivity.Finish();
                             BookItApp.ShouldHoldNotications = false;
                         }
-                        else { mActivity.Alert(AppLocalization.Labels.common_requestFailed, ret.Message); }
+                        else { BookItApp.ShouldHoldNotications = false; mActivity.Alert(AppLocalization.Labels.common_requestFailed, ret.Message); }
                     }
-                    else { mActivity.Alert(AppLocalization.Labels.common_connectionError, AppLocalization.Messages.common_pleaseTryAgainLater); }
+                    else { BookItApp.ShouldHoldNotications = false; mActivity.Alert(AppLocalization.Labels.common_connectionError, AppLocalization.Messages.common_pleaseTryAgainLater); }
                 });
             });
         }
@@ -658,6 +663,7 @@ namespace TelleLio.AndroidNS.fragments
                     // The re-upload mode is left after a single attempt, whatever the outcome, and
                     // the normal button state returns.
                     mResumingUpload = false;
+                    BookItApp.ShouldHoldNotications = false;
                     SetButtonForExistingConsult();
                 });
             });
@@ -786,9 +792,9 @@ namespace TelleLio.AndroidNS.fragments
                 {
                     int height = Resources.DisplayMetrics.HeightPixels;
                     int width = Resources.DisplayMetrics.WidthPixels;
-                    // The bitmap is disposed when this block ends, yet it stays referenced in
-                    // mPhotos and is still shown in the ImageView.
-                    using (Bitmap bitmap = StaticHelper.LoadAndResizeBitmap(this.mCurrentPicURI.Path, width, height))
+                    // The bitmap stays referenced in mPhotos and is shown in the ImageView, so it
+                    // is kept alive after this block.
+                    Bitmap bitmap = StaticHelper.LoadAndResizeBitmap(this.mCurrentPicURI.Path, width, height);
                     {
                         ImageView iv = (ImageView)llPhotosStack.GetChildAt(mCurrentPickingViewTag - 1);
                         iv.SetScaleType(ImageView.ScaleType.CenterCrop);
@@ -813,8 +819,8 @@ namespace TelleLio.AndroidNS.fragments
                     // on data being non-null for an Ok result.
                     global::Android.Net.Uri targetUri = data.Data;
                     using (var stream = global::Android.App.Application.Context.ContentResolver.OpenInputStream(targetUri))
-                    using (var bitmap = global::Android.Graphics.BitmapFactory.DecodeStream(stream))
                     {
+                        var bitmap = global::Android.Graphics.BitmapFactory.DecodeStream(stream);
                         byte[] bitmapData;
                         using (var stream2 = new MemoryStream())
                         {
@@ -966,7 +972,7 @@ namespace TelleLio.AndroidNS.fragments
             // A recipient left as a blank APPUser is used when no staff member is known.
             mChatFragment = new ChatFragment(recipient, null, mConsultation.ServiceConsultationId, mConsultation.Messages, false);
             var ft = this.ChildFragmentManager.BeginTransaction();
-            ft.Add(Resource.Id.flChat, mChatFragment, "ChatFragment");
+            ft.Replace(Resource.Id.flChat, mChatFragment, "ChatFragment");
             ft.Commit();
         }
 

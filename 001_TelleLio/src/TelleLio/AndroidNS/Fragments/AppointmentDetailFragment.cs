@@ -455,6 +455,7 @@ namespace TelleLio.AndroidNS.fragments
                 }
                 else
                 {
+                    BookItApp.ShouldHoldNotications = false;
                     // Booking errors take precedence. Payment errors are only appended to them;
                     // payment errors on their own trigger cancellation of the matching
                     // appointments instead.
