@@ -430,7 +430,9 @@ namespace TelleLio.AndroidNS.fragments
                         else
                         {
                             errorMessage = ret.Message;
+                            var appliedCouponId = mAppliedCouponId;
                             ClearRedemptionsAndDiscounts(appt);
+                            if (isValid) mAppliedCouponId = appliedCouponId;
                         }
                     }
                     else
@@ -438,7 +440,9 @@ namespace TelleLio.AndroidNS.fragments
                         // A null response is treated as a connection failure for that appointment,
                         // and its redemptions are cleared.
                         errorMessage = Messages.common_connectionError_message;
+                        var appliedCouponId = mAppliedCouponId;
                         ClearRedemptionsAndDiscounts(appt);
+                        if (isValid) mAppliedCouponId = appliedCouponId;
                     }
                 }
 
