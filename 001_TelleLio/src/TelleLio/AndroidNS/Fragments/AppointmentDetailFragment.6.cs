@@ -62,10 +62,10 @@ namespace TelleLio.AndroidNS.fragments
 		{
 			var progressDialog = ShowProgressDialog("Updating...");
 			// The three lists are taken before any server call, so later replacements of
-			// mAppointments[0] do not change what is sent. New add-ons are those with Id 0;
-			// deleted ones are matched by the Deleted flag alone, even when Id is 0.
-			var added = mAppointments[0].AddOns?.Where(x => x.Id == 0).ToList() ?? new List<BIAddOn>();
-			var deleted = mAppointments[0].AddOns?.Where(x => x.Deleted).ToList() ?? new List<BIAddOn>();
+			// mAppointments[0] do not change what is sent. New add-ons are those with Id 0 and
+			// not flagged for deletion; deleted ones are stored (Id above zero) and flagged Deleted.
+			var added = mAppointments[0].AddOns?.Where(x => x.Id == 0 && !x.Deleted).ToList() ?? new List<BIAddOn>();
+			var deleted = mAppointments[0].AddOns?.Where(x => x.Id > 0 && x.Deleted).ToList() ?? new List<BIAddOn>();
 			// Changed means already stored (Id above zero) and not flagged for deletion, so a
 			// deleted add-on is never also sent as a change.
 			var changed = mAppointments[0].AddOns?.Where(x => x.Id > 0 && !x.Deleted).ToList() ?? new List<BIAddOn>();
