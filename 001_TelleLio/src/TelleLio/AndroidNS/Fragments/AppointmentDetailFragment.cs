@@ -470,7 +470,7 @@ namespace TelleLio.AndroidNS.fragments
                         string fullMessage = string.Join("\n", errorMessages.ToArray());
                         // PayPal bookings get an extra note after the error list. The note is
                         // added only on this path.
-                        if (mPaymentSelected.Type == PaymentType.PayPal)
+                        if (mPaymentSelected != null && mPaymentSelected.Type == PaymentType.PayPal)
                         {
                             fullMessage += Environment.NewLine;
                             fullMessage += Environment.NewLine;
@@ -649,7 +649,7 @@ namespace TelleLio.AndroidNS.fragments
             // Only policies that must be agreed are listed. Service names are prefixed only when
             // several appointments are shown. Agreeing ticks the checkbox and rechecks whether the
             // buttons can be enabled.
-            foreach (APPAppointmentItem item in mAppointments.Where(x => x.CancellationOptions.CancellationToBeAgreed))
+            foreach (APPAppointmentItem item in mAppointments.Where(x => x.CancellationOptions != null && x.CancellationOptions.CancellationToBeAgreed))
             {
                 if (mAppointments.Count > 1)
                 {
