@@ -47,6 +47,7 @@ namespace TelleLio.AndroidNS.fragments
         private bool mInitLoadDone = false;
         private CategoryListTableItem mSelectedItem = null;
         private List<APPCompanyLocation> Locations;
+        private readonly SemaphoreSlim mAdapterLock = new SemaphoreSlim(1, 1);
 
         public CategoriesFragment() { }
 
@@ -73,11 +74,11 @@ namespace TelleLio.AndroidNS.fragments
             base.OnCreateView(inflater, container, savedInstanceState);
 
             // The view kept in layout is the one OnResumeFragment later passes to
-            // SetupLocationSpinner. The view returned below is a separate inflation that is not
-            // attached to the container.
-            layout = LayoutInflater.Inflate(Resource.Layout.fragment_categories, container);
+            // SetupLocationSpinner. It is also the view returned below, not attached to the
+            // container.
+            layout = inflater.Inflate(Resource.Layout.fragment_categories, container, false);
             mParentContainer = container;
-            return inflater.Inflate(Resource.Layout.fragment_categories, container, false);
+            return layout;
         }
 
         public override void OnViewCreated(View view, Bundle savedInstanceState)
@@ -390,6 +391,9 @@ namespace TelleLio.AndroidNS.fragments
             progress = mActivity.GetLoadingDialog();
             ThreadPool.QueueUserWorkItem(async state =>
             {
+                await mAdapterLock.WaitAsync();
+                try
+                {
                 if (mAdapter == null)
                 {
                     mAdapter = new CategoryAdapter(mActivity, mSelectedLocation != null ? mSelectedLocation.LocationId : 0, true, AWController == null, false);
@@ -397,6 +401,11 @@ namespace TelleLio.AndroidNS.fragments
                 else
                 {
                     await mAdapter.SetData(mSelectedLocation != null ? mSelectedLocation.LocationId : 0, true, AWController == null, false);
+                }
+                }
+                finally
+                {
+                    mAdapterLock.Release();
                 }
 
                 if (this.mActivity != null)

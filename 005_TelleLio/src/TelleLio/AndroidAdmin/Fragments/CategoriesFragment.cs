@@ -27,6 +27,7 @@ namespace TelleLio.AndroidAdmin.Fragments
         private ListView lvCategories;
         private Spinner spnServiceLocations;
         private APPCompanyLocation mSelectedLocation;
+        private readonly SemaphoreSlim mAdapterLock = new SemaphoreSlim(1, 1);
         private Activity mActivity;
         View layout;
         private ViewGroup mParentContainer;
@@ -276,10 +277,18 @@ namespace TelleLio.AndroidAdmin.Fragments
             {
                 // The first call creates the adapter for the current location. Later calls refresh
                 // its data in place for the new location id.
+                await mAdapterLock.WaitAsync();
+                try
+                {
                 if (mAdapter == null)
                     mAdapter = new CategoryAdapter(Activity, mSelectedLocation != null ? mSelectedLocation.LocationId : 0);
                 else
                     await mAdapter.SetData(mSelectedLocation != null ? mSelectedLocation.LocationId : 0, true, true);
+                }
+                finally
+                {
+                    mAdapterLock.Release();
+                }
 
                 if (mActivity != null)
                     mActivity.RunOnUiThread(() =>
