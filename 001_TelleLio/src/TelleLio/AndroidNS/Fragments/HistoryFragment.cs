@@ -145,6 +145,7 @@ namespace TelleLio.AndroidNS.fragments
             // the list. The count check comes first because with no rows GetChildAt(-1) returns
             // null and reading Bottom would throw.
             if (
+                adapter != null &&
                 adapter.histories.Count > 0 &&
                 lsvHistory.LastVisiblePosition + 1 == adapter.Count &&
                 lsvHistory.GetChildAt(lsvHistory.ChildCount - 1).Bottom <= lsvHistory.Height)
@@ -245,6 +246,11 @@ namespace TelleLio.AndroidNS.fragments
             }
 
             activity = await SharedCore.Helpers.DataHelper.GetActivityHistory(TelleLioApp.Auth);
+
+            if (Activity == null)
+            {
+                return;
+            }
 
             // Any earlier empty message is cleared first, so reloading with data does not leave it
             // visible.
