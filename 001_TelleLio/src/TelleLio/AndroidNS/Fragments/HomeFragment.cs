@@ -122,6 +122,14 @@ namespace TelleLio.AndroidNS.fragments
             LocalBroadcastManager.GetInstance(mActivity).RegisterReceiver(mConsultNotifListener, new IntentFilter(BroadcastKeys.InAppConsultation));
         }
 
+        public override void OnDestroy()
+        {
+            LocalBroadcastManager.GetInstance(mActivity).UnregisterReceiver(mChatListener);
+            LocalBroadcastManager.GetInstance(mActivity).UnregisterReceiver(mApptNotifListener);
+            LocalBroadcastManager.GetInstance(mActivity).UnregisterReceiver(mConsultNotifListener);
+            base.OnDestroy();
+        }
+
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             base.OnCreateView(inflater, container, savedInstanceState);
@@ -473,6 +481,8 @@ namespace TelleLio.AndroidNS.fragments
         /// </summary>
         public void NewChatRecieved(long pAppointmentId, long pConsultationId)
         {
+            if (mAdapterAppointments == null)
+                return;
             // update tray
             if (pAppointmentId > 0)
                 mAdapterAppointments.UpdateUnreadCountForItem(pAppointmentId, ScheduleItemType.Appointment);
