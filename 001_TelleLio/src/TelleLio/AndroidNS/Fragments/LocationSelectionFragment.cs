@@ -53,7 +53,7 @@ namespace TelleLio.AndroidNS.fragments
             lvLocations.ItemClick += LvLocations_ItemClick;
 
             // SetData is async void and is not awaited, so the view is returned before the
-            // locations arrive. Any exception from the download is not observed here.
+            // locations arrive. Exceptions from the download are handled inside SetData.
             SetData(view);
             return view;
         }
@@ -90,8 +90,7 @@ namespace TelleLio.AndroidNS.fragments
         }
 
         /// <summary>
-        /// Activity must still be attached when the download finishes, or the second RunOnUiThread
-        /// call fails.
+        /// If Activity is no longer attached when the download finishes, the list is not shown.
         /// </summary>
         public async void SetData(Android.Views.View thisView)
         {
@@ -102,9 +101,28 @@ namespace TelleLio.AndroidNS.fragments
 
             // The download result replaces the whole list. The empty list set at construction is
             // only what exists before this completes.
-            mLocations = await DataHelper.GetCompanyLocations(BookItApp.Auth);
+            try
+            {
+                mLocations = await DataHelper.GetCompanyLocations(BookItApp.Auth);
+            }
+            catch (Exception)
+            {
+                var failedActivity = Activity;
+                if (failedActivity != null)
+                {
+                    failedActivity.RunOnUiThread(() =>
+                    {
+                        HideLoading();
+                    });
+                }
+                return;
+            }
 
-            Activity.RunOnUiThread(() =>
+            var activity = Activity;
+            if (activity == null)
+                return;
+
+            activity.RunOnUiThread(() =>
             {
                 adapter = new LocationSelectionAdapter(mActivity, mLocations);
                 lvLocations.Adapter = adapter;
