@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 
 using Android.App;
@@ -91,14 +92,29 @@ namespace TelleLio.AndroidNS.fragments
             }
 
             // This call is not awaited, so the view is returned while the load is still running.
-            GetPaymentMethods();
+            GetPaymentMethods().ContinueWith(t =>
+            {
+                Android.Util.Log.Error("PaymentMethodsFragment", t.Exception.ToString());
+                if (Activity != null)
+                {
+                    HideLoading();
+                }
+            }, CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, TaskScheduler.FromCurrentSynchronizationContext());
 
             var srlRefresh = view.FindViewById<SwipeRefreshLayout>(Resource.Id.srlPaymentMethods);
             // The spinner is cleared only after the reload has finished, because the handler
             // awaits it.
             srlRefresh.Refresh += async (a, c) =>
             {
-                await GetPaymentMethods();
+                try
+                {
+                    await GetPaymentMethods();
+                }
+                catch (Exception ex)
+                {
+                    Android.Util.Log.Error("PaymentMethodsFragment", ex.ToString());
+                    HideLoading();
+                }
                 srlRefresh.Refreshing = false;
             };
 
@@ -120,7 +136,14 @@ namespace TelleLio.AndroidNS.fragments
             base.OnResume();
             // The list reloads on every resume, so a card added in the add-card activity shows up
             // on return. The first resume repeats the load started in OnCreateView.
-            GetPaymentMethods();
+            GetPaymentMethods().ContinueWith(t =>
+            {
+                Android.Util.Log.Error("PaymentMethodsFragment", t.Exception.ToString());
+                if (Activity != null)
+                {
+                    HideLoading();
+                }
+            }, CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, TaskScheduler.FromCurrentSynchronizationContext());
         }
         #endregion
 
@@ -181,10 +204,16 @@ namespace TelleLio.AndroidNS.fragments
 
             
 
-            ((Activity)Activity).RunOnUiThread(() =>
+            var activity = Activity;
+            if (activity == null)
+            {
+                return;
+            }
+
+            activity.RunOnUiThread(() =>
             {
                 // A new adapter is built on each load instead of updating the existing one.
-                mAdapter = new PaymentMethodsAdapter(Activity, items, mIsForPaymentSelection);
+                mAdapter = new PaymentMethodsAdapter(activity, items, mIsForPaymentSelection);
                 mLvItems.Adapter = mAdapter;
                 mAdapter.NotifyDataSetChanged();
                 HideLoading();
@@ -194,6 +223,10 @@ namespace TelleLio.AndroidNS.fragments
 
         public void ShowLoading()
         {
+            if (mProgressDialog != null && mProgressDialog.IsShowing)
+            {
+                return;
+            }
             mProgressDialog = new ProgressDialog(Activity);
             // Only the dialog returned by the helper is kept in the field. HideLoading dismisses
             // that one.
