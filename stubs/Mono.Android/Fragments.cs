@@ -186,6 +186,7 @@ namespace Android.Support.V4.App
         internal FragmentManager(FragmentActivity activity, Fragment parent) { this.activity = activity; parentFragment = parent; }
 
         public IList<Fragment> Fragments => added.ToList();
+        public const int PopBackStackInclusive = 1;
         public int BackStackEntryCount => backStack.Count;
         public bool IsDestroyed => activity.IsDestroyed;
         public bool IsStateSaved => false;

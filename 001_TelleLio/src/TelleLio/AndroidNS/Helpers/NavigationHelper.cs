@@ -66,8 +66,8 @@ namespace TelleLio.AndroidNS.Helpers
                 case PAGE_HOME:
                     // Clears the whole back stack before home is shown, so Back from home cannot
                     // return to earlier pages. This pop runs immediately, ahead of the staged
-                    // Replace, and it uses homeActivity.FragmentManager rather than fragTx.
-                    homeActivity.FragmentManager.PopBackStackImmediate(null, Android.App.PopBackStackFlags.Inclusive);
+                    // Replace, and it uses homeActivity.SupportFragmentManager rather than fragTx.
+                    homeActivity.SupportFragmentManager.PopBackStackImmediate(null, Android.Support.V4.App.FragmentManager.PopBackStackInclusive);
                     AndroidNS.fragments.HomeFragment homeFrag = new AndroidNS.fragments.HomeFragment();
                     // Home is not added to the back stack and receives no bundle, so any arguments
                     // passed for PAGE_HOME are dropped.
