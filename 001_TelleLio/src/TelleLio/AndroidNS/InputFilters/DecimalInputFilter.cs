@@ -24,10 +24,11 @@ namespace TelleLio.AndroidNS.InputFilters
 
         public ICharSequence FilterFormatted(ICharSequence source, int start, int end, ISpanned dest, int dstart, int dend)
         {
-            // The text after the edit is built by inserting the new characters at dstart. The
-            // range dstart to dend is not removed, so replacing a selection is checked as if it
-            // were an insertion.
+            // The text after the edit is built by removing the range dstart to dend and then
+            // inserting the new characters at dstart, so replacing a selection is checked as a
+            // replacement.
             List<char> destTxt = dest.ToList();
+            destTxt.RemoveRange(dstart, dend - dstart);
             destTxt.InsertRange(dstart, source.ToList());
             string result = string.Join("", destTxt);
 
