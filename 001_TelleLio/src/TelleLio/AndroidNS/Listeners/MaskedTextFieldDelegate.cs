@@ -107,6 +107,13 @@ namespace TelleLio.AndroidNS.Listeners
 							newString += mCustomMask[i];
 							charCount++;
 						}
+						else if (Char.IsLetterOrDigit(mCustomMask[i]))
+						{
+							// The input character does not fit this slot, so it is dropped and
+							// the same slot is tried again with the next input character.
+							charCount++;
+							i--;
+						}
 						else
 						{
 							newString += mCustomMask[i];
