@@ -430,7 +430,7 @@ namespace TelleLio.AndroidNS
             {
                 this.Alert(AppLocalization.Labels.package_packageIncludes, String.Join("\n", mPackage.ItemSummary.ToArray()), null);
             }
-            else
+            else if (newItemSummary != null)
             {
                 // newItemSummary is filled only by the owned-package branch of SetDetails.
                 this.Alert(AppLocalization.Labels.package_redeemed, String.Join("\n", newItemSummary.ToArray()), null);
@@ -631,7 +631,7 @@ namespace TelleLio.AndroidNS
         void ContinueBookApptFromPackage()
         {
             // Only items with uses left are offered. If none are left, the method does nothing.
-            List<APPService> services = mUserPackage.PackagedServiceQuantity.Where(x => x.NumberAvailable > 0).Select(x => x.Service).ToList();
+            List<APPService> services = mUserPackage.PackagedServiceQuantity.Where(x => x.NumberAvailable > 0).Select(x => x.Service).Where(x => x != null).ToList();
 
             if (services.Count > 1)
             {
