@@ -53,12 +53,13 @@ namespace TelleLio.AndroidNS
                 BitmapFactory.Options options = new BitmapFactory.Options();
                 int reqWith = 100;
                 int reqHeight = 100;
-                // The sample size is computed against a 100 by 100 target, with those same numbers
-                // placed in the options as the source size. Decoding then skips pixels by that
+                // The sample size is computed against a 100 by 100 target, from the source size
+                // read by a bounds-only decode. Decoding then skips pixels by that
                 // factor.
-                options.OutHeight = reqHeight;
-                options.OutWidth = reqWith;
+                options.InJustDecodeBounds = true;
+                BitmapFactory.DecodeByteArray(photoArray, 0, photoArray.Length, options);
                 options.InSampleSize = StaticHelper.CalculateInSampleSize(options, reqWith, reqHeight);
+                options.InJustDecodeBounds = false;
 
 
                 bitmap = BitmapFactory.DecodeByteArray(photoArray, 0, photoArray.Length, options);

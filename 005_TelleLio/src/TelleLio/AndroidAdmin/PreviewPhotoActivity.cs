@@ -76,13 +76,13 @@ namespace TelleLio.AndroidAdmin
                 var byteArray = photoData.Data.First();
                 BitmapFactory.Options options = new BitmapFactory.Options
                 {
-                    OutHeight = 100,
-                    OutWidth = 100
+                    InJustDecodeBounds = true
                 };
-                // OutHeight and OutWidth are set by hand to 100 instead of being measured from the
-                // bytes, so the sample size is computed against a fixed 100x100 source, not the
-                // photo's real size.
+                // OutHeight and OutWidth are read from the bytes by a bounds-only decode, so the
+                // sample size comes from the photo's real size.
+                BitmapFactory.DecodeByteArray(byteArray, 0, byteArray.Length, options);
                 options.InSampleSize = StaticHelper.CalculateInSampleSize(options, 100, 100);
+                options.InJustDecodeBounds = false;
                 bitmap = BitmapFactory.DecodeByteArray(byteArray, 0, byteArray.Length, options);
             }
 
