@@ -452,15 +452,17 @@ namespace TelleLio.AndroidNS
             {
                 long di = 0;
                 Int64.TryParse(code, out di);
+                mIgnoreOnCodeValueEdited = true;
                 for (int i = 0; i < llCodeContainer.ChildCount; i++)
                 {
                     var v = llCodeContainer.GetChildAt(i);
                     if (v is EditText)
                     {
                         EditText tv = v as EditText;
-                        tv.Text = code.Substring(i, 1);
+                        tv.Text = i < code.Length ? code.Substring(i, 1) : "";
                     }
                 }
+                mIgnoreOnCodeValueEdited = false;
                 if (code.Length == CODE_LENGTH)
                     BtnContinue_Click(null, null);
             }
@@ -570,10 +572,12 @@ namespace TelleLio.AndroidNS
                     }
                     catch (Exception ex)
                     {
+                        mLastSubmittedCode = 0;
                         RunOnUiThread(() =>
                         {
                             progress.Dismiss();
                             Console.WriteLine(ex);
+                            this.Alert(AppLocalization.Labels.common_connectionError, AppLocalization.Messages.common_pleaseTryAgainLater, null);
                         });
                     }
                 }).Start();
