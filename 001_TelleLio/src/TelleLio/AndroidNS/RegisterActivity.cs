@@ -589,9 +589,9 @@ namespace TelleLio.AndroidNS
             // the phone field.
             var initText = mRecoveryMethod.IndexOf("Email", StringComparison.OrdinalIgnoreCase) >= 0 ? txtEmailAddress.Text : txtPhoneNumber.Text;
 
-            // mSelectedCountry is set by SetSelected, so recovery relies on a country having been
-            // chosen or loaded by default.
-            RecoverAccountActivity.OpenActivity(this, CompanyId, mRecoveryMethod, initText, mCountryCode, mSelectedCountry.PhoneMask);
+            // mSelectedCountry is set by SetSelected; if no country was chosen or loaded by
+            // default, no phone mask is passed.
+            RecoverAccountActivity.OpenActivity(this, CompanyId, mRecoveryMethod, initText, mCountryCode, mSelectedCountry?.PhoneMask);
         }
 
         #region View.IOnClickListener implementation
