@@ -229,7 +229,7 @@ namespace TelleLio.AndroidAdmin
                             };
                             mRedeemedFromPackage = true;
 
-                            mRedeemablesDelegate.RedeemFromPackage(pItem, btnRedeemFromPackage,false, pItem.RedeemablePackage);
+                            mRedeemablesDelegate.RedeemFromPackage(pItem, btnRedeemFromPackage,false, purchasedPackage);
 
                             // An auto-redeem package, or an appointment already past status 0,
                             // locks the redeem choice.

@@ -140,7 +140,7 @@ namespace TelleLio.AndroidNS.Subclasses
 					hasSpecialRequestData = true;
 					ivSpecialRequest.Visibility = ViewStates.Visible;
 
-					if (pItem.SpecialRequestPhotos.Count > 0)
+					if (pItem.SpecialRequestPhotos.Count > 0 && pItem.SpecialRequestPhotos.First() != null)
 					{
 						var bitmap = BitmapFactory.DecodeByteArray(pItem.SpecialRequestPhotos.First(), 0, pItem.SpecialRequestPhotos.First().Length);
 						((Activity) mContext).RunOnUiThread(() =>
@@ -249,7 +249,7 @@ namespace TelleLio.AndroidNS.Subclasses
 							packId = new APPUserPackages {PackageId = pItem.PackageId.Value, PackagePurchaseId = pItem.PackagePurchaseId.Value};
 						
 						mRedeemedFromPackage = true;
-						mRedeemablesDelegate.RedeemFromPackage(pItem, btnRedeemFromPackage, false, pItem.RedeemablePackage);
+						mRedeemablesDelegate.RedeemFromPackage(pItem, btnRedeemFromPackage, false, packId);
 
 						// Auto-redeem packages and items with a status above zero cannot be
 						// toggled.
