@@ -28,6 +28,8 @@ namespace TelleLio.AndroidNS.Subclasses
 		Button btnViewDetail;
 		ThemeTextView tvRepairLocation;
 		ThemeTextView tvRONumber;
+		EventHandler mDetailClick;
+		EventHandler mRowClick;
 
 		public VehicleStatusView(View pView)
 		{
@@ -57,6 +59,10 @@ namespace TelleLio.AndroidNS.Subclasses
 
 		public void SetContent(BaseActivity pActivity, VehicleStatusReturn pRet, bool showCompressed = false)
 		{
+			if (mDetailClick != null) btnViewDetail.Click -= mDetailClick;
+			if (mRowClick != null) llStatus.Click -= mRowClick;
+			mDetailClick = null;
+			mRowClick = null;
 			// The badge is hidden first so it stays hidden when compressed, when the status code
 			// is empty, or when no embedded image matches the code.
 			ivStatus.Visibility = ViewStates.Gone;
@@ -131,22 +137,24 @@ namespace TelleLio.AndroidNS.Subclasses
 
 
 					btnViewDetail.Visibility = ViewStates.Visible;
-					// Each call to SetContent adds another handler, so calling it twice on the
-					// same view opens the detail activity twice per tap.
-					btnViewDetail.Click += (s, e) =>
+					// The handler from any earlier call is removed at the start of SetContent, so
+					// only the latest one is attached.
+					mDetailClick = (s, e) =>
 					{
 						VehicleStatusActivity.OpenActivity(pActivity, pRet.JobAdmins.First().Ro.Value, pRet.JobAdmins.First().LocationId.Value);
 					};
+					btnViewDetail.Click += mDetailClick;
 				}
 				else
 				{
 					llStatus.Clickable = true;
 					// In compressed mode the whole status row opens the detail instead of the
 					// button.
-					llStatus.Click += (s, e) =>
+					mRowClick = (s, e) =>
 					{
 						VehicleStatusActivity.OpenActivity(pActivity, pRet.JobAdmins.First().Ro.Value, pRet.JobAdmins.First().LocationId.Value);
 					};
+					llStatus.Click += mRowClick;
 
 				}
 			}
