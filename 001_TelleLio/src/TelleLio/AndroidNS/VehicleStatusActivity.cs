@@ -119,11 +119,11 @@ namespace TelleLio.AndroidNS
             //1. check cache
             CachedListData<VehicleStatusReturn> cached = DataHelper.GetCachedListData<VehicleStatusReturn>("vehicle_status_data", TelleLioApp.Auth.UserId);
             VehicleStatusReturn foundCache = null;
-            if (cached != null && cached.Data != null && cached.Data.Any(r => r.JobAdmins.Any(j => j.Ro == pRo && j.LocationId == pExternalLocationId)))
+            if (cached != null && cached.Data != null && cached.Data.Any(r => r.JobAdmins != null && r.JobAdmins.Any(j => j.Ro == pRo && j.LocationId == pExternalLocationId)))
             {
                 // The same predicate as the Any check above, so First always finds a match here;
                 // with several cached records for this RO and location, the earliest one is shown.
-                foundCache = cached.Data.Where(r => r.JobAdmins.Any(j => j.Ro == pRo && j.LocationId == pExternalLocationId)).First();
+                foundCache = cached.Data.Where(r => r.JobAdmins != null && r.JobAdmins.Any(j => j.Ro == pRo && j.LocationId == pExternalLocationId)).First();
 
                 //display
                 DisplayStatus(foundCache);
@@ -161,7 +161,7 @@ namespace TelleLio.AndroidNS
                                     // Replaces the record for this RO and location in place, or
                                     // appends it, so the cache keeps one entry per repair order
                                     // alongside other users' cached orders.
-                                    int index = cached.Data.FindIndex(r => r.JobAdmins.Any(j => j.Ro == pRo && j.LocationId == pExternalLocationId));
+                                    int index = cached.Data.FindIndex(r => r.JobAdmins != null && r.JobAdmins.Any(j => j.Ro == pRo && j.LocationId == pExternalLocationId));
                                     if (index < 0)
                                     {
                                         cached.Data.Add(compRet.Items.First());

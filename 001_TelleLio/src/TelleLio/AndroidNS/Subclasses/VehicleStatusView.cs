@@ -106,7 +106,7 @@ namespace TelleLio.AndroidNS.Subclasses
 			tvRONumber.Visibility = ViewStates.Gone;
 			// Only the first job admin is read. Its Ro and LocationId are read with .Value, so
 			// they must hold values whenever the list is not empty.
-			if (pRet.JobAdmins.Count > 0)
+			if (pRet.JobAdmins != null && pRet.JobAdmins.Count > 0)
 			{
 				if (!string.IsNullOrWhiteSpace(pRet.JobAdmins.First().RepairLocationName))
 				{
