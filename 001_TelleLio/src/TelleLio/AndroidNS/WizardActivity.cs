@@ -1172,7 +1172,7 @@ namespace TelleLio.AndroidNS
                 return false;
             }
 
-            return true;
+            return base.OnKeyDown(keyCode, e);
         }
         
         /// <summary>
@@ -1335,6 +1335,8 @@ namespace TelleLio.AndroidNS
             base.OnDestroy();
             try
             {
+                mBookingTimer?.Stop();
+                mBookingTimer?.Dispose();
                 mRequestItem = null;
                 mAWHelper = null;
                 mCurrentQuote = null;
