@@ -28,12 +28,13 @@ namespace TelleLio.Models.Helpers
                 if (!string.IsNullOrEmpty(response))
                 {
                     dynamic geocodeInfo = JsonConvert.DeserializeObject<dynamic>(response);
-                    // Each result overwrites the previous one, so the last result wins; no results
+                    // Only the first, most relevant result is used; no results
                     // still yields (0, 0).
                     foreach (dynamic item in geocodeInfo.results)
                     {
                         latitude = (double)item.geometry.location.lat;
                         longitude = (double)item.geometry.location.lng;
+                        break;
                     }
 
                     retVal = new BICoordinates(latitude, longitude);
