@@ -64,11 +64,12 @@ namespace SharedCore.AuthServices
                         // off the UI thread, so callers must marshal UI work themselves.
                         using (HttpResponseMessage response = await client.SendAsync(message).ConfigureAwait(false))
                         {
+                            response.EnsureSuccessStatusCode();
                             string r = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
 
                             string content = r;
-                            // The response body is deserialized without a status check; an error
-                            // body gives an object whose fields are null rather than an exception.
+                            // The status is checked before the body is deserialized; an error
+                            // status throws and is reported through the catch below.
                             MicrosoftUserData microsoftData = JsonConvert.DeserializeObject<MicrosoftUserData>(content);
 
                             microsoftUser.FirstName = microsoftData.givenName;
