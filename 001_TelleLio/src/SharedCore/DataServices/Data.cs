@@ -202,8 +202,6 @@ namespace SharedCore.DataServices
                 // Every thread shares the one connection: a write that runs in a transaction holds
                 // its lock, or two transactions interleave and one is left open, its writes lost.
                 using var dbLock = db.Lock();
-                // The Update result is returned, so a freshly inserted entity reports 0 even
-                // though it was written.
                 var result = db.Update(entity);
 
                 if (result == 0)
@@ -211,6 +209,7 @@ namespace SharedCore.DataServices
                     // Children are not inserted here; the UpdateWithChildren call below still runs
                     // in both branches and writes the relationships.
                     db.InsertWithChildren(entity, false);
+                    result = 1;
                 } 
 
                db.UpdateWithChildren(entity);

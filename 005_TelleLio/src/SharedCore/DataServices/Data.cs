@@ -171,6 +171,7 @@ namespace SharedCore.DataServices
                 // Inserts non-recursively; children are linked by the UpdateWithChildren call that
                 // follows.
                 db.InsertWithChildren(entity, false);
+                result = 1;
             }
             db.UpdateWithChildren(entity);
 
