@@ -279,9 +279,8 @@ namespace SharedCore.Helpers
             {
                 WebHandler tWeb = new WebHandler();
                 BICompanyReturn compRet = await tWeb.GetCompanyProfile(auth);
-                // Only a non-null reply is required here; Success is not checked before the
-                // company is saved.
-                if (compRet != null)
+                // The reply must be successful and carry a company before it is saved.
+                if (compRet != null && compRet.Success && compRet.Company != null)
                 {
                     BICompany company = compRet.Company;
                     //save to local
