@@ -635,7 +635,8 @@ namespace SharedCore.Helpers
         /// </summary>
         private async Task UploadAnswers(LocalAuth pAuth, long pCustId, Action pSuccessCallback, Action<string> pErrorCallBack)
         {
-            await PostAnswers(pAuth, pCustId, async () =>
+            Task photoUploadTask = null;
+            await PostAnswers(pAuth, pCustId, () => photoUploadTask = ((Func<Task>) (async () =>
                 {
                     var photoAnswerQuestions = mQuestions.Where(x => x.AnswerTypeEnum == FormAnswerType.PhotoUpload)
                         .ToList();
@@ -718,7 +719,16 @@ namespace SharedCore.Helpers
                     }
 
                     pSuccessCallback.Invoke();
-                }, pErrorCallBack);
+                }))(), pErrorCallBack);
+            if (photoUploadTask != null) {
+                try {
+                    await photoUploadTask;
+                }
+                catch (Exception) {
+                    mWizardDelegate.HideUploadProgress();
+                    pErrorCallBack.Invoke(Labels.common_connectionError);
+                }
+            }
         }
 
         /// <summary>
@@ -778,7 +788,8 @@ namespace SharedCore.Helpers
         {
             await SaveLocalAnswer (mWizardDelegate.CurrentFormQuestionId, mWizardDelegate.CurrentPageAnswer);
             
-            await UploadAnswers(pAuth, pCustId, async () => {
+            Task submitTask = null;
+            await UploadAnswers(pAuth, pCustId, () => submitTask = ((Func<Task>) (async () => {
                 WebHandler handler = new WebHandler();
                 BIFormReturn returnedForm = await handler.SubmitForm(pAuth, mForm.FormDataId);
                 if (returnedForm != null) {
@@ -814,7 +825,15 @@ namespace SharedCore.Helpers
                 else {
                     pErrorCallBack.Invoke(Labels.common_connectionError);
                 }
-            }, pErrorCallBack);
+            }))(), pErrorCallBack);
+            if (submitTask != null) {
+                try {
+                    await submitTask;
+                }
+                catch (Exception) {
+                    pErrorCallBack.Invoke(Labels.common_connectionError);
+                }
+            }
         }
 
         private async Task SaveLocalAnswer (long pQuestionId, List<string> pAnswer)
