@@ -463,7 +463,7 @@ namespace SharedCore.Domain
                         f.FromLocationId = loc.LocationId;
                         // Strict less-than, so when distances are equal the earliest location in
                         // EmployeeLocations wins.
-                        if (closestDistance == null || f.DistanceKM < closestDistance.DistanceKM)
+                        if (!f.IsInvalid && (closestDistance == null || f.DistanceKM < closestDistance.DistanceKM))
                             closestDistance = f;
                     }
                 }

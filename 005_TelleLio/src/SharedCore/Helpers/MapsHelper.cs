@@ -41,6 +41,7 @@ namespace SharedCore.Helpers
 
                 foreach (var result in jObject.results)
                 {
+                    statusOk = false;
                     // Validate address
                     if (result.types != null)
                     {
@@ -112,6 +113,10 @@ namespace SharedCore.Helpers
                     // example, 930 seconds becomes 15.5 minutes.
                     rvalue.DurationMin = (double)element.duration.value / 60;
                 }
+                else
+                {
+                    rvalue.IsInvalid = true;
+                }
             }
             catch (Exception)
             {
@@ -161,7 +166,10 @@ namespace SharedCore.Helpers
                                 // location turned out nearest.
                                 distance.FromLocationId = loc.LocationId;
 
-                                closestLocationDistances.Add(distance);
+                                if (!distance.IsInvalid)
+                                {
+                                    closestLocationDistances.Add(distance);
+                                }
                             }
                         }
                     }
