@@ -14,7 +14,7 @@ namespace SharedCore.SharedExtensions
         /// </summary>
         private static readonly Dictionary<string, CultureInfo> ISOCurrenciesToACultureMap =
             CultureInfo.GetCultures(CultureTypes.SpecificCultures)
-                .Select(c => new { c, ISOCurrencySymbol = new RegionInfo(c.LCID).ISOCurrencySymbol })
+                .Select(c => new { c, ISOCurrencySymbol = new RegionInfo(c.Name).ISOCurrencySymbol })
                 .GroupBy(x => x.ISOCurrencySymbol)
                 .ToDictionary(g => g.Key, g => g.First().c, StringComparer.OrdinalIgnoreCase);
 
