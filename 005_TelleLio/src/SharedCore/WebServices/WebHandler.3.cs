@@ -486,8 +486,8 @@ namespace SharedCore.WebServices
                      {"CompanyProfileRequest", getLoyaltyReturn}
                  };
 
-            // This call sends the credentials object itself as a string.
-            var sRet = await mWebService.MakeRequest<BICompanyReturn>("GetCompanyProfile", getLoyaltyReturn.ToString(), pAuth, true);
+            // This call sends the wrapped request as a string.
+            var sRet = await mWebService.MakeRequest<BICompanyReturn>("GetCompanyProfile", payload.ToString(), pAuth, true);
 
             try
             {
