@@ -245,7 +245,7 @@ namespace SharedCore.WebServices
             var ret = new BILobbyReturn();
             GetLobbyRequest l_Req = new GetLobbyRequest();
             l_Req.CompanyId = pAuth.CompanyId;
-            l_Req.AppId = pAuth.CompanyId;
+            l_Req.AppId = pAuth.AppId;
             l_Req.UserName = pAuth.UserName;
             l_Req.Password = pAuth.Password;
             l_Req.Lang = LanguageHelper.GetDeviceLanguage();
@@ -272,7 +272,7 @@ namespace SharedCore.WebServices
             var ret = new BILobbyReturn();
             GetLobbyRequest l_Req = new GetLobbyRequest();
             l_Req.CompanyId = pAuth.CompanyId;
-            l_Req.AppId = pAuth.CompanyId;
+            l_Req.AppId = pAuth.AppId;
             l_Req.UserName = pAuth.UserName;
             l_Req.Password = pAuth.Password;
             l_Req.Lang = LanguageHelper.GetDeviceLanguage();
@@ -302,7 +302,7 @@ namespace SharedCore.WebServices
             var ret = new BIAppointmentReturn();
             var l_Req = new UpdateAppointmentSubStatusRequest();
             l_Req.CompanyId = pAuth.CompanyId;
-            l_Req.AppId = pAuth.CompanyId;
+            l_Req.AppId = pAuth.AppId;
             l_Req.UserName = pAuth.UserName;
             l_Req.Password = pAuth.Password;
             l_Req.Lang = LanguageHelper.GetDeviceLanguage();
@@ -332,7 +332,7 @@ namespace SharedCore.WebServices
             // overwrite the caller's values in place.
             var l_Req = pRequest;
             l_Req.CompanyId = pAuth.CompanyId;
-            l_Req.AppId = pAuth.CompanyId;
+            l_Req.AppId = pAuth.AppId;
             l_Req.UserName = pAuth.UserName;
             l_Req.Password = pAuth.Password;
             l_Req.Lang = LanguageHelper.GetDeviceLanguage();
@@ -360,7 +360,7 @@ namespace SharedCore.WebServices
             var ret = new BIFormExtListReturn();
             GetFormsRequest l_Req = new GetFormsRequest();
             l_Req.CompanyId = pAuth.CompanyId;
-            l_Req.AppId = pAuth.CompanyId;
+            l_Req.AppId = pAuth.AppId;
             l_Req.UserName = pAuth.UserName;
             l_Req.Password = pAuth.Password;
             l_Req.Lang = LanguageHelper.GetDeviceLanguage();
@@ -390,7 +390,7 @@ namespace SharedCore.WebServices
             var ret = new BIFormExtListReturn();
             GetFormsRequest l_Req = new GetFormsRequest();
             l_Req.CompanyId = pAuth.CompanyId;
-            l_Req.AppId = pAuth.CompanyId;
+            l_Req.AppId = pAuth.AppId;
             l_Req.UserName = pAuth.UserName;
             l_Req.Password = pAuth.Password;
             l_Req.Lang = LanguageHelper.GetDeviceLanguage();
@@ -420,7 +420,7 @@ namespace SharedCore.WebServices
             var ret = new SvcReturn();
             var l_Req = new SendFormRemindersRequest();
             l_Req.CompanyId = pAuth.CompanyId;
-            l_Req.AppId = pAuth.CompanyId;
+            l_Req.AppId = pAuth.AppId;
             l_Req.UserName = pAuth.UserName;
             l_Req.Password = pAuth.Password;
             l_Req.Lang = LanguageHelper.GetDeviceLanguage();
@@ -449,7 +449,7 @@ namespace SharedCore.WebServices
             // before sending.
             var l_Req = pRequest;
             l_Req.CompanyId = pAuth.CompanyId;
-            l_Req.AppId = pAuth.CompanyId;
+            l_Req.AppId = pAuth.AppId;
             l_Req.UserName = pAuth.UserName;
             l_Req.Password = pAuth.Password;
             l_Req.Lang = LanguageHelper.GetDeviceLanguage();
@@ -480,7 +480,7 @@ namespace SharedCore.WebServices
             var ret = new BIFormExtListReturn();
             GetFormRequest l_Req = new GetFormRequest();
             l_Req.CompanyId = pAuth.CompanyId;
-            l_Req.AppId = pAuth.CompanyId;
+            l_Req.AppId = pAuth.AppId;
             l_Req.UserName = pAuth.UserName;
             l_Req.Password = pAuth.Password;
             l_Req.Lang = LanguageHelper.GetDeviceLanguage();
