@@ -117,7 +117,7 @@ namespace SharedCore.WebServices
 
                 requestMessage.Content = new StringContent(json.ToString(), Encoding.UTF8, "application/json");
 
-                var resp = client.SendAsync(requestMessage).Result; ;
+                var resp = await client.SendAsync(requestMessage);
 
                 str = await resp.Content.ReadAsStringAsync();
 
