@@ -139,7 +139,7 @@ namespace SharedCore.WebServices
 					httpClient = new HttpClient(new AndroidClientHandler());
 					// all paths should now be relative to this address
 					httpClient.BaseAddress = new Uri(SharedConfig.ServiceEndpoint);
-					httpClient.Timeout = TimeSpan.FromSeconds(mConnectionTimeOut);
+					httpClient.Timeout = TimeSpan.FromMilliseconds(mConnectionTimeOut);
 					_client = httpClient;
 					return httpClient;
 				}
@@ -261,7 +261,7 @@ namespace SharedCore.WebServices
 				if (headers.TryGetValues("tok_user", out var x))
 				{
 					var user = x.First();
-					if (AccountHandler.GetCurrentUserId() == 0 || AccountHandler.GetCurrentUserId().ToString() == user)
+					if (!IsNullOrEmpty(newToken) && (AccountHandler.GetCurrentUserId() == 0 || AccountHandler.GetCurrentUserId().ToString() == user))
 					{
 						authToken = newToken;
 						WebServiceBase.AuthToken = newToken;
@@ -321,7 +321,7 @@ namespace SharedCore.WebServices
 			{
 				using (var request = new HttpRequestMessage(HttpMethod.Post, methodUrl + "/"))
 				{
-					request.SetTimeout(TimeSpan.FromSeconds(mConnectionTimeOut));
+					request.SetTimeout(TimeSpan.FromMilliseconds(mConnectionTimeOut));
 					request.Content = new StringContent(requestParams, Encoding.UTF8, "application/json");
 
 					if (pAuth != null)
