@@ -652,18 +652,32 @@ namespace TelleLio.AndroidAdmin.Adapters
                         if (BookItApp.CurrentUser != null && BookItApp.CurrentUser.Photo != null)
                         {
                             didUpdate = true;
-                            var appt = mTableItems.Where(x => x.EmployeeId == pUserId).First();
-                            appt.EmployeePhoto = BookItApp.CurrentUser.Photo;
-                            UpdatePhoto(pUserId, BookItApp.CurrentUser.Photo);
+                            var photo = BookItApp.CurrentUser.Photo;
+                            context.RunOnUiThread(() =>
+                            {
+                                var appt = mTableItems.Where(x => x.EmployeeId == pUserId).FirstOrDefault();
+                                if (appt != null)
+                                {
+                                    appt.EmployeePhoto = photo;
+                                    UpdatePhoto(pUserId, photo);
+                                }
+                            });
                         }
 
                         if (!didUpdate)
                         {
                             var userSvc = await APPUserService.NewService();
                             var user = await userSvc.Get(x => x.UserId == pUserId);
-                            var appt = mTableItems.Where(x => x.EmployeeId == pUserId).First();
-                            appt.EmployeePhoto = user.Photo;
-                            UpdatePhoto(pUserId, user.Photo);
+                            var photo = user.Photo;
+                            context.RunOnUiThread(() =>
+                            {
+                                var appt = mTableItems.Where(x => x.EmployeeId == pUserId).FirstOrDefault();
+                                if (appt != null)
+                                {
+                                    appt.EmployeePhoto = photo;
+                                    UpdatePhoto(pUserId, photo);
+                                }
+                            });
                         }
                     }
                     else
