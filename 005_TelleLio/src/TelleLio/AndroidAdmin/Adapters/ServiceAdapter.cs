@@ -23,7 +23,7 @@ namespace TelleLio.AndroidAdmin.Adapters
 {
     public class ServiceAdapter : BaseAdapter<APPService>
     {
-        List<APPService> mItems;
+        List<APPService> mItems = new List<APPService>();
         Context mContext;
         long mSelectedLocationId;
 
@@ -43,8 +43,7 @@ namespace TelleLio.AndroidAdmin.Adapters
             }
             else
             {
-                // SetData sets mItems only after its awaits, so until then mItems may still be
-                // null and Count would throw.
+                // SetData replaces mItems only after its awaits; until then the list is empty.
                 SetData(pItems, pLocationId);
             }
 
@@ -79,6 +78,7 @@ namespace TelleLio.AndroidAdmin.Adapters
                 // each one already had.
                 mItems = filteredByLocation.ToList();
             }
+            ((Activity)mContext).RunOnUiThread(() => NotifyDataSetChanged());
         }
 
         public async Task GetByLocationAndCategory(long pLocationId, long pCategoryId)
@@ -111,7 +111,7 @@ namespace TelleLio.AndroidAdmin.Adapters
                 filteredByLocation = filteredByCat.Where(x => x.Locations.Any(l => l.LocationId == pLocationId)).ToList();
             }
 
-            ((Activity)mContext).RunOnUiThread(() => { mItems = filteredByLocation; });
+            ((Activity)mContext).RunOnUiThread(() => { mItems = filteredByLocation; NotifyDataSetChanged(); });
         }
 
         public override APPService this[int position]
