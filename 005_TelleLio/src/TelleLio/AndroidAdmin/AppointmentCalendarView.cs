@@ -99,8 +99,8 @@ namespace TelleLio.AndroidAdmin
                     // Converts the grid cell to a day of the month: with an offset of 3, position
                     // 3 is day 1 and position 10 is day 8.
                     int date = e.Position - firstDayOfTheMonth + 1;
-                    // Trailing cells past the month's last day would give a day out of range here,
-                    // and the DateTime constructor throws for that.
+                    // The adapter has no cells past the last day (Count = offset + days), so the
+                    // day is always in range here.
                     DateTime selectedDate = new DateTime(mCurrentDate.Year, mCurrentDate.Month, date).Date;
                     SelectDate(selectedDate);
                 }
