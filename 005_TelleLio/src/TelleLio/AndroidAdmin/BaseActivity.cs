@@ -87,6 +87,8 @@ namespace TelleLio.AndroidAdmin
 
                                 RunOnUiThread(() =>
                                 {
+                                    try
+                                    {
                                     if (ret != null)
                                     {
                                         if (ret.Success && ret.Items.Count > 0)
@@ -110,11 +112,16 @@ namespace TelleLio.AndroidAdmin
                                     {
                                         this.ToastMessage(AppLocalization.Labels.common_connectionError, ToastMessageStatus.Error, ToastLength.Short);
                                     }
+                                    }
+                                    catch (Exception ex)
+                                    {
+                                        this.ToastMessage(ex.Message, ToastMessageStatus.Error, ToastLength.Short);
+                                    }
                                 });
                             }
                             catch(Exception e)
                             {
-
+                                RunOnUiThread(() => this.ToastMessage(AppLocalization.Labels.common_connectionError, ToastMessageStatus.Error, ToastLength.Short));
                             }
                             
                         });
