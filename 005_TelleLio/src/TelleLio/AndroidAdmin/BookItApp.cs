@@ -239,6 +239,8 @@ namespace TelleLio.AndroidAdmin
 		/// </summary>
 		static async Task ChatHubConnection_StateChanged(Microsoft.AspNet.SignalR.Client.StateChange obj)
 		{
+			try
+			{
 			if (ChatHubConnection.State == Microsoft.AspNet.SignalR.Client.ConnectionState.Disconnected && ChatHubConnection.State != Microsoft.AspNet.SignalR.Client.ConnectionState.Reconnecting)
 			{
 				LocalAuth auth = new LocalAuth(Android.App.Application.Context.PackageName);
@@ -258,6 +260,11 @@ namespace TelleLio.AndroidAdmin
 						await ChatHubProxy.Invoke("Connect");
 					}
 				}
+			}
+			}
+			catch (Exception ex)
+			{
+				System.Console.WriteLine(ex.StackTrace);
 			}
 		}
 
