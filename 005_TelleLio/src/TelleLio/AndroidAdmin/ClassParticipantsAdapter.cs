@@ -239,8 +239,11 @@ namespace TelleLio.AndroidAdmin
 
 					if (thisClient != null)
 					{
-						item.Photo = thisClient.Photo;
-						UpdatePhoto(item.ClientId, thisClient.Photo);
+						if (!mProfileBitmaps.ContainsKey(item.ClientId) || item.Photo != thisClient.Photo)
+						{
+							item.Photo = thisClient.Photo;
+							UpdatePhoto(item.ClientId, thisClient.Photo);
+						}
 						views.ivPhoto.SetImageBitmap(mProfileBitmaps[item.ClientId]);
 					}
 				}
