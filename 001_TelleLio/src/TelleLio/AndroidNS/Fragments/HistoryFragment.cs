@@ -177,7 +177,7 @@ namespace TelleLio.AndroidNS.fragments
                 {
                     if (ret != null && ret.Success)
                     {
-                        if (ret.History.Count > 0)
+                        if (ret.History != null && ret.History.Count > 0)
                         {
                             foreach (var hist in ret.History)
                             {

@@ -177,7 +177,7 @@ namespace TelleLio.AndroidAdmin.Fragments
                 {
                     if (ret != null && ret.Success)
                     {
-                        if (ret.History.Count > 0)
+                        if (ret.History != null && ret.History.Count > 0)
                         {
                             foreach (var history in ret.History)
                             {
@@ -296,9 +296,9 @@ namespace TelleLio.AndroidAdmin.Fragments
                 lsvHistory.ShowEmptyMessage(Messages.history_noActivities, true);
             }
 
-            Activity.RunOnUiThread(() =>
+            mActivity.RunOnUiThread(() =>
             {
-                adapter = new HistoryAdapter(Activity, activity, StaticPreferences.GetLastSeenForActivities(mActivity));
+                adapter = new HistoryAdapter(mActivity, activity, StaticPreferences.GetLastSeenForActivities(mActivity));
                 lsvHistory.Adapter = adapter;
                 HideLoading();
             });
