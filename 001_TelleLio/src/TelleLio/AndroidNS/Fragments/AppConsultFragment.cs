@@ -231,11 +231,10 @@ namespace TelleLio.AndroidNS.fragments
                 {
                     var handler = new WebHandler();
                     var ret = await handler.GetInAppConsultPhotos(BookItApp.Auth, mConsultation.ServiceConsultationId);
-                    if (ret != null && ret.Success)
+                    if (ret != null && ret.Success && ret.Consultations.Count > 0)
                     {
                         mConsultation.Photos = new List<BIServiceConsultationPhoto>();
-                        // This assumes the response holds at least one consultation whenever
-                        // Success is true.
+                        // An empty Consultations list is skipped.
                         foreach (var consultPhoto in ret.Consultations[0].Photos)
                         {
                             mConsultation.Photos.Add(consultPhoto);

@@ -112,14 +112,14 @@ namespace TelleLio.AndroidAdmin.Fragments
         {
             base.OnCreateView(inflater, container, savedInstanceState);
 
-            // This inflates into the container and discards the result. The view actually returned
-            // is the second inflate, which is not attached.
-            View view = LayoutInflater.Inflate(Resource.Layout.dialog_app_consult, container);
+            // The layout is inflated without attaching it. The fragment manager adds the returned
+            // view to the container.
+            View view = inflater.Inflate(Resource.Layout.dialog_app_consult, container, false);
 
             mParentContainer = container;
 
             // Use this to return your custom view for this Fragment
-            return inflater.Inflate(Resource.Layout.dialog_app_consult, container, false);
+            return view;
         }
 
         public override void OnViewCreated(View view, Bundle savedInstanceState)
@@ -169,11 +169,11 @@ namespace TelleLio.AndroidAdmin.Fragments
         public void StartSetup()
         {
             SetChatWindow();
-            SetData();
 
-            // The address is built after SetData, so SetData's address check sees the previous
+            // The address is built before SetData, so SetData's address check sees the current
             // value.
             mForAppointmentAddress = new SharedCore.Domain.APPAddress(mConsultation.Address);
+            SetData();
             if (!mInitLoadDone)
             {
                 // The photo fetch runs off the UI thread, and every view change is posted back
@@ -184,11 +184,11 @@ namespace TelleLio.AndroidAdmin.Fragments
                     WebHandler webHandler = new WebHandler();
                     BIServiceConsultationReturn retrieved = await webHandler.GetInAppConsultPhotos(TelleLioApp.Auth, mConsultation.ServiceConsultationId);
 
-                    if (retrieved != null && retrieved.Success)
+                    if (retrieved != null && retrieved.Success && retrieved.Consultations.Count > 0)
                     {
                         mConsultation.Photos = new List<BIServiceConsultationPhoto>();
                         // Only the first returned consultation is read. A successful reply with an
-                        // empty Consultations list would throw on the worker thread.
+                        // empty Consultations list is skipped.
                         foreach (BIServiceConsultationPhoto photo in retrieved.Consultations[0].Photos)
                         {
                             mConsultation.Photos.Add(photo);
@@ -298,8 +298,8 @@ namespace TelleLio.AndroidAdmin.Fragments
                 tvLocationTextBuilder.Append(new SpannableString(" - "));
             }
 
-            // On the first StartSetup this is still null, because the address is built only after
-            // SetData runs. The address therefore appears only on later calls to SetData.
+            // StartSetup builds the address before calling SetData, so the address appears from
+            // the first call.
             if (mForAppointmentAddress != null)
             {
                 SpannableString addressString = new SpannableString(mForAppointmentAddress.ToString());
