@@ -41,18 +41,31 @@ namespace TelleLio.AndroidAdmin.Fragments
         private Activity mActivity;
 
         /// <summary>
-        /// The client is passed by constructor arguments rather than a bundle, so the framework
-        /// cannot recreate this fragment with its data.
+        /// The client is passed by constructor arguments and kept in the arguments bundle, so the
+        /// framework can recreate this fragment with its data.
         /// </summary>
+        public FormsFragment()
+        {
+        }
+
         public FormsFragment(long pClientId, string pClientName)
         {
             mClientId = pClientId;
             mClientName = pClientName;
+            var args = new Bundle();
+            args.PutLong("clientId", pClientId);
+            args.PutString("clientName", pClientName);
+            Arguments = args;
         }
 
         public override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
+            if (Arguments != null)
+            {
+                mClientId = Arguments.GetLong("clientId");
+                mClientName = Arguments.GetString("clientName");
+            }
             // The activity is kept so background callbacks can marshal to the UI thread.
             mActivity = Activity;
         }
