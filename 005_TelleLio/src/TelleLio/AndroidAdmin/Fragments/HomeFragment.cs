@@ -62,6 +62,7 @@ namespace TelleLio.AndroidAdmin.Fragments
         bool mInitLoadDone;
         bool mIsDownloadingAppts;
         bool mShouldRedownloadApptsOnResume;
+        IDisposable mHubSubscription;
         public override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
@@ -228,9 +229,10 @@ namespace TelleLio.AndroidAdmin.Fragments
                     if (hub != null)
                     {
                         // InitializeAppointmentHubProxy runs on first view creation, on every
-                        // pull-to-refresh and on resume without an adapter; each run subscribes
-                        // this handler to "broadcastMessage" again on the shared proxy.
-                        hub.On<BIAppointment, int, string>("broadcastMessage", (appt, activity, userName) =>
+                        // pull-to-refresh and on resume without an adapter; each run replaces the
+                        // previous "broadcastMessage" subscription on the shared proxy.
+                        mHubSubscription?.Dispose();
+                        mHubSubscription = hub.On<BIAppointment, int, string>("broadcastMessage", (appt, activity, userName) =>
                         {
                             // SignalR invokes this handler on a background thread, so every view
                             // and adapter change is marshalled onto the UI thread.
@@ -834,6 +836,13 @@ namespace TelleLio.AndroidAdmin.Fragments
                 Console.WriteLine(ex);
                 Crashes.TrackError(ex);
             }
+        }
+
+        public override void OnDestroy()
+        {
+            mHubSubscription?.Dispose();
+            mHubSubscription = null;
+            base.OnDestroy();
         }
 
         public HomeFragment()
