@@ -37,6 +37,7 @@ namespace Android.Support.V4.App
         public bool IsDetached { get; internal set; }
         public bool IsRemoving { get; internal set; }
         public bool IsStateSaved => false;
+        public bool RetainInstance { get; set; }
         public Android.Content.Res.Resources Resources => Android.Content.Res.Resources.Instance;
         public LayoutInflater LayoutInflater => LayoutInflater.From(Activity);
 

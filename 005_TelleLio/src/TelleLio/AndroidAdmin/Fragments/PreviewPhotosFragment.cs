@@ -31,6 +31,8 @@ namespace TelleLio.AndroidAdmin.Fragments
         public override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
+            // Keep this instance, with its photos and position, across configuration changes.
+            RetainInstance = true;
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
