@@ -45,8 +45,9 @@ namespace TelleLio.AndroidAdmin.Fragments
             }
             else
             {
-                // SetData is async void and is not awaited, so mItems stays null until its first
-                // await finishes. Count can throw if the list is drawn before then.
+                // SetData is async void and is not awaited, so mItems stays empty until its first
+                // await finishes.
+                mItems = new List<APPService>();
                 SetData(pItems, pLocationId);
             }
 
@@ -86,6 +87,7 @@ namespace TelleLio.AndroidAdmin.Fragments
                 // IsFavorite values are left as they were.
                 mItems = filteredByLocation.ToList();
             }
+            NotifyDataSetChanged();
         }
 
         /// <summary>
@@ -130,6 +132,7 @@ namespace TelleLio.AndroidAdmin.Fragments
             ((Activity)mContext).RunOnUiThread(new Action(() => {
 
                 mItems = items;
+                NotifyDataSetChanged();
 
             }));
         }
