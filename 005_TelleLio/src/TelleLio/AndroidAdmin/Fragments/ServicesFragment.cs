@@ -87,11 +87,15 @@ namespace TelleLio.AndroidAdmin.Fragments
             lvServices.ItemClick += ClickService;
 
             var srlRefreshServices = view.FindViewById<SwipeRefreshLayout>(Resource.Id.srlRefreshServices);
-            // Pull-to-refresh downloads services and rebuilds the adapter, but mServices is only
-            // filled by the initial load below, so a refresh redraws the same list.
+            // Pull-to-refresh downloads services, reloads mServices and rebuilds the adapter.
             srlRefreshServices.Refresh += async (s, e) =>
             {
-                await DataHelper.DownloadServices(TelleLioApp.Auth);
+                try
+                {
+                    await DataHelper.DownloadServices(TelleLioApp.Auth);
+                    await ReloadServices();
+                }
+                catch (Exception) { }
                 SetAdapterData();
                 if (mActivity != null)
                 {
@@ -107,6 +111,8 @@ namespace TelleLio.AndroidAdmin.Fragments
             // thread.
             ThreadPool.QueueUserWorkItem(async (object state) =>
             {
+                try
+                {
                 if (Arguments != null)
                 {
                     // The "categoryId" argument is a JSON-encoded number; 0 selects the user's
@@ -134,6 +140,7 @@ namespace TelleLio.AndroidAdmin.Fragments
 
                     mActivity.RunOnUiThread(() =>
                     {
+                        if (mActivity.IsDestroyed) return;
                         SetAdapterData();
                         progress.Dismiss();
                     });
@@ -141,6 +148,14 @@ namespace TelleLio.AndroidAdmin.Fragments
                 else
                 {
                     progress.Dismiss();
+                }
+                }
+                catch (Exception)
+                {
+                    mActivity.RunOnUiThread(() =>
+                    {
+                        if (!mActivity.IsDestroyed) progress.Dismiss();
+                    });
                 }
             });
             // Runs before the background load finishes, so the list first binds with mServices
@@ -178,9 +193,15 @@ namespace TelleLio.AndroidAdmin.Fragments
                 progress = StaticHelper.GetLoadingDialog(mActivity);
                 ThreadPool.QueueUserWorkItem(async (object state) =>
                 {
-                    await DataHelper.DownloadServices(TelleLioApp.Auth);
+                    try
+                    {
+                        await DataHelper.DownloadServices(TelleLioApp.Auth);
+                        await ReloadServices();
+                    }
+                    catch (Exception) { }
                     mActivity.RunOnUiThread(() =>
                     {
+                        if (mActivity.IsDestroyed) return;
                         SetAdapterData();
                         progress.Dismiss();
                     });
@@ -214,6 +235,23 @@ namespace TelleLio.AndroidAdmin.Fragments
                     progress.Dismiss();
                 });
             });
+        }
+
+        private async System.Threading.Tasks.Task ReloadServices()
+        {
+            if (Arguments == null) return;
+            var serviceService = await APPServiceService.NewService();
+            var userService = await APPUserService.NewService();
+            var user = await userService.GetWithChildren(TelleLioApp.Auth.UserId);
+            var firebaseServices = await serviceService.GetAllWithChildren(x => x.CompanyId == TelleLioApp.Auth.CompanyId);
+            if (mCategoryId == 0)
+            {
+                mServices = firebaseServices.Where(x => user.FavoriteServices.Any(s => x.ServiceId == s.ServiceId)).Select(c => { c.IsFavorite = true; return c; }).ToList();
+            }
+            else
+            {
+                mServices = firebaseServices.Where(x => x.ServiceCategoryId == mCategoryId).Select(c => { c.IsFavorite = user.FavoriteServices.Any(x => x.ServiceId == c.ServiceId); return c; }).ToList();
+            }
         }
 
         /// <summary>
