@@ -166,6 +166,12 @@ namespace TelleLio.AndroidAdmin.Fragments
             mApptNotifListener = new AppointmentNotificationReceiver(ApointmentNotificationRecieved, this, Activity);
             LocalBroadcastManager.GetInstance(mActivity).RegisterReceiver(mApptNotifListener, new IntentFilter(BroadcastKeys.AppointmentBooked));
         }
+        public override void OnDestroy()
+        {
+            LocalBroadcastManager.GetInstance(mActivity).UnregisterReceiver(mChatListener);
+            LocalBroadcastManager.GetInstance(mActivity).UnregisterReceiver(mApptNotifListener);
+            base.OnDestroy();
+        }
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
             base.OnCreateView(inflater, container, savedInstanceState);

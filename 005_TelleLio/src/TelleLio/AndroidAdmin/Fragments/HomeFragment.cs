@@ -842,6 +842,11 @@ namespace TelleLio.AndroidAdmin.Fragments
         {
             mHubSubscription?.Dispose();
             mHubSubscription = null;
+            var lbm = LocalBroadcastManager.GetInstance(mActivity);
+            if (mChatListener != null) lbm.UnregisterReceiver(mChatListener);
+            if (mApptNotifListener != null) lbm.UnregisterReceiver(mApptNotifListener);
+            if (mConsultNotifListener != null) lbm.UnregisterReceiver(mConsultNotifListener);
+            if (mActivityRefreshReceiver != null) lbm.UnregisterReceiver(mActivityRefreshReceiver);
             base.OnDestroy();
         }
 

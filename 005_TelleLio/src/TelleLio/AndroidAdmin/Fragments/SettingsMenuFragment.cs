@@ -119,6 +119,16 @@ namespace TelleLio.AndroidAdmin.Fragments
             base.OnViewCreated(view, savedInstanceState);
         }
 
+        public override void OnDestroyView()
+        {
+            if (mSyncChangedListener != null)
+            {
+                LocalBroadcastManager.GetInstance(mActivity).UnregisterReceiver(mSyncChangedListener);
+                mSyncChangedListener = null;
+            }
+            base.OnDestroyView();
+        }
+
         private void SetPage()
         {
             tvApptSyncTitle.Text = Labels.appt_allowApptSync;
