@@ -433,7 +433,7 @@ namespace Android.Media.Projection
 
 namespace Android.Icu.Util
 {
-    public enum CalendarField { Year = 1, Month = 2, DayOfMonth = 5, HourOfDay = 11, Minute = 12, Second = 13 }
+    public enum CalendarField { Year = 1, Month = 2, DayOfMonth = 5, HourOfDay = 11, Minute = 12, Second = 13, Millisecond = 14 }
 
     /// <summary>A calendar whose fields are the wall-clock time in its time zone (the device's unless one is given).</summary>
     public class Calendar : Java.Lang.Object

@@ -214,6 +214,8 @@ namespace TelleLio.AndroidAdmin.Helpers
                     ThreadPool.QueueUserWorkItem(async state =>
                     {
                         BookItApp.IsCalendarCurrentlySynching = true;
+                        try
+                        {
 
                         // The same broadcast is sent at the start and at the end. Listeners read
                         // IsCalendarCurrentlySynching to tell the two apart.
@@ -270,8 +272,12 @@ namespace TelleLio.AndroidAdmin.Helpers
                                 editor.Commit();
                             }
                         }
-                        // The flag is cleared only if the work reaches this point. An exception
-                        // thrown inside the async lambda skips it and leaves the flag set.
+                        }
+                        catch (Exception ex)
+                        {
+                            Crashes.TrackError(ex);
+                        }
+                        // The flag is cleared here, also after an exception in the work above.
                         BookItApp.IsCalendarCurrentlySynching = false;
                         Intent i2 = new Intent(BroadcastKeys.EventCalendarSyncChange);
                         LocalBroadcastManager.GetInstance(pCtx).SendBroadcast(i2);
@@ -612,8 +618,7 @@ namespace TelleLio.AndroidAdmin.Helpers
 
         /// <summary>
         /// Builds a Calendar set to the date, hour and minute of pDate, in pTimeZone if one is
-        /// given, otherwise in the device zone. Seconds and milliseconds keep the values from the
-        /// current instant.
+        /// given, otherwise in the device zone. Seconds and milliseconds are set to zero.
         /// </summary>
         public static Calendar CSharpDateToCalendar(DateTime pDate, string pTimeZone = "")
         {
@@ -627,6 +632,8 @@ namespace TelleLio.AndroidAdmin.Helpers
             beginTime.Set(pDate.Year, pDate.Month - 1, pDate.Day);
             beginTime.Set(CalendarField.HourOfDay, pDate.Hour);
             beginTime.Set(CalendarField.Minute, pDate.Minute);
+            beginTime.Set(CalendarField.Second, 0);
+            beginTime.Set(CalendarField.Millisecond, 0);
             return beginTime;
         }
 
