@@ -37,9 +37,13 @@ namespace TelleLio.AndroidAdmin.Helpers
             switch (page)
             {
                 case PAGE_HOME:
-                    // Clearing the framework back stack first makes home the root, so Back from
+                    // Clearing the support back stack first makes home the root, so Back from
                     // home does not return to an earlier page.
-                    activity.FragmentManager.PopBackStackImmediate(null, Android.App.PopBackStackFlags.Inclusive);
+                    var fm = ((Android.Support.V4.App.FragmentActivity)activity).SupportFragmentManager;
+                    if (fm.BackStackEntryCount > 0)
+                    {
+                        fm.PopBackStackImmediate(null, Android.Support.V4.App.FragmentManager.PopBackStackInclusive);
+                    }
                     var homeFragment = new HomeFragment();
                     fragTx.Replace(Resource.Id.content_frame, homeFragment);
                     break;
