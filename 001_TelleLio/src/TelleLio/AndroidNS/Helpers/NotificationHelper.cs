@@ -91,7 +91,6 @@ namespace TelleLio.AndroidNS.Helpers
             var intent = new Intent(pContext, typeof(NotificationIntentService));
             intent.PutExtra(NotificationHandlerKeys.fireNotificationAction, true);
             intent.PutExtra(NotificationHandlerKeys.notificationData, JsonConvert.SerializeObject(SerializableKVP.ListFromDictionary(userInfo)));
-            var pendingIntent = PendingIntent.GetService(pContext, 0, intent, PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent);
 
             long type = GetLong(userInfo, "notificationType");
             string channel = CHANNEL_MISC;
@@ -107,6 +106,7 @@ namespace TelleLio.AndroidNS.Helpers
                 itemId = GetLong(userInfo, "consultId");
             }
             int notificationId = itemId > 0 ? (int)(type * 1000000 + itemId) : (int)DateTime.Now.Ticks;
+            var pendingIntent = PendingIntent.GetService(pContext, notificationId, intent, PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent);
 
             var builder = new NotificationCompat.Builder(pContext, channel)
                 .SetAutoCancel(true)

@@ -470,10 +470,6 @@ namespace TelleLio.AndroidAdmin.Helpers
             var dict = SerializableKVP.ListFromDictionary(userInfo);
             settingsIntent.PutExtra(NotificationHandlerKeys.notificationData, JsonConvert.SerializeObject(dict));
 
-            // Request code 0 with UpdateCurrent means every notification shares one PendingIntent,
-            // which is updated on each call. Older notifications then carry the latest payload.
-            var pendingIntent = PendingIntent.GetService(pContext, 0, settingsIntent, PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent);
-
             var messageTitle = userInfo["subject"].ToString();
             var messageText = userInfo["body"].ToString();
 
@@ -569,6 +565,10 @@ namespace TelleLio.AndroidAdmin.Helpers
                     notificationChannel = CHANNEL_APPTS;
                 }
             }
+
+            // The notification id is the request code, so each notification keeps its own
+            // PendingIntent and payload; only a notification that replaces it updates it.
+            var pendingIntent = PendingIntent.GetService(pContext, notificationId, settingsIntent, PendingIntentFlags.OneShot | PendingIntentFlags.UpdateCurrent);
 
             // Below API 26 channels do not exist, so the compat builder sets priority and defaults
             // instead.
