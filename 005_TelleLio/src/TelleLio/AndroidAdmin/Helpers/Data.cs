@@ -219,7 +219,7 @@ namespace TelleLio.AndroidAdmin.Helpers {
             var response = await _handler.GetProfilePhotoFor(_auth, pUserId);
             var ret = response;
             
-            if (ret != null && ret.Success) {
+            if (ret != null && ret.Success && ret.Users.Count > 0) {
 
                 byte[] photo = null;
                 // An empty photo string leaves photo null. Null then means keep whatever photo is

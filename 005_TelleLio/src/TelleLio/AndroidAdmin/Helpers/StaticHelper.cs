@@ -128,7 +128,7 @@ namespace TelleLio.AndroidAdmin.Helpers
                         BIUserReturn r = await handler.GetProfilePhotoFor(pAuth, userId);
                         // Only the first returned user is read, and users with no photo are
                         // skipped without a database write.
-                        if (r != null && r.Success && !String.IsNullOrEmpty(r.Users[0].Photo))
+                        if (r != null && r.Success && r.Users.Any() && !String.IsNullOrEmpty(r.Users[0].Photo))
                         {
                             BIUser user = r.Users[0];
                             var photoByteArr = Convert.FromBase64String(r.Users[0].Photo);
