@@ -170,7 +170,7 @@ namespace TelleLio.AndroidAdmin.Helpers
                     // styling in layouts selects the font.
                     if (view is TextView || (view is Button && !(view is LoadingButton) || view is EditText))
                     {
-                        ((TextView)view).Typeface = ((TextView)view).Typeface.Style == TypefaceStyle.Bold
+                        ((TextView)view).Typeface = ((TextView)view).Typeface != null && ((TextView)view).Typeface.Style == TypefaceStyle.Bold
                             ? subtextFont : textFont;
                         ((TextView)view).TextSize = theme.TextFontSize;
 
