@@ -115,6 +115,7 @@ namespace Java.IO
         public long Length() => System.IO.File.Exists(Path) ? new System.IO.FileInfo(Path).Length : 0;
 
         public bool Mkdir() { System.IO.Directory.CreateDirectory(Path); return true; }
+        public bool Mkdirs() => Mkdir();
 
         public bool CreateNewFile()
         {

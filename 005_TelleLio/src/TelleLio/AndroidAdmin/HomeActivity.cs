@@ -144,11 +144,12 @@ namespace TelleLio.AndroidAdmin
                 {
                     BitmapFactory.Options options = new BitmapFactory.Options();
                     int imageSize = 50;
-                    options.OutHeight = imageSize;
-                    options.OutWidth = imageSize;
+                    options.InJustDecodeBounds = true;
+                    BitmapFactory.DecodeByteArray(user.Photo, 0, user.Photo.Length, options);
                     // The sample size is worked out from a 50 by 50 target, so a large photo is
                     // scaled down while it is decoded.
                     options.InSampleSize = StaticHelper.CalculateInSampleSize(options, imageSize, imageSize);
+                    options.InJustDecodeBounds = false;
 
                     using (Bitmap bitmap = BitmapFactory.DecodeByteArray(user.Photo, 0, user.Photo.Length, options))
                     {
@@ -586,9 +587,9 @@ namespace TelleLio.AndroidAdmin
         public void IvMenuLogo_Click(object sender, EventArgs e)
         {
             // This pops one entry, and only when the back stack is not empty.
-            if (this.FragmentManager.BackStackEntryCount > 0)
+            if (this.SupportFragmentManager.BackStackEntryCount > 0)
             {
-                this.FragmentManager.PopBackStackImmediate();
+                this.SupportFragmentManager.PopBackStackImmediate();
             }
         }
 
@@ -652,6 +653,7 @@ namespace TelleLio.AndroidAdmin
             try
             {
                 File directory = new File(Android.OS.Environment.ExternalStorageDirectory.AbsolutePath, "BookIt");
+                directory.Mkdirs();
                 File file = new File(directory, "LogOutputCsv.csv");
 
                 // Any earlier export is removed, so the file holds only the current log items.

@@ -715,8 +715,10 @@ namespace TelleLio.AndroidAdmin.Adapters
         {
             if (photo != null)
             {
-                var options = new BitmapFactory.Options { OutHeight = 25, OutWidth = 25 };
+                var options = new BitmapFactory.Options { InJustDecodeBounds = true };
+                BitmapFactory.DecodeByteArray(photo, 0, photo.Length, options);
                 options.InSampleSize = StaticHelper.CalculateInSampleSize(options, 25, 25);
+                options.InJustDecodeBounds = false;
                 var bmp = BitmapFactory.DecodeByteArray(photo, 0, photo.Length, options);
                 if (mProfileBitmaps.ContainsKey(pUserId))
                 {
