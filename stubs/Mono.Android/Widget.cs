@@ -520,6 +520,7 @@ namespace Android.Widget
         public View EmptyView { get; set; }
         public virtual int SelectedItemPosition { get; protected set; } = InvalidPosition;
         public int Count => RawAdapter?.Count ?? 0;
+        public int FirstVisiblePosition => 0;
         public int LastVisiblePosition => ChildCount - 1;
 
         internal abstract IAdapter RawAdapter { get; }

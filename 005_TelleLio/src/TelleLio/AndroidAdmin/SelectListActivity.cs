@@ -189,9 +189,9 @@ namespace TelleLio.AndroidAdmin
                     foreach (var position in mMultiSelectPositions.ToList())
                     {
                         // GetChildAt takes a visible-child index, so the stored adapter positions
-                        // line up only while the list is not scrolled.
-                        var childView = mListView.GetChildAt(position);
-                        childView.RemoveSelectedView();
+                        // are offset by the first visible position; rows off screen have no child.
+                        var childView = mListView.GetChildAt(position - mListView.FirstVisiblePosition);
+                        childView?.RemoveSelectedView();
                     }
 
                     // Both lists are rebuilt after the loop, because the loop iterates a copy of
@@ -217,8 +217,8 @@ namespace TelleLio.AndroidAdmin
                     mMultiSelectItems.Remove(itemToRemove);
                     mMultiSelectPositions.Remove(nonePosition);
 
-                    var childView = mListView.GetChildAt(nonePosition);
-                    childView.RemoveSelectedView();
+                    var childView = mListView.GetChildAt(nonePosition - mListView.FirstVisiblePosition);
+                    childView?.RemoveSelectedView();
                 }
 
                 e.View.ShowSelectedView(true);
