@@ -81,11 +81,18 @@ namespace TelleLio.AndroidAdmin
                     // ids are positive.
                     if (auth != null & userIsLoggedIn && auth.IsLoggedIn() && auth.UserId > 0 && auth.CompanyId > 0)
                     {
-                        // Load company and user data
-                        TelleLioApp.CurrentCompany = await DataHelper.GetCompany(auth);
-                        // Both loads finish before navigation, so the home screen starts with
-                        // CurrentCompany and CurrentUser set.
-                        TelleLioApp.CurrentUser = await DataHelper.GetLocalUserData(auth);
+                        try
+                        {
+                            // Load company and user data
+                            TelleLioApp.CurrentCompany = await DataHelper.GetCompany(auth);
+                            // Both loads finish before navigation, so the home screen starts with
+                            // CurrentCompany and CurrentUser set.
+                            TelleLioApp.CurrentUser = await DataHelper.GetLocalUserData(auth);
+                        }
+                        catch (Exception ex)
+                        {
+                            Crashes.TrackError(ex);
+                        }
                     }
 
                     RunOnUiThread(() =>
@@ -105,15 +112,15 @@ namespace TelleLio.AndroidAdmin
                                 // notification JSON extra cannot be read.
                                 foreach (string key in Intent.Extras.KeySet())
                                 {
-                                    // Throws if an extra's value is null.
-                                    data.Add(key, Intent.Extras.Get(key).ToString());
+                                    // A null value is copied as null.
+                                    data.Add(key, Intent.Extras.Get(key)?.ToString());
                                 }
 
                                 try
                                 {
-                                    // A missing notificationData extra gives null, which is passed
-                                    // on unchanged with the fire flag still set.
-                                    var jsonString = Intent.GetStringExtra(NotificationHandlerKeys.notificationData);
+                                    // A missing notificationData extra gives null, so the copied
+                                    // extras are passed on instead.
+                                    var jsonString = Intent.GetStringExtra(NotificationHandlerKeys.notificationData) ?? JsonConvert.SerializeObject(SerializableKVP.ListFromDictionary(data));
                                     intentActivity.PutExtra(NotificationHandlerKeys.fireNotificationAction, true);
                                     intentActivity.PutExtra(NotificationHandlerKeys.notificationData, jsonString);
                                 }
@@ -133,8 +140,15 @@ namespace TelleLio.AndroidAdmin
                     if (auth != null & userIsLoggedIn && auth.IsLoggedIn() && auth.UserId > 0 && auth.CompanyId > 0)
                     {
                         // Runs on the worker thread after the UI hand-off; nothing waits for it,
-                        // so errors here are lost.
-                        await DataHelper.SyncLocalData(auth, true);
+                        // so errors here are only reported.
+                        try
+                        {
+                            await DataHelper.SyncLocalData(auth, true);
+                        }
+                        catch (Exception ex)
+                        {
+                            Crashes.TrackError(ex);
+                        }
                     }
                 });
 
