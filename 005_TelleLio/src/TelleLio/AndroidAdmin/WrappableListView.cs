@@ -16,6 +16,10 @@ namespace TelleLio.AndroidAdmin
         {
         }
 
+        public WrappableListView(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+        }
+
         public WrappableListView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr)
         {
         }
