@@ -53,12 +53,15 @@ namespace TelleLio.AndroidNS.Tests
         [Fact]
         public void AddBusiness_RefusesAWrongIdAndPassword_ThenLinksClarasAccountThere()
         {
-            var output = Device(SignIn.Concat(new[] { "press + Add business", "type etCompanyId 99", "tap btnAdd", "dialog OK", "type etCompanyId 2", "tap btnAdd",
+            var output = Device(SignIn.Concat(new[] { "press + Add business", "type etCompanyId 12a", "tap btnAdd", "dialog OK", "type etCompanyId 99", "tap btnAdd",
+                "dialog OK", "type etCompanyId 2", "tap btnAdd",
                 "type etPassword wrongpass1", "tap btnAdd", "dialog OK", "type etPassword birch123", "tap btnAdd", "screen" }).ToArray());
+            // An id that is not a number is refused like an unknown one.
             Assert.Contains("No business was found with that ID.", Screen(output, 9));
-            Assert.Contains("btnAdd LoadingButton \"Link account\"", Screen(output, 12));
-            Assert.Contains("The password for your account at this business is not correct.", Screen(output, 14));
-            Assert.Contains("tvHomeTitle ThemeTextView \"Birch Lane Salon\"", Screen(output, 18));
+            Assert.Contains("No business was found with that ID.", Screen(output, 12));
+            Assert.Contains("btnAdd LoadingButton \"Link account\"", Screen(output, 15));
+            Assert.Contains("The password for your account at this business is not correct.", Screen(output, 17));
+            Assert.Contains("tvHomeTitle ThemeTextView \"Birch Lane Salon\"", Screen(output, 21));
         }
 
         [Fact]
@@ -102,13 +105,16 @@ namespace TelleLio.AndroidNS.Tests
         [Fact]
         public void PastAppointmentsFromTheMenu_OpenACompletedOne_AndHistoryHoldsOnlyClarasEntries()
         {
-            var output = Device(SignIn.Concat(new[] { "tap ivMenuLogo", "press My appointments", "item lvItems 0", "back", "tap ivMenuLogo", "press History", "screen" }).ToArray());
+            var output = Device(SignIn.Concat(new[] { "tap ivMenuLogo", "press My appointments", "item lvItems 0", "back", "tap ivMenuLogo", "press History", "screen",
+                "tap ivMenuLogo", "item lvMainMenu 0", "back" }).ToArray());
             var detail = Screen(output, 9);
             Assert.Contains("tvPageStatus ThemeTextView \"Completed\"", detail);
             Assert.Contains("tvWhatDetail ThemeTextView \"Brow Shaping\"", detail);
             var history = Screen(output, 13);
             Assert.Contains("Appointment completed by Anna Lee", history);
             Assert.DoesNotContain("Grace Wong", history);
+            // Home from the menu starts the page stack again, so Back leaves the app instead of reopening History.
+            Assert.Contains("== (no activity)", Screen(output, 16));
         }
     }
 }

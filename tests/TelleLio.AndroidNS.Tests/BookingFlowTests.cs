@@ -137,6 +137,8 @@ namespace TelleLio.AndroidNS.Tests
             Assert.Contains("tvRowText ThemeTextView \"In-App Consultation: Sports Massage\"", home[0]);
             Assert.Contains("== AppConsultContainerActivity", home[1]);
             Assert.Contains("tvLocation ThemeTextView \"at Downtown", home[1]);
+            // The consultation waits for the business's approval, so it cannot be booked yet.
+            Assert.Contains("btnBook LoadingButton \"Submit\" (disabled)", home[1]);
         }
     }
 }

@@ -61,13 +61,15 @@ namespace TelleLio.AndroidNS.Tests
         public void BookingAServiceThatNeedsAFormEmbedsItInTheReviewAndBooksOnceItIsSubmitted()
         {
             var screens = Run(out var commands, out _, "tap tabAppointments", "tap btnBookAppointment", "item lvCategories 0", "item lvItems 0",
-                "item lvAWLocations 0", "item lvAWStaffSelector 2", "tap ivNextDay", "item lvTimes 2", "tap cbAgreeToPolicy", "script validation true",
-                "tap btnBook", "script submitted");
+                "item lvAWLocations 0", "item lvAWStaffSelector 2", "tap ivNextDay", "item lvTimes 2", "tap cbAgreeToPolicy", "script resize 612.5",
+                "script validation true", "tap btnBook", "script submitted");
             Assert.Contains("tvWhatDetail ThemeTextView \"Brow Shaping\"", After(screens, commands, "item lvTimes 2"));
             // With the cancellation policy agreed to, the form still holds the booking until its page reports it valid.
             var review = After(screens, commands, "tap cbAgreeToPolicy");
             Assert.Contains("-- web:", review);
             Assert.Contains("btnBook LoadingButton \"Book\" (disabled)", review);
+            // The form's page reports its height in CSS pixels, which may be fractional.
+            Assert.Contains("btnBook LoadingButton \"Book\" (disabled)", After(screens, commands, "script resize 612.5"));
             Assert.Contains("btnBook LoadingButton \"Book\"\n", After(screens, commands, "script validation true"));
             Assert.Contains("tvResultMessage ThemeTextView \"Your appointment is booked.\"", After(screens, commands, "script submitted"));
         }
