@@ -12,7 +12,7 @@ namespace SharedCore.Helpers
 {
     public static partial class DataHelper
     {
-#if SHAREDCORE_REPEAT // 005 DataHelper.3.cs / DataHelper.6.cs hold them
+#if SHAREDCORE_REPEAT // 005 DataHelper.Entities.cs / DataHelper.Lists.cs hold them
 		/// <summary>
 		/// Returns an empty list, never null, when the query yields null.
 		/// </summary>
@@ -60,7 +60,7 @@ namespace SharedCore.Helpers
 
             return Itineraries;
         }
-#if SHAREDCORE_REPEAT // 005 DataHelper.3.cs / DataHelper.6.cs hold them
+#if SHAREDCORE_REPEAT // 005 DataHelper.Entities.cs / DataHelper.Lists.cs hold them
         public async static Task<List<APPPaymentMethod>> GetPaymentMethods(LocalAuth pAuth)
         {
             List<APPPaymentMethod> pmInDB = new List<APPPaymentMethod>();

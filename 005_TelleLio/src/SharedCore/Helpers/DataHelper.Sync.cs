@@ -377,7 +377,7 @@ namespace SharedCore.Helpers
             return rvalue;
         }
 
-#if SHAREDCORE_REPEAT // the merged build takes the fuller copy in DataHelper.4.cs / DataHelper.5.cs
+#if SHAREDCORE_REPEAT // the merged build takes the fuller copy in DataHelper.Company.cs / DataHelper.LocalCache.cs
         public static async Task<APPAddress> GetCompanyAddress(long pCompanyId)
         {
             APPAddress rvalue = null;
@@ -594,7 +594,7 @@ namespace SharedCore.Helpers
         #region User Profile
 
         #region Downloads
-#if SHAREDCORE_REPEAT // the merged build takes the fuller copy in DataHelper.4.cs / DataHelper.5.cs
+#if SHAREDCORE_REPEAT // the merged build takes the fuller copy in DataHelper.Company.cs / DataHelper.LocalCache.cs
         public static async Task DownloadMyUserProfile(LocalAuth auth)
         {
             try

@@ -46,7 +46,7 @@ namespace SharedCore.Helpers
             return ret;
         }
 
-#if SHAREDCORE_REPEAT // 005 DataHelper.2.cs holds it
+#if SHAREDCORE_REPEAT // 005 DataHelper.Sync.cs holds it
         /// <summary>
         /// Local-only variant that never downloads: it returns null when the company is not stored
         /// locally or when reading throws.

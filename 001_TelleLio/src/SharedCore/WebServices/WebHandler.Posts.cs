@@ -16,7 +16,7 @@ namespace SharedCore.WebServices
 {
     public partial class WebHandler
     {
-#if SHAREDCORE_REPEAT // the merged build takes these from 005 WebHandler.3.cs; only CheckPromoCode is built from this file
+#if SHAREDCORE_REPEAT // the merged build takes these from 005 WebHandler.Posts.cs; only CheckPromoCode is built from this file
         /// <summary>
         /// Charges for a post and returns the server's reply. If the call fails or the reply can't
         /// be parsed, it returns an empty BIPostReturn, so the caller must check its fields instead
@@ -442,7 +442,7 @@ namespace SharedCore.WebServices
             return ret;
         }
 
-#if SHAREDCORE_REPEAT // the merged build takes these from 005 WebHandler.3.cs / WebHandler_Appointment.cs
+#if SHAREDCORE_REPEAT // the merged build takes these from 005 WebHandler.Posts.cs / WebHandler_Appointment.cs
         /// <summary>
         /// Lists all services for the company using a hand-built JSON request.
         /// </summary>

@@ -18,7 +18,7 @@ namespace SharedCore.Helpers
 {
     public static partial class DataHelper
     {
-#if SHAREDCORE_REPEAT // 005 DataHelper.3.cs holds it
+#if SHAREDCORE_REPEAT // 005 DataHelper.Entities.cs holds it
         /// <summary>
         /// Loads the non-customer users of pAuth's company from the local store. If nothing
         /// matches, it downloads the staff and reads the store once more. Errors are logged, and
