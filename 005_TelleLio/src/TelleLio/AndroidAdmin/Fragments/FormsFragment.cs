@@ -484,7 +484,7 @@ namespace TelleLio.AndroidAdmin.Fragments
                         c.PutExtra("answerId", pForm.AnswerId.Value);
                         ((BaseActivity)mActivity).ReplaceCurrentIntent(c);
 
-                        mActivity.StartActivityForResult(i, 101);
+                        mActivity.StartActivityForResult(i, BaseActivity.RESULT_FORM_PDF_DIR);
                     });
                 }
 
