@@ -176,7 +176,7 @@ namespace TelleLio.AndroidNS.fragments
                 if (category.IsPackageCategory)
                 {
                     bundle.PutLong("locationId", mSelectedLocation != null ? mSelectedLocation.LocationId : 0);
-                    activity.SetCurrentPage(9, bundle);
+                    activity.SetCurrentPage(NavigationHelper.PAGE_PACKAGES, bundle);
                 }
                 else
                 {
@@ -188,7 +188,7 @@ namespace TelleLio.AndroidNS.fragments
                     {
                         bundle.PutString("categoryId", category.Id.ToString());
                     }
-                    activity.SetCurrentPage(8, bundle);
+                    activity.SetCurrentPage(NavigationHelper.PAGE_SERVICES, bundle);
                 }
             }
         }
