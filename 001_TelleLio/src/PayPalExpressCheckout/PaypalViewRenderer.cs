@@ -48,7 +48,7 @@ namespace PayPalExpressCheckout
             {
                 if (mParentActivity is Android.Support.V7.App.AppCompatActivity)
                 {
-                    ((Android.Support.V4.App.FragmentActivity)((Android.Support.V7.App.AppCompatActivity)mParentActivity)).SupportFragmentManager.PopBackStack();
+                    ((Android.Support.V7.App.AppCompatActivity)mParentActivity).SupportFragmentManager.PopBackStack();
                 }
                 // Sender is handed back unchanged so the caller can match the result to its
                 // request.
@@ -65,7 +65,7 @@ namespace PayPalExpressCheckout
             {
                 if (mParentActivity is Android.Support.V7.App.AppCompatActivity)
                 {
-                    ((Android.Support.V4.App.FragmentActivity)((Android.Support.V7.App.AppCompatActivity)mParentActivity)).SupportFragmentManager.PopBackStack();
+                    ((Android.Support.V7.App.AppCompatActivity)mParentActivity).SupportFragmentManager.PopBackStack();
                 }
                 mResultDelegate.Error(error);
             }
@@ -79,7 +79,7 @@ namespace PayPalExpressCheckout
             {
                 if (mParentActivity is Android.Support.V7.App.AppCompatActivity)
                 {
-                    ((Android.Support.V4.App.FragmentActivity)((Android.Support.V7.App.AppCompatActivity)mParentActivity)).SupportFragmentManager.PopBackStack();
+                    ((Android.Support.V7.App.AppCompatActivity)mParentActivity).SupportFragmentManager.PopBackStack();
                 }
                 mResultDelegate.Cancelled();
             }

@@ -322,7 +322,7 @@ namespace TelleLio.AndroidAdmin
                         // The notification payload is a JSON list of key/value pairs, turned into
                         // a dictionary for the handler. Parse or handling errors are logged and
                         // never rethrown.
-                        string notificationDataJSON = (string)this.Intent.GetStringExtra(NotificationHandlerKeys.notificationData);
+                        string notificationDataJSON = this.Intent.GetStringExtra(NotificationHandlerKeys.notificationData);
                         List<SerializableKVP> notificationData = Newtonsoft.Json.JsonConvert.DeserializeObject<List<SerializableKVP>>(notificationDataJSON);
                         Dictionary<string, string> faoModel = SerializableKVP.ToDictionary(notificationData);
 

@@ -18,10 +18,10 @@ namespace TelleLio.AndroidAdmin
 		{
     		try
 			{
-				ViewGroup parent = (ViewGroup)(pView.Parent as ViewGroup);
+				ViewGroup parent = pView.Parent as ViewGroup;
 				if (pView.Parent is SwipeRefreshLayout)
 				{
-					parent = (ViewGroup)(pView.Parent.Parent as ViewGroup);
+					parent = pView.Parent.Parent as ViewGroup;
 				}
 
 				if (parent.FindViewById<LinearLayout>(Resource.Id.llListEmptyMsg) == null)
@@ -62,10 +62,10 @@ namespace TelleLio.AndroidAdmin
     		try
 			{
 				pView.EmptyView = null;
-				ViewGroup parent = (ViewGroup)(pView.Parent as ViewGroup);
+				ViewGroup parent = pView.Parent as ViewGroup;
 				if (pView.Parent is SwipeRefreshLayout)
 				{
-					parent = (ViewGroup)(pView.Parent.Parent as ViewGroup);
+					parent = pView.Parent.Parent as ViewGroup;
 				}
 
 				if (parent.FindViewById<LinearLayout>(Resource.Id.llListEmptyMsg) != null)

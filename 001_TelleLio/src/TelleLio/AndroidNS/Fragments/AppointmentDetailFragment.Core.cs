@@ -387,7 +387,7 @@ namespace TelleLio.AndroidNS.fragments
                 foreach (var item in pItems.ToList())
                 {
                     var ret = await handler.PayForAppointment(BookItApp.Auth, item.AppointmentId,
-                        (long)(byPayPal ? PaymentType.PayPal : PaymentType.Stripe), byPayPal ? "" : mPaymentSelected.CardId,
+                        (byPayPal ? PaymentType.PayPal : PaymentType.Stripe), byPayPal ? "" : mPaymentSelected.CardId,
                         pPaypalPaymentId, pPaypalPayerId, IsDepositBeingPaid(item));
                     if (ret == null || !ret.Success || ret.Appointments.Count == 0)
                     {
@@ -429,7 +429,7 @@ namespace TelleLio.AndroidNS.fragments
                 var handler = new WebHandler();
                 var appt = mAppointments.First();
                 var ret = await handler.PayForCancel(BookItApp.Auth, appt.AppointmentId,
-                    (long)(byPayPal ? PaymentType.PayPal : PaymentType.Stripe), byPayPal ? "" : mPaymentSelected?.CardId,
+                    (byPayPal ? PaymentType.PayPal : PaymentType.Stripe), byPayPal ? "" : mPaymentSelected?.CardId,
                     pPaypalPaymentId, pPaypalPayerId);
 
                 mActivity.RunOnUiThread(() => ShowCancelled(appt, ret, AppLocalization.Labels.pay_paymentFailed));

@@ -313,7 +313,7 @@ namespace TelleLio.AndroidNS.fragments
                 {
                     HideLoading();
                     var dateTimeFragment = new AWDateTimeFragment(this);
-                    var transaction = ((FragmentActivity)mActivity).SupportFragmentManager.BeginTransaction();
+                    var transaction = mActivity.SupportFragmentManager.BeginTransaction();
                     transaction.Replace(Resource.Id.flWizardContainer, dateTimeFragment, "ReselectAvailability");
                     transaction.AddToBackStack("reselectAvailabilityFragment");
                     transaction.Commit();

@@ -134,7 +134,7 @@ namespace TelleLio.AndroidNS.fragments
                     {
                         this.mBtnPay.Visibility = ViewStates.Visible;
                     }
-                    else if (this.mAppointments.First().IsPaymentComplete || this.mPricingAdapter.GetTotalBalance() == 0M || this.mAppointments.First().Status != (long)AppointmentStatus.AwaitingPayment)
+                    else if (this.mAppointments.First().IsPaymentComplete || this.mPricingAdapter.GetTotalBalance() == 0M || this.mAppointments.First().Status != AppointmentStatus.AwaitingPayment)
                     {
                         this.mBtnPay.Visibility = ViewStates.Gone;
                     }
@@ -143,7 +143,7 @@ namespace TelleLio.AndroidNS.fragments
                         this.mBtnPay.Visibility = ViewStates.Gone;
                     }
 
-                    if (this.mAppointments.First().Status == (long)AppointmentStatus.PendingApproval)
+                    if (this.mAppointments.First().Status == AppointmentStatus.PendingApproval)
                     {
                         shouldShowChatTab = true;
                         this.mllOpenButtons.Visibility = ViewStates.Gone;
@@ -164,10 +164,10 @@ namespace TelleLio.AndroidNS.fragments
                             }
                         }
                     }
-                    else if (this.mAppointments.First().Status == (long)AppointmentStatus.Pending || this.mAppointments.First().Status == (long)AppointmentStatus.DelinquentPending)
+                    else if (this.mAppointments.First().Status == AppointmentStatus.Pending || this.mAppointments.First().Status == AppointmentStatus.DelinquentPending)
                     {
                         // Of the pending states, only DelinquentPending gets the chat tab.
-                        shouldShowChatTab = this.mAppointments.First().Status == (long)AppointmentStatus.DelinquentPending;
+                        shouldShowChatTab = this.mAppointments.First().Status == AppointmentStatus.DelinquentPending;
                         this.mllOpenButtons.Visibility = ViewStates.Visible;
 
                         this.mtvPageStatus.Visibility = ViewStates.Visible;
@@ -177,7 +177,7 @@ namespace TelleLio.AndroidNS.fragments
                     else
                     {
                         shouldShowChatTab = true;
-                        if (this.mAppointments.First().Status == (long)AppointmentStatus.ClientCompleted || this.mAppointments.First().Status == (long)AppointmentStatus.ClientCancelled)
+                        if (this.mAppointments.First().Status == AppointmentStatus.ClientCompleted || this.mAppointments.First().Status == AppointmentStatus.ClientCancelled)
                         {
                             // Closed appointments still show the chat tab, but sending is
                             // disabled.
@@ -196,14 +196,14 @@ namespace TelleLio.AndroidNS.fragments
                             // Cancelled appointments can never be reviewed. Once review is hidden,
                             // book-again becomes primary even if it was hidden above for companies
                             // without client booking.
-                            if (this.mAppointments.First().IsReviewed || this.mAppointments.First().Status == (long)AppointmentStatus.ClientCancelled)
+                            if (this.mAppointments.First().IsReviewed || this.mAppointments.First().Status == AppointmentStatus.ClientCancelled)
                             {
                                 this.mBtnReviewAppt.Visibility = ViewStates.Gone;
                                 this.mBtnBookAgain.IsPrimary = true;
                                 this.mBtnReviewAppt.IsPrimary = false;
                             }
 
-                            if (this.mAppointments.First().Status == (long)AppointmentStatus.ClientCompleted)
+                            if (this.mAppointments.First().Status == AppointmentStatus.ClientCompleted)
                             {
                                 this.mBtnAftercare.Visibility = string.IsNullOrEmpty(this.mAppointments.First().AftercareMessage) ? ViewStates.Gone : ViewStates.Visible;
                                 this.mtvPageStatus.Visibility = ViewStates.Visible;
@@ -234,7 +234,7 @@ namespace TelleLio.AndroidNS.fragments
                                     this.mllRatingContainer.Visibility = ViewStates.Visible;
                                 }
                             }
-                            else if (this.mAppointments.First().Status == (long)AppointmentStatus.ClientCancelled)
+                            else if (this.mAppointments.First().Status == AppointmentStatus.ClientCancelled)
                             {
                                 this.mtvPageStatus.Visibility = ViewStates.Visible;
                                 this.mtvPageStatus.SetBackgroundColor(theme.BGError);
@@ -296,7 +296,7 @@ namespace TelleLio.AndroidNS.fragments
                     // This runs after the status branches, so for a delinquent open appointment
                     // this payment banner replaces the pending or review banner set above.
                     // Completed and cancelled appointments keep their own banner.
-                    if (this.mAppointments.First().IsDelinquent && (this.mAppointments.First().Status != (long)AppointmentStatus.ClientCompleted && this.mAppointments.First().Status != (long)AppointmentStatus.ClientCancelled))
+                    if (this.mAppointments.First().IsDelinquent && (this.mAppointments.First().Status != AppointmentStatus.ClientCompleted && this.mAppointments.First().Status != AppointmentStatus.ClientCancelled))
                     {
                         this.mtvPageStatus.Visibility = ViewStates.Visible;
                         this.mtvPageStatus.SetBackgroundColor(theme.BGError);
