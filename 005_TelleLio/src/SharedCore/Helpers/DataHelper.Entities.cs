@@ -240,9 +240,7 @@ namespace SharedCore.Helpers
                 SyncLastLocalUpdate(BIAppAreas.Packages, pAuth);
             }
 
-            List<APPPackage> packageList = await GetPackages(pAuth);
-
-            return packageList;
+            return await GetPackages(pAuth);
         }
 
         public static async Task<List<APPPackage>> GetPackages(LocalAuth auth)
@@ -354,9 +352,7 @@ namespace SharedCore.Helpers
             }
 
 
-            List<APPUserPackages> uPackages = await GetMyPackages(pAuth);
-
-            return uPackages;
+            return await GetMyPackages(pAuth);
         }
 
 
@@ -500,9 +496,7 @@ namespace SharedCore.Helpers
 
             }
 
-            List<APPActivityHistory> history = await GetActivityHistory(auth);
-
-            return history;
+            return await GetActivityHistory(auth);
         }
 
         public static async Task<List<APPActivityHistory>> GetActivityHistory(LocalAuth auth, string pType = "")
@@ -542,10 +536,7 @@ namespace SharedCore.Helpers
                 };
             }
 
-            List<APPLoyaltyTier> tiers = await GetSavedLoyaltyTiers(auth);
-
-
-            return tiers;
+            return await GetSavedLoyaltyTiers(auth);
         }
 
         public static async Task<List<APPLoyaltyTier>> GetSavedLoyaltyTiers(LocalAuth auth)

@@ -315,8 +315,7 @@ namespace SharedCore.Helpers
             if (body == null)
             {
                 //if the call to download did not succeed, then get from the local storage.
-                var localBody = await GetLocalCompanyData(auth);
-                return localBody;
+                return await GetLocalCompanyData(auth);
             }
             else
             {
@@ -968,8 +967,7 @@ namespace SharedCore.Helpers
 
             // The result always comes from local storage. When the download fails, the caller
             // still gets the previously cached services instead of an empty set.
-            var rvalue = await GetCategorizedServices(auth);
-            return rvalue;
+            return await GetCategorizedServices(auth);
         }
 
         /// <summary>
