@@ -106,12 +106,12 @@ namespace SharedCore.Helpers
             {
                 if (ret.Success)
                 {
-                    List<BIPackage> services = ret.Packages;
+                    List<BIPackage> packages = ret.Packages;
 
                     APPPackageService pService = await APPPackageService.NewService();
                     // The local package table for the company is only replaced when the server
                     // reports success. Otherwise the previous local copy is returned unchanged.
-                    await pService.UpdateCompanyPackages(services, pAuth.CompanyId);
+                    await pService.UpdateCompanyPackages(packages, pAuth.CompanyId);
                     SyncLastLocalUpdate(BIAppAreas.Packages, pAuth);
                 }
             }

@@ -232,10 +232,10 @@ namespace SharedCore.Helpers
             BIPackageReturn ret = await handler.GetPackages(pAuth);
             if (ret != null && ret.Success)
             {
-                List<BIPackage> services = ret.Packages;
+                List<BIPackage> packages = ret.Packages;
 
                 APPPackageService svc = await APPPackageService.NewService();
-                await svc.UpdateCompanyPackages(services, pAuth.CompanyId);
+                await svc.UpdateCompanyPackages(packages, pAuth.CompanyId);
 
                 SyncLastLocalUpdate(BIAppAreas.Packages, pAuth);
             }
@@ -256,10 +256,10 @@ namespace SharedCore.Helpers
                 APPPackageService svc = await APPPackageService.NewService();
 
 
-                List<APPPackage> services = await svc.GetAll();
-                if (services != null)
+                List<APPPackage> packages = await svc.GetAll();
+                if (packages != null)
                 {
-                    items = services.Where(x => x.Deactivated == false).OrderBy(x => x.Name).ToList();
+                    items = packages.Where(x => x.Deactivated == false).OrderBy(x => x.Name).ToList();
                 }
             }
             catch (Exception ex)
