@@ -41,8 +41,8 @@ namespace SharedCore.DataServices.Implementation
                         var rService = new APPService(svc);
                         // Links the service to every stored company location whose id appears in
                         // the server's LocationIds. An empty LocationIds list gives no links.
-                        var localService = await d_actcompanyLocations.Get<APPCompanyLocation>(x => svc.LocationIds.Contains(x.LocationId), null, true);
-                        rService.Locations = localService;
+                        var serviceLocations = await d_actcompanyLocations.Get<APPCompanyLocation>(x => svc.LocationIds.Contains(x.LocationId), null, true);
+                        rService.Locations = serviceLocations;
                         var serviceCategory = await d_actservicecat.GetById(svc.ServiceCategoryId);
                         // The children are saved with the service, so Locations must be set before
                         // this call.
