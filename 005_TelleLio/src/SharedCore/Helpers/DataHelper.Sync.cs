@@ -403,10 +403,10 @@ namespace SharedCore.Helpers
                 // missing or unreadable, so this check covers both "no file" and "read failed".
                 if (!String.IsNullOrEmpty(cstr))
                 {
-                    BICountryReturn bicr = JsonConvert.DeserializeObject<BICountryReturn>(cstr);
-                    if (bicr != null)
+                    BICountryReturn cached = JsonConvert.DeserializeObject<BICountryReturn>(cstr);
+                    if (cached != null)
                     {
-                        rvalue = bicr;
+                        rvalue = cached;
                         //if local is 0, download for new or if it got corrupt
                         if (rvalue.Countries.Count < 1)
                         {
@@ -471,10 +471,10 @@ namespace SharedCore.Helpers
                 string cstr = GetSerializedFromFile("lannenix_genders.txt");
                 if (!String.IsNullOrEmpty(cstr))
                 {
-                    BIGenderReturn bicr = JsonConvert.DeserializeObject<BIGenderReturn>(cstr);
-                    if (bicr != null)
+                    BIGenderReturn cached = JsonConvert.DeserializeObject<BIGenderReturn>(cstr);
+                    if (cached != null)
                     {
-                        localReturn = bicr;
+                        localReturn = cached;
                         if (localReturn.Genders.Count > 0)
                         {
                             rvalue = localReturn.Genders;
@@ -541,10 +541,10 @@ namespace SharedCore.Helpers
                 string cstr = GetSerializedFromFile("lannenix_staff_genders.txt");
                 if (!String.IsNullOrEmpty(cstr))
                 {
-                    BIGenderReturn bicr = JsonConvert.DeserializeObject<BIGenderReturn>(cstr);
-                    if (bicr != null)
+                    BIGenderReturn cached = JsonConvert.DeserializeObject<BIGenderReturn>(cstr);
+                    if (cached != null)
                     {
-                        localReturn = bicr;
+                        localReturn = cached;
                         if (localReturn.Genders.Count > 0)
                         {
                             rvalue = localReturn.Genders;
