@@ -602,8 +602,8 @@ namespace SharedCore.Helpers
 
                 // The reply wraps the user; a missing wrapper or missing user leaves local storage
                 // and the current user untouched.
-                BICompanyJoinBodyReturn compJoinpre = await tWeb.MyUserAndProfile(auth);
-                BIUserReturn body = (compJoinpre != null ? compJoinpre.UserReturn : null);
+                BICompanyJoinBodyReturn userAndProfile = await tWeb.MyUserAndProfile(auth);
+                BIUserReturn body = (userAndProfile != null ? userAndProfile.UserReturn : null);
 
                 if (body != null)
                 {
