@@ -324,9 +324,9 @@ namespace TelleLio.AndroidAdmin
                         // never rethrown.
                         string notificationDataJSON = this.Intent.GetStringExtra(NotificationHandlerKeys.notificationData);
                         List<SerializableKVP> notificationData = Newtonsoft.Json.JsonConvert.DeserializeObject<List<SerializableKVP>>(notificationDataJSON);
-                        Dictionary<string, string> faoModel = SerializableKVP.ToDictionary(notificationData);
+                        Dictionary<string, string> notificationValues = SerializableKVP.ToDictionary(notificationData);
 
-                        NotificationHelper.TryHandleNotification(this, faoModel);
+                        NotificationHelper.TryHandleNotification(this, notificationValues);
                     }
                     catch (Exception e)
                     {
