@@ -731,9 +731,9 @@ namespace TelleLio.AndroidNS
                     else
                     {
                         string tip = mTotalTip.GetCurrency();
-                        var yeah = new AlertDialog.Builder(this).Create();
-                        yeah.SetTitle(string.Format(Labels.appt_tipAmount, tip));
-                        yeah.SetMessage(string.Format(Messages.appt_tip_prompt, tip, mApptStaffName, SharedCore.Helpers.StringFormatHelper.GetFullDate(mApptDate)));
+                        var tipDialog = new AlertDialog.Builder(this).Create();
+                        tipDialog.SetTitle(string.Format(Labels.appt_tipAmount, tip));
+                        tipDialog.SetMessage(string.Format(Messages.appt_tip_prompt, tip, mApptStaffName, SharedCore.Helpers.StringFormatHelper.GetFullDate(mApptDate)));
                         string payText = Labels.pay_paypalCheckout;
 
                         // Only card methods show their last four digits. Any other type is
@@ -744,7 +744,7 @@ namespace TelleLio.AndroidNS
                         }
                         string yesText = string.Format(Labels.common_yes_payWith, payText);
 
-                        yeah.SetButton(yesText, (c, ev) =>
+                        tipDialog.SetButton(yesText, (c, ev) =>
                         {
                             if (mPaymentSelected.Type == PaymentType.Stripe)
                             {
@@ -759,18 +759,18 @@ namespace TelleLio.AndroidNS
                         // because the picker lists cards.
                         if (TelleLioApp.CurrentCompany != null && TelleLioApp.CurrentCompany.IsCardPaymentEnabled)
                         {
-                            yeah.SetButton2(Labels.common_selectDifferentPaymentM, (c, ev) =>
+                            tipDialog.SetButton2(Labels.common_selectDifferentPaymentM, (c, ev) =>
                             {
                                 Intent intent = new Intent(this, typeof(PaymentMethodsActivity));
                                 intent.PutExtra("isForSelection", true);
                                 StartActivityForResult(intent, RESULT_SELECT_PAYMENT);
                             });
                         }
-                        yeah.SetButton3(Labels.common_cancelBtn, (c, ev) =>
+                        tipDialog.SetButton3(Labels.common_cancelBtn, (c, ev) =>
                         {
 
                         });
-                        yeah.Show();
+                        tipDialog.Show();
                     }
                     
                 });
