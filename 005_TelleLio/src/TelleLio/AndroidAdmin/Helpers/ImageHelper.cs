@@ -21,8 +21,8 @@ namespace TelleLio.AndroidAdmin.Helpers
 
         public static Drawable convertToDrawable(string base64Str)
         {
-            var cool = Base64.Decode(base64Str, 0);
-            return new BitmapDrawable(BitmapFactory.DecodeByteArray(cool, 0, cool.Length));
+            var decodedBytes = Base64.Decode(base64Str, 0);
+            return new BitmapDrawable(BitmapFactory.DecodeByteArray(decodedBytes, 0, decodedBytes.Length));
         }
 
         public static string convert(Bitmap bitmap)
