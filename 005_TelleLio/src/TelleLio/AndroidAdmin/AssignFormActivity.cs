@@ -307,31 +307,31 @@ namespace TelleLio.AndroidAdmin
 
             string strEmpty = pEmptyText;
 
-            var spanArce = new SpannableStringBuilder();
+            var builder = new SpannableStringBuilder();
 
-            var strArce = new SpannableString(pEmptyText);
-            strArce.SetSpan(new ForegroundColorSpan(Color.LightGray), 0, strArce.Length(), 0);
-            strArce.SetSpan(new CustomTypefaceSpan(TelleLioApp.Theme.TextFont), 0, strArce.Length(), 0);
-            strArce.SetSpan(new UnderlineSpan(), 0, strArce.Length(), 0);
+            var labelText = new SpannableString(pEmptyText);
+            labelText.SetSpan(new ForegroundColorSpan(Color.LightGray), 0, labelText.Length(), 0);
+            labelText.SetSpan(new CustomTypefaceSpan(TelleLioApp.Theme.TextFont), 0, labelText.Length(), 0);
+            labelText.SetSpan(new UnderlineSpan(), 0, labelText.Length(), 0);
 
-            spanArce.Append(strArce);
+            builder.Append(labelText);
 
-            pLabel.TextFormatted = spanArce;
+            pLabel.TextFormatted = builder;
         }
 
         //Set the label with the selected value - remove indicator image and underline.
         void SetLabelToFilled(ThemeTextView pLabel, ImageView pindicator)
         {
-            var spanArce = new SpannableStringBuilder();
+            var builder = new SpannableStringBuilder();
 
-            var strArce = new SpannableString(pLabel.Text);
-            strArce.SetSpan(new ForegroundColorSpan(Color.Black), 0, strArce.Length(), 0);
-            strArce.SetSpan(new CustomTypefaceSpan(TelleLioApp.Theme.TextFont), 0, strArce.Length(), 0);
-            strArce.SetSpan(new UnderlineSpan(), 0, strArce.Length(), 0);
+            var labelText = new SpannableString(pLabel.Text);
+            labelText.SetSpan(new ForegroundColorSpan(Color.Black), 0, labelText.Length(), 0);
+            labelText.SetSpan(new CustomTypefaceSpan(TelleLioApp.Theme.TextFont), 0, labelText.Length(), 0);
+            labelText.SetSpan(new UnderlineSpan(), 0, labelText.Length(), 0);
 
-            spanArce.Append(strArce);
+            builder.Append(labelText);
 
-            pLabel.TextFormatted = spanArce;
+            pLabel.TextFormatted = builder;
             pindicator.Visibility = ViewStates.Invisible;
         }
 
