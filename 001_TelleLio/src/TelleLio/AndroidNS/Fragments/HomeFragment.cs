@@ -1487,10 +1487,10 @@ namespace TelleLio.AndroidNS.fragments
                 // Items whose status code is "N", after trimming spaces, get no card.
                 foreach (var r in pItems.Where(r => r.CurrentStatusCode.Trim() != "N"))
                 {
-                    var llVSInJ = (ViewGroup)LayoutInflater.From(mActivity).Inflate(Resource.Layout.card_vehicle_status, null);
-                    var vsView = new VehicleStatusView(llVSInJ);
+                    var vehicleStatusCard = (ViewGroup)LayoutInflater.From(mActivity).Inflate(Resource.Layout.card_vehicle_status, null);
+                    var vsView = new VehicleStatusView(vehicleStatusCard);
                     vsView.SetContent((BaseActivity)mActivity, r, false);
-                    llVehicleStatus.AddView(llVSInJ);
+                    llVehicleStatus.AddView(vehicleStatusCard);
                 }
             }
         }
