@@ -92,14 +92,7 @@ namespace TelleLio.AndroidNS.fragments
             }
 
             // This call is not awaited, so the view is returned while the load is still running.
-            GetPaymentMethods().ContinueWith(t =>
-            {
-                Android.Util.Log.Error("PaymentMethodsFragment", t.Exception.ToString());
-                if (Activity != null)
-                {
-                    HideLoading();
-                }
-            }, CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, TaskScheduler.FromCurrentSynchronizationContext());
+            StartLoadingPaymentMethods();
 
             var srlRefresh = view.FindViewById<SwipeRefreshLayout>(Resource.Id.srlPaymentMethods);
             // The spinner is cleared only after the reload has finished, because the handler
@@ -136,14 +129,7 @@ namespace TelleLio.AndroidNS.fragments
             base.OnResume();
             // The list reloads on every resume, so a card added in the add-card activity shows up
             // on return. The first resume repeats the load started in OnCreateView.
-            GetPaymentMethods().ContinueWith(t =>
-            {
-                Android.Util.Log.Error("PaymentMethodsFragment", t.Exception.ToString());
-                if (Activity != null)
-                {
-                    HideLoading();
-                }
-            }, CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, TaskScheduler.FromCurrentSynchronizationContext());
+            StartLoadingPaymentMethods();
         }
         #endregion
 
@@ -220,6 +206,21 @@ namespace TelleLio.AndroidNS.fragments
             });
         }
 
+
+        /// <summary>
+        /// Starts a load that is not awaited; a failure is logged and its loading dialog closed.
+        /// </summary>
+        private void StartLoadingPaymentMethods()
+        {
+            GetPaymentMethods().ContinueWith(t =>
+            {
+                Android.Util.Log.Error("PaymentMethodsFragment", t.Exception.ToString());
+                if (Activity != null)
+                {
+                    HideLoading();
+                }
+            }, CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, TaskScheduler.FromCurrentSynchronizationContext());
+        }
 
         public void ShowLoading()
         {

@@ -119,24 +119,7 @@ namespace TelleLio.AndroidAdmin.Fragments
                     // favourites.
                     long categoryId = JsonConvert.DeserializeObject<long>(Arguments.GetString("categoryId"));
                     mCategoryId = categoryId;
-
-                    var serviceService = await APPServiceService.NewService();
-                    var userService = await APPUserService.NewService();
-
-                    var user = await userService.GetWithChildren(TelleLioApp.Auth.UserId);
-                    var storedServices = await serviceService.GetAllWithChildren(x => x.CompanyId == TelleLioApp.Auth.CompanyId);
-                    if (categoryId == 0)
-                    {
-                        // Every service shown here is a favourite, so IsFavorite is set to true
-                        // outright.
-                        mServices = storedServices.Where(x => user.FavoriteServices.Any(s => x.ServiceId == s.ServiceId)).Select(c => { c.IsFavorite = true; return c; }).ToList();
-                    }
-                    else
-                    {
-                        // Favourite state is set on each service object as the query is
-                        // enumerated, so it changes the returned instances.
-                        mServices = storedServices.Where(x => x.ServiceCategoryId == categoryId).Select(c => { c.IsFavorite = user.FavoriteServices.Any(x => x.ServiceId == c.ServiceId); return c; }).ToList();
-                    }
+                    await ReloadServices();
 
                     mActivity.RunOnUiThread(() =>
                     {
@@ -246,10 +229,14 @@ namespace TelleLio.AndroidAdmin.Fragments
             var storedServices = await serviceService.GetAllWithChildren(x => x.CompanyId == TelleLioApp.Auth.CompanyId);
             if (mCategoryId == 0)
             {
+                // Every service shown here is a favourite, so IsFavorite is set to true
+                // outright.
                 mServices = storedServices.Where(x => user.FavoriteServices.Any(s => x.ServiceId == s.ServiceId)).Select(c => { c.IsFavorite = true; return c; }).ToList();
             }
             else
             {
+                // Favourite state is set on each service object as the query is
+                // enumerated, so it changes the returned instances.
                 mServices = storedServices.Where(x => x.ServiceCategoryId == mCategoryId).Select(c => { c.IsFavorite = user.FavoriteServices.Any(x => x.ServiceId == c.ServiceId); return c; }).ToList();
             }
         }
