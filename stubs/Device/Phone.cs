@@ -229,7 +229,8 @@ namespace Device
                 }
                 Describe(dialog.ContentView, 1, text);
             }
-            foreach (var web in WebViews()) text.AppendLine("-- web: " + (string.IsNullOrEmpty(web.Url) ? "(nothing loaded)" : web.Url));
+            foreach (var web in WebViews())
+                text.AppendLine("-- web: " + (string.IsNullOrEmpty(web.Url) ? "(nothing loaded)" : web.Url) + (web.HeaderNames.Count > 0 ? " (headers: " + string.Join(", ", web.HeaderNames) + ")" : ""));
             foreach (var toast in AndroidHost.TakeToasts()) text.AppendLine("-- toast: " + toast);
             foreach (var intent in AndroidHost.TakeOutsideIntents()) text.AppendLine("-- intent: " + intent);
             List<Notification> notifications;

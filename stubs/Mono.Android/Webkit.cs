@@ -67,7 +67,13 @@ namespace Android.Webkit
             Navigate(url, null);
         }
 
-        public void LoadUrl(string url, IDictionary<string, string> additionalHttpHeaders) => LoadUrl(url);
+        /// <summary>The names of the request headers the app sent with its last page load.</summary>
+        public ICollection<string> HeaderNames { get; private set; } = new List<string>();
+        public void LoadUrl(string url, IDictionary<string, string> additionalHttpHeaders)
+        {
+            LoadUrl(url);
+            HeaderNames = additionalHttpHeaders.Keys;
+        }
         public void LoadData(string data, string mimeType, string encoding) => Navigate("about:blank", data);
         public void LoadDataWithBaseURL(string baseUrl, string data, string mimeType, string encoding, string historyUrl) => Navigate(baseUrl ?? "about:blank", data);
         public void Destroy() { }
@@ -85,6 +91,7 @@ namespace Android.Webkit
         {
             Url = url;
             Data = data;
+            HeaderNames = new List<string>();
             AndroidHost.Post(() =>
             {
                 client.OnPageStarted(this, url, null);

@@ -56,6 +56,7 @@ namespace TelleLio.AndroidAdmin.Tests
             Assert.Contains("tvForms ThemeTextView \"1 Forms\"", Screen(run, 9));
             Assert.Contains("== FormListActivity", Screen(run, 10));
             Assert.Contains("-- web: https://forms.maplestreetspa.example/answers/820", Screen(run, 11));
+            Assert.DoesNotContain("(headers:", Screen(run, 11));
             Assert.Contains("-- toast: Saved PDF", Screen(run, 13));
             Assert.Contains("You've successfully assigned form(s)!", Screen(run, 18));
             var forms = Screen(run, 19);

@@ -95,6 +95,7 @@ namespace TelleLio.AndroidNS.Tests
             var survey = After(screens, commands, "script goToSurvey https://survey.example/ro/4512");
             Assert.Contains("== AuthWebviewActivity", survey);
             Assert.Contains("-- web: https://survey.example/ro/4512", survey);
+            Assert.DoesNotContain("(headers:", survey);
         }
 
         [Fact]

@@ -99,9 +99,13 @@ namespace TelleLio.AndroidNS
   
 
 			Dictionary<string, string> headers = new Dictionary<string, string>();
-			headers.Add("username", BookItApp.Auth.UserName);
-			headers.Add("password", BookItApp.Auth.Password);
-			headers.Add("companyId", BookItApp.Auth.CompanyId.ToString());
+			// The account's credentials go only to pages of the business portal's own host.
+			if (url != null && url.StartsWith(SharedCore.SharedConfig.PortalEndpoint, StringComparison.OrdinalIgnoreCase))
+			{
+				headers.Add("username", BookItApp.Auth.UserName);
+				headers.Add("password", BookItApp.Auth.Password);
+				headers.Add("companyId", BookItApp.Auth.CompanyId.ToString());
+			}
 			mWebview.LoadUrl(url, headers);
 		}
 

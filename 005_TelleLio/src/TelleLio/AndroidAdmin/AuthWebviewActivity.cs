@@ -70,12 +70,14 @@ namespace TelleLio.AndroidAdmin
             wvPage.Settings.AllowFileAccess = true;
             wvPage.SetWebViewClient(new AuthWebviewClient(this));
 
-            var dictionary = new System.Collections.Generic.Dictionary<string, string>
+            var dictionary = new System.Collections.Generic.Dictionary<string, string>();
+            // The account's credentials go only to pages of the business portal's own host.
+            if (pUrl != null && pUrl.StartsWith(SharedCore.SharedConfig.PortalEndpoint, StringComparison.OrdinalIgnoreCase))
             {
-                { "username", TelleLioApp.Auth.UserName },
-                { "password", TelleLioApp.Auth.Password },
-                { "companyId", TelleLioApp.Auth.CompanyId.ToString() }
-            };
+                dictionary.Add("username", TelleLioApp.Auth.UserName);
+                dictionary.Add("password", TelleLioApp.Auth.Password);
+                dictionary.Add("companyId", TelleLioApp.Auth.CompanyId.ToString());
+            }
 
             wvPage.LoadUrl(pUrl, dictionary);
         }
