@@ -98,7 +98,8 @@ namespace Android.Support.V4.Content
     public class LocalBroadcastManager : Java.Lang.Object
     {
         static readonly LocalBroadcastManager instance = new LocalBroadcastManager();
-        public static LocalBroadcastManager GetInstance(Context context) => instance;
+        /// <summary>As on a phone, a null context throws: the manager is taken from its application context.</summary>
+        public static LocalBroadcastManager GetInstance(Context context) => context != null ? instance : throw new Java.Lang.NullPointerException("getApplicationContext() on a null Context");
         public void RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter) => BroadcastRegistry.Register(receiver, filter);
         public void UnregisterReceiver(BroadcastReceiver receiver) => BroadcastRegistry.Unregister(receiver);
         public bool SendBroadcast(Intent intent) { BroadcastRegistry.Send(Android.App.Application.Context, intent); return true; }

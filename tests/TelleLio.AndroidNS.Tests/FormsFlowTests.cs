@@ -64,6 +64,8 @@ namespace TelleLio.AndroidNS.Tests
                 "item lvAWLocations 0", "item lvAWStaffSelector 2", "tap ivNextDay", "item lvTimes 2", "tap cbAgreeToPolicy", "script resize 612.5",
                 "script validation true", "tap btnBook", "script submitted");
             Assert.Contains("tvWhatDetail ThemeTextView \"Brow Shaping\"", After(screens, commands, "item lvTimes 2"));
+            // The form's page load is heard without an error.
+            Assert.DoesNotContain("-- app error", string.Concat(screens));
             // With the cancellation policy agreed to, the form still holds the booking until its page reports it valid.
             var review = After(screens, commands, "tap cbAgreeToPolicy");
             Assert.Contains("-- web:", review);

@@ -93,6 +93,7 @@ namespace TelleLio.AndroidNS.Tests
         {
             var screen = Run("tap ivMenuLogo", "press Payments", "press add card", "script showError Your card number is incomplete.",
                 "script getToken tok_chargeDeclined", "dialog OK", "script getToken tok_amex", "screen", "press •••• 8431", "press Remove", "screen");
+            Assert.DoesNotContain("-- app error", screen("press add card"));
             Assert.Contains("-- toast: Your card number is incomplete.", screen("script showError Your card number is incomplete."));
             Assert.Contains("Your card was declined.", screen("script getToken tok_chargeDeclined"));
             var listed = screen("script getToken tok_amex");

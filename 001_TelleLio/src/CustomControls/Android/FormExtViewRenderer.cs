@@ -96,7 +96,7 @@ namespace CustomControls.Android
                 // replaces it with match-parent width and the height the frame reports.
                 var layout = new LinearLayout.LayoutParams(200, LayoutParams.WrapContent);
                 this.Control.LayoutParameters= layout;
-                Control.SetWebViewClient(new FormJsWebViewClient());
+                Control.SetWebViewClient(new FormJsWebViewClient(mContext));
                 Control.Settings.DomStorageEnabled = true;
                 Control.Settings.JavaScriptEnabled = true;
                 Control.Settings.UseWideViewPort = true;

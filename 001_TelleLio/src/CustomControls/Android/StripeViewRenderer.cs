@@ -89,7 +89,7 @@ namespace CustomControls.Android
             }
             if (e.NewElement != null)
             {
-                Control.SetWebViewClient(new JavascriptWebViewClient());
+                Control.SetWebViewClient(new JavascriptWebViewClient(mContext));
                 Control.Settings.DomStorageEnabled = true;
                    
                 // Minimum of 500 physical px while the card page loads.
