@@ -1016,9 +1016,27 @@ namespace TelleLio.AndroidNS.fragments
             var user = mAuth.UserName;
             var pass = mAuth.Password;
 
+            var request = new ManagePostRequest
+            {
+                PostId = draft.PostId,
+                Title = draft.Title,
+                ShortDescr = draft.Content,
+                Body = draft.Content,
+                PostType = draft.Section,
+                ActivateOn = draft.DelayedUpload ? draft.UploadDateTime : (DateTime?)null,
+                IsPublic = draft.PublicContent,
+                Price = draft.ContentPrice,
+                Code = draft.Code,
+                Link = draft.Link,
+                PromoDiscountIsDollar = rbtnDiscountD.Checked,
+                GalleryId = draft.AlbumId,
+                GalleryName = draft.Album
+            };
+
             if (draft.Content != null && draft.Content.Length > 30)
             {
                 var tempTxt = draft.Content.Substring(0, 25);
+                request.ShortDescr = tempTxt;
             }
 
             if (chkExpiry.Checked)
@@ -1029,6 +1047,7 @@ namespace TelleLio.AndroidNS.fragments
                 DateTime.TryParseExact(tvExpiryTimePick.Text, "hh:mm tt", CultureInfo.InvariantCulture, DateTimeStyles.None, out dtExpiryTime);
 
                 var tempExpiry = new DateTime(dtExpiryDate.Year, dtExpiryDate.Month, dtExpiryDate.Day, dtExpiryTime.Hour, dtExpiryTime.Minute, dtExpiryTime.Second);
+                request.ExpireOn = tempExpiry;
             }
 
 
@@ -1045,7 +1064,7 @@ namespace TelleLio.AndroidNS.fragments
             {
                 draft.Discount = discount / 100;
             }
-
+            request.PromoDiscount = draft.Discount;
 
 
 
@@ -1054,7 +1073,7 @@ namespace TelleLio.AndroidNS.fragments
             // back, ready for the media upload.
             if (draft.PostId > 0)
             {
-                var res = await client.UpdatePost(mAuth, new ManagePostRequest());
+                var res = await client.UpdatePost(mAuth, request);
 
                 if (res != null && res.Success)
                 {
@@ -1068,7 +1087,7 @@ namespace TelleLio.AndroidNS.fragments
             }
             else
             {
-                var res = await client.CreatePost(mAuth, new ManagePostRequest());
+                var res = await client.CreatePost(mAuth, request);
 
                 if (res != null && res.Success)
                 {
