@@ -162,7 +162,7 @@ namespace TelleLio.AndroidAdmin.Fragments
                         if (mLocationsList != null) {
                             // The spinner is shown only when there is a choice to make. With zero
                             // or one location it is hidden and the list is lowered over the
-                            // calendar.
+                            // calendar; a single location is selected and starts on today.
                             if (mLocationsList.Count > 1) {
                                 spnServiceLocations.Visibility = ViewStates.Visible;
 
@@ -182,6 +182,11 @@ namespace TelleLio.AndroidAdmin.Fragments
                                     mSelectedLocationId = mLocationsList[0].LocationId;
                                 }
                                 // Starts the view on today's date once a location is set.
+                                acvCalendar.SelectDate(DateTime.Now.Date);
+                            } else if (mLocationsList.Count == 1) {
+                                spnServiceLocations.Visibility = ViewStates.Gone;
+                                mSelectedLocationId = mLocationsList[0].LocationId;
+                                this.PanListDown();
                                 acvCalendar.SelectDate(DateTime.Now.Date);
                             } else {
                                 spnServiceLocations.Visibility = ViewStates.Gone;
@@ -343,7 +348,7 @@ namespace TelleLio.AndroidAdmin.Fragments
         /// </summary>
         private void SetClassesOnCalendar() {
             List<APPScheduleListItem> events = new List<APPScheduleListItem>();
-            var filteredClasses = mAllClasses.Where(x => {
+            var filteredClasses = (mAllClasses ?? new List<APPClassSchedule>()).Where(x => {
                 if (x.Date.Month == acvCalendar.mCurrentDate.Month) {
                     if (x.Date.Year == acvCalendar.mCurrentDate.Year && x.LocationId == mSelectedLocationId) {
                         return x.IsBooked;
