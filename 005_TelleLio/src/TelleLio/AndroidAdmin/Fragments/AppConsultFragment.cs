@@ -80,9 +80,16 @@ namespace TelleLio.AndroidAdmin.Fragments
             
         }
 
+        /// <summary>
+        /// The consultation is also kept in the arguments bundle, so the framework can recreate
+        /// this fragment with it.
+        /// </summary>
         public AppConsultFragment(BIServiceConsultation pConsultation)
         {
             mConsultation = pConsultation;
+            var args = new Bundle();
+            args.PutString("consult", Newtonsoft.Json.JsonConvert.SerializeObject(pConsultation));
+            Arguments = args;
         }
 
         #endregion
@@ -93,6 +100,10 @@ namespace TelleLio.AndroidAdmin.Fragments
         public override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
+            if (mConsultation == null && Arguments != null)
+            {
+                mConsultation = Newtonsoft.Json.JsonConvert.DeserializeObject<BIServiceConsultation>(Arguments.GetString("consult"));
+            }
 
             // Create your fragment here
             mActivity = Activity;
