@@ -70,6 +70,43 @@ namespace TelleLio.AndroidAdmin.Tests
         }
 
         [Fact]
+        public async Task ClientSearch_FindsOnlyClientsOfTheCompanyByName()
+        {
+            var users = await APPUserService.NewService();
+            await users.InsertOrReplace(new APPUser { UserId = 7511, CompanyId = 751, RoleId = Roles.CompanyUser, FirstName = "Anna", LastName = "Lee" });
+            await users.InsertOrReplace(new APPUser { UserId = 7512, CompanyId = 751, RoleId = Roles.CustomerUser, FirstName = "Hanna", LastName = "Roy" });
+
+            var found = await DataHelper.GetClients(Auth(751), "anna");
+
+            Assert.Equal(new[] { 7512L }, found.Select(u => u.UserId));
+        }
+
+        [Fact]
+        public async Task PaymentMethods_AStoredCardTakesTheServersLaterValues()
+        {
+            var methods = await APPPaymentMethodService.NewService();
+            await methods.UpdateUserPaymentMethods(new List<BIUserPayment> { new BIUserPayment { CardId = "card_761", Last4 = "4242", ExpiryYear = 2026 } }, 7601);
+            await methods.UpdateUserPaymentMethods(new List<BIUserPayment> { new BIUserPayment { CardId = "card_761", Last4 = "4242", ExpiryYear = 2030 } }, 7601);
+
+            var saved = await methods.Get(x => x.CardId == "card_761");
+            Assert.Equal(2030, saved.ExpiryYear);
+        }
+
+        [Fact]
+        public async Task CategorizedServices_PutServicesWithoutACategoryUnderOther()
+        {
+            var services = await APPServiceService.NewService();
+            await services.InsertOrReplace(new APPService { ServiceId = 7701, CompanyId = 770, Name = "Aroma Bath" });
+            await services.InsertOrReplace(new APPService { ServiceId = 7702, CompanyId = 770, Name = "Brow Shaping", CategoryName = "Facials" });
+            Settings.Company.ServicesLastDateRetrieved = System.DateTime.UtcNow;
+
+            var grouped = await DataHelper.GetCategorizedServices(Auth(770));
+
+            Assert.Equal(new[] { "Aroma Bath" }, grouped["other"].Select(x => x.Name));
+            Assert.Equal(new[] { "Brow Shaping" }, grouped["Facials"].Select(x => x.Name));
+        }
+
+        [Fact]
         public async Task UserData_GetsLowestCompanyLocationAsHome_AndKeepsOnlyTheAllergiesSentLast()
         {
             var locations = await APPCompanyLocationService.NewService();

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using SharedCore.AuthServices;
 using SharedCore.Domain;
 using SharedCore.DataServices.Implementation;
+using TelleLio.Models.Enums;
 
 namespace SharedCore.Helpers {
 
@@ -109,7 +110,7 @@ namespace SharedCore.Helpers {
                 // Both sides are lowercased, so the match ignores case. An empty key matches every
                 // client in the company. A null key throws inside the query, which lands in the
                 // catch, so the result is an empty list.
-                var list = await service.Get<string>(x => x.CompanyId == pAuth.CompanyId
+                var list = await service.Get<string>(x => x.CompanyId == pAuth.CompanyId && x.RoleId == Roles.CustomerUser
                     && (x.FirstName.ToLower().Contains(pKey.ToLower()) || x.LastName.ToLower().Contains(pKey.ToLower())),
                     a => a.LastName,
                     true);

@@ -78,7 +78,13 @@ namespace SharedCore.Helpers
                                 continue;
                         }
 #endif
-                        rvalue.Add(item.Key, item.Services);
+                        // Services with no category name are grouped under "other", and a
+                        // category named like an entry already listed (such as Favorites) joins it.
+                        string key = item.Key ?? "other";
+                        if (rvalue.ContainsKey(key))
+                            rvalue[key].AddRange(item.Services);
+                        else
+                            rvalue.Add(key, item.Services);
                     }
                 }
 

@@ -40,9 +40,8 @@ namespace SharedCore.DataServices.Implementation
                     {
                     foreach (BIUserPayment card in pItems)
                         {
-                        // The lookup is by CardId alone, not by user; when a card is found, the
-                        // stored row is written back as it was and the server's values in card are
-                        // not applied.
+                        // The lookup is by CardId alone, not by user; when a card is found, its
+                        // row is rewritten with the server's values in card.
                         APPPaymentMethod ExistingCard = await Get(x => x.CardId == card.CardId);
                         if (ExistingCard == null)
                             {
@@ -53,6 +52,7 @@ namespace SharedCore.DataServices.Implementation
                             }
                         else
                             {
+                            ExistingCard = new APPPaymentMethod(card, pUserId);
                             await InsertOrReplace(ExistingCard);
                             UpdatedCards.Add(ExistingCard);
                             } //end if 
