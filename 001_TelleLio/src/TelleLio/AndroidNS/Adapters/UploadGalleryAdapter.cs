@@ -61,6 +61,9 @@ namespace TelleLio.AndroidNS.Adapters
 
             int fileType = medias != null ? medias[position].MediaType : drafts[position].MediaType;
             string fileUrl = medias != null ? medias[position].Url : drafts[position].FileUrl;
+            // The row's file is kept on its image view, so a thumbnail that finishes after the
+            // view was reused for another row is dropped.
+            holder.imageView.Tag = fileUrl;
             
             // Media type 1 is loaded as an image by URL. Any other value is treated as video: a
             // play icon is shown first, then replaced by a thumbnail generated off the UI thread.

@@ -132,6 +132,11 @@ namespace TelleLio.AndroidNS.Helpers
             var lengthStr = length.Hours > 0 ? length.ToString(@"hh\:mm\:ss") : length.ToString(@"mm\:ss");
             activity.RunOnUiThread(() =>
             {
+                // A view reused for another file since (its Tag names that file) keeps its own.
+                if (iv.Tag != null && iv.Tag.ToString() != fileUrl)
+                {
+                    return;
+                }
                 iv.SetImageBitmap(thumb);
                 if (tv != null)
                 {
