@@ -102,6 +102,8 @@ namespace TelleLio.Models.Models
 				lRet.IsZero = pRet.IsZero;
 				lRet.NoPrePay = pRet.NoPrePay;
                 lRet.NoBalancePay = pRet.NoBalancePay;
+				lRet.SubscriptionTier = pRet.SubscriptionTier;
+				lRet.FoundUserName = pRet.FoundUserName;
 
 				// Matches the key exactly by pLang. Otherwise it falls back to the dictionary's
 				// first entry, whose order is not defined for a Dictionary.
