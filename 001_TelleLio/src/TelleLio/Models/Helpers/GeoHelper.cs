@@ -9,12 +9,12 @@ namespace TelleLio.Models.Helpers
     public class GeoHelper
     {
         /// <summary>
-        /// Returns (0, 0) whenever the request fails, the response is empty or parsing throws, so
-        /// callers cannot tell a failure from a real origin point.
+        /// Returns null whenever the request fails, the response is empty or has no result, or
+        /// parsing throws, so callers can tell a failure from a real origin point.
         /// </summary>
         public BICoordinates GetCoordinates(BIAddress pAddress, string pApiKey)
         {
-            BICoordinates retVal = new BICoordinates(0, 0);
+            BICoordinates retVal = null;
             double latitude = 0;
             double longitude = 0;
 
@@ -29,15 +29,14 @@ namespace TelleLio.Models.Helpers
                 {
                     dynamic geocodeInfo = JsonConvert.DeserializeObject<dynamic>(response);
                     // Only the first, most relevant result is used; no results
-                    // still yields (0, 0).
+                    // yields null.
                     foreach (dynamic item in geocodeInfo.results)
                     {
                         latitude = (double)item.geometry.location.lat;
                         longitude = (double)item.geometry.location.lng;
+                        retVal = new BICoordinates(latitude, longitude);
                         break;
                     }
-
-                    retVal = new BICoordinates(latitude, longitude);
                 }
             }
             catch (Exception)
