@@ -1009,6 +1009,9 @@ namespace TelleLio.AndroidNS.fragments
 
         private async void TvDialogPost_Click(object sender, EventArgs e)
         {
+            // The draft takes what is on screen (read before SaveDraft's first await), so the post
+            // sends it.
+            SaveDraft(true);
             var progress = StaticHelper.GetLoadingDialog(Context);
 
             var client = new WebHandler();
